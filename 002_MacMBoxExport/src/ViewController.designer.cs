@@ -1,0 +1,14 @@
+using Foundation;
+using System.CodeDom.Compiler;
+
+namespace MacMBoxExport
+{
+	[Register ("ViewController")]
+	partial class ViewController
+	{
+		
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}
