@@ -62,7 +62,7 @@ namespace MacMBoxExport
                             "user", cts.Token, new FileDataStore(credPath, true)).Result;
 
                         }
-                        return true;
+                        return addDreiveService();
                     }
                     catch (Exception exc)
                     {
@@ -91,6 +91,7 @@ namespace MacMBoxExport
                 {
                     HttpClientInitializer = credential,
                     ApplicationName = ApplicationName,
+                    BaseUri = Environment.GetEnvironmentVariable("MACMBOX_DRIVE_URL"),
                 });
                 ConstantsDll.driveServiceG = service;
                 return true;

@@ -11,7 +11,7 @@ namespace MacMBoxExport
     /// <summary>
     /// Provides token for OAauth authentication
     /// </summary>
-    public class GraphTokenProvider : ITokenProvider
+    public partial class GraphTokenProvider : ITokenProvider
     {
         private readonly IPublicClientApplication app;
         public string[] scope1;
@@ -73,7 +73,7 @@ namespace MacMBoxExport
         }
     }
 
-    public class GraphTokenProviderTar : ITokenProvider
+    public partial class GraphTokenProviderTar : ITokenProvider
     {
         private readonly IPublicClientApplication app;
         public string[] scope1;

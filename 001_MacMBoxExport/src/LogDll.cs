@@ -366,5 +366,15 @@ namespace MacMBoxExport
             return ConstantsDll.NOERROR;
         }
 
+        public static string setErrorLogE_F_M(string strMessage, string strCode)
+        {
+            return "E" + strCode + "---" + strMessage;
+        }
+
+        public static bool WriteWarningLog(string strMessage)
+        {
+            return WriteErrorLog("WARNING---" + strMessage);
+        }
+
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using Microsoft.Graph;
 using Microsoft.Graph.Models;
-using MailBox_To_MailBox;
-using Tenant_To_Tenant;
-using MailBox_To_MailBox_Lib;
 
 
 

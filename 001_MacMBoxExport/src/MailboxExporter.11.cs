@@ -11,7 +11,6 @@ using Microsoft.Graph;
 using Microsoft.Graph.Models;
 using Microsoft.Identity.Client;
 using Microsoft.Kiota.Abstractions;
-using MimeTypes;
 using System;
 using System.IO.Pipes;
 using System.Threading;

@@ -458,7 +458,7 @@ namespace MacMBoxExport
                     break;
 
                 case 20:
-                    ret = ConstantsDll.TWENTYTWO;
+                    ret = ConstantsDll.TWENTYTWO.ToString();
                     break;
 
                 case 21:

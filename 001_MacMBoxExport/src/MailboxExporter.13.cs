@@ -6,7 +6,6 @@
  */
 using System.Security.Cryptography;
 using MailBee.Mime;
-using MailBee.Pop3Mail;
 using MailBee.ImapMail;
 using Aspose.Email.Mapi;
 
@@ -15,7 +14,7 @@ namespace MacMBoxExport
     /// <summary>
     /// Has no fields, so calls made through one instance do not affect each other.
     /// </summary>
-    public class MailboxExporter
+    public partial class MailboxExporter
     {
         /// <summary>
         /// Strings are compared with ==, which is ordinal and case-sensitive, so str must match a

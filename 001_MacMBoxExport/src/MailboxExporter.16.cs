@@ -1,12 +1,6 @@
-using MailBee.Global;
 using MailBee.ImapMail;
 using MailBee.Mime;
-using MailBee.mmp.Global;
-using MailBee.Pop3Mail;
-using LibPst;
-using libMsgBoardLogic;
 using Dropbox.Api;
-using S22.Imap;
 
 using Microsoft.Graph;
 using Microsoft.Identity.Client;
@@ -17,15 +11,12 @@ using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;
 
 using Syncfusion.DocIO;
-using Syncfusion.DocIO.Rendering;
 using Syncfusion.DocIORenderer;
-using Syncfusion.XlsIO;
 using Syncfusion.XlsIORenderer;
 
 using Aspose.Email.Clients.Imap;
 using Aspose.Words;
 
-using MimeTypesMap;
 
 using System;
 using System.Net.Mail;
@@ -42,15 +33,11 @@ using Google.Apis.Auth;
 using Google.Apis.Auth.OAuth2;
 using Google.Apis.Drive.v3;
 using Google.Apis.Drive.v3.Data;
-using Google.Apis.Gmail.v1;
-using Google.Apis.Gmail.v1.Data;
 using Google.Apis.Services;
 using Google.Apis.Util.Store;
 
 
-using MailWriter = MailBee.Mime.MailWriter;
 using Encoding = System.Text.Encoding;
-using NReco.Data;
 using Microsoft.VisualBasic;
 
 

@@ -18,7 +18,6 @@ using Google.Apis.Auth.OAuth2;
 using Google.Apis.Services;
 using System.Collections.Generic;
 using System.Linq;
-using Aspose.Email.Clients.Office365;
 using Org.BouncyCastle.Asn1.X9;
 
 namespace MacMBoxExport

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace MacMBoxExport
 {
-    public class MailboxExporter
+    public partial class MailboxExporter
     {
         public void AddEntryInToConfigFile(string strData)
         {

@@ -16,38 +16,8 @@ using MSIO = System.IO;
 
 namespace MacMBoxExport
 {
-    public class MailboxExporter
+    public partial class MailboxExporter
     {
-        #region "Variables"
-
-        /// <summary>
-        /// Set only by Tab2MailBeeLoginReDLL, from the last folder it downloads. It keeps its old
-        /// value, possibly null, if the server lists no folders.
-        /// </summary>
-        public string MailBeeDelimeterDest;
-
-        /// <summary>
-        /// Filled with six lookup entries by makeL.
-        /// </summary>
-        public List<string> strMailbox = new List<string>();
-
-        /// <summary>
-        /// These lists are parallel and indexed by folder position, and One grows them together.
-        /// Only the output-target list for the chosen export type receives a slot.
-        /// </summary>
-        public List<int> ConvertedEMailsPerFolderCountList = new List<int>();
-        public List<int> DeletedAttPerFolderCountList = new List<int>();
-        public List<int> FailedEMailsPerFolderCountList = new List<int>();
-        public List<string> ExportedStatusList = new List<string>();
-        public List<FolderInfo> inputListFinPSTFolderInfo = new List<FolderInfo>();
-        public List<string> inputListFinOLMFolderInfo = new List<string>();
-        public List<MboxrdStorageWriter> inputListFinMBOXFileInfo = new List<MboxrdStorageWriter>();
-        public List<string> inputListFinCSVFolderInfo = new List<string>();
-        public List<string> inputListFinCSVAttFolderInfo = new List<string>();
-        public List<MboxrdStorageWriter> inputListFinTBFileInfo = new List<MboxrdStorageWriter>();
-
-        #endregion
-
         #region "IMAP Services"
 
         /// <summary>

@@ -15,14 +15,12 @@ using Aspose.Email.Mapi;
 using Aspose.Email.Storage.Pst;
 using Aspose.Email.Storage.Mbox;
 using Aspose.Email;
-using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf;
 using Syncfusion.DocIO;
 using Syncfusion.DocIO.DLS;
 using Syncfusion.DocIORenderer;
 using Syncfusion.XlsIORenderer;
 using Syncfusion.Presentation;
-using Syncfusion.PresentationRenderer;
 
 namespace MacMBoxExport
 {

@@ -18,7 +18,6 @@ using Syncfusion.DocIO;
 using Syncfusion.DocIO.DLS;
 using Syncfusion.DocIORenderer;
 using Syncfusion.Pdf;
-using Syncfusion.PresentationRenderer;
 using Syncfusion.PresentationToPdfConverter;
 using Syncfusion.XlsIORenderer;
 using LoadOptions = Aspose.Words.Loading.LoadOptions;

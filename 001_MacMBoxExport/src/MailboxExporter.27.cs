@@ -15,7 +15,7 @@ using Aspose.Email;
 
 namespace MacMBoxExport
 {
-    public class MailboxExporter
+    public partial class MailboxExporter
     {
         public void WaterMarkPdf(string strFile)
         {

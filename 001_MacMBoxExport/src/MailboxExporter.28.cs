@@ -337,7 +337,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.THIRTEEN, e);
+                string msg = String.Format(ConstantsDll.THIRTEEN.ToString(), e);
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- read CSV file failed");
                 return false;
             }
@@ -398,7 +398,7 @@ namespace MacMBoxExport
             catch (Exception e)
             {
                 //错误检测代码
-                String msg = String.Format(ConstantsDll.THIRTEEN, e);
+                String msg = String.Format(ConstantsDll.THIRTEEN.ToString(), e);
                 LogDll.WriteErrorLog("Line2729: " + msg + " -- EWS folder failed");
                 // The exception text is searched for "already exists" to tell an existing folder
                 // apart from other failures; any other message maps to ADD_NEW_FOLDER_FAIL.
@@ -425,7 +425,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.THIRTEEN, e);
+                string msg = String.Format(ConstantsDll.THIRTEEN.ToString(), e);
                 LogDll.WriteErrorLog("Line2729: " + msg + " -- getSubDirInfotree failed");
                 return null;
             }

@@ -15,12 +15,11 @@ using Aspose.Email.Mapi;
 using Aspose.Email.Storage.Pst;
 
 using Aspose.Email.Mime;
-using Aspose.Email.Tools.Verification;
 #endregion
 
 namespace MacMBoxExport
 {
-    public class MailboxExporter
+    public partial class MailboxExporter
     {
         public int Fourteen(ref string strActualName, string strTempItem, string DFP)
         {

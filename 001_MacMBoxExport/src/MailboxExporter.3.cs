@@ -17,7 +17,6 @@ using GModel = Google.Apis.Drive.v3.Data;
 using Syncfusion.DocIO.DLS;
 using Syncfusion.DocIO;
 using Syncfusion.Presentation;
-using Syncfusion.PresentationRenderer;
 using Syncfusion.DocIORenderer;
 using Syncfusion.XlsIORenderer;
 using NReco.Csv;
@@ -25,7 +24,7 @@ using System.Data;
 
 namespace MacMBoxExport
 {
-    public class MailboxExporter
+    public partial class MailboxExporter
     {
         public void CreateXMLFile(MailMessage mailMessage, MapiMessage mapiMessage, string strXMLPath, string strFolderPath, string DFP)
         {

@@ -9,12 +9,6 @@ namespace MacMBoxExport
 
         #region 108.Apply Filter Condition
 
-        public List<string> ToList = new List<string>();
-        public List<string> CcList = new List<string>();
-        public List<string> BccList = new List<string>();
-        public List<string> BodyList = new List<string>();
-        public List<string> BodyListSource = new List<string>();
-
         public bool CheckMessageSave(MailMessage mailMessage, bool T3C11, DateTime nsDate1, DateTime nsDate2, bool T3C12, string strFromCtrl, bool T3C13, bool T3C14, bool T3C15, bool T3C16, bool T3C17, bool T3C18, string strSubCtrl, double dTab3Check1SizeCheckDouble, int iTab3Check1SizeCheckType)
         {
             DateTime MessageDate = new DateTime();

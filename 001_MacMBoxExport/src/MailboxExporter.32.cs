@@ -295,7 +295,7 @@ namespace MacMBoxExport
                 bool bRetF1 = LogDll.WriteErrorLog(ConstantsDll.ERROR + errorform + ConstantsDll.EXTRACT_EML_ATTACHMNETS_2);
                 // A failure while loading or saving the document returns ConstantsDll.FOUR; the
                 // attachments saved earlier stay on disk.
-                return ConstantsDll.FOUR;
+                return 4;
             }
             // ConstantsDll.NINE_THREE is returned only after the DOCX has been saved.
             return ConstantsDll.NINE_THREE;

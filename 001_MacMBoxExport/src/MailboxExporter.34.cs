@@ -33,7 +33,7 @@ namespace MacMBoxExport
             {
                 // Builds the Graph client for the source side from the access token already held
                 // in ConstantsDll.result. A failure only logs, leaving graphClient as it was.
-                ConstantsDll.graphClient = new GraphServiceClient(new CustomTokenCredential(ConstantsDll.result.AccessToken));
+                ConstantsDll.graphClient = NewGraphClient(new CustomTokenCredential(ConstantsDll.result.AccessToken));
             }
             catch (Exception e1)
             {
@@ -47,7 +47,7 @@ namespace MacMBoxExport
             {
                 // Builds the target-side client from resultTar. The methods below use graphClient
                 // for their Graph calls, not this one.
-                ConstantsDll.graphClientTar = new GraphServiceClient(new CustomTokenCredential(ConstantsDll.resultTar.AccessToken));
+                ConstantsDll.graphClientTar = NewGraphClient(new CustomTokenCredential(ConstantsDll.resultTar.AccessToken));
             }
             catch (Exception e2)
             {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Aspose.Email.Mapi;
-using MsStConstants;
-using MsStLogDll;
 using Microsoft.Graph.Models;
 
 namespace MacMBoxExport

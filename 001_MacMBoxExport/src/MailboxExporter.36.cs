@@ -3,7 +3,6 @@ using System;
 
 using Microsoft.Graph;
 using Microsoft.Graph.Models;
-using MailBee.Mime;
 using Aspose.Email;
 namespace MacMBoxExport
 {

@@ -213,23 +213,6 @@ namespace MacMBoxExport
            
         }
 
-        public async Task<ContactCollectionResponse> GetContactsFromRootNextPage(ContactCollectionResponse result1)
-        {
-            if (result1 is not null)
-            {
-                var pageIterator = PageIterator<Microsoft.Graph.Models.Contact, ContactCollectionResponse>.CreatePageIterator(
-                    graphSvcClient,
-                    result1,
-                    (m) =>
-                    {
-                        return true;
-                    }
-                );
-
-                await pageIterator.IterateAsync();
-            }
-            return result1;
-        }
         public async Task<ContactCollectionResponse> GetContactsFromRootNextPageAdmin(ContactCollectionResponse result1, string uID)
         {
             if (result1?.OdataNextLink == null)

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Diagnostics;
+using Process = System.Diagnostics.Process;
 
 namespace MacMBoxExport
 {

@@ -18,18 +18,18 @@ namespace MacMBoxExport
     {
         /// <summary>
         /// Adds or refreshes one folder row and leaves its row ID in ConstantsDll.FolderTableIndex
-        /// for FourFour. The database must already exist, because this method never creates it.
+        /// for FourFour. CreateDb creates the database from schema.sql when it is missing.
         /// </summary>
         public bool FourThree(FolderTableRecord obj)
         {
             bool res = true;
 
-            string appDataDir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            string appDataDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
             // The path is joined with "/" separators; for example, a data directory of
-            // "/usr/share" gives "/usr/share/" followed by the root, product and file name
-            // constants.
-            var dbFile = appDataDir + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME;
+            // "~/.config" gives "~/.config/" followed by the root, product and file name
+            // constants, the file FourOne and FourTwo open too.
+            var dbFile = CreateDb(appDataDir + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME);
 
             //check to see if db exists
 
@@ -229,9 +229,9 @@ namespace MacMBoxExport
         {
             bool res = false;
 
-            string appDataDir = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            string appDataDir = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
-            string dbFile = appDataDir + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME;
+            string dbFile = CreateDb(appDataDir + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME);
 
             //check to see if db exists
             if (!File.Exists(dbFile))

@@ -28,11 +28,12 @@ namespace MacMBoxExport
             // final check treats as no id found.
             ConstantsDll.RootTableIndex = 0;
 
-            // On Mono, Personal is the user's home directory, so the database lives at
-            // home/PRODUCTROOTDIR/PRODUCTNAMEDIR/DBNAME, joined with forward slashes.
-            string rootDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal); // ~
+            // ApplicationData is ~/.config here, so the database lives at
+            // ~/.config/PRODUCTROOTDIR/PRODUCTNAMEDIR/DBNAME, joined with forward slashes, where
+            // FourTwo, FourThree and FourFour open it too. CreateDb creates it when it is missing.
+            string rootDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData); // ~/.config
 
-            string completeName = rootDir + "" + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME;
+            string completeName = CreateDb(rootDir + "" + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME);
             // The existence check runs before any connection, because opening a SQLite connection
             // on a missing path normally creates an empty database file instead of failing.
             if (!File.Exists(completeName))

@@ -12,7 +12,6 @@ using Microsoft.Graph.Me.Messages.Item.Send;
 using Microsoft.Graph.Me.Messages.Item.Attachments;
 using Microsoft.Graph.Me.MailFolders.Item.Messages.Item.Attachments;
 
-using MimeTypes;
 
 using System;
 using System.Threading.Tasks;

@@ -3,14 +3,11 @@ using System.Collections.Generic;
 
 using System.Threading.Tasks;
 
-using MimeTypes;
 using System.Linq.Expressions;
 
 using Aspose.Email.Mapi;
 using Aspose.Email;
-using Aspose.Email.Tools.Verifications;
 using Aspose.Email.Mapi;
-using Aspose.Email.Tools;
 
 using Syncfusion.XlsIORenderer;
 using Syncfusion.DocIO;
@@ -21,8 +18,6 @@ using Microsoft.Graph.Models;
 
 using Syncfusion.Pdf;
 using Syncfusion.DocIO;
-using Syncfusion.Pdf.Parsing;
-using Syncfusion.PresentationRenderer;
 
 using System.Net.Mail;
 

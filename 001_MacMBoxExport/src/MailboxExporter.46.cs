@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 using Microsoft.Graph.Models;
 using System.IO;
 using System.Linq;
+using LinkedResource = Aspose.Email.LinkedResource;
 namespace MacMBoxExport
 {
     public partial class MailboxExporter

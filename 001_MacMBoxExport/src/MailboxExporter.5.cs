@@ -20,7 +20,7 @@ namespace MacMBoxExport
     /// <summary>
     /// Holds no state; each call works only from its arguments and the file system.
     /// </summary>
-    public class MailboxExporter
+    public partial class MailboxExporter
     {
         public string GetCSVStringFromEmail(MapiMessage mapiMessageObj, MailMessage mailMessageObj, string strFolderPath)
         {

@@ -3,7 +3,6 @@ using Aspose.Words;
 using MimeKit;
 using MailKit.Net.Pop3;
 
-using Syncfusion.XlsIO;
 using Syncfusion.DocIO.DLS;
 using Syncfusion.DocIO;
 
@@ -11,9 +10,6 @@ using NReco.Csv;
 using Mono.Data.Sqlite;
 using System.Threading.Tasks;
 using Aspose.Email.Mapi;
-using Syncfusion.Drawing;
-using Aspose.Words.Themes;
-using ImageMagick;
 using Microsoft.Graph;
 using Microsoft.Graph.Models;
 using Microsoft.Graph.Drives.Item.Items.Item.CreateUploadSession;

@@ -10,7 +10,6 @@ using Microsoft.Identity.Client;
 using MailBee;
 using MailBee.ImapMail;
 using System.Net.Mail;
-using MailBee.SmtpMail;
 namespace MacMBoxExport
 {
     public partial class MailboxExporter

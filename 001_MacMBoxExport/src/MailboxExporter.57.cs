@@ -17,7 +17,7 @@ namespace MacMBoxExport
             {
                 string pTh = string.Format(ConstantsDll.TWELVE, e);
                 bool ret = LogDll.WriteErrorLog("RecursiveFLGetExch - ERROR- [[" + pTh + "]]");
-                if (pTh.IndexOf(ConstantsDll.ELEVEN) >= 0 || pTh.IndexOf(ConstantsDll.code_string) >= 0 || pTh.IndexOf(ConstantsDll.code_InvalidAuthenticationToken) >= 0 || pTh.IndexOf(ConstantsDll.message_CompactToken) >= 0 || pTh.IndexOf(ConstantsDll.message_JWT) >= 0 || pTh.IndexOf(ConstantsDll.message_401) >= 0 || pTh.IndexOf(ConstantsDll.message_Unauthorized) >= 0 || pTh.IndexOf(ConstantsDll.message_000) >= 0 || pTh.IndexOf(ConstantsDll.message_CannotBeCreated) >= 0)
+                if (pTh.IndexOf(ConstantsDll.ELEVEN.ToString()) >= 0 || pTh.IndexOf(ConstantsDll.code_string) >= 0 || pTh.IndexOf(ConstantsDll.code_InvalidAuthenticationToken) >= 0 || pTh.IndexOf(ConstantsDll.message_CompactToken) >= 0 || pTh.IndexOf(ConstantsDll.message_JWT) >= 0 || pTh.IndexOf(ConstantsDll.message_401) >= 0 || pTh.IndexOf(ConstantsDll.message_Unauthorized) >= 0 || pTh.IndexOf(ConstantsDll.message_000) >= 0 || pTh.IndexOf(ConstantsDll.message_CannotBeCreated) >= 0)
                 {
                     if (!RefreshO())
                     {
@@ -53,7 +53,7 @@ namespace MacMBoxExport
             {
                 string pTh = string.Format(ConstantsDll.TWELVE, e);
                 bool ret = LogDll.WriteErrorLog("RecursiveFLGetExchAdmin - ERROR- [[" + pTh + "]]");
-                if (pTh.IndexOf(ConstantsDll.ELEVEN) >= 0 || pTh.IndexOf(ConstantsDll.code_string) >= 0 || pTh.IndexOf(ConstantsDll.code_InvalidAuthenticationToken) >= 0 || pTh.IndexOf(ConstantsDll.message_CompactToken) >= 0 || pTh.IndexOf(ConstantsDll.message_JWT) >= 0 || pTh.IndexOf(ConstantsDll.message_401) >= 0 || pTh.IndexOf(ConstantsDll.message_Unauthorized) >= 0 || pTh.IndexOf(ConstantsDll.message_000) >= 0 || pTh.IndexOf(ConstantsDll.message_CannotBeCreated) >= 0)
+                if (pTh.IndexOf(ConstantsDll.ELEVEN.ToString()) >= 0 || pTh.IndexOf(ConstantsDll.code_string) >= 0 || pTh.IndexOf(ConstantsDll.code_InvalidAuthenticationToken) >= 0 || pTh.IndexOf(ConstantsDll.message_CompactToken) >= 0 || pTh.IndexOf(ConstantsDll.message_JWT) >= 0 || pTh.IndexOf(ConstantsDll.message_401) >= 0 || pTh.IndexOf(ConstantsDll.message_Unauthorized) >= 0 || pTh.IndexOf(ConstantsDll.message_000) >= 0 || pTh.IndexOf(ConstantsDll.message_CannotBeCreated) >= 0)
                 {
                     if (!RefreshAdminTok())
                     {

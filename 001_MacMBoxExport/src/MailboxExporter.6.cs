@@ -16,7 +16,7 @@ namespace MacMBoxExport
 	/// Holds no fields, so each call stands alone and depends only on its arguments and on what
 	/// StringLookup returns.
 	/// </summary>
-	public class MailboxExporter
+	public partial class MailboxExporter
 	{
 		/// <summary>
 		/// strText must not be null, since EndsWith and ToLower are called on it directly and would

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Microsoft.Kiota.Abstractions;
 using Microsoft.Graph.Me.ContactFolders.Item.Contacts;
 using Microsoft.Graph.Models;
-using static MacMBoxExport.CommonData;
 using Microsoft.Kiota.Abstractions.Authentication;
 using Microsoft.Graph;
 using System.Runtime.CompilerServices;

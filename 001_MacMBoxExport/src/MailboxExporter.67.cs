@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.Graph;
-using Microsoft.Graph.Drives.Item.Items.Item.Move;
 using Microsoft.Kiota.Abstractions;
 using MailBee.Mime;
 using Microsoft.Graph.Models;

@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using ConstantsDLLnamespace;
-using LogDLLnamespace;
 using Lookups;
 using Microsoft.Graph;
 using Microsoft.Graph.Models;

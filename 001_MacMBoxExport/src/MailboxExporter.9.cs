@@ -4,7 +4,6 @@ using System.IO;
 using Aspose.Email.Mapi;
 using Aspose.Email;
 using NReco.Csv;
-using MimeTypes;
 using Aspose.Words;
 using Aspose.Words.Saving;
 using iText.Kernel.Pdf;

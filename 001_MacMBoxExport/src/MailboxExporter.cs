@@ -566,10 +566,10 @@ namespace MacMBoxExport
         /// <returns>returns 0 on 'TRIAL' or on error, 1 on 'PAID' and 2 on no key</returns>
         public int CheckProductType()
         {
-            // Lines here are decrypted with ConstantsDll.SECURITY_KEY, while the writers above use
-            // ENC_DEC_KEY. At the first line containing S0E._43 whose tail equals S0E._44 the
-            // result is 2, and at one whose tail equals S0E._48 it is 0. Any other tail keeps the
-            // scan going, and no match or a missing file gives 2.
+            // Lines here are decrypted with ENC_DEC_KEY, the key the writers above use. At the
+            // first line containing S0E._43 whose tail equals S0E._44 the result is 2, and at one
+            // whose tail equals S0E._48 it is 0. Any other tail keeps the scan going, and no match
+            // or a missing file gives 2.
             try
             {
                 string workingDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) +
@@ -585,7 +585,7 @@ namespace MacMBoxExport
                 string strInput;
                 while ((strInput = m_mapKeyToFile.ReadLine()) != null)
                 {
-                    string str = Security.Decrypt(strInput, ConstantsDll.SECURITY_KEY);
+                    string str = Security.Decrypt(strInput, ConstantsDll.ENC_DEC_KEY);
                     if (str.Contains(MacMBoxExport.G.S0E._43))
                     {
                         // The tail starts at index S0E._47, a separate constant, not

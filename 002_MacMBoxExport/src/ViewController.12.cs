@@ -221,7 +221,7 @@ namespace MacMBoxExport
                     // When the MailBee delimiter equals THIRTEEN, every TWO is removed from the
                     // folder name used for display, the resume key and the destination path.
                     // sFilePathMbox keeps the raw name that SelectFolder needs.
-                    if (MailBeeDelimeter == ConstantsDll.THIRTEEN)
+                    if (MailBeeDelimeter == ConstantsDll.THIRTEEN.ToString())
                     {
                         sFolderInVar = sFolderInVar.Replace(ConstantsDll.TWO, "");
                     }

@@ -178,7 +178,7 @@ namespace MacMBoxExport
                             {
                                 // With this delimiter on the destination, a different timestamp
                                 // format is used for the root name.
-                                if (Constants.class1Obj.MailBeeDelimeterDest == ConstantsDll.THIRTEEN)
+                                if (Constants.class1Obj.MailBeeDelimeterDest == ConstantsDll.THIRTEEN.ToString())
                                 {
                                     DFP = ConstantsDll.ONE + dateTimeFormats[21];
                                 }
@@ -190,7 +190,7 @@ namespace MacMBoxExport
                             }
                             else
                             {
-                                if (imapClientDest.Delimiter == ConstantsDll.THIRTEEN)
+                                if (imapClientDest.Delimiter == ConstantsDll.THIRTEEN.ToString())
                                 {
                                     DFP = ConstantsDll.ONE + dateTimeFormats[21];
                                 }

@@ -229,7 +229,7 @@ namespace MacMBoxExport
                     ExchangeFolderInfoCollection ExchangeFolderInfoCollection = ClientSource.ListSubFolders(exchangeFolderInfoSent);
 
                     Node tnCollection = nodeTree;
-                    long Pid = ConstantsDll.HUNDRED + ConstantsDll.TWO;
+                    long Pid = 102;
                     long PidCsf = ConstantsDll.ZEDL;
                     foreach (ExchangeFolderInfo info in ExchangeFolderInfoCollection)
                     {
@@ -282,7 +282,7 @@ namespace MacMBoxExport
                     ExchangeFolderInfoCollection = ClientSource.ListSubFolders(exchangeFolderInfoSent);
 
                     tnCollection = nodeTree;
-                    Pid = ConstantsDll.HUNDRED + ConstantsDll.TWO;
+                    Pid = 102;
                     PidCsf = ConstantsDll.ZEDL;
                     int idCounter = 0;
                     Node tn1 = null;
@@ -410,7 +410,7 @@ namespace MacMBoxExport
                                     ExchangeFolderInfo exchangeFolderInfoInbox = ClientSource.GetFolderInfo(folderInboxURI);
                                     ExchangeFolderInfoCollection ExchangeFolderInfoCollection = ClientSource.ListSubFolders(exchangeFolderInfoInbox);
                                     Node tnCollection = tn1;
-                                    long Pid = ConstantsDll.HUNDRED + ConstantsDll.TWO;
+                                    long Pid = 102;
                                     long PidCsf = ConstantsDll.ZEDL;
 
                                     foreach (ExchangeFolderInfo info in ExchangeFolderInfoCollection)
@@ -480,7 +480,7 @@ namespace MacMBoxExport
                                     ExchangeFolderInfo exchangeFolderInfoOtherFolders = ClientSource.GetFolderInfo(folderOtherURI);
                                     ExchangeFolderInfoCollection ExchangeFolderInfoCollection = ClientSource.ListSubFolders(exchangeFolderInfoOtherFolders);
                                     Node tnCollection = nodeTree;
-                                    long Pid = ConstantsDll.HUNDRED + ConstantsDll.TWO;
+                                    long Pid = 102;
                                     long PidCsf = ConstantsDll.ZEDL;
                                     int idCounter = 0;
                                     Node tn11 = null;
@@ -559,7 +559,7 @@ namespace MacMBoxExport
                         ExchangeFolderInfo exchangeFolderInfoInbox = ClientSource.GetFolderInfo(folderInboxURI);
                         ExchangeFolderInfoCollection ExchangeFolderInfoCollection = ClientSource.ListSubFolders(exchangeFolderInfoInbox);
                         Node tnCollection = nodeTree;
-                        long Pid = ConstantsDll.HUNDRED + ConstantsDll.TWO;
+                        long Pid = 102;
                         long PidCsf = ConstantsDll.ZEDL;
                         foreach (ExchangeFolderInfo info in ExchangeFolderInfoCollection)
                         {
@@ -614,7 +614,7 @@ namespace MacMBoxExport
                             exchangeFolderInfoInbox = ClientSource.GetFolderInfo(folderInboxURI);
                             ExchangeFolderInfoCollection = ClientSource.ListSubFolders(exchangeFolderInfoInbox);
                             tnCollection = nodeTree;
-                            Pid = ConstantsDll.HUNDRED + ConstantsDll.TWO;
+                            Pid = 102;
                             PidCsf = ConstantsDll.ZEDL;
                             int idCounter = ConstantsDll.ZEDL;
                             Node tn1 = null;

@@ -8,7 +8,6 @@
  */
 using AppKit;
 using Foundation;
-using LicenseManager;
 using System.Security.Cryptography;
 using Dropbox.Api;
 using NReco.Csv;

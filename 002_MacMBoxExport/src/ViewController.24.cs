@@ -10,7 +10,6 @@
  */
 using System.Threading.Tasks;
 using AppKit;
-using MacMBoxExport.classes;
 using Microsoft.Graph.Models;
 
 

@@ -3,7 +3,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using Microsoft.Graph.Models;
-using MailBee.Imap;
 using System.Net.Sockets;
 
 namespace MacMBoxExport

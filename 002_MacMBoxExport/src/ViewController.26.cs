@@ -1,8 +1,7 @@
 using Aspose.Email;
 using AppKit;
-using static Constants;
+using static MacMBoxExport.Constants;
 using Aspose.Email.Exceptions;
-using static Log;
 using Microsoft.Kiota.Abstractions;
 using Microsoft.Graph.Models;
 using Microsoft.Graph.Users.Item.MailFolders.Item.ChildFolders;
@@ -11,10 +10,7 @@ using Microsoft.Graph.Users.Item.MailFolders.Item.Messages.Item.Attachments;
 using Microsoft.Graph.Users.Item.MailFolders.Item.Move;
 using Microsoft.Graph.Users.Item.MailFolders.Item.Messages.Item.Move;
 using System.IO.Compression;
-using static LogDll;
-using static AsposeWordsLib;
-using static EncryptDecrypt;
-using static OldVersionSupport;
+using static MacMBoxExport.LogDll;
 using Foundation;
 using System.Security.Cryptography;
 

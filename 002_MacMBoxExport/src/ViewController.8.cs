@@ -17,14 +17,12 @@ using Dropbox.Api;
 using System.ComponentModel;
 using System.Linq;
 using Microsoft.Identity.Client;
-using SystemSX;
 
 using MailBee.ImapMail;
 using Aspose.Email.Clients;
 using Aspose.Email.Clients.Exchange;
 using Aspose.Email.Clients.Exchange.WebService;
 using System.Net.Mail;
-using NodeKit;
 
 
 namespace MacMBoxExport

@@ -11,7 +11,6 @@ using Aspose.Email.Storage.Mbox;
 using Aspose.Email.Mapi;
 using Aspose.Email.Mime;
 using Aspose.Email.Clients.Exchange.WebService;
-using ExceptionHandlingDll;
 using Google;
 using Google.Apis.Auth;
 using Google.Apis.Auth.OAuth2;
@@ -37,9 +36,7 @@ using iText.Kernel.Pdf.Filespec;
 using Aspose.Words.Loading;
 using CoreGraphics;
 using NReco.Csv;
-using DropboxDotNetSDK.Exact;
 using System.Runtime.ExceptionServices;
-using EWSEditor;
 using Microsoft.Identity.Client;
 using Microsoft.Graph;
 using System.Security.Cryptography.Xml;
@@ -47,7 +44,6 @@ using System.Net.Http.Headers;
 using Microsoft.Graph.Models;
 using Dropbox.Api;
 using Dropbox.Api.Sharing;
-using CompleteBackupDll;
 
 namespace MacMBoxExport
 {
@@ -146,7 +142,7 @@ namespace MacMBoxExport
                         {
                             if (targetType == 1)
                             {
-                                if (Constants.class1Obj.MailBeeDelimeterDest == ConstantsDll.THIRTEEN)
+                                if (Constants.class1Obj.MailBeeDelimeterDest == ConstantsDll.THIRTEEN.ToString())
                                 {
                                     DFP = ConstantsDll.ONE + sT[21];
                                 }
@@ -158,7 +154,7 @@ namespace MacMBoxExport
                             }
                             else
                             {
-                                if (imapClientDest.Delimiter == ConstantsDll.THIRTEEN)
+                                if (imapClientDest.Delimiter == ConstantsDll.THIRTEEN.ToString())
                                 {
                                     DFP = ConstantsDll.ONE + sT[21];
                                 }

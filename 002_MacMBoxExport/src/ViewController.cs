@@ -4,7 +4,6 @@ using System.Security.Cryptography.X509Certificates;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using MacMBoxExportNew;
 
 namespace MacMBoxExport
 {
