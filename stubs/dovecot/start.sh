@@ -19,6 +19,6 @@ cp "$here/users" "$run/users"; chmod 644 "$run/users"
   -keyout "$run/key.pem" -out "$run/cert.pem" 2>/dev/null
 sed -e "s|@RUN@|$run|g" -e "s|@INTERNAL@|$internal|" -e "s|@INTERNALGROUP@|$igroup|" -e "s|@LOGIN@|$login|" \
   -e "s|@MAILUSER@|$mu|" -e "s|@MAILGROUP@|$mg|" "$here/dovecot.conf" > "$conf"
-PATH=$PATH:/usr/sbin dovecot -c "$conf"
+PATH=$PATH:/usr/sbin dovecot -c "$conf" </dev/null >/dev/null 2>&1
 echo "dovecot runs: IMAP 127.0.0.1:1143, users in $here/users, mail in $run/mail"
 echo "stop it: dovecot -c $conf stop"
