@@ -39,7 +39,6 @@ public partial class MailboxExporter
 					strAttachmentParsed = strAttachmentParsed + filename + StringLookup.Get(5964);
 				}
 				filename = filename.Replace(':', '_');
-				filename = filename.Replace('.', '_');
 				filename = filename.Replace('/', '_');
 				filename = filename.Replace('\\', '_');
 				filename = filename.Replace('*', '_');

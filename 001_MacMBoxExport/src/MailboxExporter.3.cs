@@ -232,7 +232,7 @@ namespace MacMBoxExport
                     }
                     mailBody = mailBody.Replace(@"<", @"&lt;");
                     mailBody = mailBody.Replace(@">", @"&gt;");
-                    strMailBody = strStart + @"<field_values><![CDATA[" + mailBody + strEnd;
+                    strMailBody = strStart + @"<field_values><![CDATA[" + mailBody + @"]]></field_values>" + strEnd;
                     strXMLFileData = strXMLFileData.Insert(indexS, strMailBody);
                 }
                 catch (Exception ErrX)
@@ -346,7 +346,7 @@ namespace MacMBoxExport
                     strXMLFileData = strXMLFileData.Remove(iSTR, iEND - iSTR);
 
                     string strSubject = string.Empty;
-                    strSubject = strSTR + @"<value>" + mapiMessage.Subject + strEND;
+                    strSubject = strSTR + @"<value>" + mapiMessage.Subject + @"</value>" + strEND;
                     strXMLFileData = strXMLFileData.Insert(iSTR, strSubject);
 
                 }
@@ -369,7 +369,7 @@ namespace MacMBoxExport
                     string strSt = mapiMessage.DeliveryTime.Year.ToString() + @"-" + mapiMessage.DeliveryTime.Month.ToString() + @"-"
                         + mapiMessage.DeliveryTime.Day.ToString() + @"T" + mapiMessage.DeliveryTime.Hour.ToString() + @":" + mapiMessage.DeliveryTime.Minute.ToString()
                         + @":" + mapiMessage.DeliveryTime.Second.ToString();
-                    strSendtime = strStr + @"<value>" + strSt + strEn;
+                    strSendtime = strStr + @"<value>" + strSt + @"</value>" + strEn;
                     strXMLFileData = strXMLFileData.Insert(istrStart, strSendtime);
 
                 }
@@ -392,7 +392,7 @@ namespace MacMBoxExport
                     string Str = mapiMessage.DeliveryTime.Year.ToString() + @"-" + mapiMessage.DeliveryTime.Month.ToString() + @"-"
                         + mapiMessage.DeliveryTime.Day.ToString() + @"T" + mapiMessage.DeliveryTime.Hour.ToString() + @":" + mapiMessage.DeliveryTime.Minute.ToString()
                         + @":" + mapiMessage.DeliveryTime.Second.ToString();
-                    strSendtime = strSend + @"<value>" + Str + strSendend;
+                    strSendtime = strSend + @"<value>" + Str + @"</value>" + strSendend;
                     strXMLFileData = strXMLFileData.Insert(istrSendStart, strSendtime);
 
                 }
@@ -415,7 +415,7 @@ namespace MacMBoxExport
                     string strr = mapiMessage.DeliveryTime.Year.ToString() + @"-" + mapiMessage.DeliveryTime.Month.ToString() + @"-"
                         + mapiMessage.DeliveryTime.Day.ToString() + @"T" + mapiMessage.DeliveryTime.Hour.ToString() + @":" + mapiMessage.DeliveryTime.Minute.ToString()
                         + @":" + mapiMessage.DeliveryTime.Second.ToString();
-                    strarrivetime = strarrived + @"<value>" + strr + strarriveend;
+                    strarrivetime = strarrived + @"<value>" + strr + @"</value>" + strarriveend;
                     strXMLFileData = strXMLFileData.Insert(istrarriveStart, strarrivetime);
 
                 }

@@ -81,12 +81,12 @@ namespace MacMBoxExport
             {
                 strActualName = DFP + ConstantsDll.TEN + ConvertedEMailsPerFolderCountList[index].ToString() + "." + ConstantsDll.EML;
             }
-            // For type 2 the final name gains a trailing .eml. strTempFileName1 gets an
+            // For type 2 the final name gains an x (.emlx). strTempFileName1 gets an
             // unshortened MSG path built from the same parts, which TwentyOne uses as a staging
             // file.
             if (iExportType == 2)
             {
-                strActualName = strActualName + ".eml";
+                strActualName = strActualName + "x";
                 strTempFileName1 = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + "." + ConstantsDll.MSG;
             }
             return 0;

@@ -185,7 +185,7 @@ namespace MacMBoxExport
                                     strAttachmentName = strAttachmentName.Replace(@"?", @"_");
                                     strAttachmentName = strAttachmentName.Replace(@"*", @"_");
 
-                                    string sPathAppName = strFolderPath + @"\" + strAttachmentName;
+                                    string sPathAppName = strFolderPath + @"/" + strAttachmentName;
                                     // sPathAppName2 keeps the first path, so every candidate is
                                     // built from the original stem instead of stacking suffixes.
                                     string sPathAppName2 = sPathAppName;
@@ -201,7 +201,7 @@ namespace MacMBoxExport
                                         string oName = oFileInfo.Name;
                                         string oExt = oFileInfo.Extension;
                                         string orgName = oName.Remove(oName.Length - oExt.Length, oExt.Length);
-                                        sPathAppName = strFolderPath + @"\" + orgName + @"_Duplicate" + iCountDup + oExt;
+                                        sPathAppName = strFolderPath + @"/" + orgName + @"_Duplicate" + iCountDup + oExt;
                                         iCountDup = iCountDup + 1;
                                     }
 

@@ -105,7 +105,7 @@ namespace MacMBoxExport
 
         public void writeEmailAddr(string path, string file, MailAddress data)
         {
-            string newpath = path + "\\" + file;
+            string newpath = path + "/" + file;
 
             if (!File.Exists(newpath))
             {
