@@ -1,7 +1,7 @@
 // Stand-in for Dropbox.Api, the Dropbox SDK (not served here); Dropbox itself is replaced by a folder on
 // this machine: MACMBOX_DROPBOX_DIR, else ~/MacMBoxExport-Dropbox. The Dropbox path /A/b.eml is the file
 // DIR/A/b.eml. Sign-in is a plain stand-in: the authorize URI is the app's own redirect URI with a new code
-// and the state, which the `open` script beside this file (standing in for macOS `open` and the browser)
+// and the state, which the `open` script in stubs/macos (standing in for macOS `open` and the browser)
 // brings to the app's own listener; ProcessCodeFlowAsync turns that code into the token
 // "dropbox-standin|CODE", the only kind of token the file routes take.
 using System;

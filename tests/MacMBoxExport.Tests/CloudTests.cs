@@ -52,8 +52,8 @@ public class CloudTests : IDisposable
     public void DropboxSignsInAndUploadsTheExportTree()
     {
         var dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "stubs", "Dropbox.Api", "open"))) dir = Path.GetDirectoryName(dir);
-        Environment.SetEnvironmentVariable("PATH", Path.Combine(dir, "stubs", "Dropbox.Api") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        while (!File.Exists(Path.Combine(dir, "stubs", "macos", "open"))) dir = Path.GetDirectoryName(dir);
+        Environment.SetEnvironmentVariable("PATH", Path.Combine(dir, "stubs", "macos") + ":" + Environment.GetEnvironmentVariable("PATH"));
         var port = new TcpListener(IPAddress.Loopback, 0); port.Start();
         ConstantsDll.LoopbackHost = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/"; port.Stop();
         string dropbox = Path.Combine(tmp, "dropbox");
