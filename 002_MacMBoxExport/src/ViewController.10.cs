@@ -16,7 +16,6 @@ using System.Net;
 using Aspose.Email.Clients;
 using Aspose.Email.Clients.Imap;
 using Aspose.Email;
-using Aspose.Email.Data;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.IO;

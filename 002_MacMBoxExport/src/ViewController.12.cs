@@ -12,11 +12,9 @@ using Microsoft.Identity.Client;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Net.NetworkInformation;
-using Aspose.Email.Clients.Pop3;
 using System.Text;
 using System.Net.Mail;
 using System.Security;
-using MailBee.Pop3Mail;
 using MailBee.ImapMail;
 using MailBee.Mime;
 

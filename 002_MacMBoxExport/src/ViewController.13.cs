@@ -3233,7 +3233,7 @@ namespace MacMBoxExport
                                                                 // Ten sets text8 and text7 through ref. text7 is the
                                                                 // file written by Eleven, which the next helper then
                                                                 // reads.
-                                                                Constants.class1Obj.Ten(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
+                                                                Constants.class1Obj.ResolveAttachmentPath(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
                                                                 string text9 = text7;
                                                                 try
                                                                 {
@@ -3433,7 +3433,7 @@ namespace MacMBoxExport
                                                             // Six produces the HTML used by the Aspose.Words
                                                             // fallback, and reports attachment data through
                                                             // text17.
-                                                            Constants.class1Obj.Six(strFileNameFinal, mapiMessage, ref text17, asposeMessage, text15, ref text18);
+                                                            Constants.class1Obj.SaveAttachmentsAndBody(strFileNameFinal, mapiMessage, ref text17, asposeMessage, text15, ref text18);
 
                                                             System.IO.MemoryStream memoryStream2 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(text18));
                                                             try
@@ -4068,7 +4068,7 @@ namespace MacMBoxExport
 
                                                             string text8 = DFP;
 
-                                                            Constants.class1Obj.Ten(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
+                                                            Constants.class1Obj.ResolveAttachmentPath(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
                                                             string text9 = text7;
                                                             try
                                                             {
@@ -4187,7 +4187,7 @@ namespace MacMBoxExport
 
                                                             string text8 = DFP;
 
-                                                            Constants.class1Obj.Ten(ref text8, ref text7, DFP, strItemName, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
+                                                            Constants.class1Obj.ResolveAttachmentPath(ref text8, ref text7, DFP, strItemName, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
                                                             string text9 = text7;
                                                             try
                                                             {

@@ -106,7 +106,7 @@ namespace MacMBoxExport
                                 // reconnect below may have replaced the client with a new session
                                 // that has nothing selected.
                                 imapClientObjMailBee.SelectFolder(item);
-                                EnvelopeCollection envelopesMailBee = imapClientObjMailBee.DownloadEnvelopes(item2.ToString(), true);
+                                EnvelopeCollection envelopesMailBee = imapClientObjMailBee.DownloadEnvelopes(item2.ToString(), false);
                                 // DownloadEnvelopes is called with a single identifier, so index 0
                                 // is the only envelope expected. An empty result throws here and
                                 // is handled like a connection fault.
@@ -223,7 +223,7 @@ namespace MacMBoxExport
                             }
                             try
                             {
-                                message = imapClientObjMailBee.DownloadEntireMessage(item2, true);
+                                message = imapClientObjMailBee.DownloadEntireMessage(item2, false);
                                 // A null download is counted as a failure without any connection
                                 // check, because no exception was thrown.
                                 if (message == null)
@@ -880,7 +880,7 @@ namespace MacMBoxExport
                                                 // Ten sets both the attachment location and the
                                                 // target path. attachmentSaveLocation starts as DFP
                                                 // and may be changed by Ten.
-                                                Constants.class1Obj.Ten(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
+                                                Constants.class1Obj.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                                 string tpath = path;
                                                 try
                                                 {
@@ -1074,7 +1074,7 @@ namespace MacMBoxExport
                                             // Six fills attachmentFolder and htmlContent. An empty
                                             // attachmentFolder means no attachments are embedded
                                             // later.
-                                            Constants.class1Obj.Six(telePath, mapiMessage, ref attachmentFolder, objMailMessage, htmlFileName, ref htmlContent);
+                                            Constants.class1Obj.SaveAttachmentsAndBody(telePath, mapiMessage, ref attachmentFolder, objMailMessage, htmlFileName, ref htmlContent);
                                             MemoryStream htmlStream = new MemoryStream(Encoding.UTF8.GetBytes(htmlContent));
                                             try
                                             {
@@ -1640,7 +1640,7 @@ namespace MacMBoxExport
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
                                             string attachmentSaveLocation = DFP;
-                                            Constants.class1Obj.Ten(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
+                                            Constants.class1Obj.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                             string tpath = path;
                                             // errorr is set to 1 when Eleven fails. In that case
                                             // the second conversion step is skipped, so the
@@ -1766,7 +1766,7 @@ namespace MacMBoxExport
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
                                             string attachmentSaveLocation = DFP;
-                                            Constants.class1Obj.Ten(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
+                                            Constants.class1Obj.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                             string tpath = path;
                                             int errorr = 0;
                                             try

@@ -1,7 +1,6 @@
 using System;
 using AppKit;
 using Foundation;
-using AuthenticationServices;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Linq;
@@ -10,8 +9,6 @@ using Dropbox.Api;
 using System.Net.Mail;
 using System.Net.Mime;
 using Dropbox;
-using CoreImage;
-using CoreAnimation;
 
 namespace MacMBoxExport
 {
@@ -93,7 +90,7 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				selectedSource = ConstantsDll.SMI;
+				selectedSource = SourceList.SelectedSource ?? ConstantsDll.SMI;
 				Tab1Box1PassHelp.Title = "";
 				Tab1Box1PassHelp.SizeToFit();
 				Tab1Pass.Hidden = false;

@@ -24,7 +24,6 @@ using MailBee.Mime;
 using MailBee.ImapMail;
 using MacMBoxExport;
 using System.Net.Mime;
-using Microsoft.Extensions.FileSystemGlobbing.Internal;
 using Aspose.Email.Mapi;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -42,13 +41,8 @@ using Microsoft.Graph.Models.Security;
 using ObjCRuntime;
 using HtmlAgilityPack;
 using System.Web;
-using Org.Mentalis.Security.Cryptography;
 using StreamWriter = System.IO.StreamWriter;
-using TidyNet.Dom;
-using TidyNet.Histo;
-using TidyNet;
 using System.Timers;
-using Microsoft.Extensions.FileSystemGlobbing;
 namespace MacMBoxExport
 {
     public partial class ViewController : NSViewController

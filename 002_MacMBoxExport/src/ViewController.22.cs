@@ -17,7 +17,6 @@ namespace MacMBoxExport {
     using Microsoft.Identity.Client;
     using Microsoft.Graph;
     using System.Security.Cryptography;
-    using Aspose.Words.Rendering;
     using Aspose.Words;
 
     public partial class ViewController : NSViewController {

@@ -1,7 +1,6 @@
 using Aspose.Email;
 using AppKit;
 using static MacMBoxExport.Constants;
-using Aspose.Email.Exceptions;
 using Microsoft.Kiota.Abstractions;
 using Microsoft.Graph.Models;
 using Microsoft.Graph.Users.Item.MailFolders.Item.ChildFolders;

@@ -7,14 +7,12 @@ using Aspose.Email.Clients.Imap;
 using System.ComponentModel;
 using System.Net;
 using Aspose.Email.Clients.Exchange.WebService;
-using Aspose.Email.PersonalInfo;
 using Aspose.Email.Clients.Exchange;
 using Aspose.Email.Clients;
 using System.Diagnostics;
 using System.Net.Http;
 using System.Runtime.Versioning;
 using MailBee.ImapMail;
-using MailBee.Security;
 using System.Linq;
 using Microsoft.Identity.Client;
 using System.Threading.Tasks;
@@ -746,7 +744,7 @@ namespace MacMBoxExport
                 else
                 {
                     ConstantsDll.iAsyncThreadRet = ConstantsDll.ZEDL;
-                    Task<int> iLoginCheck = System.Threading.Tasks.Task.Run(Tab1ELogin1);
+                    Task<int> iLoginCheck = System.Threading.Tasks.Task.Run(Tab1EWSLogin1);
 
                     while (ConstantsDll.iAsyncThreadRet == ConstantsDll.ZEDL)
                     {
@@ -777,7 +775,7 @@ namespace MacMBoxExport
             else if (selectedSource == ConstantsDll.UO || selectedSource == ConstantsDll.MH)
             {
                 ConstantsDll.iAsyncThreadRet = ConstantsDll.ZEDL;
-                Task<int> iLoginCheck = System.Threading.Tasks.Task.Run(Tab1ELogin1);
+                Task<int> iLoginCheck = System.Threading.Tasks.Task.Run(Tab1EWSLogin1);
 
                 while (ConstantsDll.iAsyncThreadRet == ConstantsDll.ZEDL)
                 {

@@ -7,11 +7,9 @@ using System.ComponentModel;
 using Foundation;
 using AppKit;
 using CoreGraphics;
-using UniformTypeIdentifiers;
 using Aspose.Email.Clients.Imap;
 using Aspose.Email.Clients;
 using Aspose.Email.Clients.Exchange;
-using Aspose.Email.Exchange;
 using Aspose.Email.Mapi;
 using Aspose.Email;
 using MailBee.ImapMail;
@@ -778,6 +776,8 @@ namespace MacMBoxExport
         {
             try
             {
+                var tab2Source = new Tab2TableDataSource(nodeTree);
+                Tab2OutlineView.DataSource = tab2Source; Tab2OutlineView.Delegate = new Tab2TableDelegate(tab2Source);
                 ((NSTableView)(Tab2OutlineView)).ReloadData();
                 this.Tab2OutlineView.ExpandItem(nodeTree, false);
                 if (nodeTree.HasChildren)

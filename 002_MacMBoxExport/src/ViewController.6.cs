@@ -17,7 +17,6 @@ using Aspose.Email.Clients;
 using Aspose.Email.Clients.Imap;
 using Dropbox.Api;
 using Dropbox.Api.Files;
-using Dropbox.Api.Users;
 using Microsoft.Graph;
 using Microsoft.Identity.Client;
 using MailBee;

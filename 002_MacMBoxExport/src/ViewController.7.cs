@@ -133,7 +133,7 @@ namespace MacMBoxExport
 
                     ConstantsDll.iAsyncThreadRet = 0;
 
-                    tresult = Task.Run(() => Tab2EWS_LoginO());
+                    tresult = Task.Run(() => Tab1EWSLogin2());
 
                     while (ConstantsDll.iAsyncThreadRet == 0)
                     {
@@ -158,13 +158,14 @@ namespace MacMBoxExport
                         iRetb = 1;
                     }
                 }
+                else iRetb = Tab2EWS_Login().Result;
             }
             else if (iExportType == 17 || iExportType == 23)
             {
 
                 ConstantsDll.iAsyncThreadRet = 0;
 
-                tresult = Task.Run(() => Tab2EWS_LoginO());
+                tresult = Task.Run(() => Tab1EWSLogin2());
 
                 while (ConstantsDll.iAsyncThreadRet == 0)
                 {
@@ -240,11 +241,11 @@ namespace MacMBoxExport
                     {
                         if (bIAmAdminFlagS)
                         {
-                            bkoMain.DoWork += new DoWorkEventHandler(bkThreadTab4Next_DoWorkSourceOffice365);
+                            bkoMain.DoWork += iExportType == 16 ? bkThreadTab4Next_DoWorkSourceOffice365 : bkThreadTab4Next_DoWorkSourceOffice365TO;
                         }
                         else
                         {
-                            bkoMain.DoWork += new DoWorkEventHandler(bkThreadTab4Next_DoWorkSOTO);
+                            bkoMain.DoWork += iExportType == 16 ? bkThreadTab4Next_DoWorkSOTO : bkThreadTab4Next_DoWorkOffice365SO;
                         }
                     }
 
@@ -253,7 +254,7 @@ namespace MacMBoxExport
                 {
                     if (ConstantsDll.bBatchModeFlag == false)
                     {
-                        bkoMain.DoWork += new DoWorkEventHandler(bkThreadTab4Next_DoWorkSOTO);
+                        bkoMain.DoWork += iExportType == 16 ? bkThreadTab4Next_DoWorkSOTO : bkThreadTab4Next_DoWorkOffice365SO;
                     }
                 }
                 else

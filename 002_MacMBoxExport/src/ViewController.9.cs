@@ -18,8 +18,6 @@ using Google.Apis.Auth.OAuth2.Requests;
 using Google.Apis.Auth.OAuth2.Responses;
 using Google.Apis.Auth.OAuth2.Flows;
 using Google.Apis.Services;
-using Google.Apis.Oauth2.v2;
-using Google.Apis.Oauth2.v2.Data;
 using System.Collections.Generic;
 using Google.Apis.Util.Store;
 using Google.Apis.Download;
@@ -27,8 +25,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.ComponentModel;
 using Newtonsoft.Json.Linq;
-using Google.Apis.Gmail.v1;
-using Google.Apis.Gmail.v1.Data;
 using iText.Html2pdf;
 using iText.Layout;
 using iText.Kernel.Pdf;
@@ -43,7 +39,6 @@ using System.Security.Cryptography.Xml;
 using System.Net.Http.Headers;
 using Microsoft.Graph.Models;
 using Dropbox.Api;
-using Dropbox.Api.Sharing;
 
 namespace MacMBoxExport
 {
@@ -3095,7 +3090,7 @@ namespace MacMBoxExport
                                                     fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                                 }
                                                 String sPath = DFP;
-                                                Constants.class1Obj.Ten(ref sPath, ref CompleteFilePath, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
+                                                Constants.class1Obj.ResolveAttachmentPath(ref sPath, ref CompleteFilePath, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
                                                 string sTemp = CompleteFilePath;
                                                 try
                                                 {
@@ -3302,7 +3297,7 @@ namespace MacMBoxExport
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
                                             String sPath1 = DFP;
-                                            Constants.class1Obj.Ten(ref sPath1, ref fileName, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
+                                            Constants.class1Obj.ResolveAttachmentPath(ref sPath1, ref fileName, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
                                             string sTemp = fileName;
                                             try
                                             {
@@ -3409,7 +3404,7 @@ namespace MacMBoxExport
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
                                             String sPath1 = DFP;
-                                            Constants.class1Obj.Ten(ref sPath1, ref fileName, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
+                                            Constants.class1Obj.ResolveAttachmentPath(ref sPath1, ref fileName, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
                                             string sTemp = fileName;
                                             try
                                             {
@@ -3557,7 +3552,7 @@ namespace MacMBoxExport
                                             }
                                             string attachmentName = string.Empty;
                                             string htmlContent = string.Empty;
-                                            Constants.class1Obj.Six(convertedEMailFolderPath, mapiMessage, ref attachmentName, mailMessage, strFilePath, ref htmlContent);
+                                            Constants.class1Obj.SaveAttachmentsAndBody(convertedEMailFolderPath, mapiMessage, ref attachmentName, mailMessage, strFilePath, ref htmlContent);
                                             MemoryStream memoryStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(htmlContent));
                                             try
                                             {

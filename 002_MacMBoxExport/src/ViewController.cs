@@ -34,7 +34,7 @@ namespace MacMBoxExport
                 {
                     LogDll.CreateInfoFile();
 
-                    Constants.class1Obj.SynLic();
+                    Constants.class1Obj.RegisterSyncfusionLicense();
                 }
                 catch (Exception e)
                 {
@@ -45,7 +45,7 @@ namespace MacMBoxExport
                 try
                 {
                     //Licence Check
-                    Constants.class1Obj.MBLic();
+                    Constants.class1Obj.RegisterMailBeeLicense();
                 }
                 catch (Exception e)
                 {
@@ -435,6 +435,8 @@ namespace MacMBoxExport
                 nodeTree.State = 2;
                 // Do any additional setup after loading the view.
                 base.ViewDidLoad();
+                PostActivation(); // the edition first: initFunc reads strProductType
+                initFunc();
             }
             catch (Exception e)
             {

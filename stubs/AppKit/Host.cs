@@ -6,7 +6,7 @@
 // standard input, one a line, until `quit` or the end of input:
 //   type OUTLET TEXT    sets a text field's StringValue
 //   click OUTLET        clicks a button (a checkbox flips its State first) and sends its action
-//   pick OUTLET TITLE   selects a popup or combo box item and sends the control's action
+//   pick OUTLET TITLE   selects a popup or combo box item, or a table row, and sends the action
 //   cell OUTLET ROW     clicks the checkbox in the view the table's delegate makes for ROW (from 0)
 //   answer TEXT         queues the answer for the next modal: a button number or a path
 //   show                prints the visible controls, and the rows of each table
@@ -100,7 +100,8 @@ namespace AppKit
             string title = (string)e.Attribute("title");
             if (e.Name == "item")
             {
-                if (parent is NSPopUpButton p) p.AddItem(title); else ((NSComboBox)parent).Add(new NSString(title));
+                // A popup's or combo box's item, or a row of a custom list class with AddItem(string).
+                if (parent is NSComboBox cb) cb.Add(new NSString(title)); else parent.GetType().GetMethod("AddItem", new[] { typeof(string) }).Invoke(parent, new object[] { title });
                 return;
             }
             string custom = (string)e.Attribute("customClass"), outlet = (string)e.Attribute("outlet"), action = (string)e.Attribute("action");
@@ -199,6 +200,10 @@ namespace AppKit
                     k = cb.Items.FindIndex(m => m.ToString() == arg);
                     if (k < 0) Console.WriteLine($"{name} has no item {arg}"); else { cb.SelectItem(k); cb.Send(); }
                     break;
+                case ("pick", NSTableView t): // selects the row whose first cell reads TITLE
+                    k = Enumerable.Range(0, RowCount(t)).FirstOrDefault(r => CellText(t, r, t.Columns.FirstOrDefault()) == arg, -1);
+                    if (k < 0) Console.WriteLine($"{name} has no row {arg}"); else { t.SelectedRow = k; t.Send(); }
+                    break;
                 case ("cell", NSTableView t):
                     if (!int.TryParse(arg, out int row) || row < 0 || row >= RowCount(t)) { Console.WriteLine($"{name} has no row {arg}"); break; }
                     var view = CellView(t, row, t.Columns.FirstOrDefault());
@@ -246,7 +251,7 @@ namespace AppKit
                             Console.WriteLine($"{name}: {string.Join(" | ", t.Columns.Select(x => x.Title))}{off}");
                             var depth = t is NSOutlineView ov ? ov.Rows().Select(r => r.depth).ToList() : null;
                             for (int r = 0; r < RowCount(t); r++)
-                                Console.WriteLine($"  {r}: {new string(' ', 2 * (depth?[r] ?? 0))}{string.Join(" | ", t.Columns.Select(x => CellText(t, r, x)))}");
+                                Console.WriteLine($"{(r == t.SelectedRow ? ">" : " ")} {r}: {new string(' ', 2 * (depth?[r] ?? 0))}{string.Join(" | ", t.Columns.Select(x => CellText(t, r, x)))}");
                             break;
                         case NSPopUpButton p: Console.WriteLine($"{name}: <{p.SelectedItem?.Title}>{off}"); break;
                         case NSButton b when b.ButtonType == NSButtonType.Switch: Console.WriteLine($"{name}: {Check(b)} {b.Title}{off}"); break;

@@ -36,6 +36,7 @@ namespace AppKit
         internal readonly List<NSTableColumn> Columns = new List<NSTableColumn>();
         public INSTableViewDataSource DataSource { get; set; }
         public NSTableViewDelegate Delegate { get; set; }
+        public nint SelectedRow { get; internal set; } = -1; // the row the user picked (Host.cs)
         public NSTableColumn[] TableColumns() => Columns.ToArray();
         // Cells are made afresh on each showing, so there is nothing to reload or reuse.
         public void ReloadData() { }

@@ -17,7 +17,7 @@ namespace MailBee.Mime
         public EmailAddress From => new EmailAddress { DisplayName = m.From.Mailboxes.FirstOrDefault()?.Name ?? "", Email = m.From.Mailboxes.FirstOrDefault()?.Address ?? "" };
         public AttachmentCollection Attachments
         {
-            get { var l = new AttachmentCollection { m = m }; l.AddRange(m.Attachments.Select(a => new Attachment { Filename = a.ContentDisposition?.FileName ?? a.ContentType.Name ?? "" })); return l; }
+            get { var l = new AttachmentCollection { m = m }; foreach (var a in m.Attachments) l.Add(new Attachment { Filename = a.ContentDisposition?.FileName ?? a.ContentType.Name ?? "" }); return l; }
         }
 
         public void LoadMessage(byte[] data) => m = MimeMessage.Load(new MemoryStream(data));
@@ -32,9 +32,11 @@ namespace MailBee.Mime
 
     public class Attachment { public string Filename { get; internal set; } }
 
-    public class AttachmentCollection : List<Attachment>
+    // A CollectionBase as in MailBee (callers cast it so).
+    public class AttachmentCollection : System.Collections.CollectionBase
     {
         internal MimeMessage m;
+        internal void Add(Attachment a) => List.Add(a);
         // Takes the attachments of that file name out of the message.
         public void Remove(string filename)
         {
@@ -42,7 +44,7 @@ namespace MailBee.Mime
             for (var it = new MimeIterator(m); it.MoveNext();)
                 if (it.Current is MimePart p && p.IsAttachment && (p.FileName ?? "") == filename && it.Parent is Multipart mp) hits.Add((mp, p));
             foreach (var (mp, p) in hits) mp.Remove(p);
-            RemoveAll(a => a.Filename == filename);
+            for (int i = Count - 1; i >= 0; i--) if (((Attachment)List[i]).Filename == filename) RemoveAt(i);
         }
     }
 }

@@ -1,26 +1,20 @@
-using System.Reflection;
 using Xunit;
 
 namespace MacMBoxExport.Tests;
 
+[Collection("HOME")]
 public class StartTests
 {
-    // The start: MainClass.Main runs through the AppKit stand-in, loads Main.storyboard and
-    // reads the user's lines from standard input until quit.
+    // The start: MainClass.Main runs through the AppKit stand-in, loads Main.storyboard, opens the
+    // window (initFunc, then the edition: the trial without a record) and reads the user's lines
+    // until quit; an unknown outlet is said and the loop goes on.
     [Fact]
-    public void MainLoadsTheStoryboardAndEndsOnQuit()
+    public void MainOpensTheTrialWindowAndGoesOnPastAnUnknownOutlet()
     {
-        var main = typeof(MacMBoxExport.AppDelegate).Assembly.GetType("MacMBoxExport.MainClass")!
-            .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)!;
-        var oldIn = Console.In; var oldOut = Console.Out;
-        var output = new StringWriter();
-        try
-        {
-            Console.SetIn(new StringReader("quit\n"));
-            Console.SetOut(output);
-            main.Invoke(null, new object[] { new string[0] });
-        }
-        finally { Console.SetIn(oldIn); Console.SetOut(oldOut); }
-        Assert.Contains("ViewController", output.ToString());
+        string output = string.Join("window: ", WindowTests.Run("click NoSuchButton\nshow"));
+        Assert.Contains("no outlet NoSuchButton", output);
+        Assert.Contains("window: " + ConstantsDll.PRODUCTNAMEDEMO, output);
+        Assert.Contains("Tab2Combo: <" + ConstantsDll.SP + ">", output);
+        Assert.DoesNotContain("not in the build", output);
     }
 }

@@ -1,0 +1,268 @@
+/*
+ * The export workers that Tab2StartBackupClick (ViewController.21.cs), its batch twin
+ * (ViewController.8.cs) and the destination login threads (ViewController.7.cs) start and that no
+ * first-commit file holds. The IMAP worker prepares each selected folder the way the sibling
+ * workers do (ViewController.12.cs, .13.cs) and hands the folder's message numbers to
+ * bkThreadTab4Next_DoWork_retry (ViewController.16.cs), which does the per-message work. The
+ * batch workers are the same run, which signs in each account as its folders come; the worker for
+ * an Exchange or Office 365 target is the IMAP-to-EWS worker of ViewController.12.cs.
+ */
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Aspose.Email.Storage.Pst;
+
+namespace MacMBoxExport
+{
+    public static partial class ConstantsDll
+    {
+        // The destination accounts of a destination batch run, at the index of their source
+        // account in BatchModeEmailList.
+        public static List<string> BatchModeEmailListDest = new List<string>();
+        public static List<string> BatchModePassListDest = new List<string>();
+    }
+
+    public partial class ViewController
+    {
+        /// <summary>
+        /// IMAP source to a folder destination or an IMAP account. e.Argument is null for one
+        /// account, false for a source batch and true for a source and destination batch; a batch
+        /// signs in each account of BatchModeEmailList (and its destination) before its folders,
+        /// which GetSelectedItemsBatchMode lists one account after the other.
+        /// </summary>
+        void bkThreadTab4Next_DoWork(object sender, DoWorkEventArgs e)
+        {
+            try
+            {
+                LogDll.WriteLog(ConstantsDll.FIVE);
+                LogDll.WriteLog(ConstantsDll.SIX);
+                LogDll.WriteLog(ConstantsDll.SEVEN + DateTime.Now.ToString());
+                LogDll.WriteLog(ConstantsDll.SIX);
+                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.THREE + Constants.class1Obj.GetExportTypeString(iExportType));
+                LogDll.WriteLog(ConstantsDll.FOUR);
+                ThreadInitializaion();
+                ConstantsDll.iFileIndexForProgress = 0;
+                ConstantsDll.iLastUpload = 0;
+                ConstantsDll.lUploadFiles.Clear();
+                iUploadCount = 0;
+                bIsThreadRunning = false;
+                string strDate = DateTime.Now.GetDateTimeFormats()[15];
+                ConstantsDll.strDestRoot = strDestFilePathTab3;
+                PersonalStorage personalStorage = null;
+                FolderInfo pstRoot = null;
+                if (iExportType == 0 && Constants.class1Obj.Thirteen(ref personalStorage, DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.ELEVEN, ref pstRoot, strDate) == 1)
+                {
+                    BeginInvokeOnMainThread(OnExportCompleteInCaseOfError);
+                    return;
+                }
+                iForIndex = 0;
+                IntermediateProgress = 0;
+                iCurMsgFilesCount = 0;
+                BeginInvokeOnMainThread(DisableStartBackupButton);
+                ConstantsDll.PathForDropBox = DFP;
+                ConstantsDll.RootPathForDropBox = strDate;
+                string sUser = null;
+                bool bLogin = false;
+                foreach (string sFolder in Constants.class1Obj.inputListFin)
+                {
+                    if (StopFlag)
+                    {
+                        break;
+                    }
+                    // A new account: the source (and in a destination batch the destination) is
+                    // signed in as the batch callers do.
+                    if (sUser != Constants.class1Obj.inputListFinUserEmail[iForIndex])
+                    {
+                        sUser = Constants.class1Obj.inputListFinUserEmail[iForIndex];
+                        int k = ConstantsDll.BatchModeEmailList.IndexOf(sUser);
+                        if (e.Argument != null && k >= 0)
+                        {
+                            Tab1SourceEmail = sUser;
+                            Tab1SourcePass = ConstantsDll.BatchModePassList[k];
+                            if (e.Argument is true)
+                            {
+                                IMAPEmailDest = ConstantsDll.BatchModeEmailListDest[k];
+                                IMAPPassDest = ConstantsDll.BatchModePassListDest[k];
+                            }
+                        }
+                        try
+                        {
+                            objMailBee.Disconnect();
+                        }
+                        catch
+                        {
+                        }
+                        bLogin = IMAPLogin() == 0 && (e.Argument is not true || Tab2MailBeeLoginRe() == 0);
+                        if (!bLogin)
+                        {
+                            LogDll.WriteLog("Login failed for email id: " + sUser);
+                        }
+                        else if (iExportType >= 13 && iExportType <= 19 && !bDF)
+                        {
+                            DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDate;
+                            Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
+                        }
+                    }
+                    curFolderList.Insert(iForIndex, sFolder);
+                    bool bSkip = !bLogin || (!EmptyFolderFlag && Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0);
+                    string sStatus = !bLogin ? ConstantsDll.SEVENNINE : bSkip ? ConstantsDll.FIFTEEN : ConstantsDll.FOURTWO;
+                    // The folder's place in the destination, which the retry worker finds by
+                    // folder index.
+                    folderInfo_Write = pstRoot;
+                    try
+                    {
+                        if (bSkip)
+                        {
+                        }
+                        else if (iExportType == 0)
+                        {
+                            Constants.class1Obj.Four(sFolder, ref folderInfo_Write, false);
+                        }
+                        else if (iExportType == 4 || iExportType == 8)
+                        {
+                            string strMbox = string.Empty;
+                            Constants.class1Obj.Fourteen(ref strMbox, sFolder, DFP);
+                            if (iExportType == 4)
+                            {
+                                Constants.class1Obj.Fifteen(ref writeStream, strMbox, ref mboxrdStorageWriter);
+                            }
+                            else
+                            {
+                                Constants.class1Obj.Seventeen(ref writeStreamTB, strMbox, ref mboxrdStorageWriterTB);
+                            }
+                        }
+                        else if (iExportType == 7)
+                        {
+                            Constants.class1Obj.Sixteen(ref strCsvFileName, ref strCsvAttDir, sFolder, DFP);
+                        }
+                        else if (iExportType == 9)
+                        {
+                            OLMDestPath = DFP + ConstantsDll.THREEONE + sFolder;
+                            Directory.CreateDirectory(OLMDestPath);
+                        }
+                        else if (iExportType >= 13 && iExportType <= 19)
+                        {
+                            IMAPDestPath = bDF ? sFolder : DFP + Constants.class1Obj.MailBeeDelimeterDest + sFolder;
+                            Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
+                        }
+                        else
+                        {
+                            Directory.CreateDirectory(DFP + ConstantsDll.TEN + sFolder);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.TWELVE, ex) + " in VC.W.001");
+                        bSkip = true;
+                        sStatus = ConstantsDll.SEVENNINE;
+                    }
+                    if (iExportType == 0)
+                    {
+                        Constants.class1Obj.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
+                    }
+                    if (iExportType == 4)
+                    {
+                        Constants.class1Obj.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
+                    }
+                    if (iExportType == 7)
+                    {
+                        Constants.class1Obj.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
+                        Constants.class1Obj.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
+                    }
+                    if (iExportType == 8)
+                    {
+                        Constants.class1Obj.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
+                    }
+                    if (iExportType == 9)
+                    {
+                        Constants.class1Obj.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
+                    }
+                    Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, sStatus);
+                    iFileCountForDispaly++;
+                    BeginInvokeOnMainThread(UpdateExportStatus);
+                    if (bSkip)
+                    {
+                        iTotFoldersSkippedCount++;
+                    }
+                    else
+                    {
+                        // Every message of the folder goes through the retry worker, which keeps
+                        // the counters, the trial cap of 25 a folder, the filters and Stop.
+                        try
+                        {
+                            int iCount = 0;
+                            Constants.class1Obj.Eighteen(ref objMailBee, ref iCount, sFolder);
+                            FailedList = Enumerable.Range(1, iCount).ToList();
+                            bkThreadTab4Next_DoWork_retry(objMailBee, sFolder, 1);
+                        }
+                        catch (Exception ex)
+                        {
+                            LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.TWELVE, ex) + " in VC.W.002");
+                        }
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = StopFlag ? ConstantsDll.SEVENEIGHT : ConstantsDll.SEVENFIVE;
+                        iCurMsgFilesCount++;
+                    }
+                    Progress = ProgressValue * (iForIndex + 1);
+                    BeginInvokeOnMainThread(UpdateProgressBar);
+                    BeginInvokeOnMainThread(UpdateExportStatus);
+                    UpdateLog(null, new DoWorkEventArgs(new ThreadParam("", iForIndex, 0)));
+                    iForIndex++;
+                }
+                // The files left over since the last upload of ten go up at the end.
+                if (iExportType == 20 || iExportType == 21)
+                {
+                    for (int iWait = 0; bIsThreadRunning && iWait <= ConstantsDll.ONTHDL; iWait++)
+                    {
+                        Thread.Sleep(ConstantsDll.FIHUDL);
+                    }
+                    ConstantsDll.lUploadFiles.Clear();
+                    ConstantsDll.lUploadFiles.AddRange(Directory.EnumerateFiles(DFP, ConstantsDll.FOURSEVEN, SearchOption.AllDirectories));
+                    ConstantsDll.iLastUpload = 1;
+                    if (iExportType == 20)
+                    {
+                        ThreadDPUpload();
+                    }
+                    else
+                    {
+                        ThreadGDUpload();
+                    }
+                }
+                if (personalStorage != null)
+                {
+                    personalStorage.Dispose();
+                }
+                try
+                {
+                    objMailBee.Disconnect();
+                }
+                catch
+                {
+                }
+            }
+            catch (Exception ex)
+            {
+                LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.TWELVE, ex) + " in VC.W.003");
+            }
+            bMainThreadComplete = true;
+            BeginInvokeOnMainThread(MainThreadCompleteProc);
+            BeginInvokeOnMainThread(EnableStartBackupButton);
+        }
+
+        // Source batch (ConstantsDll.BatchModeEmailList, BatchModePassList).
+        void bkThreadTab4Next_DoWork_BatchMode(object sender, DoWorkEventArgs e) => bkThreadTab4Next_DoWork(sender, new DoWorkEventArgs(false));
+
+        // Source and destination batch: each source account with its destination account.
+        void bkThreadTab4Next_DoWork_BatchModeDest(object sender, DoWorkEventArgs e) => bkThreadTab4Next_DoWork(sender, new DoWorkEventArgs(true));
+
+        // A source that is not Office 365 to an Exchange or Office 365 target: the IMAP-to-EWS
+        // worker of ViewController.12.cs.
+        void bkThreadTab4Next_DoWorkTO(object sender, DoWorkEventArgs e) => bkThreadTab4Next_DoWorkOffice365(sender, e);
+    }
+}
