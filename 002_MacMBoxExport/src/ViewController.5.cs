@@ -588,7 +588,7 @@ namespace MacMBoxExport
             {
                 using (var client = new WebClient())
                 {
-                    using (client.OpenRead("http://www.google.com"))
+                    using (client.OpenRead(Environment.GetEnvironmentVariable("MACMBOX_INTERNET_CHECK_URL") ?? "http://www.google.com"))
                     {
                         BeginInvokeOnMainThread(() => { Tab1LoginProc(); });
                         return true;
@@ -611,7 +611,7 @@ namespace MacMBoxExport
             {
                 using (var client = new WebClient())
                 {
-                    using (var stream = client.OpenRead("http://www.google.com"))
+                    using (var stream = client.OpenRead(Environment.GetEnvironmentVariable("MACMBOX_INTERNET_CHECK_URL") ?? "http://www.google.com"))
                     {
                         return true;
                     }

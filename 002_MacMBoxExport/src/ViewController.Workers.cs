@@ -107,7 +107,9 @@ namespace MacMBoxExport
                             Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
                         }
                     }
-                    curFolderList.Insert(iForIndex, sFolder);
+                    // In a batch each account's folders go under the account's name.
+                    string sPath = e.Argument == null ? sFolder : sUser + ConstantsDll.TEN + sFolder;
+                    curFolderList.Insert(iForIndex, sPath);
                     bool bSkip = !bLogin || (!EmptyFolderFlag && Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0);
                     string sStatus = !bLogin ? ConstantsDll.SEVENNINE : bSkip ? ConstantsDll.FIFTEEN : ConstantsDll.FOURTWO;
                     // The folder's place in the destination, which the retry worker finds by
@@ -120,12 +122,12 @@ namespace MacMBoxExport
                         }
                         else if (iExportType == 0)
                         {
-                            Constants.class1Obj.Four(sFolder, ref folderInfo_Write, false);
+                            Constants.class1Obj.Four(sPath, ref folderInfo_Write, false);
                         }
                         else if (iExportType == 4 || iExportType == 8)
                         {
                             string strMbox = string.Empty;
-                            Constants.class1Obj.Fourteen(ref strMbox, sFolder, DFP);
+                            Constants.class1Obj.Fourteen(ref strMbox, sPath, DFP);
                             if (iExportType == 4)
                             {
                                 Constants.class1Obj.Fifteen(ref writeStream, strMbox, ref mboxrdStorageWriter);
@@ -137,21 +139,21 @@ namespace MacMBoxExport
                         }
                         else if (iExportType == 7)
                         {
-                            Constants.class1Obj.Sixteen(ref strCsvFileName, ref strCsvAttDir, sFolder, DFP);
+                            Constants.class1Obj.Sixteen(ref strCsvFileName, ref strCsvAttDir, sPath, DFP);
                         }
                         else if (iExportType == 9)
                         {
-                            OLMDestPath = DFP + ConstantsDll.THREEONE + sFolder;
+                            OLMDestPath = DFP + ConstantsDll.THREEONE + sPath;
                             Directory.CreateDirectory(OLMDestPath);
                         }
                         else if (iExportType >= 13 && iExportType <= 19)
                         {
-                            IMAPDestPath = bDF ? sFolder : DFP + Constants.class1Obj.MailBeeDelimeterDest + sFolder;
+                            IMAPDestPath = bDF ? sPath : DFP + Constants.class1Obj.MailBeeDelimeterDest + sPath;
                             Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
                         }
                         else
                         {
-                            Directory.CreateDirectory(DFP + ConstantsDll.TEN + sFolder);
+                            Directory.CreateDirectory(DFP + ConstantsDll.TEN + sPath);
                         }
                     }
                     catch (Exception ex)

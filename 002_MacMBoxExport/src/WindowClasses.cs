@@ -3,10 +3,12 @@
  * the source name the window works with) and the two batch-mode dialogs that the window opens
  * through the segues BatchModeDlg and DestBatchModeDlg (PrepareForSegue in ViewController.17.cs).
  * A dialog raises StartProcessing on Start and OffTab1CheckBox on Cancel, then closes itself
- * through Presentor, as CustomDialogController does.
+ * through Presentor, as CustomDialogController does. Before StartProcessing, Start fills the account
+ * lists the batch workers run over from the accounts file the user names, one "email,password" a line.
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AppKit;
 using Foundation;
 
@@ -36,10 +38,23 @@ namespace MacMBoxExport
         public NSViewController Presentor { get; set; }
         [Outlet] protected NSButton Start { get; set; }
         [Outlet] protected NSButton Cancel { get; set; }
+        [Outlet] protected NSTextField AccountsFile { get; set; }
         public BatchDialog(IntPtr handle) : base(handle) { }
 
+        protected virtual void Fill(string[][] accounts)
+        {
+            ConstantsDll.BatchModeEmailList = accounts.Select(a => a[0].Trim()).ToList();
+            ConstantsDll.BatchModePassList = accounts.Select(a => a[1].Trim()).ToList();
+            ConstantsDll.BatchModeFlagList = accounts.Select(a => true).ToList();
+            ConstantsDll.bBatchModeFlag = true;
+        }
+
         [Action("StartClick:")]
-        protected void StartClick(NSObject sender) { StartProcessing?.Invoke(this, EventArgs.Empty); Presentor?.DismissViewController(this); }
+        protected void StartClick(NSObject sender)
+        {
+            Fill(System.IO.File.ReadLines(AccountsFile.StringValue.Trim()).Select(l => l.Split(',')).Where(a => a.Length > 1).ToArray());
+            StartProcessing?.Invoke(this, EventArgs.Empty); Presentor?.DismissViewController(this);
+        }
 
         [Action("CancelClick:")]
         protected void CancelClick(NSObject sender) { OffTab1CheckBox?.Invoke(this, EventArgs.Empty); Presentor?.DismissViewController(this); }
@@ -49,5 +64,14 @@ namespace MacMBoxExport
     public class BatchModeDlg : BatchDialog { public BatchModeDlg(IntPtr handle) : base(handle) { } }
 
     [Register("DestBatchModeDlg")]
-    public class DestBatchModeDlg : BatchDialog { public DestBatchModeDlg(IntPtr handle) : base(handle) { } }
+    public class DestBatchModeDlg : BatchDialog
+    {
+        public DestBatchModeDlg(IntPtr handle) : base(handle) { }
+        protected override void Fill(string[][] accounts)
+        {
+            ConstantsDll.BatchModeEmailListDest = accounts.Select(a => a[0].Trim()).ToList();
+            ConstantsDll.BatchModePassListDest = accounts.Select(a => a[1].Trim()).ToList();
+            ConstantsDll.bBatchModeFlagDest = true;
+        }
+    }
 }
