@@ -55,7 +55,7 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				try { ConstantsDll.EML = Tab1SourceEmail; } catch { }
+				try { ConstantsDll.EML = ConstantsDll.folderEmailId = Tab1SourceEmail; } catch { }
 
 				
 				AccessParameters ap = new AccessParameters();
@@ -72,6 +72,7 @@ namespace MacMBoxExport
 				// it is swallowed, so a failing call still leaves the stored client in place and
 				// returns 0.
 				try { ConstantsDll.client.Resource = ResourceType.Users; ConstantsDll.client.ResourceId = ""; ConstantsDll.client.ListFolders(); } catch { }
+				Constants.class1Obj.RefreshGraphSourceToken("");
 				return 0;
 			}
 			catch (Exception ex)
@@ -104,6 +105,7 @@ namespace MacMBoxExport
 				ConstantsDll.tokenProviderTar = new GraphTokenProviderTar(apTar);
 				ConstantsDll.clientTar = GraphClient.GetClient(ConstantsDll.tokenProviderTar, apTar.TenantId);
 				try { ConstantsDll.clientTar.Resource = ResourceType.Users; ConstantsDll.clientTar.ResourceId = ""; ConstantsDll.clientTar.ListFolders(); } catch { }
+				Constants.class1Obj.RefreshGraphTarToken("");
 				return 0;
 			}
 			catch (Exception ex)

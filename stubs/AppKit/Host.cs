@@ -54,6 +54,7 @@ namespace AppKit
             var type = ObjCRuntime.Runtime.GetType(name);
             if (type == null) { Console.WriteLine($"Main.storyboard names the controller {name}, which is not in the build yet"); return; }
             shown.Clear();
+            idle = InUse();
             Present(Create(type));
             Drain();
             string line;
@@ -266,7 +267,8 @@ namespace AppKit
 
         // There is no hook on BackgroundWorker or Task, so `wait` watches what it can: the main
         // queue and the thread pool (where BackgroundWorker and Task.Run work runs). It returns
-        // once both have stayed idle for 300 ms. Threads made with `new Thread` are not seen.
+        // once both have stayed idle for 300 ms. Threads made with `new Thread` are not seen; pool
+        // threads already busy when the window loaded (a test host's own) count as idle.
         static void Wait()
         {
             var quiet = DateTime.UtcNow;
@@ -277,11 +279,13 @@ namespace AppKit
             }
         }
 
-        static bool Busy()
+        static int idle;
+        static bool Busy() => InUse() > idle || ThreadPool.PendingWorkItemCount > 0;
+        static int InUse()
         {
             ThreadPool.GetMaxThreads(out int max, out _);
             ThreadPool.GetAvailableThreads(out int free, out _);
-            return max - free > (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0) || ThreadPool.PendingWorkItemCount > 0;
+            return max - free - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
         }
 
         static bool Drain()

@@ -21,6 +21,8 @@ public class GraphMailboxes : IDisposable
     public void Dispose() => server.Stop();
 }
 
+// In the HOME collection: the sources run from the start (SourceRunTests) point the same settings elsewhere.
+[Collection("HOME")]
 public class GraphTests : IClassFixture<GraphMailboxes>
 {
     internal const string A = "alice@contoso.test", B = "bob@contoso.test";

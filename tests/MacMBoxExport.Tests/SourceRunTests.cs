@@ -1,0 +1,133 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Aspose.Email.Storage.Pst;
+using Xunit;
+
+namespace MacMBoxExport.Tests;
+
+// The Office 365 and Exchange Server sources, and the Dropbox sign-in, from the start (MainClass.Main with
+// lines on standard input): the Graph replacement (started here) over one mailbox made here, whose user the
+// MSAL stand-in signs in; the internet check reads a listener started here.
+[Collection("HOME")]
+public class SourceRunTests : IDisposable
+{
+    const string U = "user1@example.test";
+    readonly string tmp = Directory.CreateTempSubdirectory("mbx-src-").FullName;
+    readonly string[] names = { "HOME", "XDG_DATA_HOME", "PATH", "MACMBOX_GRAPH_URL", "MACMBOX_MSAL_ACCOUNT", "MACMBOX_INTERNET_CHECK_URL", "MACMBOX_DROPBOX_DIR" };
+    readonly string[] old;
+    readonly string eml = ConstantsDll.EML; // the sign-in keeps the address there; it is also the .eml extension
+    Stubs.GraphServer graph;
+
+    public SourceRunTests() => old = names.Select(Environment.GetEnvironmentVariable).ToArray();
+
+    public void Dispose()
+    {
+        graph?.Stop();
+        ConstantsDll.EML = eml;
+        for (int i = 0; i < names.Length; i++) Environment.SetEnvironmentVariable(names[i], old[i]);
+    }
+
+    static string FreeUrl() { var t = new TcpListener(IPAddress.Loopback, 0); t.Start(); var u = $"http://127.0.0.1:{((IPEndPoint)t.LocalEndpoint).Port}/"; t.Stop(); return u; }
+
+    void Put(string coll, string id, string json) =>
+        File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(tmp, "store", U, coll)).FullName, id + ".json"), "{\"id\":\"" + id + "\"," + json.Substring(1));
+
+    // Stdin for the start. "until TEXT" gives empty lines at once, so that the host runs queued main-thread work as
+    // promptly as AppKit (the tree fill queues a clearing of the tree, then fills it at once; `wait`, draining every
+    // 20 ms, can come too late against a replacement on this machine), and a `show` every 200 ms, until TEXT is printed.
+    sealed class Lines(StringWriter o, string[] items) : TextReader
+    {
+        int i, from; DateTime next; readonly DateTime end = DateTime.UtcNow.AddSeconds(25);
+        public override string ReadLine()
+        {
+            if (i == items.Length || DateTime.UtcNow > end) return null;
+            if (!items[i].StartsWith("until ")) { from = o.GetStringBuilder().Length; return items[i++]; }
+            if (DateTime.UtcNow < next) { Thread.Yield(); return ""; }
+            next = DateTime.UtcNow.AddMilliseconds(200);
+            if (o.ToString()[from..].Contains(items[i][6..])) { i++; return ""; }
+            return "show";
+        }
+    }
+
+    // Runs the start over the lines; gives what it printed.
+    string Run(params string[] lines)
+    {
+        foreach (var d in new[] { "Desktop", "Documents", ".config", ".local/share", "out" }) Directory.CreateDirectory(Path.Combine(tmp, d));
+        Environment.SetEnvironmentVariable("HOME", tmp);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+        var main = typeof(AppDelegate).Assembly.GetType("MacMBoxExport.MainClass")!.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)!;
+        var oldIn = Console.In; var oldOut = Console.Out; var output = new StringWriter();
+        try
+        {
+            Console.SetIn(new Lines(output, lines));
+            Console.SetOut(output);
+            main.Invoke(null, new object[] { new string[0] });
+        }
+        finally { Console.SetIn(oldIn); Console.SetOut(oldOut); }
+        return output.ToString();
+    }
+
+    // The mailbox (Inbox with two messages; the worker reads a kind from the first three characters of a folder id),
+    // the replacements, then login, tree, Browse, Start: the PST's subjects.
+    (string output, string[] subjects) Export(params string[] login)
+    {
+        Put("mailFolders", "inbox", """{"displayName":"Inbox","parentFolderId":"msgfolderroot"}""");
+        for (int i = 1; i <= 2; i++)
+            Put("messages", "m" + i, $$$"""{"parentFolderId":"inbox","subject":"Hello {{{i}}}","sentDateTime":"2024-05-0{{{i}}}T10:00:00Z","from":{"emailAddress":{"address":"bob@example.test"}},"body":{"contentType":"text","content":"Body {{{i}}}"}}""");
+        graph = new Stubs.GraphServer(Path.Combine(tmp, "store"));
+        Environment.SetEnvironmentVariable("MACMBOX_GRAPH_URL", graph.Start());
+        Environment.SetEnvironmentVariable("MACMBOX_MSAL_ACCOUNT", U);
+        string check = FreeUrl();
+        var l = new HttpListener(); l.Prefixes.Add(check); l.Start();
+        new Thread(() => { try { while (true) l.GetContext().Response.Close(); } catch { } }) { IsBackground = true }.Start();
+        Environment.SetEnvironmentVariable("MACMBOX_INTERNET_CHECK_URL", check);
+        try
+        {
+            string output = Run(login.Concat(new[] { "type Tab1Email " + U, "click Tab1LoginButton", "until Folder analysis is complete.", "answer " + Path.Combine(tmp, "out"),
+                "click Tab2Box1DestPathBrowseBT", "click Tab2StartBackup", "until alert: Trial version", "show" }).ToArray());
+            var pst = PersonalStorage.FromFile(Directory.GetFiles(Directory.GetDirectories(Path.Combine(tmp, "out")).Single()).Single());
+            return (output, pst.RootFolder.EnumerateMapiMessages().Select(m => m.Subject).ToArray());
+        }
+        finally { l.Close(); }
+    }
+
+    // The host and port boxes stay shown (what the source does to them is hidden), so they are filled.
+    [Fact]
+    public void Office365OwnMailboxSignsInFillsTheTreeAndExportsToPst()
+    {
+        var (output, subjects) = Export("pick SourceList Office 365", "type Tab1Host outlook.office365.com", "type Tab1Port 993");
+
+        Assert.Contains("[x] Inbox(2)", output);
+        Assert.Contains($"{U}/Inbox | 2 | 2 | 2 | Completed", output);
+        Assert.Equal(new[] { "Hello 1", "Hello 2" }, subjects.Order());
+    }
+
+    // The code signs the Exchange Server source in through Microsoft's sign-in and reads it through Graph,
+    // as Office 365 (IMAPLogin, Tab1NextThread_FillTreeData, Tab2StartBackupClick).
+    [Fact]
+    public void ExchangeServerSignsInFillsTheTreeAndExportsToPst()
+    {
+        var (output, subjects) = Export("pick SourceList Exchange Server", "type Tab1Pass pass1", "type HostExServer mail.example.test");
+
+        Assert.Contains($"{U}/Inbox | 2 | 2 | 2 | Completed", output);
+        Assert.Equal(new[] { "Hello 1", "Hello 2" }, subjects.Order());
+    }
+
+    // The `open` stand-in (stubs/macos) plays the browser; the token becomes DAccessCode and the button locks.
+    [Fact]
+    public void DropboxSignsInThroughDestPopupAuth()
+    {
+        var dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "stubs", "macos", "open"))) dir = Path.GetDirectoryName(dir);
+        Environment.SetEnvironmentVariable("PATH", Path.Combine(dir, "stubs", "macos") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        Environment.SetEnvironmentVariable("MACMBOX_DROPBOX_DIR", Path.Combine(tmp, "dropbox"));
+        ConstantsDll.LoopbackHost = FreeUrl();
+        ConstantsDll.DAccessCode = "none";
+
+        string output = Run("pick Tab2Combo Dropbox", "click DestPopupAuth", "show");
+
+        Assert.Contains("DestPopupAuth: [Authenticate Dropbox] (disabled)", output);
+        Assert.NotEqual("none", ConstantsDll.DAccessCode);
+    }
+}
