@@ -582,8 +582,8 @@ namespace MacMBoxExport {
         public static string TWENTYNINE = "Remove Attachments";
         public static string THIRTYONE = "Hosted Exchange Server";
         public static string THIRTYTWO = "Extract Email Addresses";
-        public static string TWOSIX = "Total Counts";
-        public static string TWOSEVEN = "Converted Counts";
+        public static string TWOSIX = "Converted Counts";
+        public static string TWOSEVEN = "Failed Counts";
         public static string THREETWO = "Processed Counts";
         public static string THREETHREE = "Att Removed";
         public static string FOURONE = "Att Extracted";

@@ -230,7 +230,7 @@ namespace MacMBoxExport
         {
             try
             {
-                Process.Start(ConstantsDll.ADMIN_CSV_HELP);
+                Process.Start("open", ConstantsDll.ADMIN_CSV_HELP);
             }
             catch (Exception exp)
             {
@@ -579,7 +579,7 @@ namespace MacMBoxExport
         {
             // Opens ConstantsDll.GMAIL_HELP_LINK; there is no try block here, so a failing
             // Process.Start leaves this handler uncaught.
-            System.Diagnostics.Process.Start(ConstantsDll.GMAIL_HELP_LINK);
+            System.Diagnostics.Process.Start("open", ConstantsDll.GMAIL_HELP_LINK);
         }
 
         /// <summary>

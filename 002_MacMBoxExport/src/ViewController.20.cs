@@ -76,7 +76,7 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				System.Diagnostics.Process.Start(ConstantsDll.ADMIN_HELP);
+				System.Diagnostics.Process.Start("open", ConstantsDll.ADMIN_HELP);
 				return;
 			}
 			catch (Exception ex)
@@ -289,7 +289,7 @@ namespace MacMBoxExport
 				{
 					string strReportPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 					strReportPath = strReportPath + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + "/SavingLog.txt";
-					System.Diagnostics.Process.Start(strReportPath);
+					System.Diagnostics.Process.Start("open", strReportPath);
 				}
 			}
 			catch (Exception ec)
@@ -358,25 +358,25 @@ namespace MacMBoxExport
 				switch (selectedSource)
 				{
 					case "AOL":
-						Process.Start(ConstantsDll.AOL_HELP_LINK);
+						Process.Start("open", ConstantsDll.AOL_HELP_LINK);
 						break;
 					case "Proton Mail":
-						Process.Start(ConstantsDll.PROTON_HELP_LINK);
+						Process.Start("open", ConstantsDll.PROTON_HELP_LINK);
 						break;
 					case "Yahoo Mail":
-						Process.Start(ConstantsDll.YAHOO_HELP_LINK);
+						Process.Start("open", ConstantsDll.YAHOO_HELP_LINK);
 						break;
 					case "Yahoo Small Business Mail":
-						Process.Start(ConstantsDll.YAHOO_HELP_LINK);
+						Process.Start("open", ConstantsDll.YAHOO_HELP_LINK);
 						break;
 					case "Yandex":
-						Process.Start(ConstantsDll.YANDEX_HELP_LINK);
+						Process.Start("open", ConstantsDll.YANDEX_HELP_LINK);
 						break;
 					case "Gmail":
-						Process.Start(ConstantsDll.GMAIL_HELP_LINK);
+						Process.Start("open", ConstantsDll.GMAIL_HELP_LINK);
 						break;
 					default:
-						Process.Start(ConstantsDll.IMAPHELPURL);
+						Process.Start("open", ConstantsDll.IMAPHELPURL);
 						break;
 				}
 			}
@@ -394,26 +394,26 @@ namespace MacMBoxExport
 				switch (selectedSource)
 				{
 					case "GMX":
-						Process.Start(ConstantsDll.GMX_HELP_LINK);
+						Process.Start("open", ConstantsDll.GMX_HELP_LINK);
 						break;
 					case "AOL":
-						Process.Start(ConstantsDll.AOL_HELP_LINK);
+						Process.Start("open", ConstantsDll.AOL_HELP_LINK);
 						break;
 					case "G Suite":
 					case "Gmail":
-						Process.Start(ConstantsDll.GMAIL_HELP_LINK);
+						Process.Start("open", ConstantsDll.GMAIL_HELP_LINK);
 						break;
 					case "Proton Mail":
-						Process.Start(ConstantsDll.PROTON_HELP_LINK);
+						Process.Start("open", ConstantsDll.PROTON_HELP_LINK);
 						break;
 					case "Yahoo Mail":
-						Process.Start(ConstantsDll.YAHOO_HELP_LINK);
+						Process.Start("open", ConstantsDll.YAHOO_HELP_LINK);
 						break;
 					case "Yahoo Small Business Mail":
-						Process.Start(ConstantsDll.YAHOO_HELP_LINK);
+						Process.Start("open", ConstantsDll.YAHOO_HELP_LINK);
 						break;
 					case "Yandex":
-						Process.Start(ConstantsDll.YANDEX_HELP_LINK);
+						Process.Start("open", ConstantsDll.YANDEX_HELP_LINK);
 						break;
 					case "Office 365":
 					case "Hotmail":
@@ -425,10 +425,10 @@ namespace MacMBoxExport
 					case "iCloud":
 					case "Exchange Server":
 					case "Hosted Exchange Server":
-						Process.Start(ConstantsDll.IMAPHELPURL_NEW);
+						Process.Start("open", ConstantsDll.IMAPHELPURL_NEW);
 						break;
 					default:
-						Process.Start(ConstantsDll.IMAPHELPURL);
+						Process.Start("open", ConstantsDll.IMAPHELPURL);
 						break;
 				}
 			}
@@ -443,7 +443,7 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				Process.Start(ConstantsDll.IMAPHELPURL);
+				Process.Start("open", ConstantsDll.IMAPHELPURL);
 			}
 			catch (Exception ex)
 			{
@@ -608,7 +608,7 @@ namespace MacMBoxExport
 		{
 			try
 			{
-				Process.Start(ConstantsDll.IMAPHELPURL);
+				Process.Start("open", ConstantsDll.IMAPHELPURL);
 			}
 			catch (Exception ex)
 			{

@@ -229,14 +229,14 @@ namespace MacMBoxExport
         string sMsg = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
         sMsg = sMsg + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + "SavingLog.txt";
         try {
-          Process.Start(sMsg);
+          Process.Start("open", sMsg);
         } catch (Exception exp) {
         string strExp = string.Format(ConstantsDll.TWELVE, exp);
           LogDll.WriteErrorLog(" " + strExp + " in OEC01");
         }
       }
       if (iExportType < 13 || iExportType == 24 || iExportType == 25 || iExportType == 27) {
-        Process.Start(DFP);
+        Process.Start("open", DFP);
       }
     } catch (Exception exc) {
       string strExp = string.Format(ConstantsDll.TWELVE, exc);
@@ -310,14 +310,14 @@ namespace MacMBoxExport
                 string sMsg = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
                 sMsg = sMsg + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + "SavingLog.txt";
         try {
-          Process.Start(sMsg);
+          Process.Start("open", sMsg);
         } catch (Exception exp) {
         string strExp = string.Format(ConstantsDll.TWELVE, exp);
           LogDll.WriteErrorLog(" " + strExp + " in OECICOE01");
         }
       }
       if (iExportType < 13 || iExportType == 24 || iExportType == 25 || iExportType == 27) {
-        Process.Start(DFP);
+        Process.Start("open", DFP);
 			Process.Start("open", strDestFilePathTab3);
       }
     } catch (Exception exc) {
@@ -466,13 +466,13 @@ namespace MacMBoxExport
 			switch (selectedSource) {
 				case "G Suite":
 				case "Gmail":
-					System.Diagnostics.Process.Start(ConstantsDll.GMAIL_HELP_LINK);
+					System.Diagnostics.Process.Start("open", ConstantsDll.GMAIL_HELP_LINK);
 					break;
 				case "Yahoo Mail":
-					System.Diagnostics.Process.Start(ConstantsDll.YAHOO_HELP_LINK);
+					System.Diagnostics.Process.Start("open", ConstantsDll.YAHOO_HELP_LINK);
 					break;
 				case "Yahoo Small Business Mail":
-					System.Diagnostics.Process.Start(ConstantsDll.YAHOO_HELP_LINK);
+					System.Diagnostics.Process.Start("open", ConstantsDll.YAHOO_HELP_LINK);
 					break;
 			}
     } catch (Exception exc) {
@@ -497,13 +497,13 @@ namespace MacMBoxExport
 				switch (selectedSource) {
 				case "G Suite":
 				case "Gmail":
-						System.Diagnostics.Process.Start(ConstantsDll.GMAIL_HELP_LINK);
+						System.Diagnostics.Process.Start("open", ConstantsDll.GMAIL_HELP_LINK);
 						break;
 				case "Yahoo Mail":
-						System.Diagnostics.Process.Start(ConstantsDll.YAHOO_HELP_LINK);
+						System.Diagnostics.Process.Start("open", ConstantsDll.YAHOO_HELP_LINK);
 						break;
 				case "Yahoo Small Business Mail":
-						System.Diagnostics.Process.Start(ConstantsDll.YAHOO_HELP_LINK);
+						System.Diagnostics.Process.Start("open", ConstantsDll.YAHOO_HELP_LINK);
 						break;
 				}
     } catch (Exception exc) {

@@ -776,7 +776,7 @@ namespace MacMBoxExport
         {
             try
             {
-                System.Diagnostics.Process.Start(ConstantsDll.HELPURL);
+                System.Diagnostics.Process.Start("open", ConstantsDll.HELPURL);
             }
             catch (Exception e)
             {
@@ -789,7 +789,7 @@ namespace MacMBoxExport
         {
             try
             {
-                System.Diagnostics.Process.Start(ConstantsDll.SUPPORTURL);
+                System.Diagnostics.Process.Start("open", ConstantsDll.SUPPORTURL);
             }
             catch (Exception e)
             {
@@ -802,7 +802,7 @@ namespace MacMBoxExport
         {
             try
             {
-                System.Diagnostics.Process.Start(ConstantsDll.BUYURL);
+                System.Diagnostics.Process.Start("open", ConstantsDll.BUYURL);
             }
             catch (Exception e)
             {

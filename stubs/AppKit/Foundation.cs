@@ -11,7 +11,7 @@ namespace Foundation
     public class NSObject : IDisposable
     {
         public NSObject() { }
-        // Queues the work for the host's main loop, which runs it between input lines (Host.cs).
+        // Queues the work for the host's main loop, which runs it as it comes (Host.cs).
         public void BeginInvokeOnMainThread(Action action) => AppKit.Host.Post(action);
         public void Dispose() { }
     }

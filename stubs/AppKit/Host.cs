@@ -13,7 +13,7 @@
 //   wait                runs main-thread work until the queue and the thread pool stay idle 300 ms
 //   segue NAME          performs a storyboard segue from the front controller
 //   quit
-// BeginInvokeOnMainThread work runs between lines and during `wait`. A hidden or disabled
+// BeginInvokeOnMainThread work runs as it comes, also while the next line is awaited. A hidden or disabled
 // control does not take input, as on screen.
 using System;
 using System.Collections.Concurrent;
@@ -56,12 +56,18 @@ namespace AppKit
             shown.Clear();
             idle = InUse();
             Present(Create(type));
-            Drain();
-            string line;
-            while ((line = Console.In.ReadLine()) != null && line.Trim() != "quit")
+            // As a run loop does, main-thread work runs as it comes while the next line is awaited. Each
+            // line is read (on a thread of its own) once the one before it is done.
+            var input = Console.In;
+            while (true)
             {
-                Try(() => Do(line.Trim()));
+                string line = null;
+                var read = new ManualResetEventSlim();
+                new Thread(() => { line = input.ReadLine(); read.Set(); }) { IsBackground = true }.Start();
+                do Drain(); while (!read.Wait(10));
                 Drain();
+                if (line == null || line.Trim() == "quit") break;
+                Try(() => Do(line.Trim()));
             }
         }
 
@@ -202,12 +208,14 @@ namespace AppKit
                     if (k < 0) Console.WriteLine($"{name} has no item {arg}"); else { cb.SelectItem(k); cb.Send(); }
                     break;
                 case ("pick", NSTableView t): // selects the row whose first cell reads TITLE
-                    k = Enumerable.Range(0, RowCount(t)).FirstOrDefault(r => CellText(t, r, t.Columns.FirstOrDefault()) == arg, -1);
+                    var rows = (t as NSOutlineView)?.Rows();
+                    k = Enumerable.Range(0, RowCount(t, rows)).FirstOrDefault(r => CellText(t, r, t.Columns.FirstOrDefault(), rows) == arg, -1);
                     if (k < 0) Console.WriteLine($"{name} has no row {arg}"); else { t.SelectedRow = k; t.Send(); }
                     break;
                 case ("cell", NSTableView t):
-                    if (!int.TryParse(arg, out int row) || row < 0 || row >= RowCount(t)) { Console.WriteLine($"{name} has no row {arg}"); break; }
-                    var view = CellView(t, row, t.Columns.FirstOrDefault());
+                    rows = (t as NSOutlineView)?.Rows();
+                    if (!int.TryParse(arg, out int row) || row < 0 || row >= RowCount(t, rows)) { Console.WriteLine($"{name} has no row {arg}"); break; }
+                    var view = CellView(t, row, t.Columns.FirstOrDefault(), rows);
                     var box = view as NSButton ?? view?.Subviews.OfType<NSButton>().FirstOrDefault();
                     if (box == null) Console.WriteLine($"{name} row {row} has no checkbox"); else box.Click();
                     break;
@@ -215,17 +223,18 @@ namespace AppKit
             }
         }
 
-        static int RowCount(NSTableView t) =>
-            t is NSOutlineView ov ? ov.Rows().Count : (int)((t.DataSource as NSTableViewDataSource)?.GetRowCount(t) ?? 0);
+        // An outline view's rows are taken once (ROWS) and read from there, as workers may add rows meanwhile.
+        static int RowCount(NSTableView t, List<(NSObject item, int depth)> rows) =>
+            rows?.Count ?? (int)((t.DataSource as NSTableViewDataSource)?.GetRowCount(t) ?? 0);
 
-        static NSView CellView(NSTableView t, int row, NSTableColumn col) =>
-            t is NSOutlineView ov ? ov.Delegate?.GetView(ov, col, ov.Rows()[row].item) : t.Delegate?.GetViewForItem(t, col, row);
+        static NSView CellView(NSTableView t, int row, NSTableColumn col, List<(NSObject item, int depth)> rows) =>
+            t is NSOutlineView ov ? ov.Delegate?.GetView(ov, col, rows[row].item) : t.Delegate?.GetViewForItem(t, col, row);
 
         static string Check(NSButton b) => b.State == NSCellStateValue.On ? "[x]" : b.State == NSCellStateValue.Off ? "[ ]" : "[-]";
 
-        static string CellText(NSTableView t, int row, NSTableColumn col)
+        static string CellText(NSTableView t, int row, NSTableColumn col, List<(NSObject item, int depth)> rows)
         {
-            switch (CellView(t, row, col))
+            switch (CellView(t, row, col, rows))
             {
                 case NSTextField f: return f.StringValue;
                 case NSTableCellView v:
@@ -233,7 +242,7 @@ namespace AppKit
                     return (box != null ? Check(box) + " " : "") + v.TextField?.StringValue;
                 case NSButton b: return Check(b);
             }
-            return t is NSOutlineView ov ? ov.DataSource.GetObjectValue(ov, col, ov.Rows()[row].item)?.ToString() : "";
+            return t is NSOutlineView ov ? ov.DataSource.GetObjectValue(ov, col, rows[row].item)?.ToString() : "";
         }
 
         static void Show()
@@ -250,9 +259,9 @@ namespace AppKit
                     {
                         case NSTableView t:
                             Console.WriteLine($"{name}: {string.Join(" | ", t.Columns.Select(x => x.Title))}{off}");
-                            var depth = t is NSOutlineView ov ? ov.Rows().Select(r => r.depth).ToList() : null;
-                            for (int r = 0; r < RowCount(t); r++)
-                                Console.WriteLine($"{(r == t.SelectedRow ? ">" : " ")} {r}: {new string(' ', 2 * (depth?[r] ?? 0))}{string.Join(" | ", t.Columns.Select(x => CellText(t, r, x)))}");
+                            var rows = (t as NSOutlineView)?.Rows();
+                            for (int r = 0, n = RowCount(t, rows); r < n; r++)
+                                Console.WriteLine($"{(r == t.SelectedRow ? ">" : " ")} {r}: {new string(' ', 2 * (rows?[r].depth ?? 0))}{string.Join(" | ", t.Columns.Select(x => CellText(t, r, x, rows)))}");
                             break;
                         case NSPopUpButton p: Console.WriteLine($"{name}: <{p.SelectedItem?.Title}>{off}"); break;
                         case NSButton b when b.ButtonType == NSButtonType.Switch: Console.WriteLine($"{name}: {Check(b)} {b.Title}{off}"); break;

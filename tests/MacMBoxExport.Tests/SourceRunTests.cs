@@ -33,19 +33,20 @@ public class SourceRunTests : IDisposable
     void Put(string coll, string id, string json) =>
         File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(tmp, "store", U, coll)).FullName, id + ".json"), "{\"id\":\"" + id + "\"," + json.Substring(1));
 
-    // Stdin for the start. "until TEXT" gives empty lines at once, so that the host runs queued main-thread work as
-    // promptly as AppKit (the tree fill queues a clearing of the tree, then fills it at once; `wait`, draining every
-    // 20 ms, can come too late against a replacement on this machine), and a `show` every 200 ms, until TEXT is printed.
+    // Stdin for the start (read on the host's input thread while the main thread prints): "until TEXT" gives a
+    // `show` every 200 ms until TEXT is printed.
     sealed class Lines(StringWriter o, string[] items) : TextReader
     {
-        int i, from; DateTime next; readonly DateTime end = DateTime.UtcNow.AddSeconds(25);
+        int i, from; readonly DateTime end = DateTime.UtcNow.AddSeconds(25);
         public override string ReadLine()
         {
             if (i == items.Length || DateTime.UtcNow > end) return null;
-            if (!items[i].StartsWith("until ")) { from = o.GetStringBuilder().Length; return items[i++]; }
-            if (DateTime.UtcNow < next) { Thread.Yield(); return ""; }
-            next = DateTime.UtcNow.AddMilliseconds(200);
-            if (o.ToString()[from..].Contains(items[i][6..])) { i++; return ""; }
+            lock (Console.Out)
+            {
+                if (!items[i].StartsWith("until ")) { from = o.GetStringBuilder().Length; return items[i++]; }
+                if (o.ToString()[from..].Contains(items[i][6..])) { i++; return ""; }
+            }
+            Thread.Sleep(200);
             return "show";
         }
     }
@@ -99,7 +100,8 @@ public class SourceRunTests : IDisposable
         var (output, subjects) = Export("pick SourceList Office 365", "type Tab1Host outlook.office365.com", "type Tab1Port 993");
 
         Assert.Contains("[x] Inbox(2)", output);
-        Assert.Contains($"{U}/Inbox | 2 | 2 | 2 | Completed", output);
+        Assert.Contains("Tab4Table: Folders | Total Counts | Converted Counts | Failed Counts | Status", output);
+        Assert.Contains($"{U}/Inbox | 2 | 2 | 0 | Completed", output);
         Assert.Equal(new[] { "Hello 1", "Hello 2" }, subjects.Order());
     }
 
@@ -110,7 +112,7 @@ public class SourceRunTests : IDisposable
     {
         var (output, subjects) = Export("pick SourceList Exchange Server", "type Tab1Pass pass1", "type HostExServer mail.example.test");
 
-        Assert.Contains($"{U}/Inbox | 2 | 2 | 2 | Completed", output);
+        Assert.Contains($"{U}/Inbox | 2 | 2 | 0 | Completed", output);
         Assert.Equal(new[] { "Hello 1", "Hello 2" }, subjects.Order());
     }
 

@@ -52,4 +52,19 @@ public class WindowTests
         Assert.Contains("Tab3Check1FromText: \"bob\" (disabled)", parts[3]);
         Assert.Contains("TabView: Tab4", parts[3]);                     // the report page
     }
+
+    // Help buttons hand their pages to macOS `open` (here a recording one first on PATH).
+    [Fact]
+    public void HelpButtonsOpenTheirPagesThroughOpen()
+    {
+        string bin = Directory.CreateTempSubdirectory("mbx-open-").FullName, rec = Path.Combine(bin, "opened"), oldPath = Environment.GetEnvironmentVariable("PATH");
+        File.WriteAllText(Path.Combine(bin, "open"), $"#!/bin/sh\necho \"$@\" >> {rec}\n");
+        File.SetUnixFileMode(Path.Combine(bin, "open"), (UnixFileMode)0b111_101_101);
+        Environment.SetEnvironmentVariable("PATH", bin + ":" + oldPath);
+        try { Run("pick SourceList Gmail\nclick Tab1Help1\nclick Tab1Box1PassHelp\nclick Tab1HostHelp"); }
+        finally { Environment.SetEnvironmentVariable("PATH", oldPath); }
+
+        for (var end = DateTime.Now.AddSeconds(10); !(File.Exists(rec) && File.ReadAllLines(rec).Length == 3) && DateTime.Now < end;) Thread.Sleep(50);
+        Assert.Equal(new[] { ConstantsDll.GMAIL_HELP_LINK, ConstantsDll.GMAIL_HELP_LINK, ConstantsDll.IMAPHELPURL }.Order(), File.ReadAllLines(rec).Order());
+    }
 }

@@ -51,7 +51,8 @@ public class WorkerTests : IDisposable
         }
     }
 
-    // Stdin for the start: strings are lines; an Action runs on the main thread in place of a line.
+    // Stdin for the start: strings are lines; an Action runs in place of a line, on the host's input thread,
+    // while the main thread runs its queue.
     sealed class Lines(IEnumerable<object> items) : TextReader
     {
         readonly IEnumerator<object> e = items.GetEnumerator();
@@ -68,20 +69,17 @@ public class WorkerTests : IDisposable
     }
 
     // In place of the stand-in's `wait`, which waits for an idle thread pool and so never returns under
-    // the test host (whose own threads stay busy in the pool): runs the main thread's queue until done,
-    // failing after a minute.
+    // the test host (whose own threads stay busy in the pool): waits until done, failing after a minute.
     static Action Until(Func<bool> done, string what) => () =>
     {
         for (var end = DateTime.Now.AddMinutes(1); !done(); Thread.Sleep(20))
-        {
-            host.GetMethod("Drain", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
             if (DateTime.Now > end) throw new TimeoutException("no end of the " + what);
-        }
     };
 
-    Action Exported(int runs) => Until(() => Regex.Matches(o.ToString(), "alert: Conversion ").Count >= runs, "export");
+    Action Exported(int runs) => Until(() => Regex.Matches(Printed(), "alert: Conversion ").Count >= runs, "export");
 
     readonly StringWriter o = new();
+    string Printed() { lock (Console.Out) return o.ToString(); } // the main thread prints meanwhile
     int runs = 1;
 
     IEnumerable<object> Script(string accounts, object[] start)
@@ -94,7 +92,7 @@ public class WorkerTests : IDisposable
         yield return "show";
         yield return "cell Tab2OutlineView 0";
         // the tree's rows of this test's folder (read from the `show` above), ticked alone
-        foreach (Match m in Regex.Matches(o.ToString(), $@"^ +(\d+): +\[.\] {folder}\(", RegexOptions.Multiline)) yield return "cell Tab2OutlineView " + m.Groups[1].Value;
+        foreach (Match m in Regex.Matches(Printed(), $@"^ +(\d+): +\[.\] {folder}\(", RegexOptions.Multiline)) yield return "cell Tab2OutlineView " + m.Groups[1].Value;
         yield return "answer " + Out;
         yield return "click Tab2Box1DestPathBrowseBT";
         foreach (var l in start) yield return l;
@@ -146,8 +144,8 @@ public class WorkerTests : IDisposable
         Assert.Equal(Subjects(0, 1, 2), Pst(U1));
         Assert.Equal(Subjects(0, 1), Pst(U2));
         Assert.Contains("alert: Conversion Complete", output);
-        Assert.Contains($"{U1}/{folder} | 3 | 3 | 3 | Completed", output);
-        Assert.Contains($"{U2}/{folder} | 2 | 2 | 2 | Completed", output);
+        Assert.Contains($"{U1}/{folder} | 3 | 3 | 0 | Completed", output);
+        Assert.Contains($"{U2}/{folder} | 2 | 2 | 0 | Completed", output);
         Assert.Contains($"Folder: {folder}\nConverted Emails: 3\nFailed Emails: 0\nTotal Emails: 3", log);
         Assert.Contains("Total Messages Converted : 5", log);
         Assert.Contains("Conversion completed successfully", log);
@@ -161,7 +159,7 @@ public class WorkerTests : IDisposable
 
         Assert.Equal(25, Pst(U1).Length);
         Assert.Contains("alert: Trial version", output);
-        Assert.Contains($"{U1}/{folder} | 30 | 30 | 25 | Completed", output);
+        Assert.Contains($"{U1}/{folder} | 30 | 25 | 0 | Completed", output);
     }
 
     [Fact]
@@ -171,7 +169,7 @@ public class WorkerTests : IDisposable
         var (output, _) = Run($"{U1},{P1}\n", "click FilterOptions", "click Tab3Check1", "click Tab3Check1FromCheck", "type Tab3Check1FromText bob", "click Tab3StartBackup");
 
         Assert.Equal(Subjects(0, 2), Pst(U1));
-        Assert.Contains($"{U1}/{folder} | 4 | 4 | 2 | Completed", output);
+        Assert.Contains($"{U1}/{folder} | 4 | 2 | 0 | Completed", output);
     }
 
     // Stop is clicked (and confirmed) right after Start, long before 30 messages are through.
@@ -227,7 +225,7 @@ public class WorkerTests : IDisposable
         var copy = c.GetFolders(c.PersonalNamespaces[0]).Single(f => f.FullName.EndsWith($"/{U1}/{folder}"));
         copy.Open(FolderAccess.ReadOnly);
         Assert.Equal(Subjects(0, 1, 2), Enumerable.Range(0, copy.Count).Select(i => copy.GetMessage(i).Subject));
-        Assert.Contains($"{U1}/{folder} | 3 | 3 | 3 | Completed", output);
+        Assert.Contains($"{U1}/{folder} | 3 | 3 | 0 | Completed", output);
         Assert.Contains($"Destination Path : {U2}/{copy.ParentFolder.ParentFolder.FullName}", log);
         copy.Close();
         void Drop(IMailFolder f) { foreach (var s in f.GetSubfolders()) Drop(s); f.Delete(); }
