@@ -107,7 +107,7 @@ namespace MacMBoxExport
                         FromString = FromString.Replace('.', ' ');
                     }
 
-                    string fromtext = strFromCtrl;
+                    string fromtext = System.Text.RegularExpressions.Regex.Replace(strFromCtrl, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " ");
 
                     if (FromString.Length > 0)
                     {

@@ -140,6 +140,7 @@ namespace MacMBoxExport
                     rc.QueryParameters.Orderby = cQR.orderBy;
                     rc.QueryParameters.Select = cQR.select;
                     rc.QueryParameters.Filter = cQR.filter;
+                    rc.QueryParameters.Count = true;
                  
                 });
 

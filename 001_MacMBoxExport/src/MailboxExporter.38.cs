@@ -81,6 +81,7 @@ namespace MacMBoxExport
                 return await ConstantsDll.graphAppClient.Me.Calendars[folderID].Events.GetAsync((requestConfiguration) =>
                 {
                     requestConfiguration.QueryParameters.Select = new string[] { "createdDateTime", "Subject", "Id" };
+                    requestConfiguration.QueryParameters.Count = true;
                 });
 
             }

@@ -89,14 +89,7 @@ namespace MacMBoxExport
                     // Entry 15 of the current date formats is used as a timestamp in generated
                     // names and paths. The index depends on the culture's list of formats.
                     string strDate = dateTimeFormats[15];
-                    string strPstFilePath = DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.ELEVEN;
-
-                    // The PST name gets an increasing suffix until no file with that name exists,
-                    // so an earlier backup is never overwritten.
-                    for (int iIndx = 1; System.IO.File.Exists(strPstFilePath) == true; iIndx++)
-                    {
-                        strPstFilePath = DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + iIndx.ToString() + ConstantsDll.ELEVEN;
-                    }
+                    string strPstFilePath = NewPstFilePath();
 
                     try
                     {

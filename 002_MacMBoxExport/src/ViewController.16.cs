@@ -106,7 +106,7 @@ namespace MacMBoxExport
                                 // reconnect below may have replaced the client with a new session
                                 // that has nothing selected.
                                 imapClientObjMailBee.SelectFolder(item);
-                                EnvelopeCollection envelopesMailBee = imapClientObjMailBee.DownloadEnvelopes(item2.ToString(), false);
+                                EnvelopeCollection envelopesMailBee = imapClientObjMailBee.DownloadEnvelopes(item2.ToString(), true);
                                 // DownloadEnvelopes is called with a single identifier, so index 0
                                 // is the only envelope expected. An empty result throws here and
                                 // is handled like a connection fault.
@@ -223,7 +223,7 @@ namespace MacMBoxExport
                             }
                             try
                             {
-                                message = imapClientObjMailBee.DownloadEntireMessage(item2, false);
+                                message = imapClientObjMailBee.DownloadEntireMessage(item2, true);
                                 // A null download is counted as a failure without any connection
                                 // check, because no exception was thrown.
                                 if (message == null)

@@ -27,6 +27,18 @@ namespace MacMBoxExport
 
     public partial class ViewController
     {
+        // The PST name gets an increasing suffix until no file with that name exists,
+        // so an earlier backup is never overwritten.
+        string NewPstFilePath()
+        {
+            string strPstFilePath = DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.ELEVEN;
+            for (int iIndx = 1; System.IO.File.Exists(strPstFilePath) == true; iIndx++)
+            {
+                strPstFilePath = DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + iIndx.ToString() + ConstantsDll.ELEVEN;
+            }
+            return strPstFilePath;
+        }
+
         /// <summary>
         /// IMAP source to a folder destination or an IMAP account. e.Argument is null for one
         /// account, false for a source batch and true for a source and destination batch; a batch
@@ -54,7 +66,7 @@ namespace MacMBoxExport
                 ConstantsDll.strDestRoot = strDestFilePathTab3;
                 PersonalStorage personalStorage = null;
                 FolderInfo pstRoot = null;
-                if (iExportType == 0 && Constants.class1Obj.Thirteen(ref personalStorage, DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.ELEVEN, ref pstRoot, strDate) == 1)
+                if (iExportType == 0 && Constants.class1Obj.Thirteen(ref personalStorage, NewPstFilePath(), ref pstRoot, strDate) == 1)
                 {
                     BeginInvokeOnMainThread(OnExportCompleteInCaseOfError);
                     return;
@@ -201,7 +213,7 @@ namespace MacMBoxExport
                         {
                             int iCount = 0;
                             Constants.class1Obj.Eighteen(ref objMailBee, ref iCount, sFolder);
-                            FailedList = Enumerable.Range(1, iCount).ToList();
+                            FailedList = iCount == 0 ? new List<int>() : objMailBee.DownloadEnvelopes("1:" + iCount, false).Select(env => (int)env.Uid).ToList();
                             bkThreadTab4Next_DoWork_retry(objMailBee, sFolder, 1);
                         }
                         catch (Exception ex)

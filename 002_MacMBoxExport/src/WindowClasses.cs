@@ -32,6 +32,12 @@ namespace MacMBoxExport
         }
     }
 
+    public partial class ViewController
+    {
+        // The host and port the user typed for the source, or for the destination, which the batch dialogs take.
+        internal string[] TypedServer(bool dest) => dest ? new[] { Tab2Box3HostEdit.StringValue.Trim(), Tab2Box3PortEdit.StringValue.Trim() } : new[] { Tab1Host.StringValue.Trim(), Tab1Port.StringValue.Trim() };
+    }
+
     public class BatchDialog : NSViewController
     {
         public event EventHandler OffTab1CheckBox, StartProcessing;
@@ -47,6 +53,9 @@ namespace MacMBoxExport
             ConstantsDll.BatchModePassList = accounts.Select(a => a[1].Trim()).ToList();
             ConstantsDll.BatchModeFlagList = accounts.Select(a => true).ToList();
             ConstantsDll.bBatchModeFlag = true;
+            var typed = ((ViewController)PresentingViewController).TypedServer(false);
+            ConstantsDll.BatchModeHost = typed[0];
+            ConstantsDll.BatchModePort = typed[1];
         }
 
         [Action("StartClick:")]
@@ -72,6 +81,9 @@ namespace MacMBoxExport
             ConstantsDll.BatchModeEmailListDest = accounts.Select(a => a[0].Trim()).ToList();
             ConstantsDll.BatchModePassListDest = accounts.Select(a => a[1].Trim()).ToList();
             ConstantsDll.bBatchModeFlagDest = true;
+            var typed = ((ViewController)PresentingViewController).TypedServer(true);
+            ConstantsDll.BatchModeHostDest = typed[0];
+            ConstantsDll.BatchModePortDest = typed[1];
         }
     }
 }

@@ -43,7 +43,8 @@ namespace AppKit
         static readonly List<Scene> shown = new List<Scene>(); // the controllers on screen, front last
         static XElement board;
 
-        internal static void Post(Action action) => work.Enqueue(action);
+        static readonly AutoResetEvent posted = new AutoResetEvent(false);
+        internal static void Post(Action action) { work.Enqueue(action); posted.Set(); }
 
         internal static void Run()
         {
@@ -64,7 +65,7 @@ namespace AppKit
                 string line = null;
                 var read = new ManualResetEventSlim();
                 new Thread(() => { line = input.ReadLine(); read.Set(); }) { IsBackground = true }.Start();
-                do Drain(); while (!read.Wait(10));
+                do Drain(); while (WaitHandle.WaitAny(new[] { read.WaitHandle, posted }) == 1);
                 Drain();
                 if (line == null || line.Trim() == "quit") break;
                 Try(() => Do(line.Trim()));
@@ -161,6 +162,7 @@ namespace AppKit
             var type = ObjCRuntime.Runtime.GetType(dest);
             if (type == null) { Console.WriteLine($"segue {identifier}: its controller {dest} is not in the build yet"); return; }
             var vc = Create(type);
+            vc.PresentingViewController = source;
             source.PrepareForSegue(new NSStoryboardSegue(identifier, source, vc), sender);
             Console.WriteLine($"{dest} shown");
             Present(vc);
@@ -284,7 +286,7 @@ namespace AppKit
             while (DateTime.UtcNow - quiet < TimeSpan.FromMilliseconds(300))
             {
                 if (Drain() | Busy()) quiet = DateTime.UtcNow;
-                Thread.Sleep(20);
+                posted.WaitOne(20);
             }
         }
 

@@ -24,6 +24,7 @@ namespace AppKit
         protected NSViewController(IntPtr handle) { }
         public NSView View => view ??= new NSView { Window = new NSWindow() };
         public virtual NSObject RepresentedObject { get; set; }
+        public NSViewController PresentingViewController { get; internal set; } // the controller whose segue showed this one
         public virtual void ViewDidLoad() { }
         public virtual void ViewWillAppear() { }
         public virtual void PrepareForSegue(NSStoryboardSegue segue, NSObject sender) { }

@@ -123,9 +123,7 @@ namespace Stubs
             if (o["id"] == null) { o["id"] = DateTime.UtcNow.Ticks.ToString("x16") + Interlocked.Increment(ref seq).ToString("x6"); o["createdDateTime"] = now; }
             o["parentFolderId"] = parent; o["lastModifiedDateTime"] = now;
             if (coll == "messages") { o["receivedDateTime"] ??= now; o["sentDateTime"] ??= o["receivedDateTime"]?.DeepClone(); o["hasAttachments"] ??= false; }
-            // Collection properties are there as empty lists, as in the real service.
-            foreach (var k in coll switch { "messages" => new[] { "toRecipients", "ccRecipients", "bccRecipients", "replyTo", "categories" }, "contacts" => new[] { "children", "emailAddresses", "imAddresses", "businessPhones", "homePhones", "categories" }, "events" => new[] { "attendees", "categories" }, _ => new string[0] })
-                o[k] ??= new JsonArray();
+            Lists(coll, o);
             foreach (var k in new[] { "start", "end" }) // event times come back in the service's own form
                 if (coll == "events" && o[k]?["dateTime"] != null) o[k]["dateTime"] = DateTime.Parse((string)o[k]["dateTime"], System.Globalization.CultureInfo.InvariantCulture).ToString("yyyy-MM-ddTHH:mm:ss.fffffff");
             if (coll == "attachments")
@@ -141,10 +139,19 @@ namespace Stubs
         }
         JsonObject FindMessage(string user, string id) => Load(user, "messages", id);
 
+        // Collection properties are there as empty lists, and a contact's addresses as empty objects, as in the real service.
+        static JsonObject Lists(string coll, JsonObject o)
+        {
+            foreach (var k in coll switch { "messages" => new[] { "toRecipients", "ccRecipients", "bccRecipients", "replyTo", "categories" }, "contacts" => new[] { "children", "emailAddresses", "imAddresses", "businessPhones", "homePhones", "categories" }, "events" => new[] { "attendees", "categories" }, _ => new string[0] })
+                o[k] ??= new JsonArray();
+            if (coll == "contacts") foreach (var k in new[] { "businessAddress", "homeAddress", "otherAddress" }) o[k] ??= new JsonObject();
+            return o;
+        }
+
         // Folder counts are worked out from what the folder holds.
         JsonObject Counts(string user, string coll, JsonObject o)
         {
-            if (coll != "mailFolders") return o;
+            if (coll != "mailFolders") return Lists(coll, o);
             var msgs = All(user, "messages").Where(m => (string)m["parentFolderId"] == (string)o["id"]).ToList();
             o["totalItemCount"] = msgs.Count; o["unreadItemCount"] = msgs.Count(m => m["isRead"]?.GetValue<bool>() != true);
             o["childFolderCount"] = All(user, coll).Count(f => (string)f["parentFolderId"] == (string)o["id"]);

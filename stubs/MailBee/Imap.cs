@@ -64,9 +64,10 @@ namespace MailBee.ImapMail
         public EnvelopeCollection DownloadEnvelopes(string messageIndexSet, bool indexIsUid)
         {
             UniqueIdSet.TryParse(messageIndexSet, out var ids);
-            var r = indexIsUid ? sel.Fetch(ids, MessageSummaryItems.Flags) : sel.Fetch(ids.Select(u => (int)u.Id - 1).ToList(), MessageSummaryItems.Flags);
+            var items = MessageSummaryItems.Flags | MessageSummaryItems.UniqueId;
+            var r = indexIsUid ? sel.Fetch(ids, items) : sel.Fetch(ids.Select(u => (int)u.Id - 1).ToList(), items);
             var l = new EnvelopeCollection();
-            l.AddRange(r.Select(m => new Envelope { Flags = new MessageFlagSet { f = m.Flags ?? MessageFlags.None } }));
+            l.AddRange(r.Select(m => new Envelope { Flags = new MessageFlagSet { f = m.Flags ?? MessageFlags.None }, Uid = m.UniqueId.Id }));
             return l;
         }
         public Mime.MailMessage DownloadEntireMessage(long index, bool indexIsUid) =>
@@ -100,7 +101,7 @@ namespace MailBee.ImapMail
         Important = FolderAttributes.Important, Inbox = FolderAttributes.Inbox
     }
 
-    public class Envelope { public MessageFlagSet Flags { get; internal set; } }
+    public class Envelope { public MessageFlagSet Flags { get; internal set; } public long Uid { get; internal set; } }
     public class EnvelopeCollection : List<Envelope> { }
 
     public enum SystemMessageFlags { Seen = MessageFlags.Seen }

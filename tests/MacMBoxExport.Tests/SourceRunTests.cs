@@ -69,10 +69,15 @@ public class SourceRunTests : IDisposable
         return output.ToString();
     }
 
-    // The mailbox (Inbox with two messages; the worker reads a kind from the first three characters of a folder id),
-    // the replacements, then login, tree, Browse, Start: the PST's subjects.
-    (string output, string[] subjects) Export(params string[] login)
+    // The mailbox (Inbox with two messages, two contacts; the worker reads a kind from the first three characters of a
+    // folder id), the replacements, then login, tree, "My Calendars" unticked, Browse, Start: the PST's subjects and the
+    // names of its contacts (vCards in the stand-in's file, stubs/Aspose.Email/PersonalStorage.cs). "My Calendars" holds
+    // no items and comes after the first folder: One (MailboxExporter.22.cs) stops the run at such a folder, as the
+    // export types it compares with are hidden numbers.
+    (string output, string[] subjects, string[] contacts) Export(params string[] login)
     {
+        Put("contacts", "c1", """{"parentFolderId":"contacts","displayName":"Ann Lee","givenName":"Ann","surname":"Lee"}""");
+        Put("contacts", "c2", """{"parentFolderId":"contacts","displayName":"Bo Chan","givenName":"Bo","surname":"Chan"}""");
         Put("mailFolders", "inbox", """{"displayName":"Inbox","parentFolderId":"msgfolderroot"}""");
         for (int i = 1; i <= 2; i++)
             Put("messages", "m" + i, $$$"""{"parentFolderId":"inbox","subject":"Hello {{{i}}}","sentDateTime":"2024-05-0{{{i}}}T10:00:00Z","from":{"emailAddress":{"address":"bob@example.test"}},"body":{"contentType":"text","content":"Body {{{i}}}"}}""");
@@ -85,10 +90,12 @@ public class SourceRunTests : IDisposable
         Environment.SetEnvironmentVariable("MACMBOX_INTERNET_CHECK_URL", check);
         try
         {
-            string output = Run(login.Concat(new[] { "type Tab1Email " + U, "click Tab1LoginButton", "until Folder analysis is complete.", "answer " + Path.Combine(tmp, "out"),
+            string output = Run(login.Concat(new[] { "type Tab1Email " + U, "click Tab1LoginButton", "until Folder analysis is complete.", "cell Tab2OutlineView 3", "answer " + Path.Combine(tmp, "out"),
                 "click Tab2Box1DestPathBrowseBT", "click Tab2StartBackup", "until alert: Trial version", "show" }).ToArray());
-            var pst = PersonalStorage.FromFile(Directory.GetFiles(Directory.GetDirectories(Path.Combine(tmp, "out")).Single()).Single());
-            return (output, pst.RootFolder.EnumerateMapiMessages().Select(m => m.Subject).ToArray());
+            string file = Directory.GetFiles(Directory.GetDirectories(Path.Combine(tmp, "out")).Single()).Single();
+            var vcards = File.ReadLines(file).Select(l => l.Split('\t')).Where(f => f[0] == "M" && f[2] == "vcf").Select(f => System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(f[4])));
+            return (output, PersonalStorage.FromFile(file).RootFolder.EnumerateMapiMessages().Select(m => m.Subject).ToArray(),
+                vcards.Select(v => v.Split("\r\n").First(l => l.StartsWith("FN:"))[3..]).ToArray());
         }
         finally { l.Close(); }
     }
@@ -97,9 +104,11 @@ public class SourceRunTests : IDisposable
     [Fact]
     public void Office365OwnMailboxSignsInFillsTheTreeAndExportsToPst()
     {
-        var (output, subjects) = Export("pick SourceList Office 365", "type Tab1Host outlook.office365.com", "type Tab1Port 993");
+        var (output, subjects, contacts) = Export("pick SourceList Office 365", "type Tab1Host outlook.office365.com", "type Tab1Port 993");
 
         Assert.Contains("[x] Inbox(2)", output);
+        Assert.Contains("[x] Contacts(2)", output);
+        Assert.Equal(new[] { "Ann Lee", "Bo Chan" }, contacts.Order());
         Assert.Contains("Tab4Table: Folders | Total Counts | Converted Counts | Failed Counts | Status", output);
         Assert.Contains($"{U}/Inbox | 2 | 2 | 0 | Completed", output);
         Assert.Equal(new[] { "Hello 1", "Hello 2" }, subjects.Order());
@@ -110,7 +119,7 @@ public class SourceRunTests : IDisposable
     [Fact]
     public void ExchangeServerSignsInFillsTheTreeAndExportsToPst()
     {
-        var (output, subjects) = Export("pick SourceList Exchange Server", "type Tab1Pass pass1", "type HostExServer mail.example.test");
+        var (output, subjects, _) = Export("pick SourceList Exchange Server", "type Tab1Pass pass1", "type HostExServer mail.example.test");
 
         Assert.Contains($"{U}/Inbox | 2 | 2 | 0 | Completed", output);
         Assert.Equal(new[] { "Hello 1", "Hello 2" }, subjects.Order());

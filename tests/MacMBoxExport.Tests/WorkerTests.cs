@@ -151,6 +151,28 @@ public class WorkerTests : IDisposable
         Assert.Contains("Conversion completed successfully", log);
     }
 
+    // A second export in the same minute (the dated folder's name) gets a PST of its own. The first
+    // message is deleted, so the folder's UIDs (which the worker hands on) are not its positions.
+    [Fact]
+    public void ASecondExportInTheSameMinuteKeepsTheFirstPst()
+    {
+        Seed(U1, P1, 3);
+        using (var c = ImapMail.Open(U1, P1))
+        {
+            var f = c.GetFolder(c.PersonalNamespaces[0]).GetSubfolder(folder);
+            f.Open(FolderAccess.ReadWrite);
+            f.AddFlags(0, MessageFlags.Deleted, true);
+            f.Expunge();
+        }
+        runs = 2;
+        Run($"{U1},{P1}\n", "click Tab2StartBackup", Exported(1), "click Tab2StartBackup");
+
+        var files = Directory.GetFiles(Out, "*", SearchOption.AllDirectories);
+        Assert.Equal(2, files.Length);
+        foreach (var file in files)
+            Assert.Equal(Subjects(1, 2), PersonalStorage.FromFile(file).RootFolder.GetSubFolder(U1).GetSubFolder(folder).EnumerateMapiMessages().Select(m => m.Subject));
+    }
+
     [Fact]
     public void TheTrialStopsAFolderAt25()
     {
@@ -166,7 +188,7 @@ public class WorkerTests : IDisposable
     public void ASenderFilterKeepsOnlyTheSendersMessages()
     {
         Seed(U1, P1, 4);
-        var (output, _) = Run($"{U1},{P1}\n", "click FilterOptions", "click Tab3Check1", "click Tab3Check1FromCheck", "type Tab3Check1FromText bob", "click Tab3StartBackup");
+        var (output, _) = Run($"{U1},{P1}\n", "click FilterOptions", "click Tab3Check1", "click Tab3Check1FromCheck", "type Tab3Check1FromText bob@example.test", "click Tab3StartBackup");
 
         Assert.Equal(Subjects(0, 2), Pst(U1));
         Assert.Contains($"{U1}/{folder} | 4 | 2 | 0 | Completed", output);
@@ -196,30 +218,32 @@ public class WorkerTests : IDisposable
         Assert.Equal(Subjects(0, 1), Pst(U2));
     }
 
-    // Every destination title gives export type 0 (the types are hidden), so after the window's own
-    // PST run the test sets what the destination batch Start sets for an IMAP account (type 13, the
-    // destination host and port, the destination list) and starts bkThreadTab4Next_DoWork_BatchModeDest
-    // as ViewController.8.cs does: user1's folder goes into user2's account. The retry worker uploads to
-    // "INBOX." + path when the destination has exactly one folder named with INBOX (ind 1, a server with
-    // its folders under INBOX), so user2 gets a second one, INBOX/FOLDER.
+    // The destination batch dialog takes the typed destination host and port and its accounts file.
+    // Every destination title gives export type 0 (the types are hidden), so its Start runs a PST
+    // export; then the test sets type 13 for the IMAP account, as the window would, with the host
+    // and port that Start (ViewController.8.cs) gives that type, and starts
+    // bkThreadTab4Next_DoWork_BatchModeDest as it does: user1's folder goes into user2's account. The
+    // retry worker uploads to "INBOX." + path when the destination has exactly one folder named with
+    // INBOX (ind 1, a server with its folders under INBOX), so user2 gets a second one, INBOX/FOLDER.
     [Fact]
     public void DestinationBatchCopiesTheFolderIntoTheDestinationAccount()
     {
         Seed(U1, P1, 3);
         using (var c2 = ImapMail.Open(U2, P2)) c2.Inbox.Create(folder, true);
+        string dest = Path.Combine(home, "dest.csv");
+        File.WriteAllText(dest, $"{U2},{P2}\n");
         Action imapDest = () =>
         {
             var vc = Window();
-            foreach (var (f, v) in new (string, object)[] { ("iExportType", 13), ("IMAPHostDest", ImapMail.Host), ("IMAPPortDest", ImapMail.Port) })
+            foreach (var (f, v) in new (string, object)[] { ("iExportType", 13), ("IMAPHostDest", ConstantsDll.BatchModeHostDest), ("IMAPPortDest", ConstantsDll.BatchModePortDest) })
                 typeof(ViewController).GetField(f, Own)!.SetValue(vc, v);
-            ConstantsDll.BatchModeEmailListDest = new() { U2 };
-            ConstantsDll.BatchModePassListDest = new() { P2 };
             var w = new BackgroundWorker();
             w.DoWork += (DoWorkEventHandler)Delegate.CreateDelegate(typeof(DoWorkEventHandler), vc, "bkThreadTab4Next_DoWork_BatchModeDest");
             w.RunWorkerAsync();
         };
         runs = 2;
-        var (output, log) = Run($"{U1},{P1}\n", "click Tab2StartBackup", Exported(1), imapDest);
+        var (output, log) = Run($"{U1},{P1}\n", "pick Tab2Combo IMAP", "type Tab2Box3HostEdit " + ImapMail.Host, "type Tab2Box3PortEdit " + ImapMail.Port,
+            "click Tab2BatchModeCheck", "type AccountsFile " + dest, "click Start", Exported(1), imapDest);
 
         using var c = ImapMail.Open(U2, P2);
         var copy = c.GetFolders(c.PersonalNamespaces[0]).Single(f => f.FullName.EndsWith($"/{U1}/{folder}"));
