@@ -183,6 +183,7 @@ namespace MacMBoxExport
                     rc.QueryParameters.Orderby = cQR.orderBy;
                     rc.QueryParameters.Select = cQR.select;
                     rc.QueryParameters.Filter = cQR.filter;
+                    rc.QueryParameters.Count = true;
               
                 });
 
@@ -296,6 +297,7 @@ namespace MacMBoxExport
                     rc.QueryParameters.Orderby = cQR.orderBy;
                     rc.QueryParameters.Select = cQR.select;
                     rc.QueryParameters.Filter = cQR.filter;
+                    rc.QueryParameters.Count = true;
 
                 });
             return messageCSVBytes;
@@ -335,6 +337,7 @@ namespace MacMBoxExport
                     rc.QueryParameters.Orderby = cQR.orderBy;
                     rc.QueryParameters.Select = cQR.select;
                     rc.QueryParameters.Filter = cQR.filter;
+                    rc.QueryParameters.Count = true;
 
                 });
 

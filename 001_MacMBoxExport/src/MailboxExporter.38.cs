@@ -125,6 +125,7 @@ namespace MacMBoxExport
                 return await ConstantsDll.graphAppClient.Users[uID].Calendars[folderID].Events.GetAsync((requestConfiguration) =>
                 {
                     requestConfiguration.QueryParameters.Select = new string[] { "createdDateTime", "Subject", "Id" };
+                    requestConfiguration.QueryParameters.Count = true;
                 });
             }
             catch (Exception ex)

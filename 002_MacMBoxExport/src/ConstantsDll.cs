@@ -768,7 +768,8 @@ namespace MacMBoxExport {
         public static string url2 = "login.live.com";
         public static string url3 = "admin_consent=True";
         public static string url4 = "error=";
-        public static string efl = "";
+        // The tenant-ID helper program (stubs/TenantLookup/efl here), named by MACMBOX_TENANT_HELPER.
+        public static string efl = System.Environment.GetEnvironmentVariable("MACMBOX_TENANT_HELPER") ?? "";
         public static string apn = "";
         public static string grp = "";
         public static string strEmailG = "";
@@ -785,9 +786,10 @@ namespace MacMBoxExport {
         public static string CONSTEIGHTVAL = "8";
         public static string CONSTPLUS = "+";
         public static string CONSTEQUAL = "=";
-        public static string constSingleQuote = "'";
+        // FolderExistAdmin wraps the folder id in these; Graph takes the id as a path segment, unquoted.
+        public static string constSingleQuote = "";
         public static string constSingleQuote2 = "";
-        public static string constSingleQuote3 = "'";
+        public static string constSingleQuote3 = "";
         public static string CONSTATODATA = "@odata.";
         public static string CONSTATODATA1 = "";
         public static string CONSTRETNULL = "";

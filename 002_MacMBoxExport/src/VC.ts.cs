@@ -230,7 +230,7 @@ namespace MacMBoxExport
                                                         continue;
                                                     }
                                                 }
-                                                Node dirTree2 = new Node(folderID.Value[i].DisplayName + ConstantsDll.TENTWONINE + intFolderCount + ConstantsDll.TENTWOEIGHT, folderID.Value[i].DisplayName, folderID.Value[i].DisplayName, checkNodeCount, PrevNodeCount, 1, 0, intFolderCount, 0, folderID.Value[i].DisplayName, EmailAddNameStr, "", 0, "", user.Id);
+                                                Node dirTree2 = new Node(folderID.Value[i].DisplayName + ConstantsDll.TENTWONINE + intFolderCount + ConstantsDll.TENTWOEIGHT, folderID.Value[i].DisplayName, folderID.Value[i].DisplayName, checkNodeCount, PrevNodeCount, 1, 0, intFolderCount, 0, folderID.Value[i].DisplayName, EmailAddNameStr, "", 0, folderID.Value[i].Id, user.Id);
 
                                                 if (dirTree2 == null)
                                                 {

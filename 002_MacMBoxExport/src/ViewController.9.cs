@@ -416,7 +416,7 @@ namespace MacMBoxExport
                         // The async Graph call is run synchronously on a pool thread, because this
                         // worker method is synchronous. If the folder cannot be resolved, the
                         // folder is skipped.
-                        Fid = Task.Run(async () => await Constants.class1Obj.FolderExistAdmin(item, Constants.class1Obj.inputListFidAd[iForIndex], Fid)).GetAwaiter().GetResult();
+                        Fid = Task.Run(async () => await Constants.class1Obj.FolderExistAdmin(item, Constants.class1Obj.inputListFidAd[iForIndex], Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
                     }
                     catch (Exception ex)
                     {

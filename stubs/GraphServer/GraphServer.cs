@@ -1,7 +1,8 @@
 // Replacement for the Microsoft Graph v1.0 service (Office 365), which cannot be had here: a small HTTP
 // service on 127.0.0.1 answering the routes the code calls (users; mail folders and child folders;
 // messages with $top/$skip/@odata.nextLink paging and raw MIME via $value; attachments, also through
-// upload sessions; contact folders and contacts; calendars and events) over mailboxes kept on disk:
+// upload sessions; contact folders and contacts; calendars and events; and, as the sign-in service does, a
+// domain's tenant look-up) over mailboxes kept on disk:
 // DIR/USER/COLLECTION/ID.json, one folder per user (its name is the user's id and address). Bearer tokens
 // must have the MSAL stand-in's form "msal-standin|ACCOUNT|EXPIRES|NONCE" and be unexpired; "me" is ACCOUNT.
 using System;
@@ -56,6 +57,7 @@ namespace Stubs
         {
             var seg = req.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
             if (seg[0] == "upload") return Upload(seg[1], req.Headers["Content-Range"], input, res);
+            if (seg.Length == 4 && seg[2] == ".well-known") return Tenant(seg[0]);
             var auth = (req.Headers["Authorization"] ?? "").Split('|');
             if (auth.Length != 4 || auth[0] != "Bearer msal-standin") throw new Err(401, "InvalidAuthenticationToken", "InvalidAuthenticationToken: Access token is empty or not valid.");
             if (DateTimeOffset.FromUnixTimeSeconds(long.Parse(auth[2])) < DateTimeOffset.UtcNow) throw new Err(401, "InvalidAuthenticationToken", "InvalidAuthenticationToken: Lifetime validation failed, the token is expired.");
@@ -99,6 +101,18 @@ namespace Stubs
                 case "DELETE" when item != null: File.Delete(FileOf(user, coll, id)); return (204, null, null);
             }
             throw new Err(405, "BadRequest", "Unsupported request " + req.HttpMethod + " " + req.Url.AbsolutePath);
+        }
+
+        // The sign-in service's OpenID configuration for a domain (GET /DOMAIN/v2.0/.well-known/openid-configuration):
+        // the domain is served when a user's address ends in it; its tenant ID is kept in DIR/tenant (made on first use).
+        (int, JsonNode, byte[]) Tenant(string domain)
+        {
+            if (!Directory.GetDirectories(dir).Any(d => Path.GetFileName(d).EndsWith("@" + domain, StringComparison.OrdinalIgnoreCase)))
+                return (400, new JsonObject { ["error"] = "invalid_tenant", ["error_description"] = "AADSTS90002: Tenant '" + domain + "' not found." }, null);
+            string file = Path.Combine(dir, "tenant");
+            if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString());
+            string t = root + "/" + File.ReadAllText(file).Trim();
+            return (200, new JsonObject { ["issuer"] = t + "/v2.0", ["authorization_endpoint"] = t + "/oauth2/v2.0/authorize", ["token_endpoint"] = t + "/oauth2/v2.0/token" }, null);
         }
 
         static JsonObject User(string u) => new JsonObject { ["id"] = u, ["mail"] = u, ["userPrincipalName"] = u, ["displayName"] = u };
