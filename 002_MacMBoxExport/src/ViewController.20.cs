@@ -287,8 +287,8 @@ namespace MacMBoxExport
 				}
 				else if (StopButton.Title == "Show Report")
 				{
-					string strReportPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-					strReportPath = strReportPath + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + "/SavingLog.txt";
+					string strReportPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+					strReportPath = strReportPath + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + "/Log.txt";
 					System.Diagnostics.Process.Start("open", strReportPath);
 				}
 			}

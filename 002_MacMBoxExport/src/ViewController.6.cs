@@ -226,8 +226,8 @@ namespace MacMBoxExport
 	  alert.RunModal();
       }
       if (respond == ConstantsDll.ONTHDL) {
-        string sMsg = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-        sMsg = sMsg + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + "SavingLog.txt";
+        string sMsg = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        sMsg = sMsg + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + "Log.txt";
         try {
           Process.Start("open", sMsg);
         } catch (Exception exp) {
@@ -307,8 +307,8 @@ namespace MacMBoxExport
 		 alert2.RunModal();
       }
             if (respond == ConstantsDll.ONTHDL) {
-                string sMsg = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                sMsg = sMsg + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + "SavingLog.txt";
+                string sMsg = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                sMsg = sMsg + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + "Log.txt";
         try {
           Process.Start("open", sMsg);
         } catch (Exception exp) {

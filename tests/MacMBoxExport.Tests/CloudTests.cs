@@ -81,7 +81,7 @@ public class CloudTests : IDisposable
         Environment.SetEnvironmentVariable("MACMBOX_DRIVE_URL", server.Start());
         try
         {
-            string product = Path.Combine(tmp, "home", "Desktop", ConstantsDll.PRODUCTNAMEDIR), store = Path.Combine(product, ConstantsDll.TokFile);
+            string product = Path.Combine(tmp, "home", "Desktop", ConstantsDll.PRODUCTNAMEDIR), store = Path.Combine(tmp, "home", ConstantsDll.PRODUCTROOTDIR, ConstantsDll.PRODUCTNAMEDIR, ConstantsDll.TokFile);
             Stubs.GoogleDriveServer.SignIn(Path.Combine(product, ConstantsDll.CredFile), store, "a@example.com");
             Assert.True(GoogleDriveAPIV3Dll.GetAuth());
             Export("Inbox/a.eml", "Inbox/Sub/b.eml");

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MacMBoxExport.Tests;
 
-// The Office 365 (own mailbox and administrator) and Exchange Server sources, and the Dropbox sign-in, from the
+// The Office 365 (own mailbox and administrator) and Exchange Server sources, and the cloud sign-ins, from the
 // start (MainClass.Main with lines on standard input): the Graph replacement (started here) over mailboxes made
 // here, whose first user the MSAL stand-in signs in; the internet check reads a listener started here.
 [Collection("HOME")]
@@ -14,7 +14,7 @@ public class SourceRunTests : IDisposable
 {
     const string U = "user1@example.test", U2 = "user2@example.test";
     readonly string tmp = Directory.CreateTempSubdirectory("mbx-src-").FullName;
-    readonly string[] names = { "HOME", "XDG_DATA_HOME", "PATH", "MACMBOX_GRAPH_URL", "MACMBOX_MSAL_ACCOUNT", "MACMBOX_INTERNET_CHECK_URL", "MACMBOX_DROPBOX_DIR" };
+    readonly string[] names = { "HOME", "XDG_DATA_HOME", "PATH", "MACMBOX_GRAPH_URL", "MACMBOX_MSAL_ACCOUNT", "MACMBOX_INTERNET_CHECK_URL", "MACMBOX_DROPBOX_DIR", "MACMBOX_DRIVE_URL" };
     readonly string[] old;
     readonly string eml = ConstantsDll.EML; // the sign-in keeps the address there; it is also the .eml extension
     readonly string efl = ConstantsDll.efl;
@@ -47,17 +47,19 @@ public class SourceRunTests : IDisposable
     }
 
     // Stdin for the start (read on the host's input thread while the main thread prints): "until TEXT" gives a
-    // `show` every 200 ms until TEXT is printed.
-    sealed class Lines(StringWriter o, string[] items) : TextReader
+    // `show` every 200 ms until TEXT is printed; an Action runs in place of a line.
+    sealed class Lines(StringWriter o, object[] items) : TextReader
     {
         int i, from; readonly DateTime end = DateTime.UtcNow.AddSeconds(25);
         public override string ReadLine()
         {
             if (i == items.Length || DateTime.UtcNow > end) return null;
+            if (items[i] is Action a) { i++; a(); return ""; }
             lock (Console.Out)
             {
-                if (!items[i].StartsWith("until ")) { from = o.GetStringBuilder().Length; return items[i++]; }
-                if (o.ToString()[from..].Contains(items[i][6..])) { i++; return ""; }
+                string item = (string)items[i];
+                if (!item.StartsWith("until ")) { from = o.GetStringBuilder().Length; i++; return item; }
+                if (o.ToString()[from..].Contains(item[6..])) { i++; return ""; }
             }
             Thread.Sleep(200);
             return "show";
@@ -65,7 +67,7 @@ public class SourceRunTests : IDisposable
     }
 
     // Runs the start over the lines; gives what it printed.
-    string Run(params string[] lines)
+    string Run(params object[] lines)
     {
         foreach (var d in new[] { "Desktop", "Documents", ".config", ".local/share", "out" }) Directory.CreateDirectory(Path.Combine(tmp, d));
         Environment.SetEnvironmentVariable("HOME", tmp);
@@ -217,5 +219,33 @@ public class SourceRunTests : IDisposable
 
         Assert.Contains("DestPopupAuth: [Authenticate Dropbox] (disabled)", output);
         Assert.NotEqual("none", ConstantsDll.DAccessCode);
+    }
+
+    // Google Drive profiles: the sign-in stand-in writes an account's token where the sign-in keeps it; after a
+    // sign-in the window tags it with the profile and gives it back when that profile is chosen again. `see` lists
+    // the drive root as the signed-in account (each drive holds one file named after its account).
+    [Fact]
+    public void GoogleDriveProfilesSignInWithTheirOwnTokens()
+    {
+        var drive = new Stubs.GoogleDriveServer(Path.Combine(tmp, "drive"));
+        Environment.SetEnvironmentVariable("MACMBOX_DRIVE_URL", drive.Start());
+        foreach (var a in new[] { "a", "b" }) File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(tmp, "drive", a + "@example.test")).FullName, a), "");
+        string store = Path.Combine(tmp, ConstantsDll.PRODUCTROOTDIR, ConstantsDll.PRODUCTNAMEDIR, ConstantsDll.TokFile);
+        Action SignIn(string account) => () => Stubs.GoogleDriveServer.SignIn(Path.Combine(tmp, "Desktop", ConstantsDll.PRODUCTNAMEDIR, ConstantsDll.CredFile), store, account);
+        var seen = new List<string>();
+        Action see = () => { var l = ConstantsDll.driveServiceG.Files.List(); l.Q = "'root' in parents"; seen.Add(l.Execute().Files.Single().Name); };
+        const string locked = "until DestPopupAuth: [Authenticate Google Drive] (disabled)";
+        try
+        {
+            Run(SignIn("a@example.test"), "pick Tab2Combo Google Drive", "type AuthCombo p1", "click DestPopupAuth", locked, see,
+                "click AuthReset", SignIn("b@example.test"), "type AuthCombo p2", "click DestPopupAuth", locked, see,
+                "click AuthReset", "pick AuthCombo p1", "click DestPopupAuth", locked, see);
+        }
+        finally { drive.Stop(); }
+
+        Assert.Equal(new[] { "a", "b", "a" }, seen);
+        string token = "Google.Apis.Auth.OAuth2.Responses.TokenResponse-user";
+        Assert.Equal(new[] { "p1___" + token, "p2___" + token }, Directory.GetFiles(store).Select(Path.GetFileName).Order());
+        Assert.DoesNotContain("DPAC", string.Concat(Directory.GetFiles(tmp, "*ERROR_Log.txt", SearchOption.AllDirectories).Select(File.ReadAllText)));
     }
 }

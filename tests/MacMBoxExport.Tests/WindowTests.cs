@@ -53,13 +53,20 @@ public class WindowTests
         Assert.Contains("TabView: Tab4", parts[3]);                     // the report page
     }
 
+    // A recording macOS `open` in BIN (the caller puts BIN first on PATH): each call's arguments become a line of
+    // the file it returns.
+    internal static string RecordingOpen(string bin)
+    {
+        File.WriteAllText(Path.Combine(bin, "open"), $"#!/bin/sh\necho \"$@\" >> {bin}/opened\n");
+        File.SetUnixFileMode(Path.Combine(bin, "open"), (UnixFileMode)0b111_101_101);
+        return Path.Combine(bin, "opened");
+    }
+
     // Help buttons hand their pages to macOS `open` (here a recording one first on PATH).
     [Fact]
     public void HelpButtonsOpenTheirPagesThroughOpen()
     {
-        string bin = Directory.CreateTempSubdirectory("mbx-open-").FullName, rec = Path.Combine(bin, "opened"), oldPath = Environment.GetEnvironmentVariable("PATH");
-        File.WriteAllText(Path.Combine(bin, "open"), $"#!/bin/sh\necho \"$@\" >> {rec}\n");
-        File.SetUnixFileMode(Path.Combine(bin, "open"), (UnixFileMode)0b111_101_101);
+        string bin = Directory.CreateTempSubdirectory("mbx-open-").FullName, rec = RecordingOpen(bin), oldPath = Environment.GetEnvironmentVariable("PATH");
         Environment.SetEnvironmentVariable("PATH", bin + ":" + oldPath);
         try { Run("pick SourceList Gmail\nclick Tab1Help1\nclick Tab1Box1PassHelp\nclick Tab1HostHelp"); }
         finally { Environment.SetEnvironmentVariable("PATH", oldPath); }

@@ -151,6 +151,22 @@ public class WorkerTests : IDisposable
         Assert.Contains("Conversion completed successfully", log);
     }
 
+    // Ok on "Conversion Complete" and then "Show Report" open the run's log (a recording `open` on PATH;
+    // the export folder is opened too).
+    [Fact]
+    public void TheEndPromptAndShowReportOpenTheRunsLog()
+    {
+        Seed(U1, P1, 1);
+        string bin = Directory.CreateDirectory(Path.Combine(home, "bin")).FullName, opened = WindowTests.RecordingOpen(bin), path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+        try { Run($"{U1},{P1}\n", "click Tab2StartBackup", Exported(1), "click StopButton", Until(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 3, "opens")); }
+        finally { Environment.SetEnvironmentVariable("PATH", path); }
+
+        var logs = File.ReadAllLines(opened).Where(l => !l.StartsWith(Out)).ToArray();
+        Assert.Equal(2, logs.Length);
+        Assert.All(logs, l => Assert.Contains($"Folder: {folder}\nConverted Emails: 1", File.ReadAllText(l)));
+    }
+
     // A second export in the same minute (the dated folder's name) gets a PST of its own. The first
     // message is deleted, so the folder's UIDs (which the worker hands on) are not its positions.
     [Fact]
