@@ -84,6 +84,7 @@ namespace MacMBoxExport
         {
             AccessToken = "";
             RefreshToken = "";
+            HttpListener http = null;
             try
             {
                 var oauth2State = Guid.NewGuid().ToString("D");
@@ -91,7 +92,7 @@ namespace MacMBoxExport
                 var authorizeUri = pkce.GetAuthorizeUri(OAuthResponseType.Code,
                     ConstantsDll.DApiKey, RedirectUri.ToString(), state: oauth2State, tokenAccessType: TokenAccessType.Offline, scopeList: scopes, includeGrantedScopes: includeGrantedScopes);
 
-                var http = new HttpListener();
+                http = new HttpListener();
                 http.Prefixes.Add(ConstantsDll.LoopbackHost);
                 http.Start();
 
@@ -119,6 +120,7 @@ namespace MacMBoxExport
             {
                 string _message = string.Format("{0}", e);
                 bool _success = LogDll.WriteErrorLog(":" + _message + " StartDropBoxAccessSetting()");
+                http?.Stop();
                 return null;
             }
         }
@@ -149,6 +151,7 @@ namespace MacMBoxExport
             {
                 string _message = string.Format("{0}", e);
                 bool _success = LogDll.WriteErrorLog(":" + _message + " ListenAppAccess");
+                throw;
             }
         }
 
@@ -172,7 +175,7 @@ namespace MacMBoxExport
             {
                 string _message = string.Format("{0}", e);
                 bool _success = LogDll.WriteErrorLog(":" + _message + " ListenAccessToken");
-                return new Uri("");
+                throw;
             }
         }
 
@@ -187,7 +190,7 @@ namespace MacMBoxExport
                 {
                     HttpClient = httpClient
                 };
-                var _objDBoxClient = new DropboxClient(ConstantsDll.DAccessCode);
+                var _objDBoxClient = new DropboxClient(ConstantsDll.DAccessCode, config);
                 string strSecretCode = "";
 
                 if (ConstantsDll.iLastUpload == (int)OStatus.WolIDSearch.Cal_No)
@@ -317,6 +320,10 @@ namespace MacMBoxExport
                 bool _success = LogDll.WriteErrorLog(":" + _message + " Save() 9");
                 return (int)OStatus.DropBBoxStaus.Auth_iFileError;
             }
+            finally
+            {
+                httpClient.Dispose();
+            }
 
             return (int)OStatus.DropBBoxStaus.Auth_SucessHere;
         }
@@ -376,6 +383,13 @@ namespace MacMBoxExport
                             {
                                 var start = await client.Files.UploadSessionStartAsync(false, null, memStream);
                                 sessionId = start.SessionId;
+                                if (iCnt == 1)
+                                {
+                                    await client.Files.UploadSessionFinishAsync(
+                                            new UploadSessionCursor(sessionId, (ulong)numBytesRead),
+                                            new CommitInfo("/" + ConstantsDll.RootPathForDropBox + "/" + _objFileInfo.Name, null, false, null, false, null, false),
+                                            new MemoryStream());
+                                }
                             }
                             else
                             {

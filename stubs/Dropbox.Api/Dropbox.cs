@@ -42,6 +42,7 @@ namespace Dropbox.Api
     public class DropboxClient
     {
         public DropboxClient(string oauth2AccessToken) { Files = new Files.FilesUserRoutes(oauth2AccessToken); }
+        public DropboxClient(string oauth2AccessToken, DropboxClientConfig config) : this(oauth2AccessToken) { }
         public Files.FilesUserRoutes Files { get; }
     }
 }
