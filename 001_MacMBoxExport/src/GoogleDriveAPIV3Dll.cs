@@ -313,26 +313,32 @@ namespace MacMBoxExport
 
                         try
                         {
-                            files2 = re.Execute().Files;
-
-                            if (files2 != null && files2.Count > 0)
+                            do
                             {
-                                foreach (var file1 in files2)
-                                {
-                                    if (file1.Name == str)
-                                    {
-                                        previousParentId = file1.Id;
-                                        boolToBreak = true;
-                                        break;
-                                    }
-                                }
+                                var result2 = re.Execute();
+                                files2 = result2.Files;
+                                re.PageToken = result2.NextPageToken;
 
-                            }
+                                if (files2 != null && files2.Count > 0)
+                                {
+                                    foreach (var file1 in files2)
+                                    {
+                                        if (file1.Name == str)
+                                        {
+                                            previousParentId = file1.Id;
+                                            boolToBreak = true;
+                                            break;
+                                        }
+                                    }
+
+                                }
+                            } while (!boolToBreak && !string.IsNullOrEmpty(re.PageToken));
                         }
                         catch (Exception excF)
                         {
                             string MessageF = string.Format(ErrDesc.uIsnull + "{0}", excF);
                             Boolean bF = LogDll.WriteErrorLog(LogDll.setErrorLogE_F_M(MessageF, "15043"));
+                            return null;
                         }
 
                         if (!boolToBreak)
@@ -366,6 +372,7 @@ namespace MacMBoxExport
                             {
                                 string Message = string.Format(ErrDesc.GDFolderstr + "{0}", exc);
                                 Boolean bChk = LogDll.WriteErrorLog(LogDll.setErrorLogE_F_M(Message, "14980"));
+                                return null;
                             }
                         }
 
@@ -394,28 +401,33 @@ namespace MacMBoxExport
                             Boolean bF = LogDll.WriteErrorLog(LogDll.setErrorLogE_F_M(MessageF, "15045"));
 
                         }
-                        files2 = re.Execute().Files;
-
-                        try
+                        do
                         {
-                            if (files2 != null && files2.Count > 0)
+                            var result2 = re.Execute();
+                            files2 = result2.Files;
+                            re.PageToken = result2.NextPageToken;
+
+                            try
                             {
-                                foreach (var file1 in files2)
+                                if (files2 != null && files2.Count > 0)
                                 {
-                                    if (file1.Name == str1)
+                                    foreach (var file1 in files2)
                                     {
-                                        previousParentId = file1.Id;
-                                        boolToBreak = true;
-                                        break;
+                                        if (file1.Name == str1)
+                                        {
+                                            previousParentId = file1.Id;
+                                            boolToBreak = true;
+                                            break;
+                                        }
                                     }
                                 }
                             }
-                        }
-                        catch (Exception exc)
-                        {
-                            string Message = string.Format(ErrDesc.GDFolderstr + "{0}", exc);
-                            Boolean bChk = LogDll.WriteErrorLog(LogDll.setErrorLogE_F_M(Message, "15044"));
-                        }
+                            catch (Exception exc)
+                            {
+                                string Message = string.Format(ErrDesc.GDFolderstr + "{0}", exc);
+                                Boolean bChk = LogDll.WriteErrorLog(LogDll.setErrorLogE_F_M(Message, "15044"));
+                            }
+                        } while (!boolToBreak && !string.IsNullOrEmpty(re.PageToken));
 
                         if (boolToBreak) { break; }
 
@@ -449,7 +461,7 @@ namespace MacMBoxExport
                         {
                             string Message = string.Format(ErrDesc.GDFolderstr + "{0}", exc);
                             Boolean bChk = LogDll.WriteErrorLog(LogDll.setErrorLogE_F_M(Message, "15046"));
-                            break;
+                            return null;
                         }
                     }
                 }
