@@ -105,6 +105,10 @@ namespace MacMBoxExport
 
         public static int AddEntryToInfoFile(string sScanInfoData, int iLastCount)
         {
+            FileStream objDestFilestream = null;
+            StreamWriter objDestStreamWriter = null;
+            FileStream objFilestream = null;
+            StreamReader objStreamReader = null;
             try
             {
                 bool flag = false;
@@ -116,12 +120,12 @@ namespace MacMBoxExport
                 {
                     File.Delete(sTempFile);
                 }
-                FileStream objDestFilestream = new FileStream(sTempFile, FileMode.Append, FileAccess.Write);
-                StreamWriter objDestStreamWriter = new StreamWriter((Stream)objDestFilestream);
+                objDestFilestream = new FileStream(sTempFile, FileMode.Append, FileAccess.Write);
+                objDestStreamWriter = new StreamWriter((Stream)objDestFilestream);
 
                 string sLogFile = sLogFormat + "/" + ConstantsDll.Info_File;
-                FileStream objFilestream = new FileStream(sLogFile, FileMode.Open, FileAccess.Read);
-                StreamReader objStreamReader = new StreamReader((Stream)objFilestream);
+                objFilestream = new FileStream(sLogFile, FileMode.Open, FileAccess.Read);
+                objStreamReader = new StreamReader((Stream)objFilestream);
                 string strLine;
 
                 int count = 0;
@@ -130,7 +134,7 @@ namespace MacMBoxExport
                     if(count > 0)
                     {
                         string strTempLine = Security.Decrypt(strLine, ConstantsDll.ENC_DEC_KEY);
-                        if (strTempLine.IndexOf(sScanInfoData) != -1)
+                        if (strTempLine.StartsWith(sScanInfoData + "<<>>", StringComparison.Ordinal))
                         {
                             flag = true;
                             strLine = Security.Encrypt(sScanInfoData + "<<>>" + iLastCount.ToString(), ConstantsDll.ENC_DEC_KEY);
@@ -139,6 +143,10 @@ namespace MacMBoxExport
                     objDestStreamWriter.WriteLine(strLine);
                     if (flag == true)
                     {
+                        while ((strLine = objStreamReader.ReadLine()) != null)
+                        {
+                            objDestStreamWriter.WriteLine(strLine);
+                        }
                         break;
                     }
                     count = count + 1;
@@ -161,6 +169,10 @@ namespace MacMBoxExport
             catch (Exception ex)
             {
                 string strMessage = String.Format(ConstantsDll.TWELVE, ex);
+                if (objDestStreamWriter != null) objDestStreamWriter.Close();
+                if (objDestFilestream != null) objDestFilestream.Close();
+                if (objStreamReader != null) objStreamReader.Close();
+                if (objFilestream != null) objFilestream.Close();
                 bool flag = WriteErrorLog("---" + strMessage + " TYPE 13 ------------------");
                 return ConstantsDll.TYPETHIRTEEN;
             }
@@ -261,6 +273,10 @@ namespace MacMBoxExport
 
         public static int RemoveEntryFromInfoFile(string sScanInfoData)
         {
+            FileStream objDestFilestream = null;
+            StreamWriter objDestStreamWriter = null;
+            FileStream objFilestream = null;
+            StreamReader objStreamReader = null;
             try
             {
         
@@ -272,13 +288,13 @@ namespace MacMBoxExport
                 {
                     File.Delete(sTempFile);
                 }
-                FileStream objDestFilestream = new FileStream(sTempFile, FileMode.Append, FileAccess.Write);
-                StreamWriter objDestStreamWriter = new StreamWriter((Stream)objDestFilestream);
+                objDestFilestream = new FileStream(sTempFile, FileMode.Append, FileAccess.Write);
+                objDestStreamWriter = new StreamWriter((Stream)objDestFilestream);
 
                 string sLogFile = sLogFormat + "/" + ConstantsDll.Info_File;
 
-                FileStream objFilestream = new FileStream(sLogFile, FileMode.Open, FileAccess.Read);
-                StreamReader objStreamReader = new StreamReader((Stream)objFilestream);
+                objFilestream = new FileStream(sLogFile, FileMode.Open, FileAccess.Read);
+                objStreamReader = new StreamReader((Stream)objFilestream);
                 string strLine;
 
                 int count = 0;
@@ -287,7 +303,7 @@ namespace MacMBoxExport
                     if (count > 0)
                     {
                         string strTempLine = Security.Decrypt(strLine, ConstantsDll.ENC_DEC_KEY);
-                        if (strTempLine.IndexOf(sScanInfoData) != -1)
+                        if (strTempLine == sScanInfoData || strTempLine.StartsWith(sScanInfoData + "<<>>", StringComparison.Ordinal))
                         {
                             count = count + 1;
                             continue;
@@ -308,6 +324,10 @@ namespace MacMBoxExport
             catch (Exception ex)
             {
                 string strMessage = String.Format(ConstantsDll.TWELVE, ex);
+                if (objDestStreamWriter != null) objDestStreamWriter.Close();
+                if (objDestFilestream != null) objDestFilestream.Close();
+                if (objStreamReader != null) objStreamReader.Close();
+                if (objFilestream != null) objFilestream.Close();
                 bool flag = WriteErrorLog("---" + strMessage + " TYPE 14 ------------------");
                 return ConstantsDll.TYPESIXTEEN;
             }

@@ -22,8 +22,10 @@ public class OwnNamesTests
     {
         string folder = ProductFolder();
         Assert.Equal(ConstantsDll.NOERROR, LogDll.CreateInfoFile());
-        LogDll.AddEntryToInfoFile("Inbox", 5);
+        LogDll.AddEntryToInfoFile("Inbox/Old", 2);
         LogDll.AddEntryToInfoFile("Sent", 7);
+        // A folder whose name the stored "Inbox/Old" contains gets its own entry; updating "Sent" keeps the entries after it.
+        LogDll.AddEntryToInfoFile("Inbox", 5);
         LogDll.AddEntryToInfoFile("Sent", 9);
         Assert.DoesNotContain("Inbox", File.ReadAllText(Path.Combine(folder, ConstantsDll.Info_File)));
 
@@ -35,7 +37,7 @@ public class OwnNamesTests
         LogDll.RemoveEntryFromInfoFile("Inbox");
         var data = new List<string>();
         LogDll.ReadEntryFromInfoFile(ref data);
-        Assert.Equal(new[] { "Sent<<>>9" }, data);
+        Assert.Equal(new[] { "Inbox/Old<<>>2", "Sent<<>>9" }, data);
     }
 
     [Fact]
