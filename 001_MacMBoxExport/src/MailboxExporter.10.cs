@@ -163,7 +163,7 @@ namespace MacMBoxExport {
                                         if (refOToken == false)
                                         {
                                             bool blOError = LogDll.WriteErrorLog(ConstantsDll.SN + "Connection was reset error if likely token error" + ConstantsDll.WO);
-                                            break;
+                                            return string.Empty;
                                         }
                                         try
                                         {
@@ -353,7 +353,7 @@ namespace MacMBoxExport {
                                         if (refOToken == false)
                                         {
                                             bool blOError = LogDll.WriteErrorLog(ConstantsDll.SN + "Connection was reset error if likely token error" + ConstantsDll.WO);
-                                            break;
+                                            return string.Empty;
                                         }
 
                                         try
