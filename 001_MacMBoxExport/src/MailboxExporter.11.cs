@@ -67,10 +67,10 @@ namespace MacMBoxExport
                         string xx = string.Format(ConstantsDll.TWELVE, ex);
                         LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx + " (3156, 144)");
                         // Paging errors are checked against a shorter list than the first request.
-                        // Whatever the refresh or repeat does, the break below ends the loop, so a
-                        // failure while paging always returns null.
-                        if (xx.IndexOf("AuthenticationFailure") != -1 || xx.IndexOf("AccessDenied") != -1 || xx.IndexOf("CredentialsIssue") != -1 || xx.IndexOf("access_denied") != -1)
-                        { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (840, 149)"); break; } try { page = ConstantsDll.graphClientTar.Me.MailFolders.WithUrl(page.OdataNextLink).GetAsync().Result; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.TWELVE, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (3156, 144)"); } }
+                        // A successful repeat continues the search; otherwise the break below ends
+                        // the loop and the search returns null.
+                        if (xx.IndexOf("InvalidAuthenticationToken") != -1 || xx.IndexOf("AuthenticationFailure") != -1 || xx.IndexOf("AccessDenied") != -1 || xx.IndexOf("CredentialsIssue") != -1 || xx.IndexOf("access_denied") != -1)
+                        { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (840, 149)"); break; } try { page = ConstantsDll.graphClientTar.Me.MailFolders.WithUrl(page.OdataNextLink).GetAsync().Result; continue; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.TWELVE, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (3156, 144)"); } }
                         break;
                     }
                 }
@@ -105,7 +105,7 @@ namespace MacMBoxExport
                         string xx = string.Format(ConstantsDll.TWELVE, ex);
                         LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx + " (3156, 144)");
                         if (xx.IndexOf("AuthenticationFailure") != -1 || xx.IndexOf("AccessDenied") != -1 || xx.IndexOf("CredentialsIssue") != -1 || xx.IndexOf("access_denied") != -1)
-                        { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (1840, 149)"); break; } try { page = ConstantsDll.graphClientTar.Me.MailFolders[folderID].ChildFolders.WithUrl(page.OdataNextLink).GetAsync().Result; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.TWELVE, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (3156, 144)"); } }
+                        { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (1840, 149)"); break; } try { page = ConstantsDll.graphClientTar.Me.MailFolders[folderID].ChildFolders.WithUrl(page.OdataNextLink).GetAsync().Result; continue; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.TWELVE, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (3156, 144)"); } }
                         break;
                     }
                 }
