@@ -265,12 +265,17 @@ namespace MacMBoxExport
             {
 
                 i = 1;//set the value to 1 to start the loop always
-                while (i != 0)
+                while (true)
                 {
                     i = all.IndexOf(imapClient.Delimiter);
                     if (i != -1)
                     {
                         string f = all.Substring(0, i);
+                        if (f.Length == 0)
+                        {
+                            all = all.Remove(0, i + 1);
+                            continue;
+                        }
 
                         if (t.Length <= 0)
                         {
@@ -296,8 +301,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        t = t + "/";
-                                        imapClient.CreateFolder(t);
+                                        imapClient.CreateFolder(t + "/");
                                     }
                                     catch (Exception exx)
                                     {
