@@ -85,6 +85,7 @@ namespace MacMBoxExport
                         string ExceptionDetails = string.Format("{0}", ex);
                         bool IsWritten = LogDll.WriteErrorLog("MbxExportErrorLogs.txt" + "\r\n\r\n" + ExceptionDetails + "\r\nCurrent method -> Tab1NextThread_LoginForLib\r\nPhase 1");
                         IsConnected = false;
+                        try { objMailBee.Disconnect(); } catch { }
                     }
 
                     if (IsConnected == false)
@@ -530,6 +531,7 @@ namespace MacMBoxExport
                             try
                             {
                                 IsConnected = false;
+                                objMailBee = new Imap();
                                 string domain = Tab1SourceHost;
                                 domain = domain.Replace("mail.", "");
                                 if (objMailBee.Connect(domain, ssPort))
@@ -569,6 +571,7 @@ namespace MacMBoxExport
                             try
                             {
                                 IsConnected = false;
+                                objMailBee = new Imap();
                                 string domain = Tab1SourceHost;
                                 int index = Tab1SourceEmail.IndexOf("@");
                                 if (index != -1)
@@ -650,7 +653,7 @@ namespace MacMBoxExport
                                 if (index != -1)
                                 {
                                     domain = Tab1SourceEmail.Substring(0, index);
-                                    bool res1 = objMailBee.Disconnect();
+                                    objMailBee = new Imap();
                                     IsConnected = false;
                                     if (objMailBee.Connect(Tab1SourceHost, ssPort))
                                     {
