@@ -62,7 +62,7 @@ namespace MacMBoxExport
                             // Disposes whatever imapClient references at this point before
                             // replacing it: either the value it held before the failed attempt or
                             // the client whose Timeout setting failed.
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             imapClient = new ImapClient("imap.live.com", tempPort, Tab1SourceEmail, Tab1SourcePass);
                             imapClient.Timeout = 1800000;
                         }
@@ -73,7 +73,7 @@ namespace MacMBoxExport
                             bool flag1 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo1 + "    ; Loop again for Office server below...");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // Third and last Personal attempt; if this also throws, no further
                                 // hosts are tried and a status code is chosen.
                                 imapClient = new ImapClient("imap.office365.com", tempPort, Tab1SourceEmail, Tab1SourcePass);
@@ -87,7 +87,7 @@ namespace MacMBoxExport
                                 // This Dispose is outside any inner try, so an exception here
                                 // escapes to the outer catch and is classified from its own text
                                 // instead.
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // Classification reads ExceptionInfo from the first attempt, not
                                 // ExceptionInfo1 or ExceptionInfo2, so the status reflects why the
                                 // entered host failed. The checks run in order and the first match
@@ -135,7 +135,7 @@ namespace MacMBoxExport
                         LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo + "    ; Loop again for Exchange server below...");
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             imapClient = new ImapClient("imap.outlook.com", tempPort, Tab1SourceEmail, Tab1SourcePass);
                             imapClient.Timeout = 1800000;
                         }
@@ -146,7 +146,7 @@ namespace MacMBoxExport
                             bool flag1 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo1 + "    ; Loop again for Office server below...");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 imapClient = new ImapClient("imap-mail.outlook.com", tempPort, Tab1SourceEmail, Tab1SourcePass);
                                 imapClient.Timeout = 1800000;
                             }
@@ -155,7 +155,7 @@ namespace MacMBoxExport
                                 string ExceptionInfo2 = string.Format("Something happened while configuring modern IMAP server: {0}", ex2);
 
                                 bool flag2 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo2 + "    ; Loop again for Custom Domain server below...");
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // As in the Personal chain, the code comes from the first
                                 // failure's text even though three attempts failed.
                                 if (ExceptionInfo.IndexOf("INVALIDCREDENTIALS", StringComparison.OrdinalIgnoreCase) != -1)
@@ -195,7 +195,7 @@ namespace MacMBoxExport
                         LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo + "    ; Loop again for Hotmail server below...");
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             // Replace removes every occurrence of "imap-mail." anywhere in the
                             // host, so "imap-mail.outlook.com" becomes "outlook.com". A host
                             // without that text is retried unchanged, which repeats the first
@@ -212,7 +212,7 @@ namespace MacMBoxExport
                             bool flag1 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo1 + "    ; Loop again for Office server below...");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // Starts from the entered host so that an email without "@" still
                                 // has a host to try. In that case this attempt also repeats the
                                 // first one.
@@ -230,7 +230,7 @@ namespace MacMBoxExport
                                 string ExceptionInfo2 = string.Format("Something happened while configuring modern IMAP server: {0}", ex2);
 
                                 bool flag2 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo2 + "    ; Loop again for Custom Domain server below...");
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // Only codes 1 to 4 can come out of this chain; codes 5 and 6 are
                                 // never produced by the fallback chains.
                                 if (ExceptionInfo.IndexOf("INVALIDCREDENTIALS", StringComparison.OrdinalIgnoreCase) != -1)
@@ -270,7 +270,7 @@ namespace MacMBoxExport
                         bool flag = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo + "    ; Loop again for Hotmail/Live server below...");
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             // The second attempt always goes to imap-mail.outlook.com, whatever
                             // host was entered.
                             imapClient = new ImapClient("imap-mail.outlook.com", tempPort, Tab1SourceEmail, Tab1SourcePass);
@@ -283,7 +283,7 @@ namespace MacMBoxExport
                             bool flag1 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo1 + "    ; Loop again for Office server below...");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // This is the last fallback for Hotmail/Live, and the entered host
                                 // is not retried after it.
                                 imapClient = new ImapClient("outlook.office365.com", tempPort, Tab1SourceEmail, Tab1SourcePass);
@@ -294,7 +294,7 @@ namespace MacMBoxExport
                                 string ExceptionInfo2 = string.Format("Something happened while configuring modern IMAP server: {0}", ex2);
 
                                 bool flag2 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo2 + "    ; Loop again for Custom Domain server below...");
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 if (ExceptionInfo.IndexOf("INVALIDCREDENTIALS", StringComparison.OrdinalIgnoreCase) != -1)
                                 {
                                     // There is an issue with the used credentials 
@@ -336,7 +336,7 @@ namespace MacMBoxExport
                         bool flag = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo + "    ; Loop again for Live Exchange server below...");
                         try
                         {
-                            imapClient.Dispose();
+                            imapClient?.Dispose();
                             string DomainPart = Tab1SourceHost;
                             DomainPart = DomainPart.Replace("imap-mail.", "");
                             imapClient = new ImapClient(DomainPart, tempPort, Tab1SourceEmail, Tab1SourcePass);
@@ -349,7 +349,7 @@ namespace MacMBoxExport
                             bool flag1 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo1 + "    ; Loop again for Office server below...");
                             try
                             {
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // As in the Hotmail chain, a missing "@" in the email leaves the
                                 // entered host in place, so this third attempt repeats the first
                                 // one.
@@ -367,7 +367,7 @@ namespace MacMBoxExport
                                 string ExceptionInfo2 = string.Format("Something happened while configuring modern IMAP server: {0}", ex2);
 
                                 bool flag2 = LogDll.WriteErrorLog("Microsoft 365 Personal error: " + ExceptionInfo2 + "    ; Loop again for Custom Domain server below...");
-                                imapClient.Dispose();
+                                imapClient?.Dispose();
                                 // The status again comes from the first attempt's exception text,
                                 // and the two later failures appear only in the log.
                                 if (ExceptionInfo.IndexOf("INVALIDCREDENTIALS", StringComparison.OrdinalIgnoreCase) != -1)
