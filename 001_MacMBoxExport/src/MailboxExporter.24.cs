@@ -149,7 +149,7 @@ namespace MacMBoxExport
                 if (strActualName.Length > 243)
                 {
                     string s = "";
-                    s = strActualName.Remove(243, strActualName.Length - 253);
+                    s = strActualName.Remove(243, Math.Max(0, strActualName.Length - 253));
                     strActualName = s;
                     strActualName = strActualName + Constants.ENDSWITH;
                     int i = 1;
@@ -181,12 +181,18 @@ namespace MacMBoxExport
                 strActualName = DFP + ConstantsDll.TEN + strFileSavingName.ToString() + Constants.ENDSWITH;
             }
             strActualPDFName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + Constants.TXTPDF;
-            // Unlike the message name, a clash here is settled once with the folder's
-            // converted-email count and is not checked again in a loop.
+            // Unlike the message name, a clash here is settled first with the folder's
+            // converted-email count, then with a counter from 1 if that name is also taken.
             if (System.IO.File.Exists(strActualPDFName))
             {
                 strActualPDFName = string.Empty;
                 strActualPDFName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + ConvertedEMailsPerFolderCountList[index].ToString() + Constants.TXTPDF;
+                int j = 1;
+                while (System.IO.File.Exists(strActualPDFName))
+                {
+                    strActualPDFName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + ConvertedEMailsPerFolderCountList[index].ToString() + ConstantsDll.NINE + j.ToString() + Constants.TXTPDF;
+                    j = j + 1;
+                }
 
             }
             try
@@ -194,7 +200,7 @@ namespace MacMBoxExport
                 if (strActualPDFName.Length > 243)
                 {
                     string s = "";
-                    s = strActualPDFName.Remove(243, strActualPDFName.Length - 253);
+                    s = strActualPDFName.Remove(243, Math.Max(0, strActualPDFName.Length - 253));
                     strActualPDFName = s;
                     strActualPDFName = strActualPDFName + Constants.TXTPDF;
                     int i = 1;
