@@ -29,11 +29,9 @@ namespace MacMBoxExport
     {
         public Int32 Seven(string strActualPDFName, string strAttPath)
         {
-            // Strips the last 9 characters of the path before adding "_TEMP.pdf". For example,
-            // "abcdef.pdf" (10 characters) becomes "a", then "a_TEMP.pdf". This runs outside the
-            // try block, so a path shorter than 9 characters throws ArgumentOutOfRangeException to
-            // the caller instead of being logged.
-            String temp = strActualPDFName.Remove(strActualPDFName.Length - 9);
+            // Strips the extension of the path before adding "_TEMP.pdf". For example,
+            // "abcdef.pdf" becomes "abcdef", then "abcdef_TEMP.pdf", in the same folder.
+            String temp = Path.ChangeExtension(strActualPDFName, null);
             temp = temp + "_TEMP.pdf";
             try
             {
@@ -58,13 +56,13 @@ namespace MacMBoxExport
                     {
                         try
                         {
-                            // Both .doc and .docx are loaded with FormatType.Word2003. If loading
+                            // Both .doc and .docx are loaded with FormatType.Automatic. If loading
                             // or conversion throws, the catch below retries the same file with
                             // Aspose.Words, whose default LoadOptions detect the format from the
                             // content.
                             DocIORenderer docxtoPDF_Converter = new DocIORenderer();
                             FileStream fsIn = new FileStream(strPDFEntry, FileMode.Open, FileAccess.Read);
-                            WordDocument doc = new WordDocument(fsIn, Syncfusion.DocIO.FormatType.Word2003);
+                            WordDocument doc = new WordDocument(fsIn, Syncfusion.DocIO.FormatType.Automatic);
                             //Converts Word document to PDF
                             PdfDocument pdfDocument1 = docxtoPDF_Converter.ConvertToPDF(doc);
 
@@ -108,7 +106,11 @@ namespace MacMBoxExport
                                 string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                                 LoadOptions lOpts = new LoadOptions();
-                                Aspose.Words.Document oDoc = new Aspose.Words.Document(new FileStream(strPDFEntry, FileMode.Open, FileAccess.Read), lOpts);
+                                Aspose.Words.Document oDoc;
+                                using (FileStream fsDoc = new FileStream(strPDFEntry, FileMode.Open, FileAccess.Read))
+                                {
+                                    oDoc = new Aspose.Words.Document(fsDoc, lOpts);
+                                }
                                 oDoc.Save(strPDFEntry + "_Temp.pdf", SaveFormat.Pdf);
 
                                 FileStream fs3 = new FileStream(strPDFEntry + "_Temp.pdf", FileMode.Open, FileAccess.Read);
@@ -180,12 +182,14 @@ namespace MacMBoxExport
                             // PresentationToPdfConverter renders them into a new PdfDocument. That
                             // document is then saved to the temp file in the same way as the Word
                             // branch.
-                            PdfDocument pdfDocument = PresentationToPdfConverter.Convert(Syncfusion.Presentation.Presentation.Open(strPDFEntry));
+                            Syncfusion.Presentation.IPresentation pptDoc = Syncfusion.Presentation.Presentation.Open(strPDFEntry);
+                            PdfDocument pdfDocument = PresentationToPdfConverter.Convert(pptDoc);
 
                             //Saves the PDF file
                             FileStream fs = new FileStream(strPDFEntry + "_Temp.pdf", FileMode.OpenOrCreate, FileAccess.ReadWrite);
                             pdfDocument.Save(fs);
                             pdfDocument.Close();
+                            pptDoc.Dispose();
                             fs.Close();
 
                             FileStream fs3 = new FileStream(strPDFEntry + "_Temp.pdf", FileMode.Open, FileAccess.Read);
@@ -250,6 +254,7 @@ namespace MacMBoxExport
                                 StreamWriter writer1 = new StreamWriter(ms1);
                                 writer1.Write(newTxt);
                                 writer1.Flush();
+                                ms1.Position = 0;
                                 LoadOptions lOpts = new LoadOptions();
                                 // Sets Aspose.Words to read the in-memory stream as UTF-8,
                                 // matching how the text was decoded above.
@@ -426,6 +431,7 @@ namespace MacMBoxExport
                 pdfDoc.Save(fs2);
                 pdfDoc.Close();
                 fs2.Close();
+                fs1.Close();
 
                 doc1 = null;
 

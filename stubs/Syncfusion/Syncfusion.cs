@@ -45,7 +45,7 @@ namespace Syncfusion.Licensing
 
 namespace Syncfusion.DocIO
 {
-    public enum FormatType { Word2003 }
+    public enum FormatType { Word2003, Automatic }
 }
 
 namespace Syncfusion.DocIO.DLS
@@ -102,11 +102,15 @@ namespace Syncfusion.Presentation
 {
     using A = DocumentFormat.OpenXml.Drawing;
 
-    public class Presentation
+    public interface IPresentation : IDisposable { }
+
+    public class Presentation : IPresentation
     {
         internal readonly List<object> Blocks = new List<object>();
 
-        public static Presentation Open(string fileName)
+        public void Dispose() { }
+
+        public static IPresentation Open(string fileName)
         {
             var p = new Presentation();
             using (var x = PresentationDocument.Open(fileName, false))
@@ -124,7 +128,7 @@ namespace Syncfusion.PresentationToPdfConverter
 {
     public class PresentationToPdfConverter
     {
-        public static Syncfusion.Pdf.PdfDocument Convert(Syncfusion.Presentation.Presentation presentation) =>
-            new Syncfusion.Pdf.PdfDocument { Doc = OfficeText.ToPdf(presentation.Blocks) };
+        public static Syncfusion.Pdf.PdfDocument Convert(Syncfusion.Presentation.IPresentation presentation) =>
+            new Syncfusion.Pdf.PdfDocument { Doc = OfficeText.ToPdf(((Syncfusion.Presentation.Presentation)presentation).Blocks) };
     }
 }
