@@ -70,7 +70,7 @@ namespace MacMBoxExport
                         }
 
 
-                        strAttachmentFileName.Trim();
+                        strAttachmentFileName = strAttachmentFileName.Trim();
 
                         // Path separators, characters Windows forbids in file names, quotes, the
                         // backtick and the control characters 10 and 13 become underscores, so the
@@ -174,8 +174,8 @@ namespace MacMBoxExport
             try
             {
                 // The MAPI DeliveryTime is tried first; mailMessage.Date is used only when that
-                // text is empty.
-                if (mapiMessage.DeliveryTime.ToString().Length > 0)
+                // time is not set.
+                if (mapiMessage.DeliveryTime != DateTime.MinValue)
                 {
                     strHead = strHead + "Date: " + mapiMessage.DeliveryTime.ToString() + "<br/>" + "\n";
                 }
@@ -272,7 +272,7 @@ namespace MacMBoxExport
                 // without a Subject line.
                 if (mailMessage.Subject.ToString().Length > 0)
                 {
-                    strHead = strHead + "Subject: " + mailMessage.Subject.ToString() + "<br/>" + "\n";
+                    strHead = strHead + "Subject: " + System.Net.WebUtility.HtmlEncode(mailMessage.Subject.ToString()) + "<br/>" + "\n";
 
                     string strSubject = mailMessage.Subject.ToString();
                     strSubject.Trim();
@@ -293,7 +293,7 @@ namespace MacMBoxExport
 
             if (strAttachments.Length > 0)
             {
-                strHead = strHead + "Attachments: " + strAttachments.ToString() + "<br/>" + "\n";
+                strHead = strHead + "Attachments: " + System.Net.WebUtility.HtmlEncode(strAttachments.ToString()) + "<br/>" + "\n";
             }
 
             //AddContent
@@ -302,7 +302,7 @@ namespace MacMBoxExport
             // The original bytes are decoded as UTF-8 inside pre, and the whole page is re-encoded
             // as UTF-8 and written over the source file. Running Twelve twice on one file
             // therefore wraps a second header around the first page.
-            strHead = strHead + System.Text.Encoding.UTF8.GetString(testByte);
+            strHead = strHead + System.Net.WebUtility.HtmlEncode(System.Text.Encoding.UTF8.GetString(testByte));
             strHead = strHead + "</pre>" + "</p>" + "</body></html>";
             File.WriteAllBytes(str, System.Text.Encoding.UTF8.GetBytes(strHead));
 
@@ -310,7 +310,8 @@ namespace MacMBoxExport
 
         }
         /// <summary>
-        /// Fills OfficeAdminUserList with the first field of each record read. It returns false
+        /// Fills OfficeAdminUserList with the first field of each record after the header line
+        /// (Email, First Name, Last Name). It returns false
         /// after logging when the file cannot be opened or read, and in that case the list may hold
         /// only the records read before the failure.
         /// </summary>
@@ -324,8 +325,9 @@ namespace MacMBoxExport
                 OfficeAdminUserList.Clear();
                 using (var streamReader = new System.IO.StreamReader(file))
                 {
-                    var csvReader = new CsvReader(streamReader, "Email,First Name,Last Name");
+                    var csvReader = new CsvReader(streamReader, ",");
                     {
+                        csvReader.Read();
                         while (csvReader.Read())
                         {
                             String strVal = csvReader[0];
@@ -355,7 +357,7 @@ namespace MacMBoxExport
                 // with the position of the next slash.
                 int i = 100;
                 //新文件夹都会被创建一序列文件夹中
-                while (i != 0)
+                while (i != -1)
                 {
                     // Each pass takes the segment before the first '/', opens it under rootURI or
                     // creates it there, then descends into it. For "A/B/C" the loop handles A,

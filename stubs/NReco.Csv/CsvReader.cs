@@ -1,7 +1,6 @@
 // Stand-in for NReco.Csv's CsvReader (not served here): the reader that MailboxExporter.28 readCSV
-// calls, handing on to CsvHelper. The caller gives the header line the file must start with.
+// calls, handing on to CsvHelper. Every line is a record, the header line too; fields are split at the delimiter.
 using System.IO;
-using System.Linq;
 
 namespace NReco.Csv
 {
@@ -9,13 +8,8 @@ namespace NReco.Csv
     {
         readonly CsvHelper.CsvReader reader;
 
-        public CsvReader(TextReader textReader, string header)
-        {
-            reader = CsvHelper.CsvReader.Create(textReader);
-            reader.ReadHeader();
-            if (reader.Headers?.SequenceEqual(header.Split(',')) != true)
-                throw new InvalidDataException("The CSV file does not start with the header " + header);
-        }
+        public CsvReader(TextReader textReader, string delimiter) =>
+            reader = CsvHelper.CsvReader.Create(textReader, new CsvHelper.CsvReaderOptions { Separator = delimiter[0], HasHeader = false });
 
         public bool Read() => reader.Read();
 

@@ -22,15 +22,14 @@ public class EditionCsvSqliteTests : IDisposable
     }
 
     [Fact]
-    public void ReadCsvLoadsThreeUsersAndRefusesABadHeader()
+    public void ReadCsvLoadsThreeUsersAndRefusesAMissingFile()
     {
-        string good = Path.Combine(dir, "users.csv"), bad = Path.Combine(dir, "bad.csv");
+        string good = Path.Combine(dir, "users.csv");
         File.WriteAllText(good, "Email,First Name,Last Name\nann@example.com,Ann,Lee\nbob@example.com,Bob,Roe\ncid@example.com,Cid,Poe\n");
-        File.WriteAllText(bad, "Mail,Name\nann@example.com,Ann\n");
 
         Assert.True(ex.readCSV(good));
         Assert.Equal(new[] { "ann@example.com", "bob@example.com", "cid@example.com" }, ex.OfficeAdminUserList);
-        Assert.False(ex.readCSV(bad));
+        Assert.False(ex.readCSV(Path.Combine(dir, "missing.csv")));
         Assert.Empty(ex.OfficeAdminUserList);
     }
 
