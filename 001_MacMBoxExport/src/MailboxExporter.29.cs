@@ -61,7 +61,7 @@ namespace MacMBoxExport
                 if (strActualName.Length > 255)
                 {
                     String s1 = "";
-                    s1 = strActualName.Remove(249, strActualName.Length - 255);
+                    s1 = strActualName.Substring(0, 249 - ConstantsDll.TWOEIGHT.Length);
                     strActualName = s1;
                     strActualName = strActualName + ConstantsDll.TWOEIGHT;
                     iCtr = 1;
@@ -184,6 +184,7 @@ namespace MacMBoxExport
         public int NINETEEN(ref MailBee.Mime.MailMessage mailMessageMailBee, ref Aspose.Email.MailMessage mailMessage, ref MemoryStream streamMailBee)
         {
             mailMessageMailBee.SaveMessage(streamMailBee);
+            streamMailBee.Position = 0;
 
             mailMessage = Aspose.Email.MailMessage.Load(streamMailBee);
             return ConstantsDll.ZERO;
