@@ -321,7 +321,7 @@ namespace MacMBoxExport
                     string docname = "";
                     // The base name docname is kept apart from strDOCFileName, so each numbered
                     // try is built from the same base and not from the previous try.
-                    docname = strActualName.Remove(ConstantsDll.ONE, strActualName.Length - ConstantsDll.ONE);
+                    docname = strActualName.Substring(ConstantsDll.ONE, strActualName.Length - ConstantsDll.ONE);
                     strDOCFileName = docname;
                     strDOCFileName = strDOCFileName + ConstantsDll.DOT_WEB;
                     int i = ConstantsDll.ONE;
