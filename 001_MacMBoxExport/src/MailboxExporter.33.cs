@@ -193,6 +193,7 @@ namespace MacMBoxExport
                 StreamWriter streamWriter = new StreamWriter((Stream)memoryStream);
                 streamWriter.Write(str12);
                 streamWriter.Flush();
+                memoryStream.Position = 0;
             }
             catch (Exception ex)
             {
