@@ -57,8 +57,8 @@ namespace MacMBoxExport
         }
 
         /// <summary>
-        /// Posts a copy of an Aspose message into the target user's folder. The body is always sent
-        /// as HTML, the message is always marked Flagged, and flag sets IsRead. Attachments are
+        /// Posts a copy of an Aspose message into the target user's folder. The body is sent as
+        /// HTML, or as text when there is no HTML body, the message is always marked Flagged, and flag sets IsRead. Attachments are
         /// added one by one through upload sessions. Any failure before the return gives null; a
         /// failure in a single attachment upload does not.
         /// </summary>
@@ -67,7 +67,6 @@ namespace MacMBoxExport
             try
             {
                 String attachmentTempFolder = Path.Combine(Path.GetTempPath(), "restest");
-                String[] spearator = { "." };
                 var arr = mailMessage.Attachments;
                 // The group helper turns each Aspose address collection into a Graph recipient
                 // list, here for To; the next two lines do the same for Cc and Bcc.
@@ -80,8 +79,8 @@ namespace MacMBoxExport
                     Subject = mailMessage.Subject,
                     Body = new ItemBody
                     {
-                        Content = mailMessage.HtmlBody,
-                        ContentType = BodyType.Html,
+                        Content = string.IsNullOrEmpty(mailMessage.HtmlBody) ? mailMessage.Body : mailMessage.HtmlBody,
+                        ContentType = string.IsNullOrEmpty(mailMessage.HtmlBody) ? BodyType.Text : BodyType.Html,
                     },
                     ToRecipients = temparr,
                     CcRecipients = temparr1,
@@ -131,22 +130,18 @@ namespace MacMBoxExport
                         // another in this shared temp folder.
                         var path = attachmentTempFolder + "\\\\" + Path.GetFileName(attach.Name);
                         attach.Save(path);
-                        // The name is split at the first dot only, with at most two parts, and the
-                        // first part becomes the attachment name. For "report.v2.pdf" the uploaded
-                        // name is "report". A name with no dot is kept whole.
-                        var Name = attach.Name.ToString().Split(spearator, 2, StringSplitOptions.None);
                         var reqBody = new CreateUploadSessionPostRequestBody
                         {
                             AttachmentItem = new AttachmentItem
                             {
                                 AttachmentType = AttachmentType.File,
-                                Name = Name[0],
+                                Name = attach.Name,
                                 Size = attach.ContentStream.Length
                             }
                         };
                         var uploadSession = await ConstantsDll.graphClient.Users[ConstantsDll.targetName].MailFolders[folderID].Messages[result.Id].Attachments.CreateUploadSession.PostAsync(reqBody);
                         FileInfo fileInfo = new FileInfo(path);
-                        // Any failure while opening the temp file or uploading is swallowed here.
+                        // Any failure while opening the temp file or uploading is logged here.
                         // The message stays in the folder without that attachment, and the loop
                         // goes on to the next one.
                         try
@@ -169,14 +164,19 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
+                            string msgError = String.Format(ConstantsDll.TWELVE, e);
+                            bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Attachment Upload Error.>--");
+                        }
+                        finally
+                        {
+                            File.Delete(path);
                         }
 
                     }
                     else
                     {
                         // An embedded message is saved with ".eml" appended to its name before it
-                        // is uploaded. Its attachment name keeps the original name unchanged,
-                        // without the split used for ordinary files.
+                        // is uploaded. Its attachment name keeps the original name unchanged.
                         var path = attachmentTempFolder + "\\\\" + Path.GetFileName(attach.Name) + ".eml";
                         attach.Save(path);
 
@@ -203,15 +203,22 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-
+                            string msgError = String.Format(ConstantsDll.TWELVE, e);
+                            bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Attachment Upload Error.>--");
+                        }
+                        finally
+                        {
+                            File.Delete(path);
                         }
                     }
                 }
 
                 return result;
             }
-            catch (Exception)
+            catch (Exception e5)
             {
+                string msgError = String.Format(ConstantsDll.TWELVE, e5);
+                bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Create Message Error.>--");
             }
             return null;
 
@@ -226,7 +233,6 @@ namespace MacMBoxExport
             try
             {
                 String attachmentTempFolder = Path.Combine(Path.GetTempPath(), "restest");
-                String[] spearator = { "." };
                 var arr = mailMessage.Attachments;
                 var temparr = group(mailMessage.To);
                 var temparr1 = group(mailMessage.Cc);
@@ -279,15 +285,12 @@ namespace MacMBoxExport
                     {
                         var path = attachmentTempFolder + "\\\\" + Path.GetFileName(attach.Name);
                         attach.Save(path);
-                        // Only the text before the first dot is used as the attachment name, as in
-                        // the non-draft path.
-                        var Name = attach.Name.ToString().Split(spearator, 2, StringSplitOptions.None);
                         var reqBody = new CreateUploadSessionPostRequestBody
                         {
                             AttachmentItem = new AttachmentItem
                             {
                                 AttachmentType = AttachmentType.File,
-                                Name = Name[0],
+                                Name = attach.Name,
                                 Size = attach.ContentStream.Length
                             }
                         };
@@ -307,6 +310,12 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
+                            string msgError = String.Format(ConstantsDll.TWELVE, e);
+                            bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Attachment Upload Error.>--");
+                        }
+                        finally
+                        {
+                            File.Delete(path);
                         }
                     }
                     else
@@ -337,14 +346,22 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
+                            string msgError = String.Format(ConstantsDll.TWELVE, e);
+                            bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Attachment Upload Error.>--");
+                        }
+                        finally
+                        {
+                            File.Delete(path);
                         }
                     }
                 }
 
                 return result;
             }
-            catch (Exception)
+            catch (Exception e5)
             {
+                string msgError = String.Format(ConstantsDll.TWELVE, e5);
+                bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Create Message Error.>--");
             }
             return null;
 
@@ -352,14 +369,13 @@ namespace MacMBoxExport
 
         /// <summary>
         /// Returns the Id of the first contact folder whose display name matches exactly, case
-        /// included, or an empty string if none does. Only the first page returned by GetAsync is
-        /// searched, so folders on later pages are not found.
+        /// included, or an empty string if none does. Every page of results is searched.
         /// </summary>
         public async Task<string> FindContactFolder(string name)
         {
             var result = await ConstantsDll.graphClient.Users[ConstantsDll.targetName].ContactFolders
                 .GetAsync();
-            if (result!=null)
+            while (result!=null)
             {
                 foreach (var item in result.Value)
                 {
@@ -368,6 +384,7 @@ namespace MacMBoxExport
                         return item.Id;
                     }
                 }
+                result = result.OdataNextLink == null ? null : await ConstantsDll.graphClient.Users[ConstantsDll.targetName].ContactFolders.WithUrl(result.OdataNextLink).GetAsync();
             }
            
             return "";
@@ -718,14 +735,14 @@ namespace MacMBoxExport
         }
 
         /// <summary>
-        /// Skips the event when the first page of the calendar's events already holds one with the
+        /// Skips the event when any page of the calendar's events already holds one with the
         /// same ICalUId and the same Subject. It then sets not_flag1 and returns null. Otherwise it
         /// posts the event without attendees.
         /// </summary>
         public async Task<Event> CreateEventInTarget(Event event1, string folderID)
         {
             var result = await ConstantsDll.graphClient.Users[ConstantsDll.targetName].Calendars[folderID].Events.GetAsync();
-            if(result!=null)
+            while(result!=null)
             {
                 foreach (var c in result.Value)
                 {
@@ -739,6 +756,7 @@ namespace MacMBoxExport
                     }
 
                 }
+                result = result.OdataNextLink == null ? null : await ConstantsDll.graphClient.Users[ConstantsDll.targetName].Calendars[folderID].Events.WithUrl(result.OdataNextLink).GetAsync();
             }
 
             // The attendees are kept in the shared attendees field and cleared on the passed-in

@@ -141,7 +141,7 @@ public class GraphTests : IClassFixture<GraphMailboxes>
         mm.Attachments.Add(new Aspose.Email.Attachment(file, "text/plain"));
         var posted = c.CreateMessageMSGraph(mm, true, fid).Result;
         var att = (FileAttachment)tar.Me.Messages[posted.Id].Attachments.GetAsync().Result.Value.Single();
-        Assert.Equal(("report", "quarterly report"), (att.Name, System.Text.Encoding.UTF8.GetString(att.ContentBytes)));
+        Assert.Equal(("report.txt", "quarterly report"), (att.Name, System.Text.Encoding.UTF8.GetString(att.ContentBytes)));
         var copy = c.doOnlineCopyMsg(fid, mm, false).Result;
         Assert.Equal(new[] { "Copied", "Copied" }, tar.Me.MailFolders[fid].Messages.GetAsync().Result.Value.Select(x => x.Subject));
         Assert.Equal("report.txt", tar.Me.Messages[copy.Id].Attachments.GetAsync().Result.Value.Single().Name);
