@@ -16,8 +16,8 @@ namespace MacMBoxExport
 
                 EmailAddress = new Microsoft.Graph.Models.EmailAddress
                 {
-                    Address = Organizer.EmailAddress,
-                    Name = Organizer.DisplayName
+                    Address = Organizer?.EmailAddress,
+                    Name = Organizer?.DisplayName
                 }
             };
             List<string> Categories = new List<string>();
@@ -353,7 +353,7 @@ namespace MacMBoxExport
                 }
                 catch { }
 
-                string[] strCategory = new string[evn.Categories.Count];
+                string[] strCategory = new string[evn.Categories?.Count ?? 0];
                 try
                 {
                     var idx = ConstantsDll.ZERO;
