@@ -636,11 +636,11 @@ namespace MacMBoxExport
 
                     MapiContactPersonalInfoPropertySet mapiPersonalPropertySet = new MapiContactPersonalInfoPropertySet();
                     {
-                        string[] sChildren = new string[contact.Children.Count];
+                        string[] sChildren = new string[contact.Children?.Count ?? 0];
 
                         iCount = 0;
 
-                        foreach (string sChild in contact.Children)
+                        foreach (string sChild in contact.Children ?? new System.Collections.Generic.List<string>())
                         {
                             try
                             {
@@ -707,7 +707,7 @@ namespace MacMBoxExport
 
                             iCount = 0;
 
-                            foreach (string sImAddress in contact.ImAddresses)
+                            foreach (string sImAddress in contact.ImAddresses ?? new System.Collections.Generic.List<string>())
                             {
                                 try
                                 {
@@ -766,11 +766,11 @@ namespace MacMBoxExport
                             }
 
                             {
-                                string[] sCategories = new string[contact.Categories.Count];
+                                string[] sCategories = new string[contact.Categories?.Count ?? 0];
 
                                 iCount = 0;
 
-                                foreach (string sCategory in contact.Categories)
+                                foreach (string sCategory in contact.Categories ?? new System.Collections.Generic.List<string>())
                                 {
                                     try
                                     {
