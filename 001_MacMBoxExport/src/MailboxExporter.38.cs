@@ -37,7 +37,7 @@ namespace MacMBoxExport
         {
             try
             {
-                return await ConstantsDll.graphAppClient.Me.Calendars.GetAsync((requestConfiguration) =>
+                return await ConstantsDll.graphAppClient.Me.Calendars.WithUrl(calendarCollectionResponse.OdataNextLink).GetAsync((requestConfiguration) =>
                 {
                     requestConfiguration.QueryParameters.Select = new string[] { "Id" };
                 });
@@ -166,7 +166,7 @@ namespace MacMBoxExport
         {
             try
             {
-                return await ConstantsDll.graphAppClient.Me.Calendars[folderID].Events.GetAsync((requestConfiguration) =>
+                return await ConstantsDll.graphAppClient.Me.Calendars[folderID].Events.WithUrl(ev.OdataNextLink).GetAsync((requestConfiguration) =>
                 {
                     requestConfiguration.QueryParameters.Select = new string[] { "createdDateTime", "Subject", "Id" };
                     requestConfiguration.QueryParameters.Filter = ConstantsDll.Filter;
@@ -270,7 +270,7 @@ namespace MacMBoxExport
             }
             msg1.To = Tolist;
 
-            Tolist.Clear();
+            Tolist = new Aspose.Email.MailAddressCollection();
             foreach (var cc in message.CcRecipients)
             {
                 Aspose.Email.MailAddress add1 = new Aspose.Email.MailAddress(cc.EmailAddress.Address, cc.EmailAddress.Name);
@@ -278,14 +278,14 @@ namespace MacMBoxExport
             }
             msg1.CC = Tolist;
 
-            Tolist.Clear();
+            Tolist = new Aspose.Email.MailAddressCollection();
             //  Bcc
             foreach (var bcc in message.BccRecipients)
             {
                 Aspose.Email.MailAddress add1 = new Aspose.Email.MailAddress(bcc.EmailAddress.Address, bcc.EmailAddress.Name);
                 Tolist.Add(add1);
             }
-            msg1.CC = Tolist;
+            msg1.Bcc = Tolist;
             // Message body
             if (message.Body.ContentType == BodyType.Html)
                 msg1.SetHtmlBody(message.Body.Content);
@@ -362,7 +362,7 @@ namespace MacMBoxExport
             try
             {
                 var filter = "isInline eq false and microsoft.graph.fileAttachment/contentId eq null";
-                return await ConstantsDll.graphSourceClient.Users[ConstantsDll.folderEmailId].Messages[id].Attachments.GetAsync((requestConfiguration) =>
+                return await ConstantsDll.graphSourceClient.Users[ConstantsDll.folderEmailId].Messages[id].Attachments.WithUrl(attachmentCollection.OdataNextLink).GetAsync((requestConfiguration) =>
                 {
                     requestConfiguration.QueryParameters.Filter = filter;
                 });
@@ -474,7 +474,7 @@ namespace MacMBoxExport
                 var output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
 
-                return output.Trim() == "0";
+                return int.TryParse(output.Trim(), out int count) && count > 0;
             }
         }
 
@@ -486,12 +486,12 @@ namespace MacMBoxExport
                 string appleScriptCommand = $"tell application {("\"") + "Safari" + ("\"")} to get URL of every tab of window 1";
 
                 // Create a new process to execute the AppleScript command
-                Process process = new Process
+                using Process process = new Process
                 {
                     StartInfo = new ProcessStartInfo
                     {
                         FileName = "osascript",
-                        Arguments = $"{"- e" + ("\"")}{appleScriptCommand}{("\"")}",
+                        Arguments = $"{"-e " + ("\"")}{appleScriptCommand.Replace("\"", "\\\"")}{("\"")}",
                         RedirectStandardOutput = true,
                         UseShellExecute = false,
                         CreateNoWindow = true
