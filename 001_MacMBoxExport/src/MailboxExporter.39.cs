@@ -86,7 +86,7 @@ namespace MacMBoxExport
             {
                 // Placed inside the tell clause of the script as the application identifier.
                 var safariPath = "com.apple.Safari";
-                var process = new Process
+                using var process = new Process
                 {
                     StartInfo = new ProcessStartInfo
                     {
@@ -107,9 +107,9 @@ namespace MacMBoxExport
                 var errors = process.StandardError.ReadToEnd();
 
                 var output2 = output;
-                string[] str1 = new String[] { "\r\n" };
-                // Splits on CRLF only and drops empty entries: output without CRLF comes back as
-                // one element holding the whole text, and empty output gives an empty array.
+                string[] str1 = new String[] { "\r\n", "\n", ", " };
+                // Splits on line breaks and on the ", " separator osascript prints between list
+                // items, dropping empty entries; empty output gives an empty array.
                 string[] lst = output2.Split(str1, StringSplitOptions.RemoveEmptyEntries);
 
                 try
@@ -241,7 +241,7 @@ namespace MacMBoxExport
 
                         try
                         {
-                            var uu1 = command.ExecuteReader();
+                            using var uu1 = command.ExecuteReader();
                             if (uu1.HasRows == true)
                             {
                                 if (uu1.Read() == false)

@@ -29,7 +29,7 @@ namespace Mono.Data.Sqlite
         }
     }
 
-    public class SqliteDataReader
+    public class SqliteDataReader : System.IDisposable
     {
         readonly M.SqliteDataReader reader;
 
@@ -40,6 +40,10 @@ namespace Mono.Data.Sqlite
         public bool Read() => reader.Read();
 
         public int GetInt32(int i) => reader.GetInt32(i);
+
+        public void Close() => reader.Close();
+
+        public void Dispose() => reader.Dispose();
     }
 
     public static class SqliteParameters
