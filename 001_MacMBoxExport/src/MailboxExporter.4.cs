@@ -8,13 +8,14 @@ namespace MacMBoxExport
     {
         public void CreateOLMFile(String strFolderPath, String strOLMPath)
         {
+            FileStream myFile = null;
             try
             {
                 List<long> ListStartPosition = new List<long>();
                 string strFilePath = String.Empty;
                 string[] FilesInFolder = Directory.GetFileSystemEntries(strFolderPath, Resources.Resource.DD_Files, SearchOption.AllDirectories);
 
-                FileStream myFile = File.Create(strOLMPath);
+                myFile = File.Create(strOLMPath);
 
                 byte[] bytFiller = new byte[0x0100];
                 for (int index = 0; index < 0x0100; index++)
@@ -30,7 +31,7 @@ namespace MacMBoxExport
                         FileInfo objFileInfo = new FileInfo(strFile);
                         string strFileName = string.Empty;
                         strFileName = strFile.Remove(0, strFolderPath.Length + 1);
-                        if (objFileInfo.Attributes == FileAttributes.Directory)
+                        if ((objFileInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
                         {
                             strFileName = strFileName + Resources.Resource.ForwardSlash;
                         }
@@ -62,7 +63,7 @@ namespace MacMBoxExport
 
                         try
                         {
-                            if (objFileInfo.Attributes != FileAttributes.Directory)
+                            if ((objFileInfo.Attributes & FileAttributes.Directory) != FileAttributes.Directory)
                             {
                                 byte[] AFile = File.ReadAllBytes(strFile);
                                 UInt32 crcValue = Crc32.CountCrc(AFile);
@@ -87,6 +88,7 @@ namespace MacMBoxExport
                         {
                             var str = string.Format(Resources.Resource.String, ex);
                             var str1 = LogDll.WriteErrorLog(Resources.Resource.LogDll_WriteErrorLog + str + Resources.Resource.B);
+                            myFile.Write(new byte[4], 0, 4);
                         }
                         byte[] bytes3 = new byte[0x14];
 
@@ -99,9 +101,9 @@ namespace MacMBoxExport
 
                         string strTemp = strFileName;
 
-                        byte bLoByte = (byte)(strTemp.Length & 0xFF);
+                        byte bLoByte = (byte)(System.Text.Encoding.UTF8.GetByteCount(strTemp) & 0xFF);
                         myFile.WriteByte(bLoByte);
-                        byte bHiByte = (byte)((strTemp.Length >> 8) & 0xFF);
+                        byte bHiByte = (byte)((System.Text.Encoding.UTF8.GetByteCount(strTemp) >> 8) & 0xFF);
                         myFile.WriteByte(bHiByte);
 
                         byte[] bytes4 = new byte[] { 0x00 };
@@ -122,7 +124,7 @@ namespace MacMBoxExport
                         myFile.Write(lsize, 0, 4);
                         myFile.Write(bytes5, 0, 0x04);
 
-                        if (objFileInfo.Attributes != FileAttributes.Directory)
+                        if ((objFileInfo.Attributes & FileAttributes.Directory) != FileAttributes.Directory)
                         {
                             byte[] bytFileData = File.ReadAllBytes(strFile);
                             myFile.Write(bytFileData, 0, bytFileData.Length);
@@ -154,7 +156,7 @@ namespace MacMBoxExport
                         string strFileName = string.Empty;
 
                         strFileName = strFile.Remove(0, strFolderPath.Length + 1);
-                        if (objFileInfo.Attributes == FileAttributes.Directory)
+                        if ((objFileInfo.Attributes & FileAttributes.Directory) == FileAttributes.Directory)
                         {
                             strFileName = strFileName + Resources.Resource.ForwardSlash;
                         }
@@ -183,7 +185,7 @@ namespace MacMBoxExport
 
                         try
                         {
-                            if (objFileInfo.Attributes != FileAttributes.Directory)
+                            if ((objFileInfo.Attributes & FileAttributes.Directory) != FileAttributes.Directory)
                             {
                                 byte[] AFile = File.ReadAllBytes(strFile);
                                 uint crcValue = Crc32.CountCrc(AFile);
@@ -208,6 +210,7 @@ namespace MacMBoxExport
                         {
                             var str = string.Format(Resources.Resource.String, ex);
                             var str1 = LogDll.WriteErrorLog(Resources.Resource.LogDll_WriteErrorLog + str + Resources.Resource.E);
+                            myFile.Write(new byte[4], 0, 4);
                         }
                         byte[] bytes0 = new byte[0x14];
                         for (int index = 0; index < 0x14; index++)
@@ -218,9 +221,9 @@ namespace MacMBoxExport
 
                         string strTemp = strFileName;
 
-                        byte bLoByte = (byte)(strTemp.Length & 0xFF);
+                        byte bLoByte = (byte)(System.Text.Encoding.UTF8.GetByteCount(strTemp) & 0xFF);
                         myFile.WriteByte(bLoByte);
-                        byte bHiByte = (byte)((strTemp.Length >> 8) & 0xFF);
+                        byte bHiByte = (byte)((System.Text.Encoding.UTF8.GetByteCount(strTemp) >> 8) & 0xFF);
                         myFile.WriteByte(bHiByte);
 
                         byte[] bytes5 = new byte[] { 0x00 };
@@ -366,6 +369,13 @@ namespace MacMBoxExport
             {
                 var str = string.Format(Resources.Resource.String, ex);
                 var str1 = LogDll.WriteErrorLog(Resources.Resource.LogDll_WriteErrorLog + str + Resources.Resource.J);
+            }
+            finally
+            {
+                if (myFile != null)
+                {
+                    myFile.Close();
+                }
             }
         }
     }

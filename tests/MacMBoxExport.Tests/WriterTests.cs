@@ -179,6 +179,7 @@ public class WriterTests : IDisposable
         string src = Directory.CreateDirectory(In("ann@example.com", "Local")).Parent.FullName, olm = In("archive.olm");
         File.WriteAllText(Path.Combine(src, "a.txt"), "123456789");
         File.WriteAllText(Path.Combine(src, "Local", "message_0.xml"), "<x/>");
+        File.WriteAllText(Path.Combine(src, "Local", "résumé.txt"), "x");
         ex.CreateOLMFile(src, olm);
 
         // Each entry: 0x100 + 0x14 zero bytes, CRC-32 (big-endian), 0x14 zeros, name length (little-endian),
@@ -193,9 +194,10 @@ public class WriterTests : IDisposable
             found[Encoding.UTF8.GetString(b, p + 0x12F, n)] = (BinaryPrimitives.ReadUInt32BigEndian(b.AsSpan(p + 0x114)), Encoding.UTF8.GetString(b, p + 0x141 + n, size));
             p += 0x141 + n + size;
         }
-        Assert.Equal(3, BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(b.Length - 53)));
+        Assert.Equal(4, BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(b.Length - 53)));
         Assert.Equal((0xCBF43926u, "123456789"), found["a.txt"]);
         Assert.Equal("<x/>", found["Local/message_0.xml"].data);
+        Assert.Equal("x", found["Local/résumé.txt"].data);
         Assert.Equal((0u, ""), found["Local/"]);
     }
 
