@@ -135,7 +135,7 @@ namespace MacMBoxExport
 
                         // Only the counts and the next ID change here; messfailed and status keep
                         // their stored values.
-                        sqliteCmd2.CommandText = "UPDATE folders SET [totmess] = @totmess ,[messsaved] = @messsaved, [cmesssaved] = @cmesssaved, [uidnext] = @uidnext WHERE [fkey] = @fkey AND [fname] = @fname";
+                        sqliteCmd2.CommandText = "UPDATE folders SET [totmess] = @totmess ,[messsaved] = @messsaved, [cmesssaved] = @cmesssaved, [uidnext] = @uidnext WHERE [fkey] = @fkey AND [fname] = @fname; SELECT [foldertableindex] FROM folders WHERE [fkey] = @fkey AND [fname] = @fname;";
 
                         //foldertalbleindex stays the same!
 
@@ -146,12 +146,13 @@ namespace MacMBoxExport
                         sqliteCmd2.Parameters.Add("@cmesssaved", DbType.UInt32).Value = obj.cmessSaved;
                         sqliteCmd2.Parameters.Add("@uidnext", DbType.UInt32).Value = obj.uidNext;
 
+                        SqliteDataReader checkDataReader = null;
                         try
                         {
                             // The update runs through ExecuteReader, and the index is copied from
                             // the first column only when the reader returns rows. Otherwise
                             // FolderTableIndex stays zero and res keeps its current value.
-                            SqliteDataReader checkDataReader = sqliteCmd2.ExecuteReader();
+                            checkDataReader = sqliteCmd2.ExecuteReader();
 
                             if (checkDataReader.HasRows)
                             {
@@ -159,6 +160,8 @@ namespace MacMBoxExport
                                 if (!checkDataReader.Read())
                                 {
                                     LogDll.WriteErrorLog("Error: AlterFolderStatus() not able to find any records.  line: 56044.");
+                                    checkDataReader.Dispose();
+                                    sqliteCmd2.Dispose();
 
                                     try
                                     {
@@ -186,6 +189,9 @@ namespace MacMBoxExport
                         {
                             string msg = string.Format(ConstantsDll.TWELVE, e);
                             LogDll.WriteErrorLog("Error: Database 'Write Data' " + msg + ": line 56044.");
+                            if (checkDataReader != null)
+                                checkDataReader.Dispose();
+                            sqliteCmd2.Dispose();
 
                             try
                             {
@@ -199,6 +205,9 @@ namespace MacMBoxExport
                             // the insert had run earlier.
                             return false;
                         }
+
+                        checkDataReader.Dispose();
+                        sqliteCmd2.Dispose();
                     }
 
                     conn.Close();
@@ -289,6 +298,8 @@ namespace MacMBoxExport
                                 //update successful - returns 1
                                 res = true;
                             }
+
+                            sqliteCmd.Dispose();
                         }
                         catch (Exception e)
                         {
