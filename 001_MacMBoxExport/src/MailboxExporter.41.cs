@@ -89,6 +89,7 @@ namespace MacMBoxExport
                                 bool canRead = myReader.Read();
                                 if (!canRead)
                                 {
+                                    myReader.Close();
                                     try
                                     {
                                         cmd.Dispose();
@@ -113,6 +114,7 @@ namespace MacMBoxExport
                                 // integer within 32-bit range.
                                 ConstantsDll.RootTableIndex = myReader.GetInt32(0);
                             }
+                            myReader.Close();
                             try
                             {
                                 cmd.Dispose();
@@ -328,10 +330,18 @@ namespace MacMBoxExport
                                 }
                             }
 
-                            // Any nonzero index returns 8. An index of 0 falls through to the
-                            // close below and on to the final check.
-                            if (ConstantsDll.RootTableIndex != 0)
+                            // Any index other than 0 or -1 returns 8. An index of 0 or -1 falls
+                            // through to the close below and on to the final check.
+                            if (ConstantsDll.RootTableIndex != 0 && ConstantsDll.RootTableIndex != -1)
                             {
+                                try
+                                {
+                                    connection.Close();
+                                }
+                                catch
+                                {
+
+                                }
                                 return 8;
                             }
 
@@ -347,8 +357,8 @@ namespace MacMBoxExport
 
                     try
                     {
-                        // This close runs only on the insert path that ended with an index of 0;
-                        // every other insert outcome has already returned.
+                        // This close runs only on the insert path that ended with an index of 0
+                        // or -1; every other insert outcome has already returned.
                         connection.Close();
                     }
                     catch
@@ -399,8 +409,9 @@ namespace MacMBoxExport
 
             }
 
-            // Code 13 is reached only after the outer catch ran with a nonzero index, for example
-            // the -1 set just before the insert command could be built.
+            // Code 13 is reached after the outer catch ran with a nonzero index, for example
+            // the -1 set just before the insert command could be built, or when the insert path
+            // ended with the index still at -1.
             return 13;
         }
 
