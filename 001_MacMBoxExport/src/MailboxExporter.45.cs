@@ -82,7 +82,6 @@ namespace MacMBoxExport
                     try
                     {
                         eventNew = await ConstantsDll.graphClientTar.Me.Calendars[guid].Events.PostAsync(eventa);
-                        return eventNew;
                     }
                     catch (Exception e2)
                     {
@@ -108,7 +107,7 @@ namespace MacMBoxExport
                     ExtendedProperties.Add(new SingleValueLegacyExtendedProperty
                     {
                         Id = "String 0x0C1A",
-                        Value = eventa.Organizer.EmailAddress.Name
+                        Value = eventa.Organizer?.EmailAddress?.Name ?? string.Empty
                     });
                     ExtendedProperties.Add(new SingleValueLegacyExtendedProperty
                     {
@@ -118,7 +117,7 @@ namespace MacMBoxExport
                     ExtendedProperties.Add(new SingleValueLegacyExtendedProperty
                     {
                         Id = "String 0x003F",
-                        Value = eventa.Organizer.EmailAddress.Address
+                        Value = eventa.Organizer?.EmailAddress?.Address ?? string.Empty
                     });
                     eventUpd.SingleValueExtendedProperties = ExtendedProperties;
 
@@ -152,7 +151,7 @@ namespace MacMBoxExport
                     if (!RefreshOTar())
                     {
                         LogDll.WriteErrorLog("Error refershing tar, aborting retry add event ");
-                        return null;
+                        return eventNew;
                     }
 
                     try
@@ -168,7 +167,7 @@ namespace MacMBoxExport
                     }
                 }
             }
-            return null;
+            return eventNew;
         }
         #endregion events
         #endregion MS functions
