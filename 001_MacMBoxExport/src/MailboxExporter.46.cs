@@ -318,10 +318,10 @@ namespace MacMBoxExport
                             // a new GUID string.
                             if (fileName.Length <= 0)
                             {
-                                fileName = attachments.ContentDisposition.FileName;
+                                fileName = attachments.ContentDisposition.FileName ?? string.Empty;
                                 if (fileName.Length <= 0)
                                 {
-                                    fileName = attachments.ContentType.Name;
+                                    fileName = attachments.ContentType.Name ?? string.Empty;
                                 }
                             }
                             if (fileName.Length <= 0)
@@ -493,7 +493,7 @@ namespace MacMBoxExport
                             // Each Id follows Graph's "type tag" form; the two String entries both
                             // carry the strExtIdV stamp built above.
                             Id = "SystemTime 0x0039",
-                            Value = "2022-06-16T07:57:28Z"
+                            Value = msg.Date.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", System.Globalization.CultureInfo.InvariantCulture)
                             },
                             new SingleValueLegacyExtendedProperty
                             {
@@ -602,10 +602,10 @@ namespace MacMBoxExport
                                 // Unlike regular attachments, the name chain starts at
                                 // ContentDisposition.FileName, then tries ContentType.Name, then
                                 // falls back to a GUID string.
-                                string fileName = MessageAttachment.ContentDisposition.FileName;
+                                string fileName = MessageAttachment.ContentDisposition.FileName ?? string.Empty;
                                 if (fileName.Length <= 0)
                                 {
-                                    fileName = MessageAttachment.ContentType.Name;
+                                    fileName = MessageAttachment.ContentType.Name ?? string.Empty;
                                 }
                                 if (fileName.Length <= 0)
                                 {
@@ -626,7 +626,7 @@ namespace MacMBoxExport
                                     Size = (int)MessageAttachment.ContentStream.Length,
                                     AdditionalData = new Dictionary<string, object>()
                                     {
-                                        { "@odata.type", "@odata.type" }, { "MediaType@odata.type", MessageAttachment.ContentType.MediaType }
+                                        { "@odata.type", "#microsoft.graph.fileAttachment" }, { "MediaType@odata.type", MessageAttachment.ContentType.MediaType }
                                     }
                                 };
                                 try
@@ -705,10 +705,10 @@ namespace MacMBoxExport
 
                                         // Same name fallback: ContentDisposition.FileName, then
                                         // ContentType.Name, then a new GUID.
-                                        string fileName = MessageAttachment.ContentDisposition.FileName;
+                                        string fileName = MessageAttachment.ContentDisposition.FileName ?? string.Empty;
                                         if (fileName.Length <= 0)
                                         {
-                                            fileName = MessageAttachment.ContentType.Name;
+                                            fileName = MessageAttachment.ContentType.Name ?? string.Empty;
                                         }
                                         if (fileName.Length <= 0)
                                         {
@@ -726,7 +726,7 @@ namespace MacMBoxExport
                                             Size = (int)MessageAttachment.ContentStream.Length,
                                             AdditionalData = new Dictionary<string, object>()
                                             {
-                                                { "@odata.type", "@odata.type" }, { "MediaType@odata.type", MessageAttachment.ContentType.MediaType }
+                                                { "@odata.type", "#microsoft.graph.fileAttachment" }, { "MediaType@odata.type", MessageAttachment.ContentType.MediaType }
                                             }
                                         };
                                         try
