@@ -329,11 +329,13 @@ namespace MacMBoxExport
                 {
                     if (attachmentCount > 0)
                     {
-                        // One try surrounds the whole loop. An exception on any attachment is
-                        // logged once, the attachments converted before it are kept, and the rest
-                        // are dropped.
+                        // Each attachment has its own try. An exception on one attachment is
+                        // logged and only that attachment is dropped; the others are still
+                        // converted.
                         foreach (Aspose.Email.Attachment attachment in SourceMessage.Attachments)
                         {
+                            try
+                            {
                             Aspose.Email.Mime.ContentType contentType = attachment.ContentType;
                             Stream contentStream = attachment.ContentStream;
                             // The stream is rewound because earlier reads may have left it at the
@@ -358,7 +360,7 @@ namespace MacMBoxExport
                             }
                             if (attachment.ContentType.MediaType.IndexOf("text/") != -1)
                             {
-                                if (fileName.IndexOf(".txt", fileName.Length - 3) == -1)
+                                if (!fileName.EndsWith(".txt", StringComparison.Ordinal))
                                 {
                                     fileName += ".txt";
                                 }
@@ -375,7 +377,7 @@ namespace MacMBoxExport
                             // ContentId and the inline flag are copied so an inline part stays
                             // tied to its content id in the target message. Size comes from the
                             // source stream length; Convert.ToInt32 throws OverflowException above
-                            // int.MaxValue, which the catch below logs and which ends the loop.
+                            // int.MaxValue, which the catch below logs and which skips that attachment.
                             attachments.Add(new FileAttachment
                             {
                                 Name = fileName,
@@ -386,6 +388,12 @@ namespace MacMBoxExport
                                 IsInline = attachment.ContentDisposition.Inline,
                                 Size = Convert.ToInt32(attachment.ContentStream.Length),
                             });
+                            }
+                            catch (Exception ex)
+                            {
+                                attachmentError = string.Format("{0}", ex.ToString());
+                                LogDll.WriteErrorLog("EXCEPTION: 0." + attachmentError + " " + "(23269)");
+                            }
                         }
                     }
                 }
@@ -650,7 +658,7 @@ namespace MacMBoxExport
                                         Size = Convert.ToInt32(linkedResource.ContentStream.Length),
                                         AdditionalData = new Dictionary<string, object>()
                                         {
-                                            { "contentId", "contentId" },
+                                            { "contentId", linkedResource.ContentId },
                                             { "contentType", linkedResource.ContentType.MediaType },
                                         }
                                     };
@@ -768,7 +776,7 @@ namespace MacMBoxExport
                                                 Size = Convert.ToInt32(viewResource.ContentStream.Length),
                                                 AdditionalData = new Dictionary<string, object>()
                                                 {
-                                                    { "contentId", "contentId" },
+                                                    { "contentId", viewResource.ContentId },
                                                     { "contentType", viewResource.ContentType.MediaType },
                                                 }
                                             };
