@@ -63,7 +63,7 @@ namespace MacMBoxExport
                     var email = new EmailAddress();
                     try
                     {
-                        if (HasText(source.AddressType))
+                        if (HasText(source.EmailAddress))
                         {
                             email.Address = source.EmailAddress;
                         }
@@ -286,9 +286,9 @@ namespace MacMBoxExport
                                 {
                                     createdContact = await ConstantsDll.graphClientTar.Me.Contacts.PostAsync(contact);
                                 }
-                                catch
+                                catch (Exception ex2)
                                 {
-
+                                    LogDll.WriteErrorLog("Fail - retry after refresh token - ex" + string.Format(ConstantsDll.TWELVE, ex2));
                                 }
                             }
                         }
@@ -328,9 +328,9 @@ namespace MacMBoxExport
                                 {
                                     createdContact = await ConstantsDll.graphClientTar.Me.ContactFolders[folderId].Contacts.PostAsync(contact);
                                 }
-                                catch
+                                catch (Exception ex2)
                                 {
-
+                                    LogDll.WriteErrorLog("Fail - retry after refresh token - ex" + string.Format(ConstantsDll.TWELVE, ex2));
                                 }
                             }
                         }
