@@ -47,7 +47,7 @@ namespace MacMBoxExport
 
             try
             {
-                if (calendarResponse != null)
+                while (calendarResponse != null)
                 {
                     foreach (var graphClientSourceB in calendarResponse.Value)
                     {
@@ -56,6 +56,7 @@ namespace MacMBoxExport
                             return graphClientSourceB.Id;
                         }
                     }
+                    calendarResponse = string.IsNullOrEmpty(calendarResponse.OdataNextLink) ? null : await ConstantsDll.graphClientTar.Me.Calendars.WithUrl(calendarResponse.OdataNextLink).GetAsync();
                 }
             }
             catch (Exception ex)
@@ -108,7 +109,7 @@ namespace MacMBoxExport
 
             try
             {
-                if (contactFolderResponse != null)
+                while (contactFolderResponse != null)
                 {
                     foreach (var caboo in contactFolderResponse.Value)
                     {
@@ -118,6 +119,7 @@ namespace MacMBoxExport
                             return (caboo.Id);
                         }
                     }
+                    contactFolderResponse = string.IsNullOrEmpty(contactFolderResponse.OdataNextLink) ? null : await ConstantsDll.graphClientTar.Me.ContactFolders.WithUrl(contactFolderResponse.OdataNextLink).GetAsync();
                 }
             }
             catch (Exception ex)
