@@ -46,8 +46,8 @@ namespace MacMBoxExport
                 }
                 try
                 {
-                    // The subject is written as read, without removing quotes or commas.
-                    strCSVString = strCSVString + strQuote + mapiMessageObj.Subject + strQuote + strComma;
+                    // The subject has its double quotes removed; commas are kept inside the quotes.
+                    strCSVString = strCSVString + strQuote + mapiMessageObj.Subject.Replace(@"""", "") + strQuote + strComma;
 
                 }
                 catch
@@ -162,9 +162,9 @@ namespace MacMBoxExport
                             if (strAttachmentName.Length > 0)
                             {
                                 // The name goes into the row before the substitutions below, so
-                                // the list shows it as read while the saved file uses the altered
-                                // name.
-                                strAttachments = strAttachments + strAttachmentName;
+                                // the list shows it as read, less any double quotes, while the
+                                // saved file uses the altered name.
+                                strAttachments = strAttachments + strAttachmentName.Replace(@"""", "");
                                 strAttachments = strAttachments + "|";
 
                                 try
@@ -242,14 +242,9 @@ namespace MacMBoxExport
 
                 try
                 {
-                    // The folder path is appended only when the attachment text is longer than
-                    // four characters, so a row with no attachments, or with only a short name
-                    // such as "a.b|", has seven fields instead of eight.
-                    if (strAttachments.Length > 4)
-                    {
-                        // All done with row
-                        strCSVString = strCSVString + strQuote + strFolderPath + strQuote + strComma;
-                    }
+                    // The folder path is always appended, so every row has eight fields.
+                    // All done with row
+                    strCSVString = strCSVString + strQuote + strFolderPath + strQuote + strComma;
                 }
                 catch (Exception exCall)
                 {

@@ -135,7 +135,7 @@ public class WriterTests : IDisposable
         Assert.StartsWith("Hello Bob,", r0[2]);
         Assert.Equal(Mails.Report, File.ReadAllBytes(Path.Combine(att, "report.pdf")));
         Assert.Equal(new[] { "", "bob@example.com", "" }, new[] { r1[1], r1[3], r1[6] });
-        Assert.Equal(8, r1.Length);
+        Assert.Equal(9, r1.Length);
 
         var contact = new MapiContact { NameInfo = { GivenName = "Ann", Surname = "Lee" }, ProfessionalInfo = { CompanyName = "Example" } };
         contact.ElectronicAddresses.Email1 = new MapiContactElectronicAddress("Ann Lee", "SMTP", "ann@example.com");
