@@ -17,8 +17,7 @@ namespace MacMBoxExport
                 int depth = 0;
                 foreach (string s in ss)
                 {
-                    string spname = s.Replace("https://", "");
-                    string filter = "https://" + spname + ".sharepoint.com/";
+                    string filter = "displayName eq '" + s.Replace("'", "''") + "'";
                     Microsoft.Graph.Models.MailFolderCollectionResponse result = null;
                     if (depth == 0)
                     {
