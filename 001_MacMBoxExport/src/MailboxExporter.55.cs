@@ -62,7 +62,7 @@ namespace MacMBoxExport
         {
             try
             {
-                var result = await ConstantsDll.graphClient.Me.Calendars[calendarid].Events.GetAsync(requestConfiguration =>
+                var result = await ConstantsDll.graphClient.Users[useremailid].Calendars[calendarid].Events.GetAsync(requestConfiguration =>
                 {
                     requestConfiguration.QueryParameters.Expand = new[] { "singleValueExtendedProperties($filter=Id eq 'String {41f28f13-83f4-4114-a584-eedbedf102ac} Name admIndentifier')" };
                 });
@@ -93,7 +93,7 @@ namespace MacMBoxExport
                         {
                             try
                             {
-                                var result = await ConstantsDll.graphClient.Me.Calendars[calendarid].Events.GetAsync(requestConfiguration =>
+                                var result = await ConstantsDll.graphClient.Users[useremailid].Calendars[calendarid].Events.GetAsync(requestConfiguration =>
                                 {
                                     requestConfiguration.QueryParameters.Expand = new[] { "singleValueExtendedProperties($filter=Id eq 'String {41f28f13-83f4-4114-a584-eedbedf102ac} Name admIndentifier')" };
                                 });
