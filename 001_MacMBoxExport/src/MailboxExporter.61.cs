@@ -19,7 +19,7 @@ public partial class MailboxExporter
                 .GetAsync(requestConfiguration =>
                 {
                     requestConfiguration.QueryParameters.Top = 100;
-                    requestConfiguration.Headers.Add("Prefer:outlook.include-restricted", "true");
+                    requestConfiguration.Headers.Add("Prefer", "outlook.include-restricted");
                 });
         }
         catch (Exception ex)
@@ -39,7 +39,7 @@ public partial class MailboxExporter
                             .GetAsync(requestConfiguration =>
                             {
                                 requestConfiguration.QueryParameters.Top = 100;
-                                requestConfiguration.Headers.Add("Prefer:outlook.include-restricted", "true");
+                                requestConfiguration.Headers.Add("Prefer", "outlook.include-restricted");
                             });
                     }
                     catch (Exception ex1)
@@ -67,7 +67,7 @@ public partial class MailboxExporter
                 .GetAsync(requestConfiguration =>
                 {
                     requestConfiguration.QueryParameters.Expand = new string[] { ConstantsDll.OneHundred };
-                    requestConfiguration.Headers.Add("Prefer:outlook.include-restricted", "true");
+                    requestConfiguration.Headers.Add("Prefer", "outlook.include-restricted");
                 });
         }
         catch (Exception ex)
@@ -87,7 +87,7 @@ public partial class MailboxExporter
                             .GetAsync(requestConfiguration =>
                             {
                                 requestConfiguration.QueryParameters.Expand = new string[] { ConstantsDll.OneHundred };
-                                requestConfiguration.Headers.Add("Prefer:outlook.include-restricted", "true");
+                                requestConfiguration.Headers.Add("Prefer", "outlook.include-restricted");
                             });
                     }
                     catch (Exception ex1)
