@@ -119,7 +119,7 @@ namespace MacMBoxExport
                         try
                         {
                             MailFolderCollectionResponse mailFolders =
-                                await ConstantsDll.graphClient!.Users[strUserGuid].MailFolders.GetAsync(
+                                await ConstantsDll.graphClient!.Users[strUserGuid].MailFolders["archive"].ChildFolders.GetAsync(
                                     (configuration) =>
                                     {
                                         configuration.QueryParameters.Top = 999; // Maximum is 999.
