@@ -196,7 +196,7 @@ namespace MacMBoxExport
 
                     string ModifiedName = email.Replace(((char)34).ToString(), "");
 
-                    string tags = email + ((char)34).ToString() + ModifiedName + ((char)34).ToString() + ModifiedName;
+                    string tags = ModifiedName + ((char)34).ToString() + ModifiedName + ((char)34).ToString() + ModifiedName;
                     File.AppendAllText(newpath, tags);
                     File.AppendAllText(newpath, System.Environment.NewLine);
                 }
@@ -204,7 +204,7 @@ namespace MacMBoxExport
                 {
                     string ModifiedName = email.Replace(((char)34).ToString(), "");
 
-                    string tags = email + ((char)34).ToString() + ModifiedName + ((char)34).ToString() + ModifiedName;
+                    string tags = ModifiedName + ((char)34).ToString() + ModifiedName + ((char)34).ToString() + ModifiedName;
                     File.AppendAllText(newpath, tags);
                     File.AppendAllText(newpath, System.Environment.NewLine);
                 }
