@@ -19,7 +19,7 @@ namespace MacMBoxExport
 			{
 				String errorMessage = String.Format(ConstantsDll.TWELVE, ex);
 				bool blnResultValue = LogDll.WriteErrorLog("MacMBoxExport.DeltaNextPageAsync : \r\n" + errorMessage + "\r\n MacMBoxExport.DeltaNextPageAsync");
-				if (errorMessage.IndexOf("Access token has expired or is not yet value") != -1 ||
+				if (errorMessage.IndexOf("Access token has expired or is not yet valid") != -1 ||
 				errorMessage.IndexOf("ErrorAccessDenied") != -1 ||
 				errorMessage.IndexOf("Unknown auth provider") != -1 ||
 				errorMessage.IndexOf("Select privileged admin role") != -1 ||
@@ -59,7 +59,7 @@ namespace MacMBoxExport
 			{
 				String errorMessage = String.Format(ConstantsDll.TWELVE, ex);
 				LogDll.WriteErrorLog("MacMBoxExport.DeltaNextPageAsync_US : \r\n" + errorMessage + "\r\n MacMBoxExport.DeltaNextPageAsync_US");
-				if (errorMessage.IndexOf("Access token has expired or is not yet value") != -1 ||
+				if (errorMessage.IndexOf("Access token has expired or is not yet valid") != -1 ||
 				errorMessage.IndexOf("ErrorAccessDenied") != -1 ||
 				errorMessage.IndexOf("Unknown auth provider") != -1 ||
 				errorMessage.IndexOf("Select privileged admin role") != -1 ||
