@@ -20,54 +20,54 @@ namespace MacMBoxExport
                 // Name Info
                 try
                 {
-                    sb.Append(c + mapiMessageItem.NameInfo.DisplayNamePrefix + c + d);
-                    sb.Append(c + mapiMessageItem.NameInfo.GivenName + c + d);
-                    sb.Append(c + mapiMessageItem.NameInfo.MiddleName + c + d);
-                    sb.Append(c + mapiMessageItem.NameInfo.Surname + c + d);
-                    sb.Append(c + mapiMessageItem.NameInfo.Generation + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.NameInfo.DisplayNamePrefix) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.NameInfo.GivenName) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.NameInfo.MiddleName) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.NameInfo.Surname) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.NameInfo.Generation) + c + d);
                 }
                 catch { sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); }
 
                 // Professional Info
                 try
                 {
-                    sb.Append(c + mapiMessageItem.ProfessionalInfo.CompanyName + c + d);
-                    sb.Append(c + mapiMessageItem.ProfessionalInfo.DepartmentName + c + d);
-                    sb.Append(c + mapiMessageItem.ProfessionalInfo.Title + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.ProfessionalInfo.CompanyName) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.ProfessionalInfo.DepartmentName) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.ProfessionalInfo.Title) + c + d);
                 }
                 catch { sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); }
 
                 // Work Address
                 try
                 {
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.WorkAddress.Street + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.WorkAddress.Street) + c + d);
                 }
                 catch { sb.Append(c); sb.Append(c); sb.Append(d); }
                 sb.Append(d);
                 sb.Append(d);
                 try
                 {
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.WorkAddress.City + c + d);
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.WorkAddress.StateOrProvince + c + d);
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.WorkAddress.PostalCode + c + d);
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.WorkAddress.Country + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.WorkAddress.City) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.WorkAddress.StateOrProvince) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.WorkAddress.PostalCode) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.WorkAddress.Country) + c + d);
                 }
                 catch { sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); }
 
                 // Home Address
                 try
                 {
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.HomeAddress.Street + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.HomeAddress.Street) + c + d);
                 }
                 catch { sb.Append(c); sb.Append(c); sb.Append(d); }
                 sb.Append(d);
                 sb.Append(d);
                 try
                 {
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.HomeAddress.City + c + d);
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.HomeAddress.StateOrProvince + c + d);
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.HomeAddress.PostalCode + c + d);
-                    sb.Append(c + mapiMessageItem.PhysicalAddresses.HomeAddress.Country + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.HomeAddress.City) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.HomeAddress.StateOrProvince) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.HomeAddress.PostalCode) + c + d);
+                    sb.Append(c + EscapeContactCsvQuotes(mapiMessageItem.PhysicalAddresses.HomeAddress.Country) + c + d);
                 }
                 catch { sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); sb.Append(c); sb.Append(c); sb.Append(d); }
                 sb.Append(d);
@@ -170,19 +170,9 @@ namespace MacMBoxExport
                 try
                 {
                     string Notes = mapiMessageItem.PersonalInfo.Notes;
-                    if (Notes.IndexOf(Notifications.lineBreak_null) != -1)
+                    if (Notes.IndexOf(Notifications.lineBreak_null) != -1 || Notes.IndexOf(Notifications.comma_null) != -1)
                     {
-                        if (Notes.Length > 32000)
-                        {
-                            Notes = Notifications.delemiter_null + Notes + Notifications.delemiter_null;
-                        }
-                    }
-                    if (Notes.IndexOf(Notifications.comma_null) != -1)
-                    {
-                        if (Notes.Length > 32000)
-                        {
-                            Notes = Notifications.delemiter_null + Notes + Notifications.delemiter_null;
-                        }
+                        Notes = c + EscapeContactCsvQuotes(Notes) + c;
                     }
                     sb.Append(Notes); sb.Append(d);
                 }
@@ -196,6 +186,11 @@ namespace MacMBoxExport
             }
 
             return sb.ToString();
+        }
+
+        private static string EscapeContactCsvQuotes(string value)
+        {
+            return value == null ? null : value.Replace("\"", "\"\"");
         }
     }
 }
