@@ -113,7 +113,7 @@ namespace MacMBoxExport
                             BeginInvokeOnMainThread(() => { RefreshTab2(); });
 
                             ExchangeFolderInfoCollection folderInfoCol4 = ClientSource.ListSubFolders(fileInfo3);
-                            CheckSubFolder(fileInfo3.DisplayName, PubFolderMainNode, null, ClientSource, folderInfoCol4, 1, "");
+                            CheckSubFolder(fileInfo3.DisplayName, dirTree3, null, ClientSource, folderInfoCol4, 1, "");
                         }
                         catch { }
                     }
@@ -286,7 +286,7 @@ namespace MacMBoxExport
                                                     }
                                                     customNode.State = 2;
 
-                                                    customNode.Parent = nodeTree;
+                                                    customNode.Parent = tmpTree;
                                                     tmpTree.NodeList.Add(customNode);
                                                     tmpTree = customNode;
                                                 }
@@ -388,7 +388,7 @@ namespace MacMBoxExport
                                             }
                                             calendarFoldersNode.State = 2;
 
-                                            calendarFoldersNode.Parent = nodeTree;
+                                            calendarFoldersNode.Parent = tempTree;
                                             tempTree.NodeList.Add(calendarFoldersNode);
                                         }
                                         catch (Exception e)
@@ -460,7 +460,7 @@ namespace MacMBoxExport
                                                     calendersCollection = Task.Run(async () => await Constants.class1Obj.GetCalendarFoldersRootNextPageAdmin(calendersCollection, result.Id)).GetAwaiter().GetResult();
                                                     if (calendersCollection == null) { break; }
                                                     BeginInvokeOnMainThread(() => { RefreshTab2(); });
-                                                    return 0;
+                                                    continue;
                                                 }
                                             }
                                         }
@@ -596,7 +596,11 @@ namespace MacMBoxExport
                         }
                         catch { }
                     }
-                    catch { }
+                    catch (Exception e)
+                    {
+                        string msg = string.Format(ConstantsDll.TWELVE, e);
+                        LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TEWS002");
+                    }
                 }
             }
             catch (Exception e)
