@@ -265,7 +265,7 @@ namespace MacMBoxExport
                     FailedList.Clear();
 
                     // iStatus seeds i, the item number used in the progress formula and in
-                    // FailedList; it stays 1 in this method.
+                    // FailedList; it starts at 1 for each folder and advances per mail item.
                     int iStatus = 1;
                     bool bIsContactFolder = false;
                     bool bIsCalendarFolder = false;
@@ -502,11 +502,11 @@ namespace MacMBoxExport
                             }
                             try
                             {
-                                if (mbPI.TotalCount < iPageOffset)
+                                if (mbPI != null && mbPI.TotalCount < iPageOffset)
                                 {
                                     iPageOffset = mbPI.TotalCount;
                                 }
-                                else
+                                else if (mbPI != null)
                                 {
                                     iPageOffset = 1;
                                 }
@@ -516,10 +516,11 @@ namespace MacMBoxExport
                             catch (Exception excep)
                             {
                                 // When the second request also fails, the folder counts as skipped
-                                // and displayed, iForIndex advances, and the loop moves to the
-                                // next folder without inserting its counter entries.
+                                // and displayed, class1Obj.One records it as for an empty folder,
+                                // iForIndex advances, and the loop moves to the next folder.
                                 string strErrorD = string.Format(ConstantsDll.TWELVE, excep);
                                 LogDll.WriteErrorLog(" " + strErrorD + " in VC.3.018");
+                                Constants.class1Obj.One(iForIndex, iExportType);
                                 iTotFoldersSkippedCount = iTotFoldersSkippedCount + 1;
                                 iFileCountForDispaly = iFileCountForDispaly + 1;
                                 iForIndex = iForIndex + 1;
@@ -650,7 +651,7 @@ namespace MacMBoxExport
                                     path = str1;
                                     if (path.IndexOf("Tasks/", 0) != -1)
                                     {
-                                        path = path.Remove(0, 9);
+                                        path = path.Remove(0, 6);
                                     }
                                 }
 
@@ -880,6 +881,7 @@ namespace MacMBoxExport
                         num = ConstantsDll.ZEDL;
                         int i1 = ConstantsDll.ZEDL;
                         int i2 = ConstantsDll.ZEDL;
+                        int calFileIndex = ConstantsDll.ZEDL;
                         iFlag1 = ConstantsDll.ZEDL;
 
                         // Page loop: each pass handles the current page with the branch for the
@@ -1001,6 +1003,7 @@ namespace MacMBoxExport
                                                 // inside the folder's directory.
                                                 strMsgPath = path_to_create + ConstantsDll.TEN + "Tasks_" + num + ConstantsDll.SIXTWO;
                                                 task.Save(strMsgPath, Aspose.Email.Mapi.TaskSaveFormat.Msg);
+                                                num = num + 1;
 
                                                 try
                                                 {
@@ -1024,9 +1027,17 @@ namespace MacMBoxExport
                                             }
                                         }
                                     }
-                                    catch
+                                    catch (Exception excepTaskS)
                                     {
-
+                                        string cregTaskS = string.Format(ConstantsDll.TWELVE, excepTaskS);
+                                        LogDll.WriteErrorLog(" " + cregTaskS + " in VC.3.046");
+                                        try
+                                        {
+                                            System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                            gcA[iForIndex] = gcA[iForIndex] + 1;
+                                            iTotFailedEmailsCount = iTotFailedEmailsCount + 1;
+                                        }
+                                        catch { }
                                     }
                                 }
 
@@ -1109,6 +1120,10 @@ namespace MacMBoxExport
                                             }
 
                                         }
+                                        else
+                                        {
+                                            break;
+                                        }
                                     }
                                 }
                                 else
@@ -1132,7 +1147,7 @@ namespace MacMBoxExport
                                     // dataList gathers every merged file written during this page
                                     // so the closing ConstantsDll.TENTHIRTEEN text can be appended
                                     // to each.
-                                    int flgflag = ConstantsDll.ZEDL;
+                                    int flgflag = calFileIndex;
                                     var dataList = new List<string>();
                                     foreach (Aspose.Email.Clients.Exchange.ExchangeMessageInfo extInfo in messageInfoCollection)
                                     {
@@ -1219,6 +1234,7 @@ namespace MacMBoxExport
                                                 // earlier mm is kept.
                                                 System.IO.MemoryStream msStream = new System.IO.MemoryStream();
                                                 cmi.Save(msStream, Aspose.Email.Calendar.AppointmentSaveFormat.Msg);
+                                                msStream.Position = 0;
                                                 mm = Aspose.Email.Mapi.MapiMessage.Load(msStream);
                                             }
                                             catch (Exception e)
@@ -1274,6 +1290,9 @@ namespace MacMBoxExport
                                                         {
                                                             string strError1 = string.Format(ConstantsDll.TWELVE, e);
                                                             LogDll.WriteErrorLog(" " + strError1 + " in VC.3.062");
+                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[icurIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[icurIndex] + 1;
+                                                            iTotFailedEmailsCount = iTotFailedEmailsCount + 1;
+                                                            continue;
                                                         }
                                                         try
                                                         {
@@ -1496,7 +1515,7 @@ namespace MacMBoxExport
                                                             catch (Exception exc)
                                                             {
                                                                 string str2 = string.Format(ConstantsDll.TWELVE, exc);
-                                                                LogDll.WriteErrorLog(" " + strError1 + " in VC.3.068");
+                                                                LogDll.WriteErrorLog(" " + str2 + " in VC.3.068");
                                                             }
                                                         }
                                                     }
@@ -1851,6 +1870,7 @@ namespace MacMBoxExport
                                     // a successor, because dataList is rebuilt for each page.
                                     if (dataList.Count > 0)
                                     {
+                                        calFileIndex = flgflag + 1;
                                         for (int iche = ConstantsDll.ZEDL; iche < dataList.Count; iche++)
                                         {
                                             try
@@ -2028,11 +2048,13 @@ namespace MacMBoxExport
                             else
                             {
                                 // i is the item number for the progress formula and FailedList; it
-                                // is taken from iStatus and not advanced in this branch.
+                                // is taken from iStatus, which advances once per item of the folder.
                                 int i = iStatus;
 
                                 foreach (Aspose.Email.Clients.Exchange.ExchangeMessageInfo extInfo in messageInfoCollection)
                                 {
+                                    i = iStatus;
+                                    iStatus = iStatus + 1;
 
                                     string strTemp = string.Empty;
                                     string strnIC = string.Empty;
@@ -2297,6 +2319,7 @@ namespace MacMBoxExport
                                                         string errop = string.Format(ConstantsDll.TWELVE, excep);
                                                         LogDll.WriteErrorLog(" " + errop + " in VC.3.126");
                                                     }
+                                                    continue;
                                                 }
 
                                                 // Types 17 and 23 create the message through Graph.
@@ -2796,7 +2819,7 @@ namespace MacMBoxExport
                             if (FailedList.Count > 0)
                             {
                                 string lstStrFailed = "";
-                                foreach (int lstTemp in NewFailedList)
+                                foreach (int lstTemp in FailedList)
                                 {
                                     if (lstStrFailed.Length < 1)
                                     {
