@@ -132,6 +132,8 @@ namespace MacMBoxExport
                     string folderName = inputFolder;
                     ConstantsDll.iFileIndexForProgress = 0;
                     FailedList.Clear();
+                    FailedSub.Clear();
+                    FailedDate.Clear();
                     string sScanInfoStr = selectedSource + ConstantsDll.TWOFOUR + Tab1SourceEmail + ConstantsDll.TWOFOUR + folderName;
                     Boolean need_reset_startIndex = false;
                     int start_index = 1;
@@ -257,12 +259,13 @@ namespace MacMBoxExport
                                 }
                                 tryCnt++;
                             } while (iRet1 != 0 && tryCnt < 2);
-                            // A forbidden folder skips the Insert calls further down, so the
-                            // status is assigned by index here. This assumes an entry already
-                            // exists at iForIndex.
+                            // A forbidden folder skips the Insert calls further down, so its
+                            // entries are inserted here.
                             if (bForbidden == 1)
                             {
-                                Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENNINE;
+                                Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.SEVENNINE);
                                 LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
                                 if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                                 {
@@ -369,7 +372,19 @@ namespace MacMBoxExport
                         }
                         else
                         {
-                            Constants.class1Obj.CreateEWSFolder(ref exportSO, strDestPath, rootPath, ref folderInfo);
+                            if (Constants.class1Obj.CreateEWSFolder(ref exportSO, strDestPath, rootPath, ref folderInfo) == RetValue.ADD_NEW_FOLDER_FAIL)
+                            {
+                                Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.SEVENNINE);
+                                LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                                LogDll.WriteLog(ConstantsDll.EIGHTNINE);
+                                LogDll.WriteLog(ConstantsDll.NINETY);
+                                LogDll.WriteLog(ConstantsDll.FOUR);
+                                iFileCountForDispaly++;
+                                iForIndex++;
+                                continue;
+                            }
                             // IMAPDestPath is also the relative path of the desktop folder where
                             // undeliverable items are saved.
                             IMAPDestPath = DFP + ConstantsDll.TEN + strDestPath;
@@ -472,6 +487,8 @@ namespace MacMBoxExport
                                         String StrUID = string.Empty;
                                         if (msgCrt != null)
                                         {
+                                            try
+                                            {
                                             MapiMessage mapiMsg = MapiMessage.Load(strTempPath1);
                                             MailMessage mailMessage = null;
                                             try
@@ -495,6 +512,13 @@ namespace MacMBoxExport
                                             Client.UseSlashAsFolderSeparator = false;
                                             StrUID = Client.AppendMessage(folderInfo.Uri,  mailMessage);
                                             Client.UseSlashAsFolderSeparator = true;
+                                            }
+                                            catch (Exception exc)
+                                            {
+                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                LogDll.WriteErrorLog(" " + sTemp + " in VC.3.108");
+                                                Client.UseSlashAsFolderSeparator = true;
+                                            }
                                         }
                                         // Contacts and events add to the converted counts only
                                         // when the append returns a non-empty id. A failure there
@@ -604,6 +628,7 @@ namespace MacMBoxExport
                                             {
                                                 System.IO.Stream iCalStream = new System.IO.MemoryStream();
                                                 mapiCalendar.Save(iCalStream, AppointmentSaveFormat.Msg);
+                                                iCalStream.Position = 0;
                                                 msgmail = MapiMessage.Load(iCalStream);
                                             }
                                             catch (Exception exc)
@@ -687,7 +712,7 @@ namespace MacMBoxExport
                         // run.
                         var task = Task.Run(() => Constants.class1Obj.GetMailFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter();
                         messageCollectionResponse = task.GetResult();
-                        int ii = start_index;
+                        int ii = 0;
 
                         if (messageCollectionResponse != null)
                         {
@@ -702,6 +727,11 @@ namespace MacMBoxExport
                                     if (StopFlag || ((strProductType == ConstantsDll.TWOFIVE) && (iTotConvertedEmailsCount >= 25)))
                                     {
                                         break;
+                                    }
+                                    ii++;
+                                    if (ii < start_index)
+                                    {
+                                        continue;
                                     }
                                     var mess = messageCollectionResponse.Value[index];
                                     System.IO.Stream MsgCntStream = null;
@@ -748,11 +778,14 @@ namespace MacMBoxExport
                                         continue;
                                     }
 
-                                    // The raw content is read as text and re-encoded as UTF-8
-                                    // before MAPI loading. Bytes that are not valid in the
-                                    // detected encoding do not survive this round trip unchanged.
-                                    string mailCont = new System.IO.StreamReader(MsgCntStream).ReadToEnd();
-                                    System.IO.Stream MsgCntStream1 = new System.IO.MemoryStream(Encoding.UTF8.GetBytes(mailCont));
+                                    // The raw content is read as Latin-1 text and turned back into
+                                    // the same bytes before MAPI loading, so every byte survives.
+                                    string mailCont;
+                                    using (System.IO.StreamReader cntReader = new System.IO.StreamReader(MsgCntStream, Encoding.Latin1, false))
+                                    {
+                                        mailCont = cntReader.ReadToEnd();
+                                    }
+                                    System.IO.Stream MsgCntStream1 = new System.IO.MemoryStream(Encoding.Latin1.GetBytes(mailCont));
                                     Aspose.Email.MailMessage msg = new Aspose.Email.MailMessage();
                                     MapiMessage mapiMsg = new MapiMessage();
                                     try
@@ -1513,7 +1546,7 @@ namespace MacMBoxExport
                             }
                         }
                         NewFailedList.Clear();
-                        // ii holds either the resume start index or the last retried index. The
+                        // ii holds either the last item number reached or the last retried index. The
                         // folder keeps its resume entry when ii is below
                         // iConvertedEMailsPerFolder, and the entry is removed otherwise. Both
                         // info-file writes run on the main thread.
@@ -1556,7 +1589,7 @@ namespace MacMBoxExport
                     LogDll.WriteLog(ConstantsDll.EIGHTTHREE + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
                     try
                     {
-                        if (FailedSub.Count > 1)
+                        if (FailedSub.Count > 0)
                         {
                             LogDll.WriteLog("Messages failed: ");
                             int i12 = 0;
@@ -1597,7 +1630,7 @@ namespace MacMBoxExport
                     if (iLibFlag == 2 && FailedList.Count > 0)
                     {
                         string strTemp2 = "";
-                        foreach (int i1 in NewFailedList)
+                        foreach (int i1 in FailedList)
                         {
                             if (strTemp2.Length < 1)
                             {
