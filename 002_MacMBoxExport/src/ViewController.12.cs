@@ -330,7 +330,9 @@ namespace MacMBoxExport
                             // forward, so the per-folder lists stay aligned with inputListFin.
                             if (iUploadFlag == 1)
                             {
-                                Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENNINE;
+                                Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.SEVENNINE);
                                 LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
                                 LogDll.WriteLog(ConstantsDll.FOURNINE);
                                 LogDll.WriteLog(ConstantsDll.EIGHTNINE);
@@ -477,14 +479,14 @@ namespace MacMBoxExport
                             {
                                 // Every tenth message, a checkpoint records iLoop2 - 1, the last
                                 // index already handled. For example, at message 30 it writes 29.
-                                // The lambda captures the iLoop2 variable, not a copy, so the
-                                // value written is whatever iLoop2 holds when the main thread runs
-                                // it.
+                                // The value is copied before the lambda is queued, so the index
+                                // written is the one for this message.
                                 if (iLoop2 % 10 == 0)
                                 {
+                                    int iCheckpoint = iLoop2 - 1;
                                     this.BeginInvokeOnMainThread(() =>
                                     {
-                                        LogDll.AddEntryToInfoFile(sScanInfoStr, iLoop2 - 1);
+                                        LogDll.AddEntryToInfoFile(sScanInfoStr, iCheckpoint);
                                     });
                                 }
                                 string strSub1 = string.Empty;
@@ -626,6 +628,7 @@ namespace MacMBoxExport
                                     // append work on the Aspose type.
                                     MemoryStream msgMem = new MemoryStream();
                                     objMailMessage.SaveMessage(msgMem);
+                                    msgMem.Position = 0;
                                     message = Aspose.Email.MailMessage.Load(msgMem);
                                     if (message == null)
                                     {
@@ -1019,6 +1022,7 @@ namespace MacMBoxExport
                             // failure does not queue the message again. It loops until the third
                             // failure and then falls back to an EML file, so every queued message
                             // ends as converted, failed or saved to disk.
+                            int iMainLoopEnd = iLoop2;
                             if (retryMessages.Count > 0)
                             {
                                 for (int iRetry = 0; iRetry < retryMessages.Count; iRetry++)
@@ -1131,6 +1135,7 @@ namespace MacMBoxExport
                                         }
                                         MemoryStream msgMem = new MemoryStream();
                                         objMailMessage.SaveMessage(msgMem);
+                                        msgMem.Position = 0;
                                         message = Aspose.Email.MailMessage.Load(msgMem);
                                         if (message == null)
                                         {
@@ -1448,20 +1453,20 @@ namespace MacMBoxExport
                             NewFailedList.Clear();
                             iFlag1 = 0;
                             // This branch decides whether the resume record is kept or dropped.
-                            // Without retries, iLoop2 is where the main loop stopped: it equals
+                            // iMainLoopEnd is where the main loop stopped: it equals
                             // iTotalMesages + 1 after a full pass, or the index of the message
-                            // that hit a break. With retries, it holds the last retried index
-                            // instead. A value below the count stores a restart point. Any other
+                            // that hit a break. The retry pass does not change it. A value below
+                            // the count stores a restart point. Any other
                             // value removes the record, so the next run starts the folder from
                             // message 1.
-                            if (iLoop2 < iTotalMesages)
+                            if (iMainLoopEnd < iTotalMesages)
                             {
                                 this.BeginInvokeOnMainThread(() =>
                                 {
-                                    // This stores iLoop2 itself, not iLoop2 - 1. A resumed run
+                                    // This stores iMainLoopEnd itself, not one less. A resumed run
                                     // therefore starts again at the message that stopped this
                                     // pass.
-                                    LogDll.AddEntryToInfoFile(sScanInfoStr, iLoop2);
+                                    LogDll.AddEntryToInfoFile(sScanInfoStr, iMainLoopEnd);
                                 });
                             }
                             else
@@ -1919,7 +1924,7 @@ namespace MacMBoxExport
                             if (FailedList.Count > 0)
                             {
                                 string tempStr = "";
-                                foreach (int iNum in NewFailedList)
+                                foreach (int iNum in FailedList)
                                 {
                                     if (tempStr.Length < 1)
                                     {
