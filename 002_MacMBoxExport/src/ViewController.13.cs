@@ -467,9 +467,11 @@ namespace MacMBoxExport
 
                             if (result != 0)
                             {
-                                // Skipping here does not advance iForIndex or
-                                // iFileCountForDispaly, so the next folder reuses this slot in the
-                                // per-folder lists.
+                                // Skipping here still advances iForIndex and
+                                // iFileCountForDispaly, so the per-folder lists stay aligned.
+                                Constants.class1Obj.One(iForIndex, iExportType);
+                                iFileCountForDispaly++;
+                                iForIndex++;
                                 continue;
                             }
                         }
@@ -491,8 +493,11 @@ namespace MacMBoxExport
 
                             if (iRes == 1)
                             {
-                                // A failed MBOX writer setup skips the folder without advancing
-                                // iForIndex. The next folder then takes over this folder's slot.
+                                // A failed MBOX writer setup skips the folder but still advances
+                                // iForIndex, so the next folder keeps its own slot.
+                                Constants.class1Obj.One(iForIndex, iExportType);
+                                iFileCountForDispaly++;
+                                iForIndex++;
                                 continue;
                             }
                         }
@@ -2367,8 +2372,8 @@ namespace MacMBoxExport
 
 
 
-                        // iMsgNumber is never increased, so the failed-message index recorded here
-                        // is the same for every message.
+                        // iTotMess holds the 1-based number of the current message in this
+                        // folder, taken from iMsgNumber for each message.
                         int iTotMess = iMsgNumber;
 
                         if (messages != null)
@@ -2437,20 +2442,24 @@ namespace MacMBoxExport
 
 
                                     Microsoft.Graph.Models.Message mess = messages.Value[messagecount];
+                                    iTotMess = iMsgNumber++;
 
                                     System.IO.Stream repChain = null;
 
                                     try
                                     {
                                         // The raw MIME content is fetched per message. A fetch
-                                        // that throws skips the message without counting it as
-                                        // failed; a null result is counted as failed below.
+                                        // that throws, or a null result below, counts the
+                                        // message as failed.
                                         repChain = Task.Run<System.IO.Stream>(() => Constants.class1Obj.GetMessageContent(mess.Id)).GetAwaiter().GetResult();
                                     }
                                     catch (Exception ex)
                                     {
                                         string str3 = string.Format(ConstantsDll.TWELVE, ex);
                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.040101");
+                                        iTotFailedEmailsCount++;
+                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                        FailedList.Add(iTotMess);
                                         continue;
                                     }
 
@@ -2505,13 +2514,17 @@ namespace MacMBoxExport
                                     // The MIME text is re-encoded as UTF-8 and loaded three ways:
                                     // an Aspose MailMessage for most outputs, a MapiMessage for
                                     // PST and naming, and a MailBee message for IMAP upload.
-                                    String sMimeBody = new StreamReader(repChain).ReadToEnd();
+                                    String sMimeBody;
+                                    using (StreamReader mimeReader = new StreamReader(repChain, System.Text.Encoding.Latin1, false))
+                                    {
+                                        sMimeBody = mimeReader.ReadToEnd();
+                                    }
 
 
 
                                     if (sMimeBody != null)
                                     {
-                                        byte[] messageBytes = System.Text.Encoding.UTF8.GetBytes(sMimeBody);
+                                        byte[] messageBytes = System.Text.Encoding.Latin1.GetBytes(sMimeBody);
                                         System.IO.Stream stream = new MemoryStream(messageBytes);
 
                                         Aspose.Email.MailMessage asposeMessage = new Aspose.Email.MailMessage();
@@ -3075,6 +3088,7 @@ namespace MacMBoxExport
                                                                 string str333 = string.Format(ConstantsDll.TWELVE, ex33);
                                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.077");
                                                             }
+                                                            continue;
                                                         }
 
 
@@ -3123,6 +3137,7 @@ namespace MacMBoxExport
                                                                 string str333 = string.Format(ConstantsDll.TWELVE, ex33);
                                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.081");
                                                             }
+                                                            continue;
                                                         }
 
                                                         try
@@ -3186,6 +3201,7 @@ namespace MacMBoxExport
                                                                     string str333 = string.Format(ConstantsDll.TWELVE, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.085");
                                                                 }
+                                                                continue;
                                                             }
 
                                                             try
@@ -3251,6 +3267,7 @@ namespace MacMBoxExport
                                                                         string str333 = string.Format(ConstantsDll.TWELVE, ex33);
                                                                         LogDll.WriteErrorLog(" " + str333 + " in VC.1.089");
                                                                     }
+                                                                    continue;
                                                                 }
 
                                                                 try
@@ -3337,6 +3354,7 @@ namespace MacMBoxExport
                                                                 string str333 = string.Format(ConstantsDll.TWELVE, ex33);
                                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.095");
                                                             }
+                                                            continue;
                                                         }
 
 
@@ -3439,11 +3457,11 @@ namespace MacMBoxExport
                                                                 // The HTML saved just above is converted to PDF with
                                                                 // iText first. CreateNew makes the conversion fail
                                                                 // if a PDF already exists at that path.
-                                                                System.IO.FileStream htmlIn = new System.IO.FileStream(text15, FileMode.Open, FileAccess.Read);
-
-                                                                System.IO.FileStream pdfOut = new System.IO.FileStream(strFileNamePDFFinal, FileMode.CreateNew, FileAccess.Write);
-
-                                                                HtmlConverter.ConvertToPdf(htmlIn, pdfOut, convertProp);
+                                                                using (System.IO.FileStream htmlIn = new System.IO.FileStream(text15, FileMode.Open, FileAccess.Read))
+                                                                using (System.IO.FileStream pdfOut = new System.IO.FileStream(strFileNamePDFFinal, FileMode.CreateNew, FileAccess.Write))
+                                                                {
+                                                                    HtmlConverter.ConvertToPdf(htmlIn, pdfOut, convertProp);
+                                                                }
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -5210,12 +5228,12 @@ namespace MacMBoxExport
                         LogDll.WriteLog(ConstantsDll.EIGHTFOUR + strNewList);
                     }
 
-                    // For this library flag, the list printed is NewFailedList, even though the
-                    // guard tests FailedList.
+                    // For this library flag, the list printed is FailedList, the same list the
+                    // guard tests.
                     if (iLibFlag == 2 && FailedList.Count > 0)
                     {
                         string strNewList = "";
-                        foreach (int item in NewFailedList)
+                        foreach (int item in FailedList)
                         {
                             if (strNewList.Length < 1)
                             {
