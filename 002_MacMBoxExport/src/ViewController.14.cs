@@ -860,9 +860,9 @@ namespace MacMBoxExport
 
 						if (mailFolderObjectList != null)
 						{
-							// curMessageNumberInFolder is never advanced in this loop, so
-							// FailedList entries and the progress term below stay at message 1.
-							int curMessageNumberInFolder = iFirstMessageNumber;
+							// curMessageNumberInFolder is advanced once per message in this loop and
+							// is used for FailedList entries and the progress term below.
+							int curMessageNumberInFolder = iFirstMessageNumber - 1;
 							while (mailFolderObjectList.Value != null)
 							{
 								if (StopFlag == true)
@@ -921,6 +921,7 @@ namespace MacMBoxExport
 									}
 
 									Microsoft.Graph.Models.Message mess = mailFolderObjectList.Value[Index];
+									curMessageNumberInFolder++;
 									System.IO.Stream myStreamMime = null;
 
 									try
@@ -978,15 +979,18 @@ namespace MacMBoxExport
 										continue;
 									}
 
-									string strMimeContent =
-										 ((TextReader)new System.IO.StreamReader(myStreamMime)).ReadToEnd();
+									string strMimeContent;
+									using (TextReader mimeReader = new System.IO.StreamReader(myStreamMime, System.Text.Encoding.Latin1, false))
+									{
+										strMimeContent = mimeReader.ReadToEnd();
+									}
 
 									if (strMimeContent != null)
 									{
-										// The MIME text is re-encoded as UTF-8 into a memory
+										// The MIME text is turned back into its bytes in a memory
 										// stream that is used by both the MailMessage and the
 										// MapiMessage load.
-										System.IO.Stream myStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(strMimeContent));
+										System.IO.Stream myStream = new MemoryStream(System.Text.Encoding.Latin1.GetBytes(strMimeContent));
 
 										MailMessage mailMessage = new MailMessage();
 
@@ -1435,7 +1439,7 @@ namespace MacMBoxExport
 
 																			string strTemp = ToFileNamePart("(" + mailMessage.From.DisplayName + ") " + mailMessage.From.Address);
 
-																			string strTemp1 = mailMessage.Subject;
+																			string strTemp1 = mailMessage.Subject ?? string.Empty;
 																			strTemp1 = strTemp1.Replace(ConstantsDll.TEN, ConstantsDll.NINE);
 																			strTemp1 = ToFileNamePart(strTemp1);
 
@@ -1659,7 +1663,7 @@ namespace MacMBoxExport
 						Constants.nSObject = this;
 						// Files matching SEVENSEVEN are renamed by dropping their last 7
 						// characters. If none were found, the whole local folder is deleted.
-						files = Directory.EnumerateFiles(ConstantsDll.PathForDropBox, ConstantsDll.SEVENSEVEN);
+						files = Directory.Exists(ConstantsDll.PathForDropBox) ? Directory.EnumerateFiles(ConstantsDll.PathForDropBox, ConstantsDll.SEVENSEVEN) : new string[0];
 						int k = 0;
 						foreach (string destinationEMLFile1 in files)
 						{
@@ -1672,7 +1676,7 @@ namespace MacMBoxExport
 							}
 						}
 
-						if (k == 0)
+						if (k == 0 && Directory.Exists(ConstantsDll.PathForDropBox))
 						{
 							Directory.Delete(ConstantsDll.PathForDropBox, true);
 						}
@@ -1703,7 +1707,7 @@ namespace MacMBoxExport
 						GoogleDriveAPIV3Dll.upload();
 
 						Constants.nSObject = this;
-						files = Directory.EnumerateFiles(ConstantsDll.PathForDropBox, ConstantsDll.SEVENSEVEN);
+						files = Directory.Exists(ConstantsDll.PathForDropBox) ? Directory.EnumerateFiles(ConstantsDll.PathForDropBox, ConstantsDll.SEVENSEVEN) : new string[0];
 						int k = 0;
 						foreach (string destinationEMLFile in files)
 						{
@@ -1716,7 +1720,7 @@ namespace MacMBoxExport
 							}
 						}
 
-						if (k == 0)
+						if (k == 0 && Directory.Exists(ConstantsDll.PathForDropBox))
 						{
 							Directory.Delete(ConstantsDll.PathForDropBox, true);
 						}
@@ -1812,7 +1816,7 @@ namespace MacMBoxExport
 					{
 						string strtemp11 = "";
 
-						foreach (var FailedMsgCount in NewFailedList)
+						foreach (var FailedMsgCount in FailedList)
 						{
 							if (strtemp11.Length < 1)
 							{
