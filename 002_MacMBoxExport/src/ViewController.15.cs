@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Aspose.Email;
 using AppKit;
 using Foundation;
@@ -52,7 +53,8 @@ namespace MacMBoxExport
             foreach (Microsoft.Graph.Models.Attachment att in message.Attachments)
             {
                 mimeType.MediaType = att.ContentType;
-                Attachment aspAttachment = new Attachment(att.Name, att.ContentType);
+                if (!(att is FileAttachment fileAtt) || fileAtt.ContentBytes == null) continue;
+                Attachment aspAttachment = new Attachment(new MemoryStream(fileAtt.ContentBytes), att.Name, att.ContentType);
                 mailMessage.AddAttachment(aspAttachment);
             }
             return true;

@@ -138,6 +138,13 @@ namespace Aspose.Email
             ContentType = new ContentType { MediaType = mediaType, Name = Name };
             ContentDisposition.FileName = Name;
         }
+        public Attachment(Stream contentStream, string name, string mediaType)
+        {
+            Name = name;
+            ContentStream = contentStream;
+            ContentType = new ContentType { MediaType = mediaType, Name = Name };
+            ContentDisposition.FileName = Name;
+        }
         public string Name { get; set; }
         public ContentDisposition ContentDisposition { get; } = new ContentDisposition();
         public bool IsEmbeddedMessage => ContentType.MediaType == "message/rfc822";
