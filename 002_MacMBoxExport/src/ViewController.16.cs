@@ -325,8 +325,8 @@ namespace MacMBoxExport
                                         LogDll.WriteErrorLog("Server Connected again");
                                         imapClientObjMailBee.SelectFolder(item);
                                     }
-                                    continue;
                                 }
+                                continue;
                             }
                             // NINETEEN fills objMailMessage from the MailBee message. If
                             // objMailMessage comes back null, the conversion failed and the
@@ -472,8 +472,7 @@ namespace MacMBoxExport
                                     catch (Exception ex)
                                     {
                                         // When an exception is thrown, the message is counted as
-                                        // failed, but there is no continue. Execution goes on into
-                                        // the export branch with mapiMessage still null.
+                                        // failed and the loop moves to the next message.
                                         string errorText = string.Format(ConstantsDll.TWELVE, ex);
                                         LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.062");
                                         iTotFailedEmailsCount++;
@@ -491,6 +490,7 @@ namespace MacMBoxExport
                                             string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.063");
                                         }
+                                        continue;
                                     }
                                     // Type 0 adds the message to the folder's archive folder,
                                     // found in inputListFinPSTFolderInfo by folder index.
@@ -576,10 +576,10 @@ namespace MacMBoxExport
                                                     });
                                                 }
                                             }
+                                            continue;
                                         }
-                                        // These counters run even when AddMessage failed above, so
-                                        // a single message can be counted both failed and
-                                        // converted.
+                                        // These counters run only when AddMessage succeeded
+                                        // above.
                                         try
                                         {
                                             Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
@@ -741,10 +741,11 @@ namespace MacMBoxExport
                                                 string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.077");
                                             }
+                                            continue;
                                         }
-                                        // The converted counters go up even after a TwoThree
-                                        // failure, so that message is counted twice. The same
-                                        // pattern holds for types 4, 5, 6 and 7.
+                                        // The converted counters go up only when TwoThree
+                                        // succeeded. Types 4, 5, 6 and 7 count converted even
+                                        // after a write failure.
                                         try
                                         {
                                             Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
@@ -1055,6 +1056,7 @@ namespace MacMBoxExport
                                                     string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
                                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.100");
                                                 }
+                                                continue;
                                             }
                                             try
                                             {
@@ -1084,9 +1086,13 @@ namespace MacMBoxExport
                                                 ConverterProperties converterProperties = new ConverterProperties();
                                                 // The PDF is made from the saved HTML file, not from
                                                 // htmlStream. FileMode.CreateNew throws if ForPDF
-                                                // already exists. These file streams are not
-                                                // disposed here.
-                                                HtmlConverter.ConvertToPdf(new FileStream(htmlFileName, FileMode.Open, FileAccess.Read), new FileStream(ForPDF, FileMode.CreateNew, FileAccess.Write), converterProperties);
+                                                // already exists. These file streams are
+                                                // disposed when the conversion ends.
+                                                using (FileStream htmlInput = new FileStream(htmlFileName, FileMode.Open, FileAccess.Read))
+                                                using (FileStream pdfOutput = new FileStream(ForPDF, FileMode.CreateNew, FileAccess.Write))
+                                                {
+                                                    HtmlConverter.ConvertToPdf(htmlInput, pdfOutput, converterProperties);
+                                                }
                                             }
                                             catch (Exception ex)
                                             {
@@ -1106,6 +1112,7 @@ namespace MacMBoxExport
                                                     // The fallback renders htmlStream. It holds the
                                                     // UTF-8 bytes of htmlContent, with the same text
                                                     // written again at the current stream position.
+                                                    htmlStream.Position = 0;
                                                     Aspose.Words.Document wordDocument = new Aspose.Words.Document(htmlStream, htmlLoadOptions);
                                                     wordDocument.ResourceLoadingCallback = new HTMLCallBack();
                                                     wordDocument.Save(ForPDF, Aspose.Words.SaveFormat.Pdf);
@@ -1136,18 +1143,24 @@ namespace MacMBoxExport
                                                         writerProperties.SetPdfVersion(iText.Kernel.Pdf.PdfVersion.PDF_2_0);
                                                         iText.Kernel.Pdf.PdfWriter writer = new iText.Kernel.Pdf.PdfWriter(dest, writerProperties);
                                                         iText.Kernel.Pdf.PdfDocument pdfDocument = new iText.Kernel.Pdf.PdfDocument(pdfReader, writer);
-                                                        _ = new iText.Layout.Document(pdfDocument);
-                                                        foreach (string attachmentPath in Directory.EnumerateFiles(telePath, "*.*", SearchOption.TopDirectoryOnly))
+                                                        try
                                                         {
-                                                            FileInfo fileInfo = new FileInfo(attachmentPath);
-                                                            byte[] fileBytes = File.ReadAllBytes(attachmentPath);
-                                                            iText.Kernel.Pdf.Filespec.PdfFileSpec pdfFileSpec = iText.Kernel.Pdf.Filespec.PdfFileSpec.CreateEmbeddedFileSpec(pdfDocument, fileBytes, null, fileInfo.Name, null, null, null);
-                                                            pdfDocument.AddFileAttachment(fileInfo.Name, pdfFileSpec);
+                                                            _ = new iText.Layout.Document(pdfDocument);
+                                                            foreach (string attachmentPath in Directory.EnumerateFiles(telePath, "*.*", SearchOption.TopDirectoryOnly))
+                                                            {
+                                                                FileInfo fileInfo = new FileInfo(attachmentPath);
+                                                                byte[] fileBytes = File.ReadAllBytes(attachmentPath);
+                                                                iText.Kernel.Pdf.Filespec.PdfFileSpec pdfFileSpec = iText.Kernel.Pdf.Filespec.PdfFileSpec.CreateEmbeddedFileSpec(pdfDocument, fileBytes, null, fileInfo.Name, null, null, null);
+                                                                pdfDocument.AddFileAttachment(fileInfo.Name, pdfFileSpec);
+                                                            }
                                                         }
-                                                        // The PDF document must be closed before ForPDF is
-                                                        // deleted and replaced, because the reader still has
-                                                        // it open.
-                                                        pdfDocument.Close();
+                                                        finally
+                                                        {
+                                                            // The PDF document must be closed before ForPDF is
+                                                            // deleted and replaced, because the reader still has
+                                                            // it open.
+                                                            pdfDocument.Close();
+                                                        }
                                                         File.Delete(ForPDF);
                                                         File.Move(dest, ForPDF);
                                                         File.Delete(dest);
