@@ -16,6 +16,7 @@ namespace MacMBoxExport
 			MainThreadCompleteFlag = 1;
 			ShowXButton();
 			int nFolders;
+			bool bOlmCreated = false;
 
 			if (iExportType == 9)
 			{
@@ -23,12 +24,13 @@ namespace MacMBoxExport
 				{
 					try
 					{
-						var localDate_tmpr = DateTime.Now.ToString("dd-MM-yyyy hh-mm");
+						var localDate_tmpr = DateTime.Now.ToString("dd-MM-yyyy HH-mm");
 						string strOlmName = "Outlook for Mac Archive_" + localDate_tmpr + ".olm";
 
 						string sDirPath = DFP + ConstantsDll.TEN + strUserEmail;
 						string strOlmPath = DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + strOlmName;
 						Constants.class1Obj.CreateOLMFile(sDirPath, strOlmPath);
+						bOlmCreated = true;
 					}
 					catch (Exception TempEx)
 					{
@@ -38,7 +40,8 @@ namespace MacMBoxExport
 					}
 					try
 					{
-						Directory.Delete(DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + "Local", true);
+						if (bOlmCreated)
+							Directory.Delete(DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + "Local", true);
 					}
 					catch (Exception TempEx)
 					{
@@ -50,12 +53,13 @@ namespace MacMBoxExport
 				{
 					try
 					{
-						var localDate_tmpr = DateTime.Now.ToString("dd-MM-yyyy hh-mm");
+						var localDate_tmpr = DateTime.Now.ToString("dd-MM-yyyy HH-mm");
 						string strOlmName = "Outlook for Mac Archive_" + localDate_tmpr + ".olm";
 
 						string sDirPath = DFP;
 						string strOlmPath = DFP + ConstantsDll.TEN + strOlmName;
 						Constants.class1Obj.CreateOLMFile(sDirPath, strOlmPath);
+						bOlmCreated = true;
 					}
 					catch (Exception TempEx)
 					{
@@ -65,7 +69,8 @@ namespace MacMBoxExport
 					}
 					try
 					{
-						Directory.Delete(DFP + ConstantsDll.TEN + "Local", true);
+						if (bOlmCreated)
+							Directory.Delete(DFP + ConstantsDll.TEN + "Local", true);
 					}
 					catch (Exception TempEx)
 					{
@@ -326,6 +331,8 @@ namespace MacMBoxExport
 
 			int first = externalIP.IndexOf("Address: ") + 9;
 			int last = externalIP.LastIndexOf("</body>");
+			if (first < 9 || last < first)
+				return "";
 			externalIP = externalIP.Substring(first, last - first);
 
 			return externalIP;
