@@ -430,7 +430,7 @@ namespace MacMBoxExport
                                 Icon = NSImage.ImageNamed(NSImageName.Caution)
                             };
                             ErrorMessage.RunModal();
-                            AuthCombo.StringValue = "Enter google drive profile email id";
+                            AuthCombo.PlaceholderString = "Enter google drive profile email id";
                             return;
                         }
                         else

@@ -105,6 +105,7 @@ namespace AppKit
         public bool Bordered { get; set; } = true;
         public bool Selectable { get; set; } = true;
         public bool Editable { get; set; } = true;
+        public string PlaceholderString { get; set; }
     }
 
     public class NSSecureTextField : NSTextField { }
