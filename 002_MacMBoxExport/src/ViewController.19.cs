@@ -472,6 +472,7 @@ namespace MacMBoxExport
                             // When no path is found, the field is cleared and the help text is
                             // shown. The modal warning stops the handler until the user dismisses
                             // it.
+                            strDestFilePathTab3 = "";
                             DestPathField.StringValue = "";
                             Tab2Box1DestPathHelp.Hidden = false;
                             NSAlert customAlert23 = new NSAlert
