@@ -91,6 +91,8 @@ namespace MacMBoxExport {
                 Tab3Check1BodyText.Enabled = false;
                 Tab3Check1SizeCheck.Enabled = false;
                 Tab3Check1SizeText.Enabled = false;
+                Tab3Check1SizePopup.Enabled = false;
+                Tab3Check1SizeLabel.Enabled = false;
 
             }
 
