@@ -67,7 +67,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                                          folderID.Value[x].DisplayName,
                                              folderID.Value[x].DisplayName,
                                              newpid,
-                                             cPid,
+                                             0,
                                              Constants.ONE,
                                              Constants.ZERO,
                                              ii,
@@ -88,7 +88,6 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                             q.Parent = nodeTree;
                             nodeTree.NodeList.Add(q);
                             cPid = newpid;
-                            newpid++;
                             nnn = q;
 
                             BeginInvokeOnMainThread(() =>
@@ -96,6 +95,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                                 RefreshTab2();
                             });
                             GetSourceSubDirO(folderID.Value[x].Id, folderID.Value[x].DisplayName, "", ref newpid, nnn);
+                            newpid++;
                         }
                         catch (Exception ex)
                         {
@@ -117,6 +117,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                     {
                         string err1 = string.Format(ConstantsDll.TWELVE, ex);
                         LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.007");
+                        break;
                     }
 
                 }
@@ -755,6 +756,7 @@ if(iLibFlag == 1)
 		string mmName = mmFullName;
 		try
 			{
+				mc = 0;
 				if(pfc == 1)
 				mmName = ConstantsDll.TWO+mmName;
 
