@@ -382,6 +382,7 @@ namespace MacMBoxExport
                         tcredential = new NetworkCredential(Tab1SourceEmail, Tab1SourcePass, "");
                     }
 
+                    ClientSource = null;
                     Constants.class1Obj.makeL();
 
                     for (int i = ConstantsDll.ZEDL; i < Constants.class1Obj.strMailbox.Count; i++)
@@ -407,14 +408,14 @@ namespace MacMBoxExport
                         }
                     }
 
-                    ClientSource.UseSlashAsFolderSeparator = true;
-
-                    mailboxInfoSource = ClientSource.GetMailboxInfo(Tab1SourceEmail);
-
                     if (ClientSource == null)
                     {
                         return 1;
                     }
+
+                    ClientSource.UseSlashAsFolderSeparator = true;
+
+                    mailboxInfoSource = ClientSource.GetMailboxInfo(Tab1SourceEmail);
                 }
 
                 if (selectedSource == ConstantsDll.NINETEEN || selectedSource == ConstantsDll.TWENTY)
@@ -470,9 +471,11 @@ namespace MacMBoxExport
                         {
                             MailboxesAdminS = ClientSource.GetMailboxes();
                         }
-                        catch
+                        catch (Exception e)
                         {
-
+                            string strLog = string.Format(ConstantsDll.TWELVE, e);
+                            LogDll.WriteErrorLog(" " + strLog + " in VC.T1EWSL03");
+                            return 1;
                         }
                     }
                 }
@@ -481,10 +484,7 @@ namespace MacMBoxExport
             {
                 string strLog = string.Format(ConstantsDll.TWELVE, e);
                 LogDll.WriteErrorLog(" " + strLog + " in VC.T1EWSL02");
-                if (ClientSource == null)
-                {
-                    return 1;
-                }
+                return 1;
             }
 
             return ConstantsDll.ZEDL;
@@ -615,6 +615,7 @@ namespace MacMBoxExport
                             {
                                 LogDll.WriteErrorLog("GetSafariTabUrls1 return null");
                                 loopCounter = 1;
+                                browserUrls = new string[0];
                             }
 
                             if (browserUrls.Count() <= 0)
@@ -731,6 +732,7 @@ namespace MacMBoxExport
                         else
                         {
                             LogDll.WriteErrorLog("TID not found");
+                            return 2;
                         }
                     }
                     catch (Exception e)
