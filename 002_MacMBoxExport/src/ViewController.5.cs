@@ -63,7 +63,7 @@ namespace MacMBoxExport
                         int n;
                         var nodeName = folderInfo.Name;
                         int isPrefixed = 0;
-                        if (folderInfo.Name.IndexOf(ConstantsDll.TWO, 0) != -1)
+                        if (folderInfo.Name.IndexOf(ConstantsDll.TWO, 0) == 0)
                         {
                             nodeName = nodeName.Remove(0, 6);
                             isPrefixed = 1;
@@ -96,7 +96,7 @@ namespace MacMBoxExport
                             }
                             for (int i = depth; i < subDirInfo.Length; i++)
                             {
-                                curdir = curdir + MailBeeDelimeter + subDirInfo[i];
+                                curdir = (i == 0) ? subDirInfo[i] : curdir + MailBeeDelimeter + subDirInfo[i];
                                 try
                                 {
                                     string selectName = curdir;
@@ -112,6 +112,7 @@ namespace MacMBoxExport
                                 catch (System.Exception e)
                                 {
                                     string strErr = string.Format(ConstantsDll.TWELVE, e);
+                                    LogDll.WriteErrorLog(" " + strErr + " in VC.FDFT2T.003");
                                     nTotalMessageCount = 0;
                                 }
                                 string localfullname1 = subDirInfo[i] + ConstantsDll.TENTWONINE + nTotalMessageCount + ConstantsDll.TENTWOEIGHT;
@@ -250,6 +251,7 @@ namespace MacMBoxExport
                             break;
                         }
                         int nTotalMessageCount = 0;
+                        finfoActual = null;
                         try
                         {
                             finfoActual = imapClient.GetFolderInfo(folderInfo.Name);
@@ -302,7 +304,7 @@ namespace MacMBoxExport
                             }
                             for (int i = depth; i < subDirInfo.Length; i++)
                             {
-                                curdir = curdir + imapClient.Delimiter + subDirInfo[i];
+                                curdir = (i == 0) ? subDirInfo[i] : curdir + imapClient.Delimiter + subDirInfo[i];
                                 string localfullname1 = subDirInfo[i] + ConstantsDll.TENTWONINE + nTotalMessageCount + ConstantsDll.TENTWOEIGHT;
                                 string fullPath = curdir;
                                 if (isPrefixed == 1)
