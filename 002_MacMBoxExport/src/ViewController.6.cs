@@ -580,7 +580,7 @@ namespace MacMBoxExport
 		public int Tab2MailBeeLoginRe() {
 			ind = 0;
 			int port = 993;
-			port = Int32.Parse(IMAPPortDest);
+			if (!Int32.TryParse(IMAPPortDest, out port)) return 1;
 			try {
 				objMailBeeDest = new MailBee.ImapMail.Imap();
 				if (objMailBeeDest.Connect(IMAPHostDest, port)) {
