@@ -209,10 +209,12 @@ namespace MacMBoxExport
 									alert.RunModal();
 									return;
 								}
+								IMAPHostDest = this.Tab2Box3HostEdit.StringValue.Trim();
+								IMAPPortDest = this.Tab2Box3PortEdit.StringValue.Trim();
 							}
 
-							// The host and port fields are not copied here; IMAPHostDest and
-							// IMAPPortDest are assigned from iExportType after this block.
+							// For MI the host and port fields are copied above; for the other
+							// titles IMAPHostDest and IMAPPortDest are assigned from iExportType after this block.
 							IMAPEmailDest = this.Tab2Box3EmailEdit.StringValue.Trim();
 							IMAPPassDest = this.Tab2Box3PassEdit.StringValue.Trim();
 						}
@@ -295,7 +297,7 @@ namespace MacMBoxExport
 					}
 
 					// A fixed host and port are chosen per export type: 14 and 15 both get
-					// GMAIL_HOST with IMAP_PORT, 13 takes the batch-mode values, and 16 copies
+					// GMAIL_HOST with IMAP_PORT, 13 takes the batch-mode values in batch mode, and 16 copies
 					// only EWSEmail. Types not listed keep whatever IMAPHostDest and IMAPPortDest
 					// already held.
 					if (iExportType == 14)
@@ -327,7 +329,7 @@ namespace MacMBoxExport
 						IMAPHostDest = ConstantsDll.YAHOO_HOST;
 						IMAPPortDest = ConstantsDll.IMAP_PORT;
 					}
-					else if (iExportType == 13)
+					else if (iExportType == 13 && ConstantsDll.bBatchModeFlagDest)
 					{
 						IMAPHostDest = ConstantsDll.BatchModeHostDest;
 						IMAPPortDest = ConstantsDll.BatchModePortDest;
