@@ -595,6 +595,10 @@ namespace MacMBoxExport
                             // read.
                             if (Constants.class1Obj.Fifteen(ref writeStream, strMboxPath, ref mboxrdStorageWriter) == 1)
                             {
+                                Constants.class1Obj.One(iForIndex, iExportType);
+                                iTotFoldersSkippedCount++;
+                                iFileCountForDispaly++;
+                                iForIndex++;
                                 continue;
                             }
                         }
@@ -602,6 +606,10 @@ namespace MacMBoxExport
                         {
                             string excepLog = String.Format(ConstantsDll.TWELVE, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.025");
+                            Constants.class1Obj.One(iForIndex, iExportType);
+                            iTotFoldersSkippedCount++;
+                            iFileCountForDispaly++;
+                            iForIndex++;
                             continue;
                         }
                     }
@@ -2534,6 +2542,7 @@ namespace MacMBoxExport
                                         }
                                     }
                                     Microsoft.Graph.Models.Message mess = messageCollectionResponse.Value[iMsg];
+                                    iFailedMsgNumber++;
                                     Stream contentStream = null;
                                     try
                                     {
@@ -2566,7 +2575,11 @@ namespace MacMBoxExport
                                         });
                                         continue;
                                     }
-                                    string content = new StreamReader(contentStream).ReadToEnd();
+                                    string content;
+                                    using (StreamReader contentReader = new StreamReader(contentStream, Encoding.Latin1, false))
+                                    {
+                                        content = contentReader.ReadToEnd();
+                                    }
                                     if (content == null)
                                     {
                                         iTotFailedEmailsCount++;
@@ -2580,7 +2593,7 @@ namespace MacMBoxExport
                                     }
                                     // The raw bytes are kept, because the MailBee copy below is
                                     // loaded from the same bytes for IMAP uploads.
-                                    byte[] byteArray = Encoding.UTF8.GetBytes(content);
+                                    byte[] byteArray = Encoding.Latin1.GetBytes(content);
                                     Stream stream = new MemoryStream(byteArray);
                                     Aspose.Email.MailMessage mailMessage = new Aspose.Email.MailMessage();
                                     try
@@ -2812,6 +2825,7 @@ namespace MacMBoxExport
                                                     });
                                                 }
                                             }
+                                            continue;
                                         }
                                         try
                                         {
@@ -2962,6 +2976,7 @@ namespace MacMBoxExport
                                                 string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.077");
                                             }
+                                            continue;
                                         }
                                         try
                                         {
@@ -3002,6 +3017,7 @@ namespace MacMBoxExport
                                                 string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.081");
                                             }
+                                            continue;
                                         }
                                         try
                                         {
@@ -3057,6 +3073,7 @@ namespace MacMBoxExport
                                                     string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.085");
                                                 }
+                                                continue;
                                             }
                                             try
                                             {
@@ -3114,6 +3131,7 @@ namespace MacMBoxExport
                                                         string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
                                                         LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.089");
                                                     }
+                                                    continue;
                                                 }
                                                 try
                                                 {
@@ -3189,6 +3207,7 @@ namespace MacMBoxExport
                                                 string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.095");
                                             }
+                                            continue;
                                         }
                                         try
                                         {
@@ -3560,12 +3579,16 @@ namespace MacMBoxExport
                                                 streamwriter.Write(htmlContent);
                                                 streamwriter.Flush();
                                                 ConverterProperties properties = new ConverterProperties();
-                                                FileStream htmlStream = new FileStream(strFilePath, FileMode.Open, FileAccess.Read);
-                                                // CreateNew makes this throw if the PDF already
-                                                // exists. That sends the item to the Aspose.Words
-                                                // fallback, which deletes the partial file first.
-                                                FileStream pdfStream = new FileStream(fileForRemove, FileMode.CreateNew, FileAccess.Write);
-                                                HtmlConverter.ConvertToPdf(htmlStream, pdfStream, properties);
+                                                using (FileStream htmlStream = new FileStream(strFilePath, FileMode.Open, FileAccess.Read))
+                                                {
+                                                    // CreateNew makes this throw if the PDF already
+                                                    // exists. That sends the item to the Aspose.Words
+                                                    // fallback, which deletes the partial file first.
+                                                    using (FileStream pdfStream = new FileStream(fileForRemove, FileMode.CreateNew, FileAccess.Write))
+                                                    {
+                                                        HtmlConverter.ConvertToPdf(htmlStream, pdfStream, properties);
+                                                    }
+                                                }
                                             }
                                             catch (Exception ex)
                                             {
@@ -3579,6 +3602,7 @@ namespace MacMBoxExport
                                                     }
                                                     Aspose.Words.Loading.HtmlLoadOptions loadOptions = new Aspose.Words.Loading.HtmlLoadOptions();
                                                     loadOptions.ResourceLoadingCallback = new HTMLCallBack();
+                                                    memoryStream.Position = 0;
                                                     Aspose.Words.Document wordDoc = new Aspose.Words.Document(memoryStream, loadOptions);
                                                     wordDoc.ResourceLoadingCallback = new HTMLCallBack();
                                                     wordDoc.Save(fileForRemove, Aspose.Words.SaveFormat.Pdf);
@@ -4719,7 +4743,7 @@ namespace MacMBoxExport
                     if (iLibFlag == 2 && FailedList.Count > 0)
                     {
                         string fList = "";
-                        foreach (int fNumber in NewFailedList)
+                        foreach (int fNumber in FailedList)
                         {
                             if (fList.Length < 1)
                             {
