@@ -1,5 +1,5 @@
 // Stand-in for Mono.Data.Sqlite (Mono's SQLite provider, not served here): the connection, command,
-// reader and Parameters.Add(name, DbType) that MailboxExporter.39/.40/.41 call, handing on to
+// reader and Parameters.Add(name, DbType) that MailboxExporter.AdminUsersFoldersPaging, MailboxExporter.FolderProgressWrite and MailboxExporter.RootJobRecord call, handing on to
 // Microsoft.Data.Sqlite.
 using System.Data;
 using System.Text.RegularExpressions;

@@ -1,4 +1,4 @@
-// Stand-in for NReco.Csv's CsvReader (not served here): the reader that MailboxExporter.28 readCSV
+// Stand-in for NReco.Csv's CsvReader (not served here): the reader that MailboxExporter.HtmlPageEwsFolderPstCreate readCSV
 // calls, handing on to CsvHelper. Every line is a record, the header line too; fields are split at the delimiter.
 using System.IO;
 

@@ -1,5 +1,5 @@
 // Stand-in for Syncfusion Essential PDF, DocIO, XlsIO and Presentation (paid, not to be had): the members
-// MailboxExporter.26 and .33 call. PdfDocument.Merge appends a PDF's pages with PDFsharp. The Word, Excel
+// MailboxExporter.PdfAttachmentMerge and MailboxExporter.HtmlConversionAttachmentSave call. PdfDocument.Merge appends a PDF's pages with PDFsharp. The Word, Excel
 // and PowerPoint to PDF converters are plain stand-ins, not renderers: they write the file's text into
 // the PDF through Stubs.OfficeText (Word paragraphs; Excel rows, one sheet a page; PowerPoint text, one
 // slide a page), reading .docx/.xlsx/.pptx with DocumentFormat.OpenXml; binary .doc/.xls/.ppt are refused.

@@ -1,4 +1,4 @@
-// Stand-in for iText 7 and pdfHTML (not served): the members MailboxExporter.27 (watermark) and the window
+// Stand-in for iText 7 and pdfHTML (not served): the members MailboxExporter.PdfWatermarkAndHtmlSave (watermark) and the window
 // (ViewController 9, 13, 16: HTML to PDF, PDF file attachments) call. PdfDocument opens the reader's PDF
 // with PDFsharp and writes it to the writer's file on Close; AddFileAttachment embeds the file (PDFsharp
 // AddEmbeddedFile); Canvas.ShowTextAligned draws the text on the canvas's page in the canvas's colour and

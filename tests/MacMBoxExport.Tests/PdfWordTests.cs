@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MacMBoxExport.Tests;
 
-// PDF, DOCX and DOC output of part 001, called as the window calls them and read back with PdfPig and OpenXml.
+// PDF, DOCX and DOC output of MailboxExporter, called as the window calls them and read back with PdfPig and OpenXml.
 // The writers log their failures under HOME (LogDll), so they run apart from the tests that move HOME.
 [Collection("HOME")]
 public class PdfWordTests : IDisposable

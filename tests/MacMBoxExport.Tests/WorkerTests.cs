@@ -237,7 +237,7 @@ public class WorkerTests : IDisposable
     // The destination batch dialog takes the typed destination host and port and its accounts file.
     // Every destination title gives export type 0 (the types are hidden), so its Start runs a PST
     // export; then the test sets type 13 for the IMAP account, as the window would, with the host
-    // and port that Start (ViewController.8.cs) gives that type, and starts
+    // and port that Start (ViewController.BatchModeStartBackup.cs) gives that type, and starts
     // bkThreadTab4Next_DoWork_BatchModeDest as it does: user1's folder goes into user2's account. The
     // retry worker uploads to "INBOX." + path when the destination has exactly one folder named with
     // INBOX (ind 1, a server with its folders under INBOX), so user2 gets a second one, INBOX/FOLDER.

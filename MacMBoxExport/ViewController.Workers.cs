@@ -1,11 +1,11 @@
 /*
- * The export workers that Tab2StartBackupClick (ViewController.21.cs), its batch twin
- * (ViewController.8.cs) and the destination login threads (ViewController.7.cs) start and that no
+ * The export workers that Tab2StartBackupClick (ViewController.StartBackupActions.cs), its batch twin
+ * (ViewController.BatchModeStartBackup.cs) and the destination login threads (ViewController.DestinationLogin.cs) start and that no
  * first-commit file holds. The IMAP worker prepares each selected folder the way the sibling
- * workers do (ViewController.12.cs, .13.cs) and hands the folder's message numbers to
- * bkThreadTab4Next_DoWork_retry (ViewController.16.cs), which does the per-message work. The
+ * workers do (ViewController.ImapToEwsWorker.cs, ViewController.Office365SourceWorker.cs) and hands the folder's message numbers to
+ * bkThreadTab4Next_DoWork_retry (ViewController.ImapRetryWorker.cs), which does the per-message work. The
  * batch workers are the same run, which signs in each account as its folders come; the worker for
- * an Exchange or Office 365 target is the IMAP-to-EWS worker of ViewController.12.cs.
+ * an Exchange or Office 365 target is the IMAP-to-EWS worker of ViewController.ImapToEwsWorker.cs.
  */
 using System;
 using System.Collections.Generic;
@@ -276,7 +276,7 @@ namespace MacMBoxExport
         void bkThreadTab4Next_DoWork_BatchModeDest(object sender, DoWorkEventArgs e) => bkThreadTab4Next_DoWork(sender, new DoWorkEventArgs(true));
 
         // A source that is not Office 365 to an Exchange or Office 365 target: the IMAP-to-EWS
-        // worker of ViewController.12.cs.
+        // worker of ViewController.ImapToEwsWorker.cs.
         void bkThreadTab4Next_DoWorkTO(object sender, DoWorkEventArgs e) => bkThreadTab4Next_DoWorkOffice365(sender, e);
     }
 }

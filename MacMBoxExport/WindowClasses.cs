@@ -1,7 +1,7 @@
 /*
  * The window's own classes that no first-commit file defines: the source list (its selected row is
  * the source name the window works with) and the two batch-mode dialogs that the window opens
- * through the segues BatchModeDlg and DestBatchModeDlg (PrepareForSegue in ViewController.17.cs).
+ * through the segues BatchModeDlg and DestBatchModeDlg (PrepareForSegue in ViewController.ExportCompletion.cs).
  * A dialog raises StartProcessing on Start and OffTab1CheckBox on Cancel, then closes itself
  * through Presentor, as CustomDialogController does. Before StartProcessing, Start fills the account
  * lists the batch workers run over from the accounts file the user names, one "email,password" a line.
