@@ -563,7 +563,7 @@ namespace MacMBoxExport {
         public static int TYPEFIFTEEN = 15;
         public static int TYPESIXTEEN = 16;
         public static int TYPESEVENTEEN = 17;
-        // TwoEight's success result: callers test it against 0.
+        // ExportMessageAsDocx's success result: callers test it against 0.
         public static int NINE_THREE = 0;
         public static int ONE_THREE = 0;
         public static string TENNINETEEN = "Feb";
@@ -664,7 +664,7 @@ namespace MacMBoxExport {
         public static string LineSeparator = "\r\n";
         public static string NEW_LINE = "\r\n";
 
-        // Message header written before the body that TwoEight turns into a document
+        // Message header written before the body that ExportMessageAsDocx turns into a document
         public static string HTML_TAG = "<html><body>";
         public static string DATE = "Date: ";
         public static string FROM = "From: ";

@@ -3,7 +3,7 @@
  * sign-in by running the async login and waiting on a shared status flag. A set of task-returning
  * methods page through users, root mail folders and archive folders of a user; each only seeds a
  * state machine struct with this instance, its arguments and state -1, then starts it, so the
- * paging work happens in those state machine types. FourTwo reads a folder's saved export progress
+ * paging work happens in those state machine types. LoadFolderProgress reads a folder's saved export progress
  * from the local SQLite database into the caller's record and sets the shared
  * ConstantsDll.FolderTableIndex. GetSafariTabUrls1 lists open tab URLs through osascript.
  */
@@ -206,7 +206,7 @@ namespace MacMBoxExport
         /// Looks up the progress row stored for obj.fKey and obj.fName and copies it into obj;
         /// returns true only when a row was found and all its columns were read.
         /// </summary>
-        public Boolean FourTwo(ref FolderTableRecord obj)
+        public Boolean LoadFolderProgress(ref FolderTableRecord obj)
         {
             Boolean bret = false;
             var str1 = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);

@@ -1,5 +1,5 @@
 /*
- * Own addition: FourOne, FourThree and FourFour pass their database path through CreateDb, which
+ * Own addition: FindOrInsertRootJobRecord, InsertOrUpdateFolderProgress and UpdateFolderProgressCounts pass their database path through CreateDb, which
  * creates a missing file (and its folder) from schema.sql, copied beside the program by the build.
  */
 using System;

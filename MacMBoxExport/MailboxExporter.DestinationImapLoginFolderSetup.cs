@@ -2,8 +2,8 @@
  * Connects and logs in to the destination IMAP server and records the folder hierarchy delimiter
  * that later path-splitting needs. If an exception interrupts the first login, it retries once
  * with a name cut from the address. A separate set of parallel lists holds per-folder counters and
- * output targets, kept aligned by folder index. Tab2MailBeeLoginReDLL must succeed before Two
- * runs, because Two splits folder paths on the stored delimiter.
+ * output targets, kept aligned by folder index. Tab2MailBeeLoginReDLL must succeed before GetOrCreatePstFolderPathByDelimiter
+ * runs, because GetOrCreatePstFolderPathByDelimiter splits folder paths on the stored delimiter.
  */
 using System;
 using System.Collections.Generic;
@@ -183,7 +183,7 @@ namespace MacMBoxExport
         /// folders in order with indexes from zero up, or the lists drift out of alignment. The CSV
         /// type adds a slot to two lists, and each other type adds a slot to one.
         /// </summary>
-        public int One(int iForIndex, int iExportType)
+        public int InsertFolderSlots(int iForIndex, int iExportType)
         {
             ConvertedEMailsPerFolderCountList.Insert(iForIndex, IntLookup.Get(8469));
             FailedEMailsPerFolderCountList.Insert(iForIndex, IntLookup.Get(8473));
@@ -228,7 +228,7 @@ namespace MacMBoxExport
         /// at the deepest folder. With a slash delimiter, a path with two segments descends to the
         /// first level, then the second.
         /// </summary>
-        public int Two(string strTempItem, ref FolderInfo folderInfo_Write)
+        public int GetOrCreatePstFolderPathByDelimiter(string strTempItem, ref FolderInfo folderInfo_Write)
         {
             try
             {
@@ -287,13 +287,13 @@ namespace MacMBoxExport
         }
         #endregion
 
-        #region "TwoO"
+        #region "GetOrCreateTypedPstSubFolder"
 
         /// <summary>
         /// Adds or selects one level only, with no delimiter splitting. If a subfolder of that name
         /// already exists, it is reused without comparing its type to the type argument.
         /// </summary>
-        public int TwoO(string strTempItem, ref FolderInfo folderInfo_Write, string type)
+        public int GetOrCreateTypedPstSubFolder(string strTempItem, ref FolderInfo folderInfo_Write, string type)
         {
             try
             {

@@ -1,9 +1,9 @@
 /*
  * Builds a Word document from one saved e-mail and saves that message's attachments to disk, and
- * builds a free output file name for a converted message. TwoEight first saves every attachment
+ * builds a free output file name for a converted message. ExportMessageAsDocx first saves every attachment
  * under a name not yet used in strAttDir. It then builds an HTML header with date, sender,
  * recipients, subject and attachment list, adds the raw text of the message file and loads the
- * result with Aspose.Words to save it as DOCX. TwoNine fills its ref argument with a name ending
+ * result with Aspose.Words to save it as DOCX. BuildUniqueHtmlFileName fills its ref argument with a name ending
  * in ConstantsDll.DOT_WEB that does not yet exist, trying numbered variants. Both methods write
  * every error to LogDll and report their outcome as a ConstantsDll status code rather than by
  * throwing.
@@ -24,7 +24,7 @@ namespace MacMBoxExport
         /// <param name="mailMessage">MailMessage Object</param>
         /// <param name="str">EML filename</param>
         /// <param name="strDOCFileName">word Document filename</param>
-        public int TwoEight(Aspose.Email.Mapi.MapiMessage mapiMessage, string strAttDir, Aspose.Email.MailMessage mailMessage, string str, string strDOCFileName)
+        public int ExportMessageAsDocx(Aspose.Email.Mapi.MapiMessage mapiMessage, string strAttDir, Aspose.Email.MailMessage mailMessage, string str, string strDOCFileName)
         {
             // Collects the listed attachment names, each followed by ConstantsDll.COMMA_SPACE, so
             // a non-empty list always ends with a separator; the list is shown later in the
@@ -306,7 +306,7 @@ namespace MacMBoxExport
         /// </summary>
         /// <param name="strDOCFileName">Word Document filename</param>
         /// <param name="strActualName">MSG Filename</param>
-        public int TwoNine(ref string strDOCFileName, string strActualName)
+        public int BuildUniqueHtmlFileName(ref string strDOCFileName, string strActualName)
         {
             // strActualName must have at least one character, because Substring below starts at
             // index ConstantsDll.ONE and takes length minus ConstantsDll.ONE characters.
@@ -325,7 +325,7 @@ namespace MacMBoxExport
                     strDOCFileName = docname;
                     strDOCFileName = strDOCFileName + ConstantsDll.DOT_WEB;
                     int i = ConstantsDll.ONE;
-                    // Same numbering as in TwoEight: docname + ConstantsDll.DOT_WEB first, then
+                    // Same numbering as in ExportMessageAsDocx: docname + ConstantsDll.DOT_WEB first, then
                     // docname + ConstantsDll.NINE + "1" + ConstantsDll.DOT_WEB, and so on, until a
                     // name is free.
                     while (System.IO.File.Exists(strDOCFileName))

@@ -1,10 +1,10 @@
 /*
  * Builds unique output paths for exported messages and writes messages and contacts through
- * Aspose.Email. Twenty (EML) and TwoTwo (MSG) look for a file name that is not yet taken and
+ * Aspose.Email. ResolveEmlFilePath (EML) and ResolveMsgFilePath (MSG) look for a file name that is not yet taken and
  * shorten paths over 242 characters. They then create and delete an empty file to confirm the path
- * can be written, and fall back to a per-folder counter name if it cannot. TwentyOne, TwoThree and
- * TwoFour save to a path chosen this way. TwoFive and TwoSix report whether a message serializes
- * to an EML under 4 bytes, and TwoSeven derives a DOC name from an output path.
+ * can be written, and fall back to a per-folder counter name if it cannot. SaveMessageAsEmlOrEmlx, SaveMessageAsMsg and
+ * SaveContactAsVCard save to a path chosen this way. IsMessageEmptyAsEml and IsMessageEmptyAsEmlStream report whether a message serializes
+ * to an EML under 4 bytes, and BuildDocFileName derives a DOC name from an output path.
  */
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace MacMBoxExport
         /// by ConstantsDll.TEN. When iExportType is 2 it also sets strTempFileName1. It always
         /// returns 0, and failures show up only in the logged errors and the fallback name.
         /// </summary>
-        public int Twenty(ref string strActualName, string DFP, string str, string strFileSavingName, int index, ref string strTempFileName1, int iExportType)
+        public int ResolveEmlFilePath(ref string strActualName, string DFP, string str, string strFileSavingName, int index, ref string strTempFileName1, int iExportType)
         {
             strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + "." + ConstantsDll.EML;
             int i = 1;
@@ -82,7 +82,7 @@ namespace MacMBoxExport
                 strActualName = DFP + ConstantsDll.TEN + ConvertedEMailsPerFolderCountList[index].ToString() + "." + ConstantsDll.EML;
             }
             // For type 2 the final name gains an x (.emlx). strTempFileName1 gets an
-            // unshortened MSG path built from the same parts, which TwentyOne uses as a staging
+            // unshortened MSG path built from the same parts, which SaveMessageAsEmlOrEmlx uses as a staging
             // file.
             if (iExportType == 2)
             {
@@ -92,11 +92,11 @@ namespace MacMBoxExport
             return 0;
         }
         /// <summary>
-        /// Writes the message to the path Twenty chose. Type 2 goes through an MSG staging file and
+        /// Writes the message to the path ResolveEmlFilePath chose. Type 2 goes through an MSG staging file and
         /// ends as EMLX, while other types save plain EML. It always returns 0, and save errors
         /// propagate to the caller.
         /// </summary>
-        public int TwentyOne(int iExportType, ref Aspose.Email.MailMessage mailMessage, string strActualName, string strTempFileName1)
+        public int SaveMessageAsEmlOrEmlx(int iExportType, ref Aspose.Email.MailMessage mailMessage, string strActualName, string strTempFileName1)
         {
             if (iExportType == 2)
             {
@@ -117,11 +117,11 @@ namespace MacMBoxExport
             return 0;
         }
         /// <summary>
-        /// MSG counterpart of Twenty, using the same name search, shortening and create-delete
+        /// MSG counterpart of ResolveEmlFilePath, using the same name search, shortening and create-delete
         /// check. Its fallback uses the iCurConvertedEMailsPerFolder value passed in instead of the
         /// list lookup, and it has no type-2 branch.
         /// </summary>
-        public int TwoTwo(ref string strActualName, string DFP, string str, string strFileSavingName, int iCurConvertedEMailsPerFolder)
+        public int ResolveMsgFilePath(ref string strActualName, string DFP, string str, string strFileSavingName, int iCurConvertedEMailsPerFolder)
         {
             strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + "." + ConstantsDll.MSG;
             int i = 1;
@@ -172,7 +172,7 @@ namespace MacMBoxExport
             }	
             return 0;
         }
-        public int TwoThree(ref Aspose.Email.MailMessage mailMessage, string strActualName)
+        public int SaveMessageAsMsg(ref Aspose.Email.MailMessage mailMessage, string strActualName)
         {
             // Saves as Unicode Outlook MSG with PreserveOriginalDates set, so the saved item keeps
             // the message's original dates.
@@ -181,7 +181,7 @@ namespace MacMBoxExport
             mailMessage.Save(strActualName, msgOptions);
             return 0;
         }
-        public int TwoFour(ref Aspose.Email.Mapi.MapiContact mapiMessageItem, string strActualName)
+        public int SaveContactAsVCard(ref Aspose.Email.Mapi.MapiContact mapiMessageItem, string strActualName)
         {
             // Saves the contact as a vCard at the given path; errors propagate and the method
             // returns 0.
@@ -194,7 +194,7 @@ namespace MacMBoxExport
         /// as empty. A save failure is logged and returns false, the same result as a non-empty
         /// message, and the stream is discarded.
         /// </summary>
-        public bool TwoFive(Aspose.Email.MailMessage mailMessage)
+        public bool IsMessageEmptyAsEml(Aspose.Email.MailMessage mailMessage)
         {
             try
             {
@@ -213,10 +213,10 @@ namespace MacMBoxExport
             return false;
         }
         /// <summary>
-        /// Runs the same check as TwoFive but writes into the caller's stream. When the result is
+        /// Runs the same check as IsMessageEmptyAsEml but writes into the caller's stream. When the result is
         /// false and no error occurred, the caller already holds the EML bytes.
         /// </summary>
-        public bool TwoSix(Aspose.Email.MailMessage mailMessage, ref MemoryStream memoryStream)
+        public bool IsMessageEmptyAsEmlStream(Aspose.Email.MailMessage mailMessage, ref MemoryStream memoryStream)
         {
             try
             {
@@ -238,7 +238,7 @@ namespace MacMBoxExport
         /// 20-character name that keeps characters 3 to 15, then a dot and ConstantsDll.DOC are
         /// added.
         /// </summary>
-        public int TwoSeven(ref string strDOCFileName, string strActualName)
+        public int BuildDocFileName(ref string strDOCFileName, string strActualName)
         {
             int iLen = strActualName.Length;
             try
@@ -246,7 +246,7 @@ namespace MacMBoxExport
                 strDOCFileName = strActualName.Substring(3, iLen - 7);
                 strDOCFileName = strDOCFileName + "." + ConstantsDll.DOC;
                 // Over 240 characters, the stem is rebuilt from strActualName, cut the same way as
-                // in Twenty. ConstantsDll.DOC is then appended directly, and a ConstantsDll.NINE
+                // in ResolveEmlFilePath. ConstantsDll.DOC is then appended directly, and a ConstantsDll.NINE
                 // counter is added until no file exists with that name.
                 if (strDOCFileName.Length > 240)
                 {

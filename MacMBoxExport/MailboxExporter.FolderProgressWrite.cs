@@ -1,10 +1,10 @@
 /*
  * Saves a mail folder's export progress as a row in a local SQLite database under the common
  * application data directory. It keeps that row's ID in the shared static
- * ConstantsDll.FolderTableIndex. FourThree inserts the folder's row and reads the new row ID into
+ * ConstantsDll.FolderTableIndex. InsertOrUpdateFolderProgress inserts the folder's row and reads the new row ID into
  * that shared index. If the index is still zero afterwards, it runs an update matched on fkey and
- * fname instead. FourFour later updates the counts of the row matched by that shared index
- * together with fkey and status, so FourThree must run first for the same folder. Both methods
+ * fname instead. UpdateFolderProgressCounts later updates the counts of the row matched by that shared index
+ * together with fkey and status, so InsertOrUpdateFolderProgress must run first for the same folder. Both methods
  * return false when the database file is missing and log caught exceptions.
  */
 using Mono.Data.Sqlite;
@@ -18,9 +18,9 @@ namespace MacMBoxExport
     {
         /// <summary>
         /// Adds or refreshes one folder row and leaves its row ID in ConstantsDll.FolderTableIndex
-        /// for FourFour. CreateDb creates the database from schema.sql when it is missing.
+        /// for UpdateFolderProgressCounts. CreateDb creates the database from schema.sql when it is missing.
         /// </summary>
-        public bool FourThree(FolderTableRecord obj)
+        public bool InsertOrUpdateFolderProgress(FolderTableRecord obj)
         {
             bool res = true;
 
@@ -28,7 +28,7 @@ namespace MacMBoxExport
 
             // The path is joined with "/" separators; for example, a data directory of
             // "~/.config" gives "~/.config/" followed by the root, product and file name
-            // constants, the file FourOne and FourTwo open too.
+            // constants, the file FindOrInsertRootJobRecord and LoadFolderProgress open too.
             var dbFile = CreateDb(appDataDir + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME);
 
             //check to see if db exists
@@ -230,11 +230,11 @@ namespace MacMBoxExport
         }
 
         /// <summary>
-        /// Updates the counts, failure tally and next ID of the folder row that FourThree recorded.
+        /// Updates the counts, failure tally and next ID of the folder row that InsertOrUpdateFolderProgress recorded.
         /// Returns true only when exactly one row changes, so a zero index, another fkey or a
         /// different status gives false.
         /// </summary>
-        public bool FourFour(FolderTableRecord obj)
+        public bool UpdateFolderProgressCounts(FolderTableRecord obj)
         {
             bool res = false;
 
@@ -276,8 +276,8 @@ namespace MacMBoxExport
                             sqliteCmd.Parameters.Add("@cmesssaved", DbType.UInt32).Value = obj.cmessSaved;
                             sqliteCmd.Parameters.Add("@messfailed", DbType.UInt32).Value = obj.messFailed;
                             sqliteCmd.Parameters.Add("@uidnext", DbType.UInt32).Value = obj.uidNext;
-                            // The row ID comes from the shared static set by FourThree, not from
-                            // obj. Calling this for a folder other than the last one FourThree
+                            // The row ID comes from the shared static set by InsertOrUpdateFolderProgress, not from
+                            // obj. Calling this for a folder other than the last one InsertOrUpdateFolderProgress
                             // handled therefore matches no row.
                             sqliteCmd.Parameters.Add("@foldertableindex", DbType.UInt32).Value = ConstantsDll.FolderTableIndex;
                             sqliteCmd.Parameters.Add("@fkey", DbType.UInt32).Value = obj.fKey;

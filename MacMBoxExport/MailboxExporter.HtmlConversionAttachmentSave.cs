@@ -1,10 +1,10 @@
 /*
- * Exports one mail message and its attachments to disk. Thirty saves each MAPI attachment under a
+ * Exports one mail message and its attachments to disk. ExportMessageAsHtmlDocument saves each MAPI attachment under a
  * name that does not clash with existing files. It then builds a header from the date, sender,
  * recipients, subject and any overlong attachment names, wraps a body file's text in it and saves
- * the result through Aspose.Words. ThreeOne and ThreeOneO test a size against a scaled limit, and
- * ThreeTwo and ThreeTwoO write one attachment into a per-item subfolder. Every step logs its
- * failures through LogDll and carries on, except the body-file read in Thirty.
+ * the result through Aspose.Words. CheckAttachmentSizeLimit and CheckSizeAgainstAttachmentLimit test a size against a scaled limit, and
+ * SaveAttachmentToItemFolder and SaveGraphAttachmentToItemFolder write one attachment into a per-item subfolder. Every step logs its
+ * failures through LogDll and carries on, except the body-file read in ExportMessageAsHtmlDocument.
  */
 using Aspose.Email.Mapi;
 using Aspose.Email;
@@ -25,7 +25,7 @@ namespace MacMBoxExport
         /// three looked-up codes: one if writing to the buffer fails, one if the save fails, and
         /// one when both steps succeed.
         /// </summary>
-        public int Thirty(MapiMessage mapiMessage, string strAttDir, MailMessage mailMessage, string str, string strDOCFileName)
+        public int ExportMessageAsHtmlDocument(MapiMessage mapiMessage, string strAttDir, MailMessage mailMessage, string str, string strDOCFileName)
         {
             // Collects attachment names whose length exceeds the looked-up limit, each followed by
             // a looked-up separator. If this ends up long enough, the header lists them.
@@ -222,7 +222,7 @@ namespace MacMBoxExport
         /// dTab3AttSizeCheckDouble1 multiplied by two looked-up factors. A failed save is logged
         /// and leads to the default return.
         /// </summary>
-        public bool ThreeOne(MapiAttachment att, double dTab3AttSizeCheckDouble1)
+        public bool CheckAttachmentSizeLimit(MapiAttachment att, double dTab3AttSizeCheckDouble1)
         {
             try
             {
@@ -239,11 +239,11 @@ namespace MacMBoxExport
         }
 
         /// <summary>
-        /// Works like ThreeOne but takes the size directly. Convert.ToInt64 rounds the scaled limit
+        /// Works like CheckAttachmentSizeLimit but takes the size directly. Convert.ToInt64 rounds the scaled limit
         /// to the nearest whole number and throws OverflowException when it is out of range. That
         /// exception is caught and the default return follows.
         /// </summary>
-        public bool ThreeOneO(int size, double dTab3AttSizeCheckDouble1)
+        public bool CheckSizeAgainstAttachmentLimit(int size, double dTab3AttSizeCheckDouble1)
         {
             try
             {
@@ -272,10 +272,10 @@ namespace MacMBoxExport
 
         /// <summary>
         /// Creates DFP + TEN + strTempItem when it is missing, then saves the attachment there
-        /// under a free name found by the same counter loop as Thirty. Any exception, including a
+        /// under a free name found by the same counter loop as ExportMessageAsHtmlDocument. Any exception, including a
         /// rejected name, is logged and the second looked-up value is returned.
         /// </summary>
-        public bool ThreeTwo(string DFP, string strTempItem, string strAttachmentName, MapiAttachment att)
+        public bool SaveAttachmentToItemFolder(string DFP, string strTempItem, string strAttachmentName, MapiAttachment att)
         {
             try
             {
@@ -306,11 +306,11 @@ namespace MacMBoxExport
         }
 
         /// <summary>
-        /// Same folder and naming steps as ThreeTwo, for a Microsoft Graph attachment whose
+        /// Same folder and naming steps as SaveAttachmentToItemFolder, for a Microsoft Graph attachment whose
         /// ContentBytes are written as is. A null ContentBytes makes File.WriteAllBytes throw,
         /// which is logged.
         /// </summary>
-        public bool ThreeTwoO(
+        public bool SaveGraphAttachmentToItemFolder(
           string DFP,
           string strTempItem,
           string strAttachmentName,

@@ -1,11 +1,11 @@
 /*
  * Turns an exported message file into an HTML page and saves its attachments, and also holds
  * helpers for moving mail: loading an address list from CSV, building nested Exchange folders,
- * splitting folder paths and starting a new PST store. Twelve reads the file at str first and
+ * splitting folder paths and starting a new PST store. WrapMessageFileAsHtmlPage reads the file at str first and
  * overwrites that same path at the end, so the header it builds wraps the file's original bytes.
  * mapiMessage supplies the attachments and delivery time, while mailMessage supplies the sender,
  * recipients and subject. Each step catches and logs its own exceptions through LogDll, so one
- * failing field or attachment does not stop the rest. CreateEWSFolder and Thirteen report results
+ * failing field or attachment does not stop the rest. CreateEWSFolder and CreatePstStore report results
  * as RetValue codes and hand back the last folder or store through ref parameters.
  */
 using System;
@@ -24,10 +24,10 @@ namespace MacMBoxExport
 
     {
         //convert MSGs 
-        public void Twelve(string str, MapiMessage mapiMessage, MailMessage mailMessage, string strAttDir)
+        public void WrapMessageFileAsHtmlPage(string str, MapiMessage mapiMessage, MailMessage mailMessage, string strAttDir)
         {
             // The whole file is read up front because the same path is overwritten at the end of
-            // Twelve; these bytes become the body placed inside the pre block.
+            // WrapMessageFileAsHtmlPage; these bytes become the body placed inside the pre block.
             byte[] testByte = File.ReadAllBytes(str);
             // Collects each attachment name followed by "; " for the Attachments header line; it
             // stays empty when there are no attachments, and then that line is left out.
@@ -300,7 +300,7 @@ namespace MacMBoxExport
 
             strHead = strHead + "</h4>" + "</head><body>" + "<p>" + "<pre>";
             // The original bytes are decoded as UTF-8 inside pre, and the whole page is re-encoded
-            // as UTF-8 and written over the source file. Running Twelve twice on one file
+            // as UTF-8 and written over the source file. Running WrapMessageFileAsHtmlPage twice on one file
             // therefore wraps a second header around the first page.
             strHead = strHead + System.Net.WebUtility.HtmlEncode(System.Text.Encoding.UTF8.GetString(testByte));
             strHead = strHead + "</pre>" + "</p>" + "</body></html>";
@@ -454,7 +454,7 @@ namespace MacMBoxExport
 
 
         //创建PST文件
-        public int Thirteen(ref PersonalStorage PSObject, String strDestFile, ref FolderInfo folderInfo_Write, String strDateTime)
+        public int CreatePstStore(ref PersonalStorage PSObject, String strDestFile, ref FolderInfo folderInfo_Write, String strDateTime)
         {
             try
             {

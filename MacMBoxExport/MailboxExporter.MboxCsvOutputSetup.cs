@@ -21,7 +21,7 @@ namespace MacMBoxExport
 {
     public partial class MailboxExporter
     {
-        public int Fourteen(ref string strActualName, string strTempItem, string DFP)
+        public int ResolveMboxFilePath(ref string strActualName, string strTempItem, string DFP)
         {
             try
             {
@@ -87,7 +87,7 @@ namespace MacMBoxExport
             return ConstantsDll.ZERO;
         }
 
-        public int Fifteen(ref FileStream writeStream, string strActualName, ref MboxrdStorageWriter mboxrdStorageWriter)
+        public int OpenMboxWriter(ref FileStream writeStream, string strActualName, ref MboxrdStorageWriter mboxrdStorageWriter)
         {
             try
             {
@@ -111,7 +111,7 @@ namespace MacMBoxExport
             return ConstantsDll.ZERO;
         }
 
-        public int Sixteen(ref string strCsvFileName, ref string strCsvAttDir, string strTempItem, string DFP)
+        public int ResolveCsvFileAndAttachmentDir(ref string strCsvFileName, ref string strCsvAttDir, string strTempItem, string DFP)
         {
             try
             {
@@ -155,7 +155,7 @@ namespace MacMBoxExport
             return ConstantsDll.ZERO;
         }
 
-        public int Seventeen(ref FileStream writeStreamTB, string fileNameTB, ref MboxrdStorageWriter mboxrdStorageWriterTB)
+        public int OpenThunderbirdMboxWriter(ref FileStream writeStreamTB, string fileNameTB, ref MboxrdStorageWriter mboxrdStorageWriterTB)
         {
             try
             {
@@ -174,14 +174,14 @@ namespace MacMBoxExport
             return ConstantsDll.ZERO;
         }
 
-        public int Eighteen(ref MailBee.ImapMail.Imap imapClientObjMailBee, ref int iTotMailBeeCount, string item)
+        public int SelectMailBeeFolderAndCount(ref MailBee.ImapMail.Imap imapClientObjMailBee, ref int iTotMailBeeCount, string item)
         {
             bool blnSelectedFolder = imapClientObjMailBee.SelectFolder(item);
             iTotMailBeeCount = imapClientObjMailBee.MessageCount;
             return ConstantsDll.ZERO;
         }
 
-        public int NINETEEN(ref MailBee.Mime.MailMessage mailMessageMailBee, ref Aspose.Email.MailMessage mailMessage, ref MemoryStream streamMailBee)
+        public int ConvertMailBeeToAsposeMessage(ref MailBee.Mime.MailMessage mailMessageMailBee, ref Aspose.Email.MailMessage mailMessage, ref MemoryStream streamMailBee)
         {
             mailMessageMailBee.SaveMessage(streamMailBee);
             streamMailBee.Position = 0;

@@ -1,6 +1,6 @@
 /*
  * Appends every attachment file found under a folder, searched recursively, to an existing message
- * PDF and then writes the result back over that PDF. Seven opens the message PDF as the starting
+ * PDF and then writes the result back over that PDF. MergeAttachmentsIntoPdf opens the message PDF as the starting
  * merged document, walks each file and picks a converter by file extension. Each converter writes
  * pages to a sibling file ending in "_Temp.pdf", which is passed to PdfDocument.Merge, after which
  * the source and the sibling are deleted. Every file is handled in its own try block, so one
@@ -27,7 +27,7 @@ namespace MacMBoxExport
 {
     public partial class MailboxExporter
     {
-        public Int32 Seven(string strActualPDFName, string strAttPath)
+        public Int32 MergeAttachmentsIntoPdf(string strActualPDFName, string strAttPath)
         {
             // Strips the extension of the path before adding "_TEMP.pdf". For example,
             // "abcdef.pdf" becomes "abcdef", then "abcdef_TEMP.pdf", in the same folder.

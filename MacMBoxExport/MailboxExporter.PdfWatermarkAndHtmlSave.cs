@@ -53,7 +53,7 @@ namespace MacMBoxExport
             File.Move(strNewFile, strFile);
             File.Delete(strNewFile);
         }
-        public void Eight(ref string strActualName, string DFP, string strFileSavingName, string str, int iCurConvertedEMailsPerFolder)
+        public void ResolveUniquePdfFileName(ref string strActualName, string DFP, string strFileSavingName, string str, int iCurConvertedEMailsPerFolder)
         {
             strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + @".pdf";
             int iIt = 2;
@@ -103,7 +103,7 @@ namespace MacMBoxExport
                 strActualName = DFP + ConstantsDll.TEN +  iCurConvertedEMailsPerFolder.ToString() +  @".pdf";
             }
         }
-        public void Nine(MailMessage mailMessage, string strActualName)
+        public void SaveMessageAsMhtml(MailMessage mailMessage, string strActualName)
         {
             mailMessage.BodyEncoding = Encoding.UTF8;
             mailMessage.Save(strActualName, Aspose.Email.SaveOptions.DefaultMhtml);
@@ -187,7 +187,7 @@ namespace MacMBoxExport
                 strActualName = DFP + ConstantsDll.TEN + iCurConvertedEMailsPerFolder.ToString() + ConstantsDll.EIGHT;
             }
         }
-        public void Eleven(MailMessage mailMessage, string strActualName)
+        public void SaveMessageAsHtml(MailMessage mailMessage, string strActualName)
         {
             mailMessage.BodyEncoding = Encoding.UTF8;
             mailMessage.Save(strActualName, Aspose.Email.SaveOptions.DefaultHtml);

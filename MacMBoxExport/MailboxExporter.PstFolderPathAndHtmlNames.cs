@@ -1,8 +1,8 @@
 /*
  * Maps a slash-separated folder path onto an Outlook data file's folder tree, and works out free
- * output names for an exported message and its PDF copy. Four walks the path one segment at a time
+ * output names for an exported message and its PDF copy. GetOrCreatePstFolderPath walks the path one segment at a time
  * from a starting FolderInfo, reusing or creating each subfolder and handing the deepest one back
- * through its ref parameter. Five empties or creates a working folder under the system temp path.
+ * through its ref parameter. PrepareHtmlAndPdfFileNames empties or creates a working folder under the system temp path.
  * It then probes candidate names under DFP by creating and deleting an empty file, and falls back
  * to shorter names when that probe fails.
  */
@@ -31,7 +31,7 @@ namespace MacMBoxExport
         /// at the folder for the last segment; for "Inbox/Work/2" it ends at "2", creating
         /// whichever of the three folders are absent.
         /// </summary>
-        public void Four(string str, ref FolderInfo folderInfo_Write, bool blContactEntry)
+        public void GetOrCreatePstFolderPath(string str, ref FolderInfo folderInfo_Write, bool blContactEntry)
         {
             string remainingPath = str;
             int separatorIndex = 0;
@@ -96,7 +96,7 @@ namespace MacMBoxExport
         /// ConvertedEMailsPerFolderCountList entry used for PDF names; strAttPath receives the
         /// working folder.
         /// </summary>
-        public int Five(ref string strAttPath, ref string strActualName,
+        public int PrepareHtmlAndPdfFileNames(ref string strAttPath, ref string strActualName,
             string strFileSavingName, string DFP, string str, ref string strActualPDFName, int index)
         {
             strAttPath = System.IO.Path.GetTempPath();

@@ -22,7 +22,7 @@ namespace MacMBoxExport
         /// nonzero id obtained. 0 means the database file is missing. Each of the other codes from
         /// 2 to 13 marks one failure point, so callers can tell outcomes apart only by the number.
         /// </summary>
-        public int FourOne(RootTableRecord obj)
+        public int FindOrInsertRootJobRecord(RootTableRecord obj)
         {
             // The reset stops a value from an earlier call leaking into this one; 0 is what the
             // final check treats as no id found.
@@ -30,7 +30,7 @@ namespace MacMBoxExport
 
             // ApplicationData is ~/.config here, so the database lives at
             // ~/.config/PRODUCTROOTDIR/PRODUCTNAMEDIR/DBNAME, joined with forward slashes, where
-            // FourTwo, FourThree and FourFour open it too. CreateDb creates it when it is missing.
+            // LoadFolderProgress, InsertOrUpdateFolderProgress and UpdateFolderProgressCounts open it too. CreateDb creates it when it is missing.
             string rootDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData); // ~/.config
 
             string completeName = CreateDb(rootDir + "" + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME);

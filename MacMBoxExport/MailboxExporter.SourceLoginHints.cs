@@ -1,6 +1,6 @@
 /*
  * Maps a chosen source name to handler numbers and help text by comparing it against strings
- * fetched by key, and hands the results back through ref parameters. Three first resets ih and iuh
+ * fetched by key, and hands the results back through ref parameters. GetSourceLoginUiHints first resets ih and iuh
  * to defaults, then walks an ordered chain of key groups using IsSourceOneOf. The first group with
  * a match decides which of ih, iuh, th and th1 get overwritten. th and th1 are never reset, so
  * they keep the caller's values whenever no branch assigns them.
@@ -9,7 +9,7 @@ namespace MacMBoxExport
 {
 	public partial class MailboxExporter
 	{
-		public void Three(string selectedSource, ref int ih, ref int iuh, ref string th, ref string th1)
+		public void GetSourceLoginUiHints(string selectedSource, ref int ih, ref int iuh, ref string th, ref string th1)
 		{
 			// Both numbers are reset before any check, so a null or unmatched source returns these
 			// defaults rather than the caller's inputs.

@@ -1,7 +1,7 @@
 namespace MacMBoxExport
 {
     /// <summary>
-    /// Return codes of CreateEWSFolder and Thirteen; the window retries a folder after a token
+    /// Return codes of CreateEWSFolder and CreatePstStore; the window retries a folder after a token
     /// refresh on 2 and stops the PST job on 1.
     /// </summary>
     public static class RetValue

@@ -328,12 +328,12 @@ namespace MacMBoxExport
                     Aspose.Email.Clients.Exchange.ExchangeFolderInfo jfi = new Aspose.Email.Clients.Exchange.ExchangeFolderInfo();
 
                     // A folder whose precomputed total equals ConstantsDll.ZEDL is not opened.
-                    // class1Obj.One gets the index and export type, the skip is logged with the
+                    // class1Obj.InsertFolderSlots gets the index and export type, the skip is logged with the
                     // mailbox address on admin runs, the skipped and displayed counters go up, and
                     // iForIndex advances.
                     if (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == ConstantsDll.ZEDL)
                     {
-                        Constants.class1Obj.One(iForIndex, iExportType);
+                        Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
                             LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iForIndex]);
@@ -516,11 +516,11 @@ namespace MacMBoxExport
                             catch (Exception excep)
                             {
                                 // When the second request also fails, the folder counts as skipped
-                                // and displayed, class1Obj.One records it as for an empty folder,
+                                // and displayed, class1Obj.InsertFolderSlots records it as for an empty folder,
                                 // iForIndex advances, and the loop moves to the next folder.
                                 string strErrorD = string.Format(ConstantsDll.TWELVE, excep);
                                 LogDll.WriteErrorLog(" " + strErrorD + " in VC.3.018");
-                                Constants.class1Obj.One(iForIndex, iExportType);
+                                Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                                 iTotFoldersSkippedCount = iTotFoldersSkippedCount + 1;
                                 iFileCountForDispaly = iFileCountForDispaly + 1;
                                 iForIndex = iForIndex + 1;
@@ -2323,7 +2323,7 @@ namespace MacMBoxExport
                                                 }
 
                                                 // Types 17 and 23 create the message through Graph.
-                                                // TwoFive has to accept the message first; a
+                                                // IsMessageEmptyAsEml has to accept the message first; a
                                                 // rejection or exception counts it as failed, and
                                                 // nothing is created afterwards.
                                                 if (iExportType == 17 || iExportType == 23)
@@ -2335,7 +2335,7 @@ namespace MacMBoxExport
                                                             bool bTwoFive = false;
                                                             try
                                                             {
-                                                                bTwoFive = Constants.class1Obj.TwoFive(message);
+                                                                bTwoFive = Constants.class1Obj.IsMessageEmptyAsEml(message);
                                                                 if (!bTwoFive)
                                                                 {
                                                                     System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
@@ -2441,7 +2441,7 @@ namespace MacMBoxExport
                                                                             });
                                                                         }
                                                                     }
-                                                                    // A finished create, or a message that TwoFive
+                                                                    // A finished create, or a message that IsMessageEmptyAsEml
                                                                     // rejected, leaves the retry loop after one pass.
                                                                     break;
                                                                 }

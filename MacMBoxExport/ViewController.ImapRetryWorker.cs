@@ -328,11 +328,11 @@ namespace MacMBoxExport
                                 }
                                 continue;
                             }
-                            // NINETEEN fills objMailMessage from the MailBee message. If
+                            // ConvertMailBeeToAsposeMessage fills objMailMessage from the MailBee message. If
                             // objMailMessage comes back null, the conversion failed and the
                             // message is counted as a failure.
                             MemoryStream tempMS = new MemoryStream();
-                            Constants.class1Obj.NINETEEN(ref message, ref objMailMessage, ref tempMS);
+                            Constants.class1Obj.ConvertMailBeeToAsposeMessage(ref message, ref objMailMessage, ref tempMS);
                             if (objMailMessage == null)
                             {
                                 iTotFailedEmailsCount++;
@@ -614,12 +614,12 @@ namespace MacMBoxExport
                                             saveName = iCurConvertedEMailsPerFolder.ToString();
                                         }
                                         string tempPath2 = "";
-                                        // Twenty fills tempPath and tempPath2. These are the
-                                        // targets TwentyOne writes to.
-                                        Constants.class1Obj.Twenty(ref tempPath, DFP, curFolderList[folderIndex], saveName, folderIndex, ref tempPath2, iExportType);
+                                        // ResolveEmlFilePath fills tempPath and tempPath2. These are the
+                                        // targets SaveMessageAsEmlOrEmlx writes to.
+                                        Constants.class1Obj.ResolveEmlFilePath(ref tempPath, DFP, curFolderList[folderIndex], saveName, folderIndex, ref tempPath2, iExportType);
                                         try
                                         {
-                                            Constants.class1Obj.TwentyOne(iExportType, ref objMailMessage, tempPath, tempPath2);
+                                            Constants.class1Obj.SaveMessageAsEmlOrEmlx(iExportType, ref objMailMessage, tempPath, tempPath2);
                                         }
                                         catch (Exception ex)
                                         {
@@ -715,12 +715,12 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.075");
                                             saveName = iCurConvertedEMailsPerFolder.ToString();
                                         }
-                                        // TwoTwo builds tempPath from DFP, the folder name and
-                                        // saveName, and TwoThree writes to that path.
-                                        Constants.class1Obj.TwoTwo(ref tempPath, DFP, curFolderList[folderIndex], saveName, iCurConvertedEMailsPerFolder);
+                                        // ResolveMsgFilePath builds tempPath from DFP, the folder name and
+                                        // saveName, and SaveMessageAsMsg writes to that path.
+                                        Constants.class1Obj.ResolveMsgFilePath(ref tempPath, DFP, curFolderList[folderIndex], saveName, iCurConvertedEMailsPerFolder);
                                         try
                                         {
-                                            Constants.class1Obj.TwoThree(ref objMailMessage, tempPath);
+                                            Constants.class1Obj.SaveMessageAsMsg(ref objMailMessage, tempPath);
                                         }
                                         catch (Exception ex)
                                         {
@@ -743,7 +743,7 @@ namespace MacMBoxExport
                                             }
                                             continue;
                                         }
-                                        // The converted counters go up only when TwoThree
+                                        // The converted counters go up only when SaveMessageAsMsg
                                         // succeeded. Types 4, 5, 6 and 7 count converted even
                                         // after a write failure.
                                         try
@@ -804,9 +804,9 @@ namespace MacMBoxExport
                                     }
                                     else if (iExportType == 5 || iExportType == 6)
                                     {
-                                        // Type 6 writes through Eight and Nine. Type 5 writes
-                                        // through Ten and Eleven, then passes the result to
-                                        // Twelve.
+                                        // Type 6 writes through ResolveUniquePdfFileName and SaveMessageAsMhtml. Type 5 writes
+                                        // through ResolveAttachmentPath and SaveMessageAsHtml, then passes the result to
+                                        // WrapMessageFileAsHtmlPage.
                                         if (iExportType == 6)
                                         {
                                             string saveName = string.Empty;
@@ -821,10 +821,10 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.083");
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
-                                            Constants.class1Obj.Eight(ref saveLocation, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
+                                            Constants.class1Obj.ResolveUniquePdfFileName(ref saveLocation, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                             try
                                             {
-                                                Constants.class1Obj.Nine(objMailMessage, saveLocation);
+                                                Constants.class1Obj.SaveMessageAsMhtml(objMailMessage, saveLocation);
                                             }
                                             catch (Exception ex)
                                             {
@@ -878,14 +878,14 @@ namespace MacMBoxExport
                                                     saveName = iCurConvertedEMailsPerFolder.ToString();
                                                 }
                                                 string attachmentSaveLocation = DFP;
-                                                // Ten sets both the attachment location and the
+                                                // ResolveAttachmentPath sets both the attachment location and the
                                                 // target path. attachmentSaveLocation starts as DFP
-                                                // and may be changed by Ten.
+                                                // and may be changed by ResolveAttachmentPath.
                                                 Constants.class1Obj.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                                 string tpath = path;
                                                 try
                                                 {
-                                                    Constants.class1Obj.Eleven(objMailMessage, path);
+                                                    Constants.class1Obj.SaveMessageAsHtml(objMailMessage, path);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -922,10 +922,10 @@ namespace MacMBoxExport
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.090");
                                                 }
                                                 // The file is read and the bytes are discarded. If
-                                                // the file is missing, this throws, and Twelve is
+                                                // the file is missing, this throws, and WrapMessageFileAsHtmlPage is
                                                 // skipped.
                                                 File.ReadAllBytes(tpath);
-                                                Constants.class1Obj.Twelve(tpath, mapiMessage, objMailMessage, attachmentSaveLocation);
+                                                Constants.class1Obj.WrapMessageFileAsHtmlPage(tpath, mapiMessage, objMailMessage, attachmentSaveLocation);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1027,10 +1027,10 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.098");
                                                 tempName = iCurConvertedEMailsPerFolder.ToString();
                                             }
-                                            // Five sets the attachment folder (telePath), the HTML
+                                            // PrepareHtmlAndPdfFileNames sets the attachment folder (telePath), the HTML
                                             // file name and the PDF path (ForPDF) for this
                                             // message.
-                                            Constants.class1Obj.Five(ref telePath, ref emailInfoFileName, tempName, DFP, curFolderList[folderIndex], ref ForPDF, folderIndex);
+                                            Constants.class1Obj.PrepareHtmlAndPdfFileNames(ref telePath, ref emailInfoFileName, tempName, DFP, curFolderList[folderIndex], ref ForPDF, folderIndex);
                                             string htmlFileName = emailInfoFileName;
                                             try
                                             {
@@ -1073,7 +1073,7 @@ namespace MacMBoxExport
                                             }
                                             string attachmentFolder = string.Empty;
                                             string htmlContent = string.Empty;
-                                            // Six fills attachmentFolder and htmlContent. An empty
+                                            // SaveAttachmentsAndBody fills attachmentFolder and htmlContent. An empty
                                             // attachmentFolder means no attachments are embedded
                                             // later.
                                             Constants.class1Obj.SaveAttachmentsAndBody(telePath, mapiMessage, ref attachmentFolder, objMailMessage, htmlFileName, ref htmlContent);
@@ -1176,7 +1176,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    Constants.class1Obj.Seven(ForPDF, telePath);
+                                                    Constants.class1Obj.MergeAttachmentsIntoPdf(ForPDF, telePath);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1655,13 +1655,13 @@ namespace MacMBoxExport
                                             string attachmentSaveLocation = DFP;
                                             Constants.class1Obj.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                             string tpath = path;
-                                            // errorr is set to 1 when Eleven fails. In that case
+                                            // errorr is set to 1 when SaveMessageAsHtml fails. In that case
                                             // the second conversion step is skipped, so the
                                             // message is counted only once.
                                             int errorr = 0;
                                             try
                                             {
-                                                Constants.class1Obj.Eleven(objMailMessage, path);
+                                                Constants.class1Obj.SaveMessageAsHtml(objMailMessage, path);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1687,10 +1687,10 @@ namespace MacMBoxExport
                                             if (errorr == 0)
                                             {
                                                 string telePath = "";
-                                                Constants.class1Obj.TwoSeven(ref telePath, path);
-                                                // TwoEight returns 0 on success. Any other value
+                                                Constants.class1Obj.BuildDocFileName(ref telePath, path);
+                                                // ExportMessageAsDocx returns 0 on success. Any other value
                                                 // counts the message as failed.
-                                                int convertResult = Constants.class1Obj.TwoEight(mapiMessage, attachmentSaveLocation, objMailMessage, tpath, telePath);
+                                                int convertResult = Constants.class1Obj.ExportMessageAsDocx(mapiMessage, attachmentSaveLocation, objMailMessage, tpath, telePath);
                                                 try
                                                 {
                                                     if (convertResult == 0)
@@ -1742,7 +1742,7 @@ namespace MacMBoxExport
                                                     }
                                                 }
                                             }
-                                            // tpath is the intermediate file written by Eleven. It
+                                            // tpath is the intermediate file written by SaveMessageAsHtml. It
                                             // is removed whether the conversion succeeded or not,
                                             // and delete errors are ignored.
                                             try
@@ -1784,7 +1784,7 @@ namespace MacMBoxExport
                                             int errorr = 0;
                                             try
                                             {
-                                                Constants.class1Obj.Eleven(objMailMessage, path);
+                                                Constants.class1Obj.SaveMessageAsHtml(objMailMessage, path);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1811,9 +1811,9 @@ namespace MacMBoxExport
                                             {
                                                 string telePath = "";
                                                 // Type 11 follows the same steps as type 10, using
-                                                // TwoNine and Thirty as the conversion pair.
-                                                Constants.class1Obj.TwoNine(ref telePath, path);
-                                                int convertResult = Constants.class1Obj.Thirty(mapiMessage, attachmentSaveLocation, objMailMessage, tpath, telePath);
+                                                // BuildUniqueHtmlFileName and ExportMessageAsHtmlDocument as the conversion pair.
+                                                Constants.class1Obj.BuildUniqueHtmlFileName(ref telePath, path);
+                                                int convertResult = Constants.class1Obj.ExportMessageAsHtmlDocument(mapiMessage, attachmentSaveLocation, objMailMessage, tpath, telePath);
                                                 try
                                                 {
                                                     if (convertResult == 0)

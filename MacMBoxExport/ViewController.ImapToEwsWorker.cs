@@ -793,11 +793,11 @@ namespace MacMBoxExport
                                                     bool twoFiveMsgFlag = false;
                                                     try
                                                     {
-                                                        // When TwoFive returns false, the message is counted
+                                                        // When IsMessageEmptyAsEml returns false, the message is counted
                                                         // as failed and the append loop below only breaks
-                                                        // without appending. When TwoFive throws, the flag
+                                                        // without appending. When IsMessageEmptyAsEml throws, the flag
                                                         // stays false and the result is the same.
-                                                        twoFiveMsgFlag = Constants.class1Obj.TwoFive(message);
+                                                        twoFiveMsgFlag = Constants.class1Obj.IsMessageEmptyAsEml(message);
                                                         if (twoFiveMsgFlag == false)
                                                         {
                                                             Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
@@ -1270,7 +1270,7 @@ namespace MacMBoxExport
                                                     bool twoFiveMsgFlag = false;
                                                     try
                                                     {
-                                                        twoFiveMsgFlag = Constants.class1Obj.TwoFive(message);
+                                                        twoFiveMsgFlag = Constants.class1Obj.IsMessageEmptyAsEml(message);
                                                         if (twoFiveMsgFlag == false)
                                                         {
                                                             Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
@@ -1691,7 +1691,7 @@ namespace MacMBoxExport
                                                             bool twoFiveMsgFlag = false;
                                                             try
                                                             {
-                                                                twoFiveMsgFlag = Constants.class1Obj.TwoFive(message);
+                                                                twoFiveMsgFlag = Constants.class1Obj.IsMessageEmptyAsEml(message);
                                                                 if (twoFiveMsgFlag == false)
                                                                 {
                                                                     Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;

@@ -380,7 +380,7 @@ namespace MacMBoxExport
                     // logged and counted, and the index advances.
                     if (!EmptyFolderFlag && Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == ConstantsDll.ZEDL)
                     {
-                        Constants.class1Obj.One(iForIndex, iExportType);
+                        Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
                             LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iForIndex]);
@@ -490,11 +490,11 @@ namespace MacMBoxExport
                                 strPstFolder = item;
                             }
                             folderInfo_Write = rootFolder;
-                            // Contact and calendar folders are created later through TwoO with
+                            // Contact and calendar folders are created later through GetOrCreateTypedPstSubFolder with
                             // their own container class, so they are not created here.
                             if (strItemType != "Con" && strItemType != "Cal")
                             {
-                                Constants.class1Obj.Two(strPstFolder, ref folderInfo_Write);
+                                Constants.class1Obj.GetOrCreatePstFolderPathByDelimiter(strPstFolder, ref folderInfo_Write);
                             }
                         }
                         catch (Exception ex)
@@ -591,11 +591,11 @@ namespace MacMBoxExport
                         }
                         try
                         {
-                            // A return of 1 from Fifteen skips this folder before any messages are
+                            // A return of 1 from OpenMboxWriter skips this folder before any messages are
                             // read.
-                            if (Constants.class1Obj.Fifteen(ref writeStream, strMboxPath, ref mboxrdStorageWriter) == 1)
+                            if (Constants.class1Obj.OpenMboxWriter(ref writeStream, strMboxPath, ref mboxrdStorageWriter) == 1)
                             {
-                                Constants.class1Obj.One(iForIndex, iExportType);
+                                Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                                 iTotFoldersSkippedCount++;
                                 iFileCountForDispaly++;
                                 iForIndex++;
@@ -606,7 +606,7 @@ namespace MacMBoxExport
                         {
                             string excepLog = String.Format(ConstantsDll.TWELVE, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.025");
-                            Constants.class1Obj.One(iForIndex, iExportType);
+                            Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                             iTotFoldersSkippedCount++;
                             iFileCountForDispaly++;
                             iForIndex++;
@@ -1417,13 +1417,13 @@ namespace MacMBoxExport
                                 int iRet = 1;
                                 if (strItemType == "Con")
                                 {
-                                    // A non-zero return from TwoO means the PST folder could not
+                                    // A non-zero return from GetOrCreateTypedPstSubFolder means the PST folder could not
                                     // be prepared, so the folder is skipped.
-                                    iRet = Constants.class1Obj.TwoO(item, ref folderInfo_Write, "IPF.Contact");
+                                    iRet = Constants.class1Obj.GetOrCreateTypedPstSubFolder(item, ref folderInfo_Write, "IPF.Contact");
                                 }
                                 else if (strItemType == "Cal")
                                 {
-                                    iRet = Constants.class1Obj.TwoO(item, ref folderInfo_Write, "IPF.Appointment");
+                                    iRet = Constants.class1Obj.GetOrCreateTypedPstSubFolder(item, ref folderInfo_Write, "IPF.Appointment");
                                 }
                                 if (iRet != 0)
                                 {
@@ -2857,10 +2857,10 @@ namespace MacMBoxExport
                                             fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                         }
                                         string fileName = "";
-                                        Constants.class1Obj.Twenty(ref sPath, DFP, curFolderList[i], fileName1, i, ref fileName, iExportType);
+                                        Constants.class1Obj.ResolveEmlFilePath(ref sPath, DFP, curFolderList[i], fileName1, i, ref fileName, iExportType);
                                         try
                                         {
-                                            Constants.class1Obj.TwentyOne(iExportType, ref mailMessage, sPath, fileName);
+                                            Constants.class1Obj.SaveMessageAsEmlOrEmlx(iExportType, ref mailMessage, sPath, fileName);
                                         }
                                         catch (Exception ex)
                                         {
@@ -2953,10 +2953,10 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.075");
                                             fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                         }
-                                        Constants.class1Obj.TwoTwo(ref sPath, DFP, curFolderList[i], fileName1, iCurConvertedEMailsPerFolder);
+                                        Constants.class1Obj.ResolveMsgFilePath(ref sPath, DFP, curFolderList[i], fileName1, iCurConvertedEMailsPerFolder);
                                         try
                                         {
-                                            Constants.class1Obj.TwoThree(ref mailMessage, sPath);
+                                            Constants.class1Obj.SaveMessageAsMsg(ref mailMessage, sPath);
                                         }
                                         catch (Exception ex)
                                         {
@@ -3050,10 +3050,10 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.083");
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
-                                            Constants.class1Obj.Eight(ref sPath, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
+                                            Constants.class1Obj.ResolveUniquePdfFileName(ref sPath, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
                                             try
                                             {
-                                                Constants.class1Obj.Nine(mailMessage, sPath);
+                                                Constants.class1Obj.SaveMessageAsMhtml(mailMessage, sPath);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3111,7 +3111,7 @@ namespace MacMBoxExport
                                                 string sTemp = CompleteFilePath;
                                                 try
                                                 {
-                                                    Constants.class1Obj.Eleven(mailMessage, CompleteFilePath);
+                                                    Constants.class1Obj.SaveMessageAsHtml(mailMessage, CompleteFilePath);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -3147,10 +3147,10 @@ namespace MacMBoxExport
                                                     string excepLog = String.Format(ConstantsDll.TWELVE, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.090");
                                                 }
-                                                // The saved file is handed to Twelve together with
+                                                // The saved file is handed to WrapMessageFileAsHtmlPage together with
                                                 // the message so it can be post-processed in place.
                                                 byte[] fileByteData = System.IO.File.ReadAllBytes(sTemp);
-                                                Constants.class1Obj.Twelve(sTemp, mapiMessage, mailMessage, sPath);
+                                                Constants.class1Obj.WrapMessageFileAsHtmlPage(sTemp, mapiMessage, mailMessage, sPath);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3320,7 +3320,7 @@ namespace MacMBoxExport
                                             string sTemp = fileName;
                                             try
                                             {
-                                                Constants.class1Obj.Eleven(mailMessage, fileName);
+                                                Constants.class1Obj.SaveMessageAsHtml(mailMessage, fileName);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3342,11 +3342,11 @@ namespace MacMBoxExport
                                                 }
                                             }
                                             string str1 = "";
-                                            Constants.class1Obj.TwoSeven(ref str1, fileName);
-                                            // TwoEight returns 0 on success. Any other value
-                                            // counts as a failure. The temporary file from Eleven
+                                            Constants.class1Obj.BuildDocFileName(ref str1, fileName);
+                                            // ExportMessageAsDocx returns 0 on success. Any other value
+                                            // counts as a failure. The temporary file from SaveMessageAsHtml
                                             // is deleted either way.
-                                            int iReturnValue = Constants.class1Obj.TwoEight(mapiMessage, sPath1, mailMessage, sTemp, str1);
+                                            int iReturnValue = Constants.class1Obj.ExportMessageAsDocx(mapiMessage, sPath1, mailMessage, sTemp, str1);
                                             try
                                             {
                                                 if (iReturnValue == 0)
@@ -3427,7 +3427,7 @@ namespace MacMBoxExport
                                             string sTemp = fileName;
                                             try
                                             {
-                                                Constants.class1Obj.Eleven(mailMessage, fileName);
+                                                Constants.class1Obj.SaveMessageAsHtml(mailMessage, fileName);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3449,8 +3449,8 @@ namespace MacMBoxExport
                                                 }
                                             }
                                             string str1 = "";
-                                            Constants.class1Obj.TwoNine(ref str1, fileName);
-                                            int iReturnValue = Constants.class1Obj.Thirty(mapiMessage, sPath1, mailMessage, sTemp, str1);
+                                            Constants.class1Obj.BuildUniqueHtmlFileName(ref str1, fileName);
+                                            int iReturnValue = Constants.class1Obj.ExportMessageAsHtmlDocument(mapiMessage, sPath1, mailMessage, sTemp, str1);
                                             try
                                             {
                                                 if (iReturnValue == 0)
@@ -3533,7 +3533,7 @@ namespace MacMBoxExport
                                             // strFileName. The PDF is then written to
                                             // fileForRemove, and attachments are staged in
                                             // convertedEMailFolderPath.
-                                            Constants.class1Obj.Five(ref convertedEMailFolderPath, ref strFileName, fileName1, DFP, curFolderList[i], ref fileForRemove, i);
+                                            Constants.class1Obj.PrepareHtmlAndPdfFileNames(ref convertedEMailFolderPath, ref strFileName, fileName1, DFP, curFolderList[i], ref fileForRemove, i);
                                             string strFilePath = strFileName;
                                             try
                                             {
@@ -3654,7 +3654,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    Constants.class1Obj.Seven(fileForRemove, convertedEMailFolderPath);
+                                                    Constants.class1Obj.MergeAttachmentsIntoPdf(fileForRemove, convertedEMailFolderPath);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -4043,10 +4043,10 @@ namespace MacMBoxExport
                                                 bool flag = false;
                                                 try
                                                 {
-                                                    // TwoFive decides whether the message can be created
+                                                    // IsMessageEmptyAsEml decides whether the message can be created
                                                     // in the target. If it returns false, the message is
                                                     // counted as failed and no creation is attempted.
-                                                    flag = Constants.class1Obj.TwoFive(mailMessage);
+                                                    flag = Constants.class1Obj.IsMessageEmptyAsEml(mailMessage);
                                                     if (!flag)
                                                     {
                                                         Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
@@ -4250,7 +4250,7 @@ namespace MacMBoxExport
                                                                 try
                                                                 {
                                                                     bAllowSizeType1 = false;
-                                                                    bAllowSizeType1 = Constants.class1Obj.ThreeOneO(att.Size.Value, dTab3AttSizeCheckDouble1);
+                                                                    bAllowSizeType1 = Constants.class1Obj.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -4261,7 +4261,7 @@ namespace MacMBoxExport
                                                             if (bFilter8 && bAllowFlagType1 && bAllowSizeType1)
                                                             {
                                                                 Microsoft.Graph.Models.FileAttachment fileAtt = Task.Run(async () => await Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
-                                                                Constants.class1Obj.ThreeTwoO(DFP, item, att.Name, fileAtt);
+                                                                Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, item, att.Name, fileAtt);
                                                             }
                                                         }
                                                         if (bAllowSizeType1 && bAllowFlagType1)
@@ -4541,7 +4541,7 @@ namespace MacMBoxExport
                                                                 try
                                                                 {
                                                                     bAllowSizeType1 = false;
-                                                                    bAllowSizeType1 = Constants.class1Obj.ThreeOneO(att.Size.Value, dTab3AttSizeCheckDouble1);
+                                                                    bAllowSizeType1 = Constants.class1Obj.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -4553,10 +4553,10 @@ namespace MacMBoxExport
                                                         if (bAllowFlagType1 && bAllowSizeType1)
                                                         {
                                                             Microsoft.Graph.Models.FileAttachment fileAtt = Task.Run(async () => await Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
-                                                            // ThreeTwoO returns true when the attachment was
+                                                            // SaveGraphAttachmentToItemFolder returns true when the attachment was
                                                             // saved. Only then are the counters advanced and the
                                                             // trial limit checked.
-                                                            if (Constants.class1Obj.ThreeTwoO(DFP, item, att.Name, fileAtt))
+                                                            if (Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, item, att.Name, fileAtt))
                                                             {
                                                                 iFolderAttCount++;
                                                                 iTotAttDeletedCount++;

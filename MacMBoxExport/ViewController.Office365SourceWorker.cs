@@ -93,7 +93,7 @@ namespace MacMBoxExport
 
                     try
                     {
-                        int result = Constants.class1Obj.Thirteen(ref personalStorage, strPstFilePath, ref folderInfo_Write, strDate);
+                        int result = Constants.class1Obj.CreatePstStore(ref personalStorage, strPstFilePath, ref folderInfo_Write, strDate);
 
                         // A result of 1 from the PST setup returns without re-enabling the start
                         // button or signalling completion.
@@ -403,7 +403,7 @@ namespace MacMBoxExport
                     if (EmptyFolderFlag == false && Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0)
                     {
 
-                        Constants.class1Obj.One(iForIndex, iExportType);
+                        Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
 
 
                         LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
@@ -454,22 +454,22 @@ namespace MacMBoxExport
                             // appointments.
                             if (sFolderType == "Con")
                             {
-                                result = Constants.class1Obj.TwoO(text2, ref folderInfo_Write, "IPF.Contact");
+                                result = Constants.class1Obj.GetOrCreateTypedPstSubFolder(text2, ref folderInfo_Write, "IPF.Contact");
                             }
                             else if (sFolderType == "Cal")
                             {
-                                result = Constants.class1Obj.TwoO(text2, ref folderInfo_Write, "IPF.Appointment");
+                                result = Constants.class1Obj.GetOrCreateTypedPstSubFolder(text2, ref folderInfo_Write, "IPF.Appointment");
                             }
                             else
                             {
-                                result = Constants.class1Obj.Two(text2, ref folderInfo_Write);
+                                result = Constants.class1Obj.GetOrCreatePstFolderPathByDelimiter(text2, ref folderInfo_Write);
                             }
 
                             if (result != 0)
                             {
                                 // Skipping here still advances iForIndex and
                                 // iFileCountForDispaly, so the per-folder lists stay aligned.
-                                Constants.class1Obj.One(iForIndex, iExportType);
+                                Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                                 iFileCountForDispaly++;
                                 iForIndex++;
                                 continue;
@@ -485,17 +485,17 @@ namespace MacMBoxExport
                     if (iExportType == 4)
                     {
                         string strFNameMBOX = string.Empty;
-                        Constants.class1Obj.Fourteen(ref strFNameMBOX, text2, DFP);
+                        Constants.class1Obj.ResolveMboxFilePath(ref strFNameMBOX, text2, DFP);
 
                         try
                         {
-                            int iRes = Constants.class1Obj.Fifteen(ref writeStream, strFNameMBOX, ref mboxrdStorageWriter);
+                            int iRes = Constants.class1Obj.OpenMboxWriter(ref writeStream, strFNameMBOX, ref mboxrdStorageWriter);
 
                             if (iRes == 1)
                             {
                                 // A failed MBOX writer setup skips the folder but still advances
                                 // iForIndex, so the next folder keeps its own slot.
-                                Constants.class1Obj.One(iForIndex, iExportType);
+                                Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                                 iFileCountForDispaly++;
                                 iForIndex++;
                                 continue;
@@ -512,7 +512,7 @@ namespace MacMBoxExport
                     {
                         try
                         {
-                            Constants.class1Obj.Sixteen(ref strCsvFileName, ref strCsvAttDir, text2, DFP);
+                            Constants.class1Obj.ResolveCsvFileAndAttachmentDir(ref strCsvFileName, ref strCsvAttDir, text2, DFP);
                         }
                         catch (Exception ex)
                         {
@@ -573,7 +573,7 @@ namespace MacMBoxExport
                                                 {
                                                     try
                                                     {
-                                                        int iRes = Constants.class1Obj.Seventeen(ref writeStreamTB, strFNameTBSingle, ref mboxrdStorageWriterTB);
+                                                        int iRes = Constants.class1Obj.OpenThunderbirdMboxWriter(ref writeStreamTB, strFNameTBSingle, ref mboxrdStorageWriterTB);
 
                                                         if (iRes == 1)
                                                         {
@@ -2948,10 +2948,10 @@ namespace MacMBoxExport
 
                                                         // The helper builds the final path and extension
                                                         // from the export type; the write below uses them.
-                                                        Constants.class1Obj.Twenty(ref strFileNameFinal, DFP, curFolderList[iOPTFolderCounter], strItemName, iOPTFolderCounter, ref strExt, iExportType);
+                                                        Constants.class1Obj.ResolveEmlFilePath(ref strFileNameFinal, DFP, curFolderList[iOPTFolderCounter], strItemName, iOPTFolderCounter, ref strExt, iExportType);
                                                         try
                                                         {
-                                                            Constants.class1Obj.TwentyOne(iExportType, ref asposeMessage, strFileNameFinal, strExt);
+                                                            Constants.class1Obj.SaveMessageAsEmlOrEmlx(iExportType, ref asposeMessage, strFileNameFinal, strExt);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -3062,11 +3062,11 @@ namespace MacMBoxExport
                                                         }
 
                                                         // The helper builds the type 3 output path.
-                                                        Constants.class1Obj.TwoTwo(ref strFileNameFinal, DFP, curFolderList[iOPTFolderCounter], strItemName, iCurConvertedEMailsPerFolder);
+                                                        Constants.class1Obj.ResolveMsgFilePath(ref strFileNameFinal, DFP, curFolderList[iOPTFolderCounter], strItemName, iCurConvertedEMailsPerFolder);
 
                                                         try
                                                         {
-                                                            Constants.class1Obj.TwoThree(ref asposeMessage, strFileNameFinal);
+                                                            Constants.class1Obj.SaveMessageAsMsg(ref asposeMessage, strFileNameFinal);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -3175,11 +3175,11 @@ namespace MacMBoxExport
 
                                                             // Type 6 builds its path through one helper and
                                                             // writes through another.
-                                                            Constants.class1Obj.Eight(ref strFileNameFinal, DFP, itemName, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
+                                                            Constants.class1Obj.ResolveUniquePdfFileName(ref strFileNameFinal, DFP, itemName, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.Nine(asposeMessage, strFileNameFinal);
+                                                                Constants.class1Obj.SaveMessageAsMhtml(asposeMessage, strFileNameFinal);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -3239,14 +3239,14 @@ namespace MacMBoxExport
 
                                                                 string text8 = DFP;
 
-                                                                // Ten sets text8 and text7 through ref. text7 is the
-                                                                // file written by Eleven, which the next helper then
+                                                                // ResolveAttachmentPath sets text8 and text7 through ref. text7 is the
+                                                                // file written by SaveMessageAsHtml, which the next helper then
                                                                 // reads.
                                                                 Constants.class1Obj.ResolveAttachmentPath(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
                                                                 string text9 = text7;
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.Eleven(asposeMessage, text7);
+                                                                    Constants.class1Obj.SaveMessageAsHtml(asposeMessage, text7);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -3287,9 +3287,9 @@ namespace MacMBoxExport
                                                                 }
 
                                                                 // The bytes are read and discarded, so this fails
-                                                                // here if Eleven did not create the file.
+                                                                // here if SaveMessageAsHtml did not create the file.
                                                                 System.IO.File.ReadAllBytes(text9);
-                                                                Constants.class1Obj.Twelve(text9, mapiMessage, asposeMessage, text8);
+                                                                Constants.class1Obj.WrapMessageFileAsHtmlPage(text9, mapiMessage, asposeMessage, text8);
                                                             }
                                                             catch (Exception ex33)
                                                             {
@@ -3396,10 +3396,10 @@ namespace MacMBoxExport
                                                                 strItemName = iCurConvertedEMailsPerFolder.ToString();
                                                             }
 
-                                                            // Five fills in the attachment directory, the
+                                                            // PrepareHtmlAndPdfFileNames fills in the attachment directory, the
                                                             // intermediate HTML path and the final PDF path for
                                                             // this message.
-                                                            Constants.class1Obj.Five(ref strFileNameFinal, ref text12, strItemName, DFP, curFolderList[iOPTFolderCounter], ref strFileNamePDFFinal, iOPTFolderCounter);
+                                                            Constants.class1Obj.PrepareHtmlAndPdfFileNames(ref strFileNameFinal, ref text12, strItemName, DFP, curFolderList[iOPTFolderCounter], ref strFileNamePDFFinal, iOPTFolderCounter);
 
                                                             string text15 = text12;
 
@@ -3441,7 +3441,7 @@ namespace MacMBoxExport
                                                             }
                                                             string text17 = string.Empty;
                                                             string text18 = string.Empty;
-                                                            // Six produces the HTML used by the Aspose.Words
+                                                            // SaveAttachmentsAndBody produces the HTML used by the Aspose.Words
                                                             // fallback, and reports attachment data through
                                                             // text17.
                                                             Constants.class1Obj.SaveAttachmentsAndBody(strFileNameFinal, mapiMessage, ref text17, asposeMessage, text15, ref text18);
@@ -3552,7 +3552,7 @@ namespace MacMBoxExport
                                                             {
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.Seven(strFileNamePDFFinal, strFileNameFinal);
+                                                                    Constants.class1Obj.MergeAttachmentsIntoPdf(strFileNamePDFFinal, strFileNameFinal);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -4083,7 +4083,7 @@ namespace MacMBoxExport
                                                             string text9 = text7;
                                                             try
                                                             {
-                                                                Constants.class1Obj.Eleven(asposeMessage, text7);
+                                                                Constants.class1Obj.SaveMessageAsHtml(asposeMessage, text7);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -4107,10 +4107,10 @@ namespace MacMBoxExport
                                                             }
 
                                                             string pstSaveFolder = "";
-                                                            Constants.class1Obj.TwoSeven(ref pstSaveFolder, text7);
+                                                            Constants.class1Obj.BuildDocFileName(ref pstSaveFolder, text7);
                                                             // The helper returns 0 on success. Any other value
                                                             // counts as a failure.
-                                                            int saveHtmlStatus = Constants.class1Obj.TwoEight(mapiMessage, text8, asposeMessage, text9, pstSaveFolder);
+                                                            int saveHtmlStatus = Constants.class1Obj.ExportMessageAsDocx(mapiMessage, text8, asposeMessage, text9, pstSaveFolder);
                                                             try
                                                             {
                                                                 if (saveHtmlStatus == 0)
@@ -4202,7 +4202,7 @@ namespace MacMBoxExport
                                                             string text9 = text7;
                                                             try
                                                             {
-                                                                Constants.class1Obj.Eleven(asposeMessage, text7);
+                                                                Constants.class1Obj.SaveMessageAsHtml(asposeMessage, text7);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -4227,10 +4227,10 @@ namespace MacMBoxExport
 
                                                             int i2 = text9.Length;
                                                             string text34 = "";
-                                                            Constants.class1Obj.TwoNine(ref text34, text7);
+                                                            Constants.class1Obj.BuildUniqueHtmlFileName(ref text34, text7);
                                                             // As with HTML, a status of 0 means saved and any
                                                             // other value counts as failed.
-                                                            int saveTxtStatus = Constants.class1Obj.Thirty(mapiMessage, text8, asposeMessage, text9, text34);
+                                                            int saveTxtStatus = Constants.class1Obj.ExportMessageAsHtmlDocument(mapiMessage, text8, asposeMessage, text9, text34);
                                                             try
                                                             {
                                                                 if (saveTxtStatus == 0)
@@ -4411,7 +4411,7 @@ namespace MacMBoxExport
                                                                                 try
                                                                                 {
                                                                                     bToSkipMail2 = false;
-                                                                                    bToSkipMail2 = Constants.class1Obj.ThreeOneO(att.Size.Value, dTab3AttSizeCheckDouble1);
+                                                                                    bToSkipMail2 = Constants.class1Obj.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
@@ -4426,7 +4426,7 @@ namespace MacMBoxExport
                                                                             {
                                                                                 Microsoft.Graph.Models.FileAttachment myFileAtt = Task.Run(() => Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
 
-                                                                                Constants.class1Obj.ThreeTwoO(DFP, text2, att.Name, myFileAtt);
+                                                                                Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAtt);
                                                                             }
                                                                         }
 
@@ -4826,7 +4826,7 @@ namespace MacMBoxExport
                                                                                 try
                                                                                 {
                                                                                     bToSkipMail2 = false;
-                                                                                    bToSkipMail2 = Constants.class1Obj.ThreeOneO(att.Size.Value, dTab3AttSizeCheckDouble1);
+                                                                                    bToSkipMail2 = Constants.class1Obj.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
@@ -4846,7 +4846,7 @@ namespace MacMBoxExport
 
                                                                             Microsoft.Graph.Models.FileAttachment myFileAttFiltered = Task.Run(() => Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
 
-                                                                            if (!Constants.class1Obj.ThreeTwoO(DFP, text2, att.Name, myFileAttFiltered))
+                                                                            if (!Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAttFiltered))
                                                                             {
                                                                                 continue;
                                                                             }
@@ -4872,7 +4872,7 @@ namespace MacMBoxExport
 
                                                                         // With filtering off, every non-inline attachment is
                                                                         // saved, and each successful save is counted.
-                                                                        if (Constants.class1Obj.ThreeTwoO(DFP, text2, att.Name, myFileAtt))
+                                                                        if (Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAtt))
                                                                         {
                                                                             iFolderAttCount++;
                                                                             iTotAttDeletedCount++;

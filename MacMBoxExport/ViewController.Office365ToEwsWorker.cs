@@ -940,11 +940,11 @@ namespace MacMBoxExport
                                                             bool bSuccess = false;
                                                             try
                                                             {
-                                                                // TwoFive decides whether the item may be appended.
+                                                                // IsMessageEmptyAsEml decides whether the item may be appended.
                                                                 // Both a false result and an exception count one
                                                                 // failure, and the append loop below then stores
                                                                 // nothing.
-                                                                bSuccess = Constants.class1Obj.TwoFive(msg);
+                                                                bSuccess = Constants.class1Obj.IsMessageEmptyAsEml(msg);
                                                                 if (!bSuccess)
                                                                 {
                                                                     Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
@@ -968,7 +968,7 @@ namespace MacMBoxExport
                                                                     LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.028");
                                                                 }
                                                             }
-                                                            // Append loop for one item. A success, or a TwoFive
+                                                            // Append loop for one item. A success, or a IsMessageEmptyAsEml
                                                             // refusal, leaves on the first pass. For type 16, a
                                                             // 401 in the error text refreshes the token and
                                                             // tries again, while any other error waits 5 s,
@@ -1374,7 +1374,7 @@ namespace MacMBoxExport
                                                     bool bSuccess = false;
                                                     try
                                                     {
-                                                        bSuccess = Constants.class1Obj.TwoFive(msg);
+                                                        bSuccess = Constants.class1Obj.IsMessageEmptyAsEml(msg);
                                                         if (!bSuccess)
                                                         {
                                                             Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;

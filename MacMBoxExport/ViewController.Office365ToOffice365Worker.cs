@@ -204,7 +204,7 @@ namespace MacMBoxExport
 					// the indexes stay in step.
 					if ((EmptyFolderFlag == false) && (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0))
 					{
-						Constants.class1Obj.One(iForIndex, iExportType);
+						Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
 						LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
 						LogDll.WriteLog(ConstantsDll.FOURNINE);
 						LogDll.WriteLog(ConstantsDll.FIFTY);
@@ -1263,11 +1263,11 @@ namespace MacMBoxExport
 
 																try
 																{
-																	// TwoFive is a pre-check on the message. If it
+																	// IsMessageEmptyAsEml is a pre-check on the message. If it
 																	// returns false or throws, the message is counted as
 																	// failed and the upload below is skipped, but the
 																	// loop still runs once.
-																	bTwoFive = Constants.class1Obj.TwoFive(mailMessage);
+																	bTwoFive = Constants.class1Obj.IsMessageEmptyAsEml(mailMessage);
 
 																	if (!bTwoFive)
 																	{

@@ -66,7 +66,7 @@ namespace MacMBoxExport
                 ConstantsDll.strDestRoot = strDestFilePathTab3;
                 PersonalStorage personalStorage = null;
                 FolderInfo pstRoot = null;
-                if (iExportType == 0 && Constants.class1Obj.Thirteen(ref personalStorage, NewPstFilePath(), ref pstRoot, strDate) == 1)
+                if (iExportType == 0 && Constants.class1Obj.CreatePstStore(ref personalStorage, NewPstFilePath(), ref pstRoot, strDate) == 1)
                 {
                     BeginInvokeOnMainThread(OnExportCompleteInCaseOfError);
                     return;
@@ -134,24 +134,24 @@ namespace MacMBoxExport
                         }
                         else if (iExportType == 0)
                         {
-                            Constants.class1Obj.Four(sPath, ref folderInfo_Write, false);
+                            Constants.class1Obj.GetOrCreatePstFolderPath(sPath, ref folderInfo_Write, false);
                         }
                         else if (iExportType == 4 || iExportType == 8)
                         {
                             string strMbox = string.Empty;
-                            Constants.class1Obj.Fourteen(ref strMbox, sPath, DFP);
+                            Constants.class1Obj.ResolveMboxFilePath(ref strMbox, sPath, DFP);
                             if (iExportType == 4)
                             {
-                                Constants.class1Obj.Fifteen(ref writeStream, strMbox, ref mboxrdStorageWriter);
+                                Constants.class1Obj.OpenMboxWriter(ref writeStream, strMbox, ref mboxrdStorageWriter);
                             }
                             else
                             {
-                                Constants.class1Obj.Seventeen(ref writeStreamTB, strMbox, ref mboxrdStorageWriterTB);
+                                Constants.class1Obj.OpenThunderbirdMboxWriter(ref writeStreamTB, strMbox, ref mboxrdStorageWriterTB);
                             }
                         }
                         else if (iExportType == 7)
                         {
-                            Constants.class1Obj.Sixteen(ref strCsvFileName, ref strCsvAttDir, sPath, DFP);
+                            Constants.class1Obj.ResolveCsvFileAndAttachmentDir(ref strCsvFileName, ref strCsvAttDir, sPath, DFP);
                         }
                         else if (iExportType == 9)
                         {
@@ -212,7 +212,7 @@ namespace MacMBoxExport
                         try
                         {
                             int iCount = 0;
-                            Constants.class1Obj.Eighteen(ref objMailBee, ref iCount, sFolder);
+                            Constants.class1Obj.SelectMailBeeFolderAndCount(ref objMailBee, ref iCount, sFolder);
                             FailedList = iCount == 0 ? new List<int>() : objMailBee.DownloadEnvelopes("1:" + iCount, false).Select(env => (int)env.Uid).ToList();
                             bkThreadTab4Next_DoWork_retry(objMailBee, sFolder, 1);
                         }

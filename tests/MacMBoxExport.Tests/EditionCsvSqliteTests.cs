@@ -54,17 +54,17 @@ public class EditionCsvSqliteTests : IDisposable
     public void FolderProgressRowIsInsertedUpdatedAndReadBackOnAFreshDatabase()
     {
         var job = new RootTableRecord("ann@example.com", "/mail/in.mbox", "ann@example.com", "PST", "ann@example.com", "/mail");
-        Assert.Equal(8, ex.FourOne(job));   // a fresh database: the job row is inserted
-        Assert.Equal(4, ex.FourOne(job));   // and found the second time
+        Assert.Equal(8, ex.FindOrInsertRootJobRecord(job));   // a fresh database: the job row is inserted
+        Assert.Equal(4, ex.FindOrInsertRootJobRecord(job));   // and found the second time
 
         var folder = new FolderTableRecord("Inbox", ConstantsDll.RootTableIndex, 10, 0, 0, 1, 0, 0);
-        Assert.True(ex.FourThree(folder));
+        Assert.True(ex.InsertOrUpdateFolderProgress(folder));
         folder.messSaved = 7; folder.cmessSaved = 7; folder.messFailed = 1; folder.uidNext = 8;
-        Assert.True(ex.FourFour(folder));
+        Assert.True(ex.UpdateFolderProgressCounts(folder));
 
-        // FourTwo's SQL text is a hidden literal ("$6F175CFE"), so it cannot read the row back.
+        // LoadFolderProgress's SQL text is a hidden literal ("$6F175CFE"), so it cannot read the row back.
         var copy = new FolderTableRecord("Inbox", folder.fKey, 0, 0, 0, 0, 0, 0);
-        Assert.False(ex.FourTwo(ref copy));
+        Assert.False(ex.LoadFolderProgress(ref copy));
         string db = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/" + ConstantsDll.PRODUCTROOTDIR + "/" + ConstantsDll.PRODUCTNAMEDIR + "/" + ConstantsDll.DBNAME;
         using var conn = new SqliteConnection("Data Source=" + db + ";Pooling=False");
         conn.Open();

@@ -89,12 +89,12 @@ public class ImapTests : IClassFixture<ImapMail>
     {
         var imap = MailBeeSource();
         int n = 0;
-        x.Eighteen(ref imap, ref n, root);
+        x.SelectMailBeeFolderAndCount(ref imap, ref n, root);
         Assert.Equal(2, n);
         var mb = imap.DownloadEntireMessage(2, false);
         Aspose.Email.MailMessage m = null;
         var ms = new MemoryStream();
-        x.NINETEEN(ref mb, ref m, ref ms);
+        x.ConvertMailBeeToAsposeMessage(ref mb, ref m, ref ms);
         Assert.Equal(("Hello 2", "note.txt"), (m.Subject, m.Attachments.Single().Name));
     }
 

@@ -52,13 +52,13 @@ public class PdfWordTests : IDisposable
         Directory.CreateDirectory(Path.Combine(dir, "Inbox"));
         ex.ConvertedEMailsPerFolderCountList.Add(0);
         string stage = null, html = null, pdf = null, names = "", page = "";
-        // The window's PDF path: names (Five), HTML, attachments staged (SaveAttachmentsAndBody), the
-        // message PDF through Aspose.Words, then Seven.
-        ex.Five(ref stage, ref html, "Q1 report", dir, "Inbox", ref pdf, 0);
+        // The window's PDF path: names (PrepareHtmlAndPdfFileNames), HTML, attachments staged (SaveAttachmentsAndBody), the
+        // message PDF through Aspose.Words, then MergeAttachmentsIntoPdf.
+        ex.PrepareHtmlAndPdfFileNames(ref stage, ref html, "Q1 report", dir, "Inbox", ref pdf, 0);
         mail.Save(html, SaveOptions.DefaultHtml);
         ex.SaveAttachmentsAndBody(stage, mapi, ref names, mail, html, ref page);
         new Aspose.Words.Document(new MemoryStream(Encoding.UTF8.GetBytes(page)), new Aspose.Words.Loading.HtmlLoadOptions()).Save(pdf, Aspose.Words.SaveFormat.Pdf);
-        ex.Seven(pdf, stage);
+        ex.MergeAttachmentsIntoPdf(pdf, stage);
 
         var text = Pages(pdf);
         Assert.Equal(Path.Combine(dir, "Inbox", "Q1 report.pdf"), pdf);
@@ -84,10 +84,10 @@ public class PdfWordTests : IDisposable
     {
         Directory.CreateDirectory(Path.Combine(dir, "Inbox"));
         string a = null, b = null, c = null;
-        ex.Eight(ref a, dir, "Q1 report", "Inbox", 3);
+        ex.ResolveUniquePdfFileName(ref a, dir, "Q1 report", "Inbox", 3);
         File.WriteAllText(a, "");
-        ex.Eight(ref b, dir, "Q1 report", "Inbox", 3);
-        ex.Eight(ref c, dir, "Q1 report", "Sent", 3);
+        ex.ResolveUniquePdfFileName(ref b, dir, "Q1 report", "Inbox", 3);
+        ex.ResolveUniquePdfFileName(ref c, dir, "Q1 report", "Sent", 3);
         Assert.Equal(new[] { "Inbox/Q1 report.pdf", "Inbox/Q1 report_2.pdf", "3.pdf" }, new[] { a, b, c }.Select(x => Path.GetRelativePath(dir, x)));
     }
 
@@ -96,8 +96,8 @@ public class PdfWordTests : IDisposable
     {
         var (mail, mapi) = Message();
         string att = Directory.CreateDirectory(Path.Combine(dir, "att")).FullName, html = Path.Combine(dir, "q1.html"), docx = Path.Combine(dir, "q1.docx");
-        ex.Eleven(mail, html);
-        Assert.Equal(ConstantsDll.NINE_THREE, ex.TwoEight(mapi, att, mail, html, docx));
+        ex.SaveMessageAsHtml(mail, html);
+        Assert.Equal(ConstantsDll.NINE_THREE, ex.ExportMessageAsDocx(mapi, att, mail, html, docx));
         using (var w = WordprocessingDocument.Open(docx, false))
         {
             string text = w.MainDocumentPart.Document.Body.InnerText;
@@ -113,8 +113,8 @@ public class PdfWordTests : IDisposable
     {
         var (mail, mapi) = Message();
         string att = Directory.CreateDirectory(Path.Combine(dir, "att")).FullName, html = Path.Combine(dir, "q1.html"), doc = Path.Combine(dir, "q1.doc");
-        ex.Eleven(mail, html);
-        ex.Thirty(mapi, att, mail, html, doc);
+        ex.SaveMessageAsHtml(mail, html);
+        ex.ExportMessageAsHtmlDocument(mapi, att, mail, html, doc);
         // The stand-in writes .doc as RTF; the return codes are hidden numbers (all 0).
         string rtf = File.ReadAllText(doc);
         Assert.StartsWith(@"{\rtf", rtf);

@@ -121,7 +121,7 @@ public class SourceRunTests : IDisposable
     }
 
     // U's mailbox, then login, tree, "My Calendars" unticked, Browse, Start: the output and the PST. "My Calendars"
-    // holds no items and comes after the first folder: One (MailboxExporter.DestinationImapLoginFolderSetup.cs) stops the run at such a folder, as
+    // holds no items and comes after the first folder: InsertFolderSlots (MailboxExporter.DestinationImapLoginFolderSetup.cs) stops the run at such a folder, as
     // the export types it compares with are hidden numbers.
     (string output, string[] subjects, string[] contacts) Export(params string[] login)
     {

@@ -64,12 +64,12 @@ public class WriterTests : IDisposable
     public void EmlAndEmlxGoToFreeNamesAndReadBack()
     {
         string a = null, b = null, c = null, staging = null;
-        ex.Twenty(ref a, dir, "Inbox", "same", 0, ref staging, 1);
-        ex.TwentyOne(1, ref m[0].mail, a, staging);
-        ex.Twenty(ref b, dir, "Inbox", "same", 0, ref staging, 1);
-        ex.TwentyOne(1, ref m[2].mail, b, staging);
-        ex.Twenty(ref c, dir, "Inbox", "empty", 0, ref staging, 2);
-        ex.TwentyOne(2, ref m[1].mail, c, staging);
+        ex.ResolveEmlFilePath(ref a, dir, "Inbox", "same", 0, ref staging, 1);
+        ex.SaveMessageAsEmlOrEmlx(1, ref m[0].mail, a, staging);
+        ex.ResolveEmlFilePath(ref b, dir, "Inbox", "same", 0, ref staging, 1);
+        ex.SaveMessageAsEmlOrEmlx(1, ref m[2].mail, b, staging);
+        ex.ResolveEmlFilePath(ref c, dir, "Inbox", "empty", 0, ref staging, 2);
+        ex.SaveMessageAsEmlOrEmlx(2, ref m[1].mail, c, staging);
 
         Assert.Equal(new[] { In("Inbox", "same.eml"), In("Inbox", "same_1.eml"), In("Inbox", "empty.emlx") }, new[] { a, b, c });
         var first = MimeMessage.Load(a);
@@ -90,8 +90,8 @@ public class WriterTests : IDisposable
     public void MsgReadsBackWithOpenMcdf()
     {
         string p = null;
-        ex.TwoTwo(ref p, dir, "Inbox", "q1", 4);
-        ex.TwoThree(ref m[0].mail, p);
+        ex.ResolveMsgFilePath(ref p, dir, "Inbox", "q1", 4);
+        ex.SaveMessageAsMsg(ref m[0].mail, p);
         Assert.Equal(In("Inbox", "q1.msg"), p);
         using var root = OpenMcdf.RootStorage.OpenRead(p);
         string U(OpenMcdf.Storage s, string name)
@@ -110,7 +110,7 @@ public class WriterTests : IDisposable
     {
         var c = new MapiContact { NameInfo = { GivenName = "Ann", Surname = "Lee", DisplayName = "Ann Lee" }, Telephones = { MobileTelephoneNumber = "+1 555 0100" } };
         c.ElectronicAddresses.Email1 = new MapiContactElectronicAddress("Ann Lee", "SMTP", "ann@example.com");
-        ex.TwoFour(ref c, In("ann.vcf"));
+        ex.SaveContactAsVCard(ref c, In("ann.vcf"));
         var lines = File.ReadAllLines(In("ann.vcf"));
         Assert.Equal(new[] { "BEGIN:VCARD", "END:VCARD" }, new[] { lines[0], lines[^1] });
         Assert.Contains("FN:Ann Lee", lines);
@@ -206,15 +206,15 @@ public class WriterTests : IDisposable
     {
         PersonalStorage pst = null;
         FolderInfo root = null;
-        Assert.Equal(RetValue.MSGTOPST_SUCCESS, ex.Thirteen(ref pst, In("out.pst"), ref root, "05-03-2024"));
-        ex.One(0, 0);
+        Assert.Equal(RetValue.MSGTOPST_SUCCESS, ex.CreatePstStore(ref pst, In("out.pst"), ref root, "05-03-2024"));
+        ex.InsertFolderSlots(0, 0);
         FolderInfo work = root, contacts = root, archive = root;
-        ex.Four("Inbox/Work", ref work, false);
+        ex.GetOrCreatePstFolderPath("Inbox/Work", ref work, false);
         work.AddMessage(m[0].mapi);
         work.AddMessage(m[2].mapi);
-        ex.TwoO("Contacts", ref contacts, "IPF.Contact");
+        ex.GetOrCreateTypedPstSubFolder("Contacts", ref contacts, "IPF.Contact");
         contacts.AddMapiMessageItem(new MapiContact { NameInfo = { DisplayName = "Ann Lee" } });
-        ex.Two("Archive/2024", ref archive);
+        ex.GetOrCreatePstFolderPathByDelimiter("Archive/2024", ref archive);
         pst.Dispose();
 
         var back = PersonalStorage.FromFile(In("out.pst"));
@@ -223,7 +223,7 @@ public class WriterTests : IDisposable
         Assert.Equal(new[] { "Q1: report", "Lunch" }, back.RootFolder.GetSubFolder("Inbox").GetSubFolder("Work").EnumerateMapiMessages().Select(x => x.Subject));
         Assert.Equal(("IPF.Contact", 1), (back.RootFolder.GetSubFolder("Contacts").ContainerClass, back.RootFolder.GetSubFolder("Contacts").ContentCount));
         Assert.Equal(new[] { ConstantsDll.FIFTEEN }, ex.ExportedStatusList);
-        // Two's loop bounds are hidden numbers (IntLookup answers 0), so it walks nothing and adds no folder.
+        // GetOrCreatePstFolderPathByDelimiter's loop bounds are hidden numbers (IntLookup answers 0), so it walks nothing and adds no folder.
         Assert.Same(root, archive);
     }
 
@@ -233,12 +233,12 @@ public class WriterTests : IDisposable
         string mbox = null, tb = In("Inbox", "Lunch.mbox");
         FileStream fs = null, tfs = null;
         MboxrdStorageWriter w = null, tw = null;
-        ex.Fourteen(ref mbox, "Inbox/Work", dir);
+        ex.ResolveMboxFilePath(ref mbox, "Inbox/Work", dir);
         Assert.Equal(In("Inbox", "Work", "Work.mbox"), mbox);
-        Assert.Equal(0, ex.Fifteen(ref fs, mbox, ref w));
+        Assert.Equal(0, ex.OpenMboxWriter(ref fs, mbox, ref w));
         foreach (var x in m) w.WriteMessage(x.mail);
         fs.Close();
-        Assert.Equal(0, ex.Seventeen(ref tfs, tb, ref tw));
+        Assert.Equal(0, ex.OpenThunderbirdMboxWriter(ref tfs, tb, ref tw));
         tw.WriteMessage(m[2].mail);
         tfs.Close();
 
@@ -261,11 +261,11 @@ public class WriterTests : IDisposable
     public void MhtmlAndHtmlPagesCarryHeaderBodyAndAttachments()
     {
         string mht = In("Inbox", "empty.mht"), html = In("Inbox", "q1.html"), att = Directory.CreateDirectory(In("Inbox_ATTACHMENTS")).FullName;
-        ex.Nine(m[1].mail, mht);
+        ex.SaveMessageAsMhtml(m[1].mail, mht);
         Assert.Contains("No subject here", MimeMessage.Load(mht).HtmlBody);
 
-        ex.Eleven(m[0].mail, html);
-        ex.Twelve(html, m[0].mapi, m[0].mail, att);
+        ex.SaveMessageAsHtml(m[0].mail, html);
+        ex.WrapMessageFileAsHtmlPage(html, m[0].mapi, m[0].mail, att);
         string page = File.ReadAllText(html);
         Assert.Contains("Subject: Q1: report<br/>", page);
         Assert.Contains("Attachments: report.pdf; <br/>", page);
@@ -285,13 +285,13 @@ public class WriterTests : IDisposable
 
         // Graph attachments: a second one of the same name gets a counter; a name with a folder part is refused.
         byte[] note = Encoding.ASCII.GetBytes("a note");
-        ex.ThreeTwoO(dir, "Sent", "note.txt", new Microsoft.Graph.Models.FileAttachment { ContentBytes = note });
-        ex.ThreeTwoO(dir, "Sent", "note.txt", new Microsoft.Graph.Models.FileAttachment { ContentBytes = note });
-        ex.ThreeTwoO(dir, "Sent", "../up.txt", new Microsoft.Graph.Models.FileAttachment { ContentBytes = note });
+        ex.SaveGraphAttachmentToItemFolder(dir, "Sent", "note.txt", new Microsoft.Graph.Models.FileAttachment { ContentBytes = note });
+        ex.SaveGraphAttachmentToItemFolder(dir, "Sent", "note.txt", new Microsoft.Graph.Models.FileAttachment { ContentBytes = note });
+        ex.SaveGraphAttachmentToItemFolder(dir, "Sent", "../up.txt", new Microsoft.Graph.Models.FileAttachment { ContentBytes = note });
         Assert.Equal(new[] { "note.txt", "note_0.txt" }, Directory.GetFiles(In("Sent")).Select(Path.GetFileName).Order(StringComparer.Ordinal));
         Assert.False(File.Exists(In("up.txt")));
         // The size limit's factors are hidden numbers (0), so no attachment counts as too big.
-        Assert.False(ex.ThreeOneO(50 << 20, 1));
+        Assert.False(ex.CheckSizeAgainstAttachmentLimit(50 << 20, 1));
     }
 
     [Fact]
