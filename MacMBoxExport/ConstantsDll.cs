@@ -203,10 +203,10 @@ namespace MacMBoxExport {
         public static int ELEVEN = 11;
         public static int TWENTYTWO = 22;
         /// <summary>
-        /// Composite format with one placeholder; string.Format(TWELVE, ex) yields ex.ToString(),
+        /// Composite format with one placeholder; string.Format(ERROR_FORMAT, ex) yields ex.ToString(),
         /// which includes the exception type, its message and the stack trace.
         /// </summary>
-        public static string TWELVE = "{0}";
+        public static string ERROR_FORMAT = "{0}";
 
         // Sources and destinations: source-list labels (selectedSource) and Tab2Combo destination titles
         public static string FO = "Office 365";
@@ -477,14 +477,14 @@ namespace MacMBoxExport {
         public static string DTokFile = "DropboxToken.txt";
         public static string ENC_DEC_KEY = "";
         public static string SECURITY_KEY = "";
-        public static string TEN = "/";
-        public static string NINE = "_";
+        public static string SLASH = "/";
+        public static string UNDERSCORE = "_";
         public static string TWOFOUR = ",";
         // Splits "DOMAIN\user" sign-ins.
         public static string TWOTWO = "\\";
         public static string TWOONE = "/EWS/Exchange.asmx";
-        public static string TENTWONINE = "(";
-        public static string TENTWOEIGHT = ")";
+        public static string OPEN_PAREN = "(";
+        public static string CLOSE_PAREN = ")";
         // Prefix of a folder created under the inbox; callers strip it with Remove(0, 6).
         public static string TWO = "INBOX.";
         public static string TWONINE = "INBOX/";
@@ -496,8 +496,8 @@ namespace MacMBoxExport {
         // What FindThunderbirdPath answers when it finds no profile.
         public static string TWOTHREE = "D:\\Workspace\\";
         public static string EIGHT = ".pdf";
-        public static string FIVETHREE = ".eml";
-        public static string SIXTWO = ".msg";
+        public static string DOT_EML = ".eml";
+        public static string DOT_MSG = ".msg";
         public static string TWOEIGHT = ".mbox";
         // Thunderbird keeps a folder's subfolders in "<name>.sbd".
         public static string FOURTEEN = ".sbd";
@@ -582,38 +582,38 @@ namespace MacMBoxExport {
         public static string TWENTYNINE = "Remove Attachments";
         public static string THIRTYONE = "Hosted Exchange Server";
         public static string THIRTYTWO = "Extract Email Addresses";
-        public static string TWOSIX = "Converted Counts";
-        public static string TWOSEVEN = "Failed Counts";
-        public static string THREETWO = "Processed Counts";
-        public static string THREETHREE = "Att Removed";
-        public static string FOURONE = "Att Extracted";
-        public static string ONEONEFOUR = "Email Id Extracted";
-        public static string FOURTWO = "In Progress";
+        public static string COLUMN_CONVERTED = "Converted Counts";
+        public static string COLUMN_FAILED = "Failed Counts";
+        public static string COLUMN_PROCESSED = "Processed Counts";
+        public static string COLUMN_ATT_REMOVED = "Att Removed";
+        public static string COLUMN_ATT_EXTRACTED = "Att Extracted";
+        public static string COLUMN_EMAIL_IDS_EXTRACTED = "Email Id Extracted";
+        public static string STATUS_IN_PROGRESS = "In Progress";
         public static string FIFTEEN = "In Progress";
-        public static string SEVENFIVE = "Completed";
-        public static string SEVENEIGHT = "Stopped";
-        public static string SEVENNINE = "Failed";
+        public static string STATUS_COMPLETED = "Completed";
+        public static string STATUS_STOPPED = "Stopped";
+        public static string STATUS_FAILED = "Failed";
 
         // Log lines
         public static string THREE = "Export Type: ";
-        public static string FOUR = "\r\n";
-        public static string FOUREIGHT = "Folder: ";
+        public static string CRLF = "\r\n";
+        public static string LOG_FOLDER = "Folder: ";
         public static string FOURNINE = "";
         public static string FIFTY = "";
         public static string FIVEONE = "";
         public static string ONEONETHREE = "";
         public static string EIGHTNINE = "";
         public static string NINETY = "";
-        public static string EIGHTONE = "Processed Emails: ";
-        public static string EIGHTTWO = "Converted Emails: ";
-        public static string EIGHTTHREE = "Failed Emails: ";
-        public static string EIGHTFOUR = "Failed Email Numbers: ";
-        public static string EIGHTFIVE = "Total Emails: ";
+        public static string LOG_PROCESSED_EMAILS = "Processed Emails: ";
+        public static string LOG_CONVERTED_EMAILS = "Converted Emails: ";
+        public static string LOG_FAILED_EMAILS = "Failed Emails: ";
+        public static string LOG_FAILED_EMAIL_NUMBERS = "Failed Email Numbers: ";
+        public static string LOG_TOTAL_EMAILS = "Total Emails: ";
         public static string EIGHTSIX = "Attachments Removed: ";
         public static string EIGHTSEVEN = "Attachments Extracted: ";
         public static string TENNINTEEN = "Email Addresses Extracted: ";
         public static string FOURFIVE = "Message ";
-        public static string FOURSIX = " failed in folder ";
+        public static string LOG_FAILED_IN_FOLDER = " failed in folder ";
         public static string SEVENTHREE = "Message number: ";
         public static string SEVENFOUR = "Subject: ";
         public static string ONE_PARAM = "{0}";
@@ -685,13 +685,13 @@ namespace MacMBoxExport {
         public static string INVALID_VALUE = "00";
 
         // Error texts that mark a lost connection, an expired token or a missing folder
-        public static string FIVEFOUR = "Socket";
-        public static string FIVEFIVE = "connection was closed";
-        public static string FIVESIX = "connection was reset";
-        public static string FIVESEVEN = "timed out";
+        public static string ERR_SOCKET = "Socket";
+        public static string ERR_CONNECTION_CLOSED = "connection was closed";
+        public static string ERR_CONNECTION_RESET = "connection was reset";
+        public static string ERR_TIMED_OUT = "timed out";
         public static string FIVEEIGHT = "TRYCREATE";
         public static string FIVEEIGHTONE = "does not exist";
-        public static string EIGHTEIGHT = "Access is denied";
+        public static string ERR_ACCESS_DENIED = "Access is denied";
         public static string FOURTHREE = "\\Seen";
         public static string DF = "draft";
         public static string DFS = "drafts";

@@ -55,7 +55,7 @@ namespace MacMBoxExport
                     {
                         using (var stream = new FileStream(filename, FileMode.Open, FileAccess.Read))
                         {
-                            string credPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile) + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + ConstantsDll.TokFile;
+                            string credPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile) + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + ConstantsDll.TokFile;
                             CancellationTokenSource cts = new CancellationTokenSource(new TimeSpan(0, 1, 0));
                             credential = GoogleWebAuthorizationBroker.AuthorizeAsync(
                             GoogleClientSecrets.FromStream(stream).Secrets, Scopes,

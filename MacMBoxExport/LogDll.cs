@@ -96,7 +96,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string strMessage = String.Format(ConstantsDll.TWELVE, ex);
+                string strMessage = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool flag = WriteErrorLog("---" + strMessage + " TYPE 12 ------------------");
                 return ConstantsDll.TYPETWELVE;
             }
@@ -168,7 +168,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string strMessage = String.Format(ConstantsDll.TWELVE, ex);
+                string strMessage = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 if (objDestStreamWriter != null) objDestStreamWriter.Close();
                 if (objDestFilestream != null) objDestFilestream.Close();
                 if (objStreamReader != null) objStreamReader.Close();
@@ -206,7 +206,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string strMessage = String.Format(ConstantsDll.TWELVE, ex);
+                string strMessage = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool flag = WriteErrorLog("---" + strMessage + " TYPE 14 ------------------");
                 return ConstantsDll.TYPEFOURTEEN;
             }
@@ -263,7 +263,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string strMessage = String.Format(ConstantsDll.TWELVE, ex);
+                string strMessage = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool logged = WriteErrorLog("---" + strMessage + " TYPE 15 ------------------");
                 lastCount = 0;
                 return ConstantsDll.TYPEFIFTEEN;
@@ -323,7 +323,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string strMessage = String.Format(ConstantsDll.TWELVE, ex);
+                string strMessage = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 if (objDestStreamWriter != null) objDestStreamWriter.Close();
                 if (objDestFilestream != null) objDestFilestream.Close();
                 if (objStreamReader != null) objStreamReader.Close();
@@ -378,7 +378,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string strMessage = String.Format(ConstantsDll.TWELVE, ex);
+                string strMessage = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool logged = WriteErrorLog("---" + strMessage + " TYPE 17 ------------------");
                 flag = false;
                 return ConstantsDll.TYPESEVENTEEN;

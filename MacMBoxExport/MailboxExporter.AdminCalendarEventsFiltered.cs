@@ -20,7 +20,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string error = string.Format(ConstantsDll.TWELVE, ex);
+                string error = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + error + Lookups.StringLookup.Get(54298));
                 if (error.IndexOf(Lookups.StringLookup.Get(9523), Lookups.IntLookup.Get(21635)) == Lookups.IntLookup.Get(21639)
                     && error.IndexOf(Lookups.StringLookup.Get(9564), Lookups.IntLookup.Get(21643)) == Lookups.IntLookup.Get(21647)
@@ -45,7 +45,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception retryEx)
                 {
-                    string retryError = string.Format(ConstantsDll.TWELVE, retryEx);
+                    string retryError = string.Format(ConstantsDll.ERROR_FORMAT, retryEx);
                     LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + retryError + Lookups.StringLookup.Get(54398));
                 }
                 return null;
@@ -60,7 +60,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string error = string.Format(ConstantsDll.TWELVE, ex);
+                string error = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + error + Lookups.StringLookup.Get(54298));
                 if (error.IndexOf(Lookups.StringLookup.Get(9523), Lookups.IntLookup.Get(21751)) == Lookups.IntLookup.Get(21755)
                     && error.IndexOf(Lookups.StringLookup.Get(9564), Lookups.IntLookup.Get(21759)) == Lookups.IntLookup.Get(21763)
@@ -85,7 +85,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception retryEx)
                 {
-                    string retryError = string.Format(ConstantsDll.TWELVE, retryEx);
+                    string retryError = string.Format(ConstantsDll.ERROR_FORMAT, retryEx);
                     LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + retryError + Lookups.StringLookup.Get(54398));
                 }
                 return null;

@@ -23,7 +23,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errmsg = string.Format(ConstantsDll.TWELVE, ex);
+                string errmsg = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog("Error : " + errmsg + "\r\n" + ConstantsDll.Emptystr + "\r\n" + ConstantsDll.Emptystr);
                 if (errmsg.IndexOf("InvalidAuthenticationToken") != -1 ||
                     errmsg.IndexOf("CompactToken parsing failed with error code: 80049217") != -1 ||
@@ -49,7 +49,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception xex)
                         {
-                            string xerrmsg = string.Format(ConstantsDll.TWELVE, xex);
+                            string xerrmsg = string.Format(ConstantsDll.ERROR_FORMAT, xex);
                             LogDll.WriteErrorLog("Error : " + xerrmsg + "\r\n" + ConstantsDll.Emptystr + "\r\n" + ConstantsDll.Emptystr);
                         }
                     }
@@ -71,7 +71,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errmsg = string.Format(ConstantsDll.TWELVE, ex);
+                string errmsg = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog("Error : " + errmsg + "\r\n" + ConstantsDll.Emptystr + "\r\n" + ConstantsDll.Emptystr);
                 {
                     if (errmsg.IndexOf("InvalidAuthenticationToken") != -1 ||
@@ -102,7 +102,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception xex)
                             {
-                                string xerrmsg = string.Format(ConstantsDll.TWELVE, xex);
+                                string xerrmsg = string.Format(ConstantsDll.ERROR_FORMAT, xex);
                                 LogDll.WriteErrorLog("Error : " + xerrmsg + "\r\n" + ConstantsDll.Emptystr + "\r\n" + ConstantsDll.Emptystr);
                             }
                         }

@@ -62,7 +62,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex1)
             {
-                string UserString1 = String.Format(ConstantsDll.TWELVE, ex1);
+                string UserString1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                 bool bret = LogDll.WriteErrorLog(ConstantsDll.FIVE + UserString1 + ConstantsDll.SIXTEEN);
                 return false;
             }
@@ -121,7 +121,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex1)
                 {
-                    string UserString1 = String.Format(ConstantsDll.TEN, ex1);
+                    string UserString1 = String.Format(ConstantsDll.SLASH, ex1);
                     bool bret1 = LogDll.WriteErrorLog(ConstantsDll.FIVE + UserString1 + ConstantsDll.SEVENTEEN);
                 }
                 return lst;
@@ -130,7 +130,7 @@ namespace MacMBoxExport
             {
                 // Any failure, such as osascript being unavailable, yields null rather than an
                 // empty array, so callers must check for null.
-                string UserString1 = String.Format(ConstantsDll.TEN, ex1);
+                string UserString1 = String.Format(ConstantsDll.SLASH, ex1);
                 bool bret = LogDll.WriteErrorLog(ConstantsDll.FIVE + UserString1 + ConstantsDll.EIGHTEEN);
                 return null;
             }
@@ -270,7 +270,7 @@ namespace MacMBoxExport
                         {
                             // A read or conversion error midway leaves the fields assigned so far
                             // in obj updated, yet the method reports false.
-                            string UserString1 = String.Format(ConstantsDll.TWELVE, ex1);
+                            string UserString1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                             bool bret1 = LogDll.WriteErrorLog(ConstantsDll.FIVE + UserString1 + "$95E2EB33");
                             bret = false;
                         }

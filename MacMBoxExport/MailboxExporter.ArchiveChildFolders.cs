@@ -39,7 +39,7 @@ namespace MacMBoxExport
 
             catch (Exception e)
             {
-                string errmsg = string.Format(ConstantsDll.TWELVE, e);
+                string errmsg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog($"{sHarLine}{errmsg}{ConstantsDll.GRAPH_WILL_RETRY_WITH_NEW_ACCESSTOKEN}");
 
                 if ((errmsg.IndexOf(ConstantsDll.GRAPH_EXERR_InvalidToken) != -1) ||
@@ -66,7 +66,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e2)
                     {
-                        string errmsg2 = string.Format(ConstantsDll.TWELVE, e2);
+                        string errmsg2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                         LogDll.WriteErrorLog($"{sHarLine}{errmsg2}{STR_ExHaltCase}");
                         return null;
                     }
@@ -101,7 +101,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string errmsg = string.Format(ConstantsDll.TWELVE, e);
+                string errmsg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog($"{sHarLine}{errmsg}{ConstantsDll.GRAPH_WILL_RETRY_WITH_NEW_ACCESSTOKEN}");
 
                 if ((errmsg.IndexOf(ConstantsDll.GRAPH_EXERR_InvalidToken) != -1) ||
@@ -128,7 +128,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e2)
                         {
-                            string errmsg2 = string.Format(ConstantsDll.TWELVE, e2);
+                            string errmsg2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
 
                             LogDll.WriteErrorLog($"{sHarLine}{errmsg2}{STR_CMM}");
                             return null;

@@ -48,7 +48,7 @@ public partial class MailboxExporter
 				filename = filename.Replace('|', '_');
 				filename = filename.Replace('"', '_');
 				filename = filename.Replace(':', '_');
-				string fullPath = strAttPath + ConstantsDll.TEN + filename;
+				string fullPath = strAttPath + ConstantsDll.SLASH + filename;
 				string fullPathBase = fullPath;
 				for (int i = 1; File.Exists(fullPath); i++)
 				{
@@ -56,13 +56,13 @@ public partial class MailboxExporter
 					string name = fileInfo.Name;
 					string ext = fileInfo.Extension;
 					string baseNewName = name.Remove(name.Length - ext.Length, ext.Length);
-					fullPath = strAttPath + ConstantsDll.TEN + baseNewName + ConstantsDll.NINE + i + ext;
+					fullPath = strAttPath + ConstantsDll.SLASH + baseNewName + ConstantsDll.UNDERSCORE + i + ext;
 				}
 				attachment.Save(fullPath);
 			}
 			catch (Exception e)
 			{
-				string sMessageException = string.Format(ConstantsDll.TWELVE, e);
+				string sMessageException = string.Format(ConstantsDll.ERROR_FORMAT, e);
 				bool flag = LogDll.WriteErrorLog(StringLookup.Get(2729) + sMessageException + StringLookup.Get(18213));
 			}
 		}
@@ -80,7 +80,7 @@ public partial class MailboxExporter
 		}
 		catch (Exception e2)
 		{
-			string sMessageException2 = string.Format(ConstantsDll.TWELVE, e2);
+			string sMessageException2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
 			bool flag = LogDll.WriteErrorLog(StringLookup.Get(2729) + sMessageException2 + StringLookup.Get(18470));
 		}
 		try
@@ -95,7 +95,7 @@ public partial class MailboxExporter
 		}
 		catch (Exception e3)
 		{
-			string sMessageException3 = string.Format(ConstantsDll.TWELVE, e3);
+			string sMessageException3 = string.Format(ConstantsDll.ERROR_FORMAT, e3);
 			bool flag = LogDll.WriteErrorLog(StringLookup.Get(2729) + sMessageException3 + StringLookup.Get(18514));
 		}
 		try
@@ -110,7 +110,7 @@ public partial class MailboxExporter
 		}
 		catch (Exception e4)
 		{
-			string sMessageException4 = string.Format(ConstantsDll.TWELVE, e4);
+			string sMessageException4 = string.Format(ConstantsDll.ERROR_FORMAT, e4);
 			LogDll.WriteErrorLog(StringLookup.Get(2729) + sMessageException4 + StringLookup.Get(18554));
 		}
 		try
@@ -125,7 +125,7 @@ public partial class MailboxExporter
 		}
 		catch (Exception e5)
 		{
-			string sMessageException5 = string.Format(ConstantsDll.TWELVE, e5);
+			string sMessageException5 = string.Format(ConstantsDll.ERROR_FORMAT, e5);
 			LogDll.WriteErrorLog(StringLookup.Get(2729) + sMessageException5 + StringLookup.Get(18594));
 		}
 		try
@@ -140,7 +140,7 @@ public partial class MailboxExporter
 		}
 		catch (Exception e6)
 		{
-			string sMessageException6 = string.Format(ConstantsDll.TWELVE, e6);
+			string sMessageException6 = string.Format(ConstantsDll.ERROR_FORMAT, e6);
 			LogDll.WriteErrorLog(StringLookup.Get(2729) + sMessageException6 + StringLookup.Get(18636));
 		}
 		try
@@ -152,7 +152,7 @@ public partial class MailboxExporter
 		}
 		catch (Exception e7)
 		{
-			string sMessageException7 = string.Format(ConstantsDll.TWELVE, e7);
+			string sMessageException7 = string.Format(ConstantsDll.ERROR_FORMAT, e7);
 			bool flag = LogDll.WriteErrorLog(StringLookup.Get(2729) + sMessageException7 + StringLookup.Get(18686));
 		}
 		array = File.ReadAllBytes(str);

@@ -441,8 +441,8 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                var error = string.Format(ConstantsDll.TWELVE, ex);
-                var ret = LogDll.WriteErrorLog(ConstantsDll.TWELVE + error + ConstantsDll.ERR_CONVERT_MAIL_CALENDER_TO_GRAPH_CALENDER);
+                var error = string.Format(ConstantsDll.ERROR_FORMAT, ex);
+                var ret = LogDll.WriteErrorLog(ConstantsDll.ERROR_FORMAT + error + ConstantsDll.ERR_CONVERT_MAIL_CALENDER_TO_GRAPH_CALENDER);
                 return false;
             }
         }

@@ -15,7 +15,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string pTh = string.Format(ConstantsDll.TWELVE, e);
+                string pTh = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool ret = LogDll.WriteErrorLog("RecursiveFLGetExch - ERROR- [[" + pTh + "]]");
                 if (pTh.IndexOf(ConstantsDll.ELEVEN.ToString()) >= 0 || pTh.IndexOf(ConstantsDll.code_string) >= 0 || pTh.IndexOf(ConstantsDll.code_InvalidAuthenticationToken) >= 0 || pTh.IndexOf(ConstantsDll.message_CompactToken) >= 0 || pTh.IndexOf(ConstantsDll.message_JWT) >= 0 || pTh.IndexOf(ConstantsDll.message_401) >= 0 || pTh.IndexOf(ConstantsDll.message_Unauthorized) >= 0 || pTh.IndexOf(ConstantsDll.message_000) >= 0 || pTh.IndexOf(ConstantsDll.message_CannotBeCreated) >= 0)
                 {
@@ -33,7 +33,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e2)
                         {
-                            string pTh2 = string.Format(ConstantsDll.TWELVE, e2);
+                            string pTh2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                             bool ret2 = LogDll.WriteErrorLog("RecursiveFLGetExch - ERROR- [[" + pTh2 + "]]");
                         }
                     }
@@ -51,7 +51,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string pTh = string.Format(ConstantsDll.TWELVE, e);
+                string pTh = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool ret = LogDll.WriteErrorLog("RecursiveFLGetExchAdmin - ERROR- [[" + pTh + "]]");
                 if (pTh.IndexOf(ConstantsDll.ELEVEN.ToString()) >= 0 || pTh.IndexOf(ConstantsDll.code_string) >= 0 || pTh.IndexOf(ConstantsDll.code_InvalidAuthenticationToken) >= 0 || pTh.IndexOf(ConstantsDll.message_CompactToken) >= 0 || pTh.IndexOf(ConstantsDll.message_JWT) >= 0 || pTh.IndexOf(ConstantsDll.message_401) >= 0 || pTh.IndexOf(ConstantsDll.message_Unauthorized) >= 0 || pTh.IndexOf(ConstantsDll.message_000) >= 0 || pTh.IndexOf(ConstantsDll.message_CannotBeCreated) >= 0)
                 {
@@ -69,7 +69,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e2)
                         {
-                            string pTh2 = string.Format(ConstantsDll.TWELVE, e2);
+                            string pTh2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                             bool ret2 = LogDll.WriteErrorLog("RecursiveFLGetExchAdmin - ERROR- [[" + pTh2 + "]]");
                         }
                     }

@@ -97,8 +97,8 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string result2 = string.Format(ConstantsDll.TWELVE, ex);
-                bool flag9 = LogDll.WriteErrorLog("ERR225n result2 = string.Format(ConstantsDll.TWELVE, ex);" + result2 + "deduplicating*");
+                string result2 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
+                bool flag9 = LogDll.WriteErrorLog("ERR225n result2 = string.Format(ConstantsDll.ERROR_FORMAT, ex);" + result2 + "deduplicating*");
 
                 if (result2.IndexOf("ExceptionMessage:   at System.Net.Sockets.SocketException (95): Protocol not supported", 0) == -1
                     && result2.IndexOf("System.Net.Sockets.SocketException (95): Protocol not supported", 0) == -1
@@ -132,8 +132,8 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex2)
                 {
-                    string result3 = string.Format(ConstantsDll.TWELVE, ex2);
-                    bool flag10 = LogDll.WriteErrorLog("ERR225n result2 = string.Format(ConstantsDll.TWELVE, ex);" + result3 + "deduplicating**");
+                    string result3 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
+                    bool flag10 = LogDll.WriteErrorLog("ERR225n result2 = string.Format(ConstantsDll.ERROR_FORMAT, ex);" + result3 + "deduplicating**");
                 }
             }
             return "";
@@ -152,8 +152,8 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string result2 = string.Format(ConstantsDll.TWELVE, ex);
-                bool flag14 = LogDll.WriteErrorLog("ERR225n result2 = string.Format(ConstantsDll.TWELVE, ex);" + result2 + "deduplicating*");
+                string result2 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
+                bool flag14 = LogDll.WriteErrorLog("ERR225n result2 = string.Format(ConstantsDll.ERROR_FORMAT, ex);" + result2 + "deduplicating*");
 
                 if (result2.IndexOf("ExceptionMessage:   at System.Net.Sockets.SocketException (95): Protocol not supported", 0) == -1
                     && result2.IndexOf("System.Net.Sockets.SocketException (95): Protocol not supported", 0) == -1
@@ -180,8 +180,8 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex2)
                 {
-                    string result3 = string.Format(ConstantsDll.TWELVE, ex2);
-                    bool flag15 = LogDll.WriteErrorLog("ERR225n result2 = string.Format(ConstantsDll.TWELVE, ex);" + result3 + "deduplicating**");
+                    string result3 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
+                    bool flag15 = LogDll.WriteErrorLog("ERR225n result2 = string.Format(ConstantsDll.ERROR_FORMAT, ex);" + result3 + "deduplicating**");
                 }
             }
             return "";

@@ -24,7 +24,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                String Error = string.Format(ConstantsDll.TWELVE, e);
+                String Error = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool WriteErrorLogRE = LogDll.WriteErrorLog("Graph Exception：" + Error + "（code 35065）");
                 if (Error.IndexOf("InvalidAuthenticationTokenusedLifetimeValidationFailed") != -1 || Error.IndexOf("AuthenticationToken is not yet valid") != -1 || Error.IndexOf("IDX10223") != -1 || Error.IndexOf("NotBefore") != -1 || Error.IndexOf("LifetimeValidationFailed") != -1 || Error.IndexOf("UTC now is") != -1 || Error.IndexOf("Authenticationtokenexpired") != -1)
                 {
@@ -44,7 +44,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string ErrorTry = string.Format(ConstantsDll.TWELVE, ex);
+                        string ErrorTry = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         bool WriteErrorLogCha = LogDll.WriteErrorLog("Graph Exception：" + ErrorTry + "（code 35085）");
                     }
                 }
@@ -67,7 +67,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                String Error = string.Format(ConstantsDll.TWELVE, e);
+                String Error = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool WriteErrorLogRE = LogDll.WriteErrorLog("Graph Exception：" + Error + "（code 35108）");
                 if (Error.IndexOf("InvalidAuthenticationTokenusedLifetimeValidationFailed") != -1 || Error.IndexOf("AuthenticationToken is not yet valid") != -1 || Error.IndexOf("IDX10223") != -1 || Error.IndexOf("NotBefore") != -1 || Error.IndexOf("LifetimeValidationFailed") != -1 || Error.IndexOf("UTC now is") != -1 || Error.IndexOf("Authenticationtokenexpired") != -1)
                 {
@@ -87,7 +87,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        String ErrorTry = string.Format(ConstantsDll.TWELVE, ex);
+                        String ErrorTry = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         bool WriteErrorLogOutlook = LogDll.WriteErrorLog("Graph Exception：" + ErrorTry + "（code 35129）");
                     }
                 }

@@ -25,7 +25,7 @@ namespace MacMBoxExport
                     });
             } catch (Exception e)
             {
-                String msg = string.Format(ConstantsDll.TWELVE, e);
+                String msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 Boolean res1 = LogDll.WriteErrorLog(ConstantsDll.ERR + msg + ConstantsDll.ERR2
                               + ConstantsDll.GETCONTACTS);
                 if (msg.IndexOf(ConstantsDll.ACCTOKENEXPIRED, StringComparison.Ordinal) != -1 ||
@@ -50,7 +50,7 @@ namespace MacMBoxExport
                                 });
                     } catch (Exception e2)
                     {
-                        String msg2 = string.Format(ConstantsDll.TWELVE, e2);
+                        String msg2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                         Boolean res = LogDll.WriteErrorLog(ConstantsDll.ERR + msg2 + ConstantsDll.ERR2
                                       + ConstantsDll.GETCONTACTS);
                     }
@@ -68,7 +68,7 @@ namespace MacMBoxExport
                 return cfolders;
             } catch (Exception e)
             {
-                String msg = string.Format(ConstantsDll.TWELVE, e);
+                String msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(ConstantsDll.ERR + msg + ConstantsDll.ERR2
                              + ConstantsDll.GETCONTACTFOLDERS);
                 if (msg.IndexOf(ConstantsDll.ACCTOKENEXPIRED, StringComparison.Ordinal) != -1 ||
@@ -92,7 +92,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e2)
                     {
-                        String msg2 = string.Format(ConstantsDll.TWELVE, e2);
+                        String msg2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                         Boolean res = LogDll.WriteErrorLog(ConstantsDll.ERR + msg2 + ConstantsDll.ERR2
                                                 + ConstantsDll.GETCONTACTFOLDERS);
                     }

@@ -274,7 +274,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string sErrorMsgOne = string.Format(ConstantsDll.TWELVE, ex);
+                string sErrorMsgOne = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 
 
                 Boolean eLogDllOne = LogDll.WriteErrorLog(StringLookup.Get(2729) + sErrorMsgOne + StringLookup.Get(16810));
@@ -309,7 +309,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string sErrorMsgOne = string.Format(ConstantsDll.TWELVE, ex);
+                string sErrorMsgOne = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 
 
                 Boolean eLogDllOne = LogDll.WriteErrorLog(StringLookup.Get(2729) + sErrorMsgOne + StringLookup.Get(16810));

@@ -90,14 +90,14 @@ namespace MacMBoxExport
                         {
                             strAttFileName = "NoName";
                         }
-                        string strNewPath = strAttDir + ConstantsDll.TEN + strAttFileName;
+                        string strNewPath = strAttDir + ConstantsDll.SLASH + strAttFileName;
                         // tempFileName keeps the first candidate path, so every numbered retry is
                         // built from the original base name rather than from the last retry.
                         string tempFileName = strNewPath;
                         //checking for existing filename
                         int i = 1;
                         // Tries numbered names until one is free: if "report.pdf" exists, the next
-                        // try is "report" + ConstantsDll.NINE + "1" + ".pdf", then the same with
+                        // try is "report" + ConstantsDll.UNDERSCORE + "1" + ".pdf", then the same with
                         // "2", and so on.
                         while (System.IO.File.Exists(strNewPath))
                         {
@@ -109,14 +109,14 @@ namespace MacMBoxExport
                             // with extension ".pdf" leaves "report"; a name with no extension
                             // stays whole.
                             string lastfilename = filenameINOnly.Remove(filenameINOnly.Length - ext1.Length, ext1.Length);
-                            strNewPath = strAttDir + ConstantsDll.TEN + lastfilename + ConstantsDll.NINE + i.ToString() + ext1;
+                            strNewPath = strAttDir + ConstantsDll.SLASH + lastfilename + ConstantsDll.UNDERSCORE + i.ToString() + ext1;
                             i += ConstantsDll.ONE;
                         }
                         attachment.Save(strNewPath);
                     }
                     catch (Exception aex)
                     {
-                        string error = string.Format(ConstantsDll.TWELVE, aex);
+                        string error = string.Format(ConstantsDll.ERROR_FORMAT, aex);
                         bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + error + ConstantsDll.EXTRACT_EML_ATTACHMNETS);
                     }
                 }
@@ -125,7 +125,7 @@ namespace MacMBoxExport
             {
                 // Reached only when the attachment loop itself fails, not for a single attachment,
                 // and the conversion then goes on without the rest of the attachments.
-                string error = string.Format(ConstantsDll.TWELVE, ex);
+                string error = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + error + ConstantsDll.EXTRACT_EML_ATTACHMNETS_2);
             }
             //converting EML to Word Document
@@ -145,7 +145,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errorform = string.Format(ConstantsDll.TWELVE, ex);
+                string errorform = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + errorform + ConstantsDll.EXTRACT_EML_DATE);
             }
             // getting from address of the email
@@ -163,7 +163,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errorform = string.Format(ConstantsDll.TWELVE, ex);
+                string errorform = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + errorform + ConstantsDll.EXTRACT_EML_FROM);
             }
             // getting to address of the email
@@ -181,7 +181,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errorform = string.Format(ConstantsDll.TWELVE, ex);
+                string errorform = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + errorform + ConstantsDll.EXTRACT_EML_TO);
             }
             // getting cc address of the email
@@ -198,7 +198,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string error = string.Format(ConstantsDll.TWELVE, ex);
+                string error = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(ConstantsDll.ERROR + error + ConstantsDll.EXTRACT_EML_CC);
             }
             // getting bcc address of the email
@@ -214,7 +214,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string error = string.Format(ConstantsDll.TWELVE, ex);
+                string error = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + error + ConstantsDll.EXTRACT_EML_BCC);
             }
             // getting subject of the email
@@ -231,7 +231,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string error = string.Format(ConstantsDll.TWELVE, ex);
+                string error = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + error + ConstantsDll.EXTRACT_EML_SUBJECT);
             }
             //check the attachment filenames exist
@@ -256,12 +256,12 @@ namespace MacMBoxExport
                 // for the numbered names tried below.
                 strWebInputFile = strDOCFileName.Substring(ConstantsDll.ONE, strDOCFileName.Length - ConstantsDll.ONE);
                 int fileCounter = 1;
-                // While the target exists, tries strWebInputFile + ConstantsDll.NINE + counter +
+                // While the target exists, tries strWebInputFile + ConstantsDll.UNDERSCORE + counter +
                 // ConstantsDll.DOT_WEB with counter 1, 2, and so on, so the saved document does
                 // not overwrite an existing file.
                 while (System.IO.File.Exists(strDOCFileName))
                 {
-                    strDOCFileName = strWebInputFile + ConstantsDll.NINE + fileCounter.ToString() + ConstantsDll.DOT_WEB;
+                    strDOCFileName = strWebInputFile + ConstantsDll.UNDERSCORE + fileCounter.ToString() + ConstantsDll.DOT_WEB;
                     fileCounter = fileCounter + ConstantsDll.ONE;
                 }
                 System.IO.StreamWriter writer = new System.IO.StreamWriter(ms);
@@ -270,7 +270,7 @@ namespace MacMBoxExport
             }
             catch (Exception aex)
             {
-                string error = string.Format(ConstantsDll.TWELVE, aex);
+                string error = string.Format(ConstantsDll.ERROR_FORMAT, aex);
                 bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + error + ConstantsDll.EXTRACT_EML_ATTACHMNETS_2);
                 // Failures while choosing the name return ConstantsDll.ZERO, and no document is
                 // saved.
@@ -291,9 +291,9 @@ namespace MacMBoxExport
             }
             catch (Exception exf)
             {
-                string errorform = string.Format(ConstantsDll.TWELVE, exf);
+                string errorform = string.Format(ConstantsDll.ERROR_FORMAT, exf);
                 bool bRetF1 = LogDll.WriteErrorLog(ConstantsDll.ERROR + errorform + ConstantsDll.EXTRACT_EML_ATTACHMNETS_2);
-                // A failure while loading or saving the document returns ConstantsDll.FOUR; the
+                // A failure while loading or saving the document returns 4; the
                 // attachments saved earlier stay on disk.
                 return 4;
             }
@@ -326,18 +326,18 @@ namespace MacMBoxExport
                     strDOCFileName = strDOCFileName + ConstantsDll.DOT_WEB;
                     int i = ConstantsDll.ONE;
                     // Same numbering as in ExportMessageAsDocx: docname + ConstantsDll.DOT_WEB first, then
-                    // docname + ConstantsDll.NINE + "1" + ConstantsDll.DOT_WEB, and so on, until a
+                    // docname + ConstantsDll.UNDERSCORE + "1" + ConstantsDll.DOT_WEB, and so on, until a
                     // name is free.
                     while (System.IO.File.Exists(strDOCFileName))
                     {
-                        strDOCFileName = docname + ConstantsDll.NINE + i.ToString() + ConstantsDll.DOT_WEB;
+                        strDOCFileName = docname + ConstantsDll.UNDERSCORE + i.ToString() + ConstantsDll.DOT_WEB;
                         i += ConstantsDll.ONE;
                     }
                 }
             }
             catch (Exception ex)
             {
-                string error = string.Format(ConstantsDll.TWELVE, ex);
+                string error = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(ConstantsDll.ERROR + error + ConstantsDll.MSG_2_WORD);
                 // On failure the name falls back to strActualName without its first character plus
                 // ConstantsDll.DOT_DOCX, with no check for an existing file.

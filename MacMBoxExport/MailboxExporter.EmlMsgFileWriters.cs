@@ -16,19 +16,19 @@ namespace MacMBoxExport
     {
         /// <summary>
         /// Sets strActualName to a free EML path built from DFP, str and strFileSavingName joined
-        /// by ConstantsDll.TEN. When iExportType is 2 it also sets strTempFileName1. It always
+        /// by ConstantsDll.SLASH. When iExportType is 2 it also sets strTempFileName1. It always
         /// returns 0, and failures show up only in the logged errors and the fallback name.
         /// </summary>
         public int ResolveEmlFilePath(ref string strActualName, string DFP, string str, string strFileSavingName, int index, ref string strTempFileName1, int iExportType)
         {
-            strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + "." + ConstantsDll.EML;
+            strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + "." + ConstantsDll.EML;
             int i = 1;
-            // Appends ConstantsDll.NINE plus a counter starting at 1 until no file has that name.
+            // Appends ConstantsDll.UNDERSCORE plus a counter starting at 1 until no file has that name.
             // For example, if the base name and suffix 1 both exist, the loop settles on suffix 2.
             while (File.Exists(strActualName))
             {
                 strActualName = "";
-                strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + i.ToString() + "." + ConstantsDll.EML;
+                strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + ConstantsDll.UNDERSCORE + i.ToString() + "." + ConstantsDll.EML;
                 i = i + 1;
             }
             try
@@ -47,7 +47,7 @@ namespace MacMBoxExport
                     int j = 1;		
                     while (File.Exists(strActualName))
                     {
-                        strActualName = s + ConstantsDll.NINE + j.ToString() + "." + ConstantsDll.EML;
+                        strActualName = s + ConstantsDll.UNDERSCORE + j.ToString() + "." + ConstantsDll.EML;
                         j = j + 1;
                     }
                 }
@@ -58,11 +58,11 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string ExpStr = string.Format(ConstantsDll.TWELVE, ex);
+                string ExpStr = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool statusWrite = LogDll.WriteErrorLog("\r\n" + ExpStr + "\r\n\r\nDue to error, Unable to create file. So export is terminated");                
             }
             // The probe file is removed so the real save can use the name. If creation or deletion
-            // failed, the name falls back to DFP, ConstantsDll.TEN and this folder's converted
+            // failed, the name falls back to DFP, ConstantsDll.SLASH and this folder's converted
             // count at index, skipping the free-name search.
             if (File.Exists(strActualName))
             {
@@ -72,14 +72,14 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex)
                 {
-                    string ExpStr = string.Format(ConstantsDll.TWELVE, ex);
+                    string ExpStr = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     LogDll.WriteErrorLog("\r\n" + ExpStr + "\r\n\r\nDue to error, Unable to delete file. So export is terminated");
-                    strActualName = DFP + ConstantsDll.TEN + ConvertedEMailsPerFolderCountList[index].ToString() + "." + ConstantsDll.EML;
+                    strActualName = DFP + ConstantsDll.SLASH + ConvertedEMailsPerFolderCountList[index].ToString() + "." + ConstantsDll.EML;
                 }
             }
             else
             {
-                strActualName = DFP + ConstantsDll.TEN + ConvertedEMailsPerFolderCountList[index].ToString() + "." + ConstantsDll.EML;
+                strActualName = DFP + ConstantsDll.SLASH + ConvertedEMailsPerFolderCountList[index].ToString() + "." + ConstantsDll.EML;
             }
             // For type 2 the final name gains an x (.emlx). strTempFileName1 gets an
             // unshortened MSG path built from the same parts, which SaveMessageAsEmlOrEmlx uses as a staging
@@ -87,7 +87,7 @@ namespace MacMBoxExport
             if (iExportType == 2)
             {
                 strActualName = strActualName + "x";
-                strTempFileName1 = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + "." + ConstantsDll.MSG;
+                strTempFileName1 = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + "." + ConstantsDll.MSG;
             }
             return 0;
         }
@@ -123,12 +123,12 @@ namespace MacMBoxExport
         /// </summary>
         public int ResolveMsgFilePath(ref string strActualName, string DFP, string str, string strFileSavingName, int iCurConvertedEMailsPerFolder)
         {
-            strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + "." + ConstantsDll.MSG;
+            strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + "." + ConstantsDll.MSG;
             int i = 1;
             while (File.Exists(strActualName))
             {
                 strActualName = "";
-                strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + i.ToString() + "." + ConstantsDll.MSG;
+                strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + ConstantsDll.UNDERSCORE + i.ToString() + "." + ConstantsDll.MSG;
                 i = i + 1;
             }
             try
@@ -143,7 +143,7 @@ namespace MacMBoxExport
                     int j = 1;
                     while (File.Exists(strActualName))
                     {
-                        strActualName = s + ConstantsDll.NINE + j.ToString() + "." + ConstantsDll.MSG;
+                        strActualName = s + ConstantsDll.UNDERSCORE + j.ToString() + "." + ConstantsDll.MSG;
                         j = j + 1;
                     }
                 }
@@ -151,7 +151,7 @@ namespace MacMBoxExport
             }	
             catch (Exception ex)	
             {	
-                string ExpStr = string.Format(ConstantsDll.TWELVE, ex);	
+                string ExpStr = string.Format(ConstantsDll.ERROR_FORMAT, ex);	
                 bool statusWrite = LogDll.WriteErrorLog("\r\n" + ExpStr + "\r\n\r\nDue to error, Unable to create file. So export is terminated");	
             }	
             if (File.Exists(strActualName))	
@@ -162,13 +162,13 @@ namespace MacMBoxExport
                 }	
                 catch (Exception ex)	
                 {					
-                    string ExpStr = string.Format(ConstantsDll.TWELVE, ex);	
+                    string ExpStr = string.Format(ConstantsDll.ERROR_FORMAT, ex);	
                     bool statusWrite = LogDll.WriteErrorLog("\r\n" + ExpStr + "\r\n\r\nDue to error, Unable to delete file. So export is terminated");	
-                    strActualName = DFP + ConstantsDll.TEN + iCurConvertedEMailsPerFolder.ToString() + "." + ConstantsDll.MSG;	
+                    strActualName = DFP + ConstantsDll.SLASH + iCurConvertedEMailsPerFolder.ToString() + "." + ConstantsDll.MSG;	
                 }	
             }else	
             {	
-                strActualName = DFP + ConstantsDll.TEN + iCurConvertedEMailsPerFolder.ToString() + "." + ConstantsDll.MSG;	
+                strActualName = DFP + ConstantsDll.SLASH + iCurConvertedEMailsPerFolder.ToString() + "." + ConstantsDll.MSG;	
             }	
             return 0;
         }
@@ -207,7 +207,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string ExpStr = string.Format(ConstantsDll.TWELVE, ex);
+                string ExpStr = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool statusWrite = LogDll.WriteErrorLog("\r\n" + ExpStr + "\r\n\r\n" + "Due to error, Unable to save EML to memory stream. Hence adding MSG instead of EML");
             }
             return false;
@@ -228,7 +228,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string ExpStr = string.Format(ConstantsDll.TWELVE, ex);
+                string ExpStr = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool statusWrite = LogDll.WriteErrorLog("\r\n" + ExpStr + "\r\n\r\n" + "Due to error, Unable to save EML to memory stream. Hence adding MSG instead of EML");
             }
             return false;
@@ -246,7 +246,7 @@ namespace MacMBoxExport
                 strDOCFileName = strActualName.Substring(3, iLen - 7);
                 strDOCFileName = strDOCFileName + "." + ConstantsDll.DOC;
                 // Over 240 characters, the stem is rebuilt from strActualName, cut the same way as
-                // in ResolveEmlFilePath. ConstantsDll.DOC is then appended directly, and a ConstantsDll.NINE
+                // in ResolveEmlFilePath. ConstantsDll.DOC is then appended directly, and a ConstantsDll.UNDERSCORE
                 // counter is added until no file exists with that name.
                 if (strDOCFileName.Length > 240)
                 {
@@ -258,7 +258,7 @@ namespace MacMBoxExport
                     int i = 1;
                     while (File.Exists(strDOCFileName))
                     {
-                        strDOCFileName = s + ConstantsDll.NINE + i.ToString() + ConstantsDll.DOC;
+                        strDOCFileName = s + ConstantsDll.UNDERSCORE + i.ToString() + ConstantsDll.DOC;
                         i = i + 1;
                     }
                 }
@@ -267,7 +267,7 @@ namespace MacMBoxExport
             {
                 // On any failure the error is logged and the unshortened derivation is used as the
                 // result.
-                string ExpStr = string.Format(ConstantsDll.TWELVE, ex);
+                string ExpStr = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool statusWrite = LogDll.WriteErrorLog("\r\n" + ExpStr + "\r\n\r\n");
                 strDOCFileName = strActualName.Substring(3, iLen - 7);
                 strDOCFileName = strDOCFileName + "." + ConstantsDll.DOC;

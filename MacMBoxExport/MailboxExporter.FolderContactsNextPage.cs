@@ -26,7 +26,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strMsg2 = string.Format(ConstantsDll.TWELVE, e);
+                string strMsg2 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool b = LogDll.WriteErrorLog("ERROR:  " + strMsg2 + "  Trap#24810");
 
                 if (strMsg2.IndexOf("authorization_fail") != -1 ||
@@ -52,7 +52,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e2)
                     {
-                        string strMsg3 = string.Format(ConstantsDll.TWELVE, e2);
+                        string strMsg3 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                         LogDll.WriteErrorLog("ERROR:  " + strMsg3 + "  Trap#24820");
                         return null;
                     }
@@ -75,7 +75,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strMsg2 = string.Format(ConstantsDll.TWELVE, e);
+                string strMsg2 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog("ERROR:  " + strMsg2 + "  Trap#24810");
 
                 if (strMsg2.IndexOf("authorization_fail") != -1 ||
@@ -101,7 +101,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e2)
                     {
-                        string strMsg3 = string.Format(ConstantsDll.TWELVE, e2);
+                        string strMsg3 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                         LogDll.WriteErrorLog("ERROR:  " + strMsg3 + "  Trap#24820");
                         return null;
                     }
@@ -124,7 +124,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strMsg2 = string.Format(ConstantsDll.TWELVE, e);
+                string strMsg2 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog("ERROR:  " + strMsg2 + "  Trap#24910");
 
                 if (strMsg2.IndexOf("authorization_fail") != -1 ||
@@ -150,7 +150,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e2)
                     {
-                        string strMsg3 = string.Format(ConstantsDll.TWELVE, e2);
+                        string strMsg3 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                         LogDll.WriteErrorLog("ERROR:  " + strMsg3 + "  Trap#24920");
                         return null;
                     }

@@ -10,7 +10,7 @@ namespace MacMBoxExport
 				return result;
 			}
 			catch(Exception e) {
-				String strErrorDesc = String.Format(ConstantsDll.TWELVE, e);
+				String strErrorDesc = String.Format(ConstantsDll.ERROR_FORMAT, e);
 				bool blnActionResult = LogDll.WriteErrorLog("(graph error - unset)" + strErrorDesc);
 				if((strErrorDesc.IndexOf("Unknown Error", StringComparison.OrdinalIgnoreCase) >= 0)
 					|| (strErrorDesc.IndexOf("GeneralException", StringComparison.OrdinalIgnoreCase) >= 0)
@@ -36,7 +36,7 @@ namespace MacMBoxExport
 							return result;
 						}
 						catch(Exception exception) {
-							String strErrorDesc1 = String.Format(ConstantsDll.TWELVE, exception);
+							String strErrorDesc1 = String.Format(ConstantsDll.ERROR_FORMAT, exception);
 							bool blnActionResult1 = LogDll.WriteErrorLog("(graph error - unset)" + strErrorDesc1 + "; "
 								+ "GraphGetMsgsAnyTimeA~ called RefreshO(); SECOND TRY FAILED");
 							return null;
@@ -54,7 +54,7 @@ namespace MacMBoxExport
 				return result;
 			}
 			catch(Exception e) {
-				String strErrorDesc = String.Format(ConstantsDll.TWELVE, e);
+				String strErrorDesc = String.Format(ConstantsDll.ERROR_FORMAT, e);
 				bool blnActionResult = LogDll.WriteErrorLog("(graph error - unset)" + strErrorDesc);
 				if((strErrorDesc.IndexOf("Unknown Error", StringComparison.OrdinalIgnoreCase) >= 0)
 					|| (strErrorDesc.IndexOf("GeneralException", StringComparison.OrdinalIgnoreCase) >= 0)
@@ -80,7 +80,7 @@ namespace MacMBoxExport
 							return result;
 						}
 						catch(Exception exception) {
-							String strErrorDesc1 = String.Format(ConstantsDll.TWELVE, exception);
+							String strErrorDesc1 = String.Format(ConstantsDll.ERROR_FORMAT, exception);
 							bool blnActionResult1 = LogDll.WriteErrorLog("(graph error - unset)" + strErrorDesc1 + "; "
 								+ "GraphAdmnGetMsgsAnyTimeA~ called RefreshO(); SECOND TRY FAILED");
 							return null;

@@ -17,7 +17,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				String errorMessage = String.Format(ConstantsDll.TWELVE, ex);
+				String errorMessage = String.Format(ConstantsDll.ERROR_FORMAT, ex);
 				bool blnResultValue = LogDll.WriteErrorLog("MacMBoxExport.DeltaNextPageAsync : \r\n" + errorMessage + "\r\n MacMBoxExport.DeltaNextPageAsync");
 				if (errorMessage.IndexOf("Access token has expired or is not yet valid") != -1 ||
 				errorMessage.IndexOf("ErrorAccessDenied") != -1 ||
@@ -36,7 +36,7 @@ namespace MacMBoxExport
 						}
 						catch (Exception retryEx)
 						{
-							String retryMessage = String.Format(ConstantsDll.TWELVE, retryEx);
+							String retryMessage = String.Format(ConstantsDll.ERROR_FORMAT, retryEx);
 							bool retryResultValue = LogDll.WriteErrorLog("MacMBoxExport.DeltaNextPageAsync : \r\n" + retryMessage + "\r\n MacMBoxExport.DeltaNextPageAsync");
 							return null;
 						}
@@ -57,7 +57,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				String errorMessage = String.Format(ConstantsDll.TWELVE, ex);
+				String errorMessage = String.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog("MacMBoxExport.DeltaNextPageAsync_US : \r\n" + errorMessage + "\r\n MacMBoxExport.DeltaNextPageAsync_US");
 				if (errorMessage.IndexOf("Access token has expired or is not yet valid") != -1 ||
 				errorMessage.IndexOf("ErrorAccessDenied") != -1 ||
@@ -77,7 +77,7 @@ namespace MacMBoxExport
 						}
 						catch (Exception retryEx)
 						{
-							String retryMessage = String.Format(ConstantsDll.TWELVE, retryEx);
+							String retryMessage = String.Format(ConstantsDll.ERROR_FORMAT, retryEx);
 							LogDll.WriteErrorLog("MacMBoxExport.DeltaNextPageAsync_US : \r\n" + retryMessage + "\r\n MacMBoxExport.DeltaNextPageAsync_US");
 							return null;
 						}

@@ -110,7 +110,7 @@ namespace MacMBoxExport
                             // Any exception from the insert or the row ID query is logged, and the
                             // method goes on with FolderTableIndex at zero, so the fallback update
                             // runs next.
-                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                             bool result = LogDll.WriteErrorLog("Error: Database 'Write Data' " + msg + ": line 50257.");
                             res = false;
                         }
@@ -187,7 +187,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                             LogDll.WriteErrorLog("Error: Database 'Write Data' " + msg + ": line 56044.");
                             if (checkDataReader != null)
                                 checkDataReader.Dispose();
@@ -217,7 +217,7 @@ namespace MacMBoxExport
             {
                 // This catch logs the error and closes the connection, and res is returned as it
                 // stood when the exception was thrown.
-                string msg = string.Format(ConstantsDll.TWELVE, e);
+                string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool res2 = LogDll.WriteErrorLog("Error: Database 'Write Data' " + msg + ": line 59060.");
 
                 if (conn != null)
@@ -303,7 +303,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                             LogDll.WriteErrorLog("Error: Database 'Write Data' " + msg + ": line 60336.");
 
                             try
@@ -336,7 +336,7 @@ namespace MacMBoxExport
             {
                 // Reached when opening the connection or creating the command throws; the error is
                 // logged and false is returned.
-                string msg = string.Format(ConstantsDll.TWELVE, e);
+                string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool res2 = LogDll.WriteErrorLog("Error: Database 'Write Data' " + msg + ": line 62437.");
 
                 res = false;

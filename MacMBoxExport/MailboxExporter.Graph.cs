@@ -73,7 +73,7 @@ namespace MacMBoxExport
                 ConstantsDll.graphClient = NewGraphClient(new CustomTokenCredential(ConstantsDll.result.AccessToken));
                 return 0;
             }
-            catch (Exception ex) { LogDll.WriteErrorLog(String.Format(ConstantsDll.TWELVE, ex) + " [Tab1ELogin1Admin]"); return 1; }
+            catch (Exception ex) { LogDll.WriteErrorLog(String.Format(ConstantsDll.ERROR_FORMAT, ex) + " [Tab1ELogin1Admin]"); return 1; }
             finally { ConstantsDll.iAsyncThreadRet = LIBRARYCLASSIDA; }
         }
 
@@ -83,10 +83,10 @@ namespace MacMBoxExport
             try { return await call(); }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog("APPLICATION ERROR:" + String.Format(ConstantsDll.TWELVE, ex) + " [" + where + "]");
+                LogDll.WriteErrorLog("APPLICATION ERROR:" + String.Format(ConstantsDll.ERROR_FORMAT, ex) + " [" + where + "]");
                 if (!RefreshAdminTok()) return null;
                 try { return await call(); }
-                catch (Exception ex2) { LogDll.WriteErrorLog("APPLICATION ERROR:" + String.Format(ConstantsDll.TWELVE, ex2) + " [" + where + " retry]"); return null; }
+                catch (Exception ex2) { LogDll.WriteErrorLog("APPLICATION ERROR:" + String.Format(ConstantsDll.ERROR_FORMAT, ex2) + " [" + where + " retry]"); return null; }
             }
         }
         Task<MailFolderCollectionResponse> UserFoldersPage(string userId) => AdminCall(() =>

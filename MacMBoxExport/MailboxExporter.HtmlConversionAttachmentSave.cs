@@ -52,9 +52,9 @@ namespace MacMBoxExport
                         // previous result, so a character produced by an earlier replacement can
                         // still be changed by a later one.
                         string str6 = str4.Replace((char)IntLookup.GetInt(11861), (char)IntLookup.GetInt(11865)).Replace((char)IntLookup.GetInt(11869), (char)IntLookup.GetInt(11873)).Replace((char)IntLookup.GetInt(11877), (char)IntLookup.GetInt(11881)).Replace((char)IntLookup.GetInt(11885), (char)IntLookup.GetInt(11889)).Replace((char)IntLookup.GetInt(11893), (char)IntLookup.GetInt(11897)).Replace((char)IntLookup.GetInt(11901), (char)IntLookup.GetInt(11905)).Replace((char)IntLookup.GetInt(11909), (char)IntLookup.GetInt(11913)).Replace((char)IntLookup.GetInt(11917), (char)IntLookup.GetInt(11921)).Replace((char)IntLookup.GetInt(11925), (char)IntLookup.GetInt(11929)).Replace((char)IntLookup.GetInt(11933), (char)IntLookup.GetInt(11937)).Replace((char)IntLookup.GetInt(11941), (char)IntLookup.GetInt(11945));
-                        string str7 = strAttDir + ConstantsDll.TEN + GetAttachmentFileName(str6);
+                        string str7 = strAttDir + ConstantsDll.SLASH + GetAttachmentFileName(str6);
                         // Keeps the first candidate so that every retry starts again from the
-                        // original name. For "report.pdf", each try becomes "report" + NINE +
+                        // original name. For "report.pdf", each try becomes "report" + UNDERSCORE +
                         // counter + ".pdf" instead of stacking suffixes onto the last attempt.
                         string userFileName = str7;
                         int num1 = IntLookup.GetInt(11949);
@@ -67,20 +67,20 @@ namespace MacMBoxExport
                             // Extension is ".pdf", so Remove(6, 4) leaves "report". A name with no
                             // dot has an empty extension and stays whole.
                             string str8 = name.Remove(name.Length - extension.Length, extension.Length);
-                            str7 = strAttDir + ConstantsDll.TEN + str8 + ConstantsDll.NINE + num1.ToString() + extension;
+                            str7 = strAttDir + ConstantsDll.SLASH + str8 + ConstantsDll.UNDERSCORE + num1.ToString() + extension;
                             num1 += IntLookup.GetInt(11981);
                         }
                         attachment.Save(str7);
                     }
                     catch (Exception ex)
                     {
-                        LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(20902));
+                        LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(20902));
                     }
                 }
             }
             catch (Exception ex1)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex1) + StringLookup.Get(20929));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex1) + StringLookup.Get(20929));
             }
             // This read sits outside any try, so a missing or unreadable body file throws to the
             // caller before any header is built.
@@ -99,7 +99,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(20956));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(20956));
             }
             try
             {
@@ -115,7 +115,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(20983));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(20983));
             }
             try
             {
@@ -128,7 +128,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21010));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21010));
             }
             try
             {
@@ -143,7 +143,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21037));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21037));
             }
             try
             {
@@ -156,7 +156,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21064));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21064));
             }
             try
             {
@@ -167,7 +167,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21091));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21091));
             }
             if (str1.Length > IntLookup.GetInt(12101))
                 input = input + StringLookup.Get(18709) + str1.ToString() + StringLookup.Get(18449);
@@ -179,13 +179,13 @@ namespace MacMBoxExport
             try
             {
                 // Trims the target name by a looked-up start and length, keeping the part in front
-                // of the extension. Clashing names are then rebuilt as that base plus NINE, a
+                // of the extension. Clashing names are then rebuilt as that base plus UNDERSCORE, a
                 // counter and the looked-up suffix.
                 string str3 = strDOCFileName.Substring(IntLookup.GetInt(12105), strDOCFileName.Length - IntLookup.GetInt(12109));
                 int num1 = IntLookup.GetInt(12113);
                 while (File.Exists(strDOCFileName))
                 {
-                    strDOCFileName = str3 + ConstantsDll.NINE + num1.ToString() + StringLookup.Get(18787);
+                    strDOCFileName = str3 + ConstantsDll.UNDERSCORE + num1.ToString() + StringLookup.Get(18787);
                     num1 += IntLookup.GetInt(12117);
                 }
                 // The MemoryStream wraps an existing byte array, so it has a fixed size and this
@@ -197,7 +197,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(20929));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(20929));
                 return IntLookup.GetInt(12121);
             }
             try
@@ -211,7 +211,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(20929));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(20929));
                 return IntLookup.GetInt(12129);
             }
             return IntLookup.GetInt(12133);
@@ -233,7 +233,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21118));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21118));
             }
             return IntLookup.GetInt(12157) != 0;
         }
@@ -253,7 +253,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21145));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21145));
             }
             return IntLookup.GetInt(12181) != 0;
         }
@@ -271,7 +271,7 @@ namespace MacMBoxExport
         }
 
         /// <summary>
-        /// Creates DFP + TEN + strTempItem when it is missing, then saves the attachment there
+        /// Creates DFP + SLASH + strTempItem when it is missing, then saves the attachment there
         /// under a free name found by the same counter loop as ExportMessageAsHtmlDocument. Any exception, including a
         /// rejected name, is logged and the second looked-up value is returned.
         /// </summary>
@@ -280,10 +280,10 @@ namespace MacMBoxExport
             try
             {
                 strAttachmentName = GetAttachmentFileName(strAttachmentName);
-                string path = DFP + ConstantsDll.TEN + strTempItem;
+                string path = DFP + ConstantsDll.SLASH + strTempItem;
                 if (!Directory.Exists(path))
                     Directory.CreateDirectory(path);
-                string str1 = path + ConstantsDll.TEN + strAttachmentName;
+                string str1 = path + ConstantsDll.SLASH + strAttachmentName;
                 string userFileName = str1;
                 int num1 = IntLookup.GetInt(12185);
                 while (File.Exists(str1))
@@ -292,7 +292,7 @@ namespace MacMBoxExport
                     string name = fileInfo.Name;
                     string extension = fileInfo.Extension;
                     string str2 = name.Remove(name.Length - extension.Length, extension.Length);
-                    str1 = path + ConstantsDll.TEN + str2 + ConstantsDll.NINE + num1.ToString() + extension;
+                    str1 = path + ConstantsDll.SLASH + str2 + ConstantsDll.UNDERSCORE + num1.ToString() + extension;
                     num1 += IntLookup.GetInt(12217);
                 }
                 att.Save(str1);
@@ -300,7 +300,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21176));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21176));
             }
             return IntLookup.GetInt(12225) != 0;
         }
@@ -319,10 +319,10 @@ namespace MacMBoxExport
             try
             {
                 strAttachmentName = GetAttachmentFileName(strAttachmentName);
-                string path = DFP + ConstantsDll.TEN + strTempItem;
+                string path = DFP + ConstantsDll.SLASH + strTempItem;
                 if (!Directory.Exists(path))
                     Directory.CreateDirectory(path);
-                string str1 = path + ConstantsDll.TEN + strAttachmentName;
+                string str1 = path + ConstantsDll.SLASH + strAttachmentName;
                 string userFileName = str1;
                 int num1 = IntLookup.GetInt(12229);
                 while (File.Exists(str1))
@@ -331,7 +331,7 @@ namespace MacMBoxExport
                     string name = fileInfo.Name;
                     string extension = fileInfo.Extension;
                     string str2 = name.Remove(name.Length - extension.Length, extension.Length);
-                    str1 = path + ConstantsDll.TEN + str2 + ConstantsDll.NINE + num1.ToString() + extension;
+                    str1 = path + ConstantsDll.SLASH + str2 + ConstantsDll.UNDERSCORE + num1.ToString() + extension;
                     num1 += IntLookup.GetInt(12261);
                 }
                 File.WriteAllBytes(str1, att.ContentBytes);
@@ -339,7 +339,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21176));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21176));
             }
             return IntLookup.GetInt(12269) != 0;
         }
@@ -356,7 +356,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21373));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21373));
             }
         }
 
@@ -372,7 +372,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.TWELVE, (object)ex) + StringLookup.Get(21479));
+                LogDll.WriteErrorLog(StringLookup.Get(2729) + string.Format(ConstantsDll.ERROR_FORMAT, (object)ex) + StringLookup.Get(21479));
             }
         }
     }

@@ -91,7 +91,7 @@ namespace MacMBoxExport
                         strAttachmentFileName = strAttachmentFileName.Replace((char)13, '_');
 
 
-                        String attachmentFileName = strAttDir + ConstantsDll.TEN + strAttachmentFileName;
+                        String attachmentFileName = strAttDir + ConstantsDll.SLASH + strAttachmentFileName;
 
 
 
@@ -99,8 +99,8 @@ namespace MacMBoxExport
                         // original base name and extension, not from the previous retry.
                         string strTemp = attachmentFileName;
 
-                        // The counter goes after ConstantsDll.NINE. For report.pdf the tries are
-                        // report + NINE + "0" + ".pdf", then "1", and so on until a free path is
+                        // The counter goes after ConstantsDll.UNDERSCORE. For report.pdf the tries are
+                        // report + UNDERSCORE + "0" + ".pdf", then "1", and so on until a free path is
                         // found, so an existing file is never overwritten.
                         int i = 0;
                         while (File.Exists(attachmentFileName))
@@ -114,7 +114,7 @@ namespace MacMBoxExport
                             // Cuts the extension off the end of the name. When the name has no
                             // extension, strFileExt is empty and the name stays whole.
                             string fileNameWithoutExt = strFileName.Remove(strFileName.Length - strFileExt.Length, strFileExt.Length);
-                            attachmentFileName = strAttDir + ConstantsDll.TEN + fileNameWithoutExt + ConstantsDll.NINE + i.ToString() + strFileExt;
+                            attachmentFileName = strAttDir + ConstantsDll.SLASH + fileNameWithoutExt + ConstantsDll.UNDERSCORE + i.ToString() + strFileExt;
 
                             i = i + 1;
                         }
@@ -125,7 +125,7 @@ namespace MacMBoxExport
                     {
                         // A failing attachment is logged and skipped, and the loop goes on with
                         // the next one.
-                        string strMsg = String.Format(ConstantsDll.TWELVE, exc);
+                        string strMsg = String.Format(ConstantsDll.ERROR_FORMAT, exc);
 
                         LogDll.WriteErrorLog("Line2729: " + strMsg + " -- reading attachment fails");
                     }
@@ -137,7 +137,7 @@ namespace MacMBoxExport
             {
                 // Catches failures in walking the attachment collection itself; building the page
                 // still goes ahead with whatever names were gathered.
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- reading attachment fails");
             }
 
@@ -163,7 +163,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
 
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- reading time sent fails");
             }
@@ -188,7 +188,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- reading time sent fails");
             }
             try
@@ -204,7 +204,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- reading time sent fails");
             }
 
@@ -224,7 +224,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- reading time sent fails");
             }
 
@@ -243,7 +243,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- reading time sent fails");
             }
 
@@ -262,7 +262,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- reading time sent fails");
             }
 
@@ -285,7 +285,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
 
                 bool b = LogDll.WriteErrorLog("Line2729: " + msg + " -- reading time sent fails");
             }
@@ -445,7 +445,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string msg = String.Format(ConstantsDll.TWELVE, e);
+                string msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog("Line2729: " + msg + " -- getSubDirInfo failed");
                 return null;
             }
@@ -460,17 +460,17 @@ namespace MacMBoxExport
             {
                 // Creates a Unicode-format PST at strDestFile and hands the store and its root
                 // folder back through the ref parameters. It names the store strDateTime +
-                // ConstantsDll.NINE + ConstantsDll.PRODUCTROOTDIR. If any step throws,
+                // ConstantsDll.UNDERSCORE + ConstantsDll.PRODUCTROOTDIR. If any step throws,
                 // MSGTOPST_FAIL is returned and the ref parameters may already hold what the
                 // earlier steps set.
                 PSObject = PersonalStorage.Create(strDestFile, FileFormatVersion.Unicode);
                 folderInfo_Write = PSObject.RootFolder;
-                PSObject.Store.ChangeDisplayName(strDateTime + ConstantsDll.NINE + ConstantsDll.PRODUCTROOTDIR);
+                PSObject.Store.ChangeDisplayName(strDateTime + ConstantsDll.UNDERSCORE + ConstantsDll.PRODUCTROOTDIR);
                 return RetValue.MSGTOPST_SUCCESS;
             }
             catch (Exception e)
             {
-                String msg = String.Format(ConstantsDll.TWELVE, e);
+                String msg = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 bool b2 = LogDll.WriteErrorLog("Line2729: " + msg + " -- 创建PST文件失败");
 
                 return RetValue.MSGTOPST_FAIL;

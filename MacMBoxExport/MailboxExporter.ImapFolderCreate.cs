@@ -248,7 +248,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string descMessage = string.Format(ConstantsDll.TWELVE, ex);
+                string descMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog("MacMBoxExport.Class1 - " + descMessage + "  \r\n");
                 return "Inbox";
 
@@ -394,7 +394,7 @@ namespace MacMBoxExport
                     break;
 
                 case 3:
-                    ret = ConstantsDll.FOUR;
+                    ret = ConstantsDll.CRLF;
                     break;
 
                 case 4:

@@ -24,7 +24,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var se = String.Format(ConstantsDll.TWELVE, ex);
+				var se = String.Format(ConstantsDll.ERROR_FORMAT, ex);
 
 				LogDll.WriteErrorLog("Error:\r\n" + se + "\r\n\r\n");
 
@@ -52,7 +52,7 @@ namespace MacMBoxExport
 					}
 					catch (Exception ex1)
 					{
-						var se1 = String.Format(ConstantsDll.TWELVE, ex1);
+						var se1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
 
 						LogDll.WriteErrorLog("Error:\r\n" + se1 + "\r\n\r\n");
 
@@ -72,7 +72,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var se = String.Format(ConstantsDll.TWELVE, ex);
+				var se = String.Format(ConstantsDll.ERROR_FORMAT, ex);
 
 				LogDll.WriteErrorLog("Error:\r\n" + se + "\r\n\r\n");
 
@@ -98,7 +98,7 @@ namespace MacMBoxExport
 					}
 					catch (Exception ex1)
 					{
-						var se1 = String.Format(ConstantsDll.TWELVE, ex1);
+						var se1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
 
 						LogDll.WriteErrorLog("Error:\r\n" + se1 + "\r\n\r\n");
 

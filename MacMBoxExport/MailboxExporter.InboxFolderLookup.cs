@@ -18,7 +18,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string text = string.Format(ConstantsDll.TWELVE, ex);
+                string text = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(("Exception:" + text + StringLookup.Get(56693)));
                 if (text.IndexOf(StringLookup.Get(9523), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf("AADSTS", StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9635), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9676), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9719), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9814), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9867), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9884), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9929), StringComparison.OrdinalIgnoreCase) != -1)
                 {
@@ -33,7 +33,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex2)
                     {
-                        string text2 = string.Format(ConstantsDll.TWELVE, ex2);
+                        string text2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                         bRet = LogDll.WriteErrorLog(("Exception:" + text2 + StringLookup.Get(56783)));
                         return null;
                     }
@@ -50,7 +50,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string text = string.Format(ConstantsDll.TWELVE, ex);
+                string text = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bRet = LogDll.WriteErrorLog(("Exception:" + text + StringLookup.Get(56568)));
                 if (text.IndexOf(StringLookup.Get(9523), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf("AADSTS", StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9635), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9676), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9719), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9814), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9867), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9884), StringComparison.OrdinalIgnoreCase) != -1 || text.IndexOf(StringLookup.Get(9929), StringComparison.OrdinalIgnoreCase) != -1)
                 {
@@ -65,7 +65,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex2)
                     {
-                        string text2 = string.Format(ConstantsDll.TWELVE, ex2);
+                        string text2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                         bRet = LogDll.WriteErrorLog(("Exception:" + text2 + StringLookup.Get(56660)));
                         return null;
                     }

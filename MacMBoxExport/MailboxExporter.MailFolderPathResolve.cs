@@ -36,7 +36,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string ms = string.Format(ConstantsDll.TWELVE, ex);
+                            string ms = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             bool flag5 = LogDll.WriteErrorLog("Error Block 1" + ms + "`productIDStr`=\ufeff");
                             if ((ms.IndexOf("AADSTS70008", 0) != -1 || ms.IndexOf("DigiCert", 0) != -1 || ms.IndexOf("unknown_error", 0) != -1 || ms.IndexOf("The user or administrator has not consented to use the application", 0) != -1 || ms.IndexOf("InvalidAuthenticationToken", 0) != -1 || ms.IndexOf("graph", 0) != -1 || ms.IndexOf("api", 0) != -1 || ms.IndexOf("Microsoft", 0) != -1 || ms.IndexOf("Lookup Timed Out", 0) != -1) && this.RefreshAdminTok())
                             {
@@ -55,7 +55,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex2)
                                 {
-                                    string ms2 = string.Format(ConstantsDll.TWELVE, ex2);
+                                    string ms2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                                     bool flag6 = LogDll.WriteErrorLog("Error Block 1" + ms2 + "`productIDStr`=\ufeff");
                                 }
                             }
@@ -78,7 +78,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex3)
                         {
-                            string ms3 = string.Format(ConstantsDll.TWELVE, ex3);
+                            string ms3 = string.Format(ConstantsDll.ERROR_FORMAT, ex3);
                             bool flag7 = LogDll.WriteErrorLog("Error Block 2" + ms3 + "`productIDStr`=\ufeff");
                             if ((ms3.IndexOf("AADSTS70008", 0) != -1 || ms3.IndexOf("DigiCert", 0) != -1 || ms3.IndexOf("unknown_error", 0) != -1 || ms3.IndexOf("The user or administrator has not consented to use the application", 0) != -1 || ms3.IndexOf("InvalidAuthenticationToken", 0) != -1 || ms3.IndexOf("graph", 0) != -1 || ms3.IndexOf("api", 0) != -1 || ms3.IndexOf("Microsoft", 0) != -1 || ms3.IndexOf("Lookup Timed Out", 0) != -1) && this.RefreshAdminTok())
                             {
@@ -97,7 +97,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex4)
                                 {
-                                    string ms4 = string.Format(ConstantsDll.TWELVE, ex4);
+                                    string ms4 = string.Format(ConstantsDll.ERROR_FORMAT, ex4);
                                     bool flag8 = LogDll.WriteErrorLog("Error Block 2" + ms4 + "`productIDStr`=\ufeff");
                                 }
                             }
@@ -117,7 +117,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex5)
             {
-                string ms5 = string.Format(ConstantsDll.TWELVE, ex5);
+                string ms5 = string.Format(ConstantsDll.ERROR_FORMAT, ex5);
                 bool flag9 = LogDll.WriteErrorLog("Error-> Method Name-> GetAllMailFolders () Error Message-> " + ms5);
                 return null;
             }

@@ -52,7 +52,7 @@ namespace MacMBoxExport
 			catch (Exception ex)
 			{
 				string ex_str;
-				ex_str = String.Format(ConstantsDll.TWELVE, ex);
+				ex_str = String.Format(ConstantsDll.ERROR_FORMAT, ex);
 				bool boolOK = LogDll.WriteErrorLog("APPLICATION ERROR:" + ex_str + " [GetMailFoldersRootNextPage]");
 				if (!IsTokenError(ex_str))
 				{
@@ -71,7 +71,7 @@ namespace MacMBoxExport
 				catch (Exception ex2)
 				{
 					string ex2_str;
-					ex2_str = String.Format(ConstantsDll.TWELVE, ex2);
+					ex2_str = String.Format(ConstantsDll.ERROR_FORMAT, ex2);
 					boolOK = LogDll.WriteErrorLog("APPLICATION ERROR:" + ex2_str + " [GetMailFoldersRootNextPage retry]");
 					return null;
 				}
@@ -88,7 +88,7 @@ namespace MacMBoxExport
 			catch (Exception ex)
 			{
 				string ex_str;
-				ex_str = String.Format(ConstantsDll.TWELVE, ex);
+				ex_str = String.Format(ConstantsDll.ERROR_FORMAT, ex);
 				bool boolOK = LogDll.WriteErrorLog("APPLICATION ERROR:" + ex_str + " [GetMailFoldersRootNextPageAdmin]");
 				if (!IsTokenError(ex_str))
 				{
@@ -107,7 +107,7 @@ namespace MacMBoxExport
 				catch (Exception ex2)
 				{
 					string ex2_str;
-					ex2_str = String.Format(ConstantsDll.TWELVE, ex2);
+					ex2_str = String.Format(ConstantsDll.ERROR_FORMAT, ex2);
 					boolOK = LogDll.WriteErrorLog("APPLICATION ERROR:" + ex2_str + " [GetMailFoldersRootNextPageAdmin retry]");
 					return null;
 				}

@@ -260,7 +260,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string mm1 = string.Format(ConstantsDll.TWELVE, ex);
+                        string mm1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 
                         LogDll.WriteErrorLog("Fail - Line 11312 - start - ex" + mm1 + "mm1 ");
 
@@ -288,7 +288,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex2)
                                 {
-                                    LogDll.WriteErrorLog("Fail - retry after refresh token - ex" + string.Format(ConstantsDll.TWELVE, ex2));
+                                    LogDll.WriteErrorLog("Fail - retry after refresh token - ex" + string.Format(ConstantsDll.ERROR_FORMAT, ex2));
                                 }
                             }
                         }
@@ -302,7 +302,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string mm1 = string.Format(ConstantsDll.TWELVE, ex);
+                        string mm1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 
                         LogDll.WriteErrorLog("Fail - Line 11312 - start - ex" + mm1 + "mm1 ");
 
@@ -330,7 +330,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex2)
                                 {
-                                    LogDll.WriteErrorLog("Fail - retry after refresh token - ex" + string.Format(ConstantsDll.TWELVE, ex2));
+                                    LogDll.WriteErrorLog("Fail - retry after refresh token - ex" + string.Format(ConstantsDll.ERROR_FORMAT, ex2));
                                 }
                             }
                         }

@@ -28,30 +28,30 @@ namespace MacMBoxExport
                 int intTempIndex = -1;
                 string strTempItemTruncated;
 
-                intTempIndex = strTempItem.LastIndexOf(ConstantsDll.TEN);
+                intTempIndex = strTempItem.LastIndexOf(ConstantsDll.SLASH);
 
                 if (intTempIndex != -1)
                 {
                     strTempItemTruncated = strTempItem.Substring(intTempIndex + 1);
 
-                    strActualName = DFP + ConstantsDll.TEN + strTempItem + ConstantsDll.TEN + strTempItemTruncated + ConstantsDll.TWOEIGHT;
+                    strActualName = DFP + ConstantsDll.SLASH + strTempItem + ConstantsDll.SLASH + strTempItemTruncated + ConstantsDll.TWOEIGHT;
                 }
                 else
                 {
-                    strActualName = DFP + ConstantsDll.TEN + strTempItem + ConstantsDll.TEN + strTempItem + ConstantsDll.TWOEIGHT;
+                    strActualName = DFP + ConstantsDll.SLASH + strTempItem + ConstantsDll.SLASH + strTempItem + ConstantsDll.TWOEIGHT;
                 }
 
-                if (!System.IO.Directory.Exists(DFP + ConstantsDll.TEN + strTempItem))
+                if (!System.IO.Directory.Exists(DFP + ConstantsDll.SLASH + strTempItem))
                 {
-                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(DFP + ConstantsDll.TEN + strTempItem);
+                    System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(DFP + ConstantsDll.SLASH + strTempItem);
                 }
             }
             catch (Exception ex)
             {
-                string strExp = string.Format(ConstantsDll.TWELVE, ex);
+                string strExp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 var isSuccess = LogDll.WriteErrorLog("##<@LmntVanam@>##" + strExp + "##<@Function= Winner_MacMBoxExport_STD.MailBox.EmailExport.Fourteen()@>##");
 
-                strActualName = DFP + ConstantsDll.TEN + strTempItem + ConstantsDll.TWOEIGHT;
+                strActualName = DFP + ConstantsDll.SLASH + strTempItem + ConstantsDll.TWOEIGHT;
             }
 
             try
@@ -67,7 +67,7 @@ namespace MacMBoxExport
                     iCtr = 1;
                     while (System.IO.File.Exists(strActualName))
                     {
-                        strActualName = s1 + ConstantsDll.NINE + iCtr.ToString() + ConstantsDll.TWOEIGHT;
+                        strActualName = s1 + ConstantsDll.UNDERSCORE + iCtr.ToString() + ConstantsDll.TWOEIGHT;
                         iCtr = iCtr + 1;
                     }
                 }
@@ -80,7 +80,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string strExp = string.Format(ConstantsDll.TWELVE, ex);
+                string strExp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 var isSuccess = LogDll.WriteErrorLog("##<@LmntVanam@>##" + strExp + "##<@Function= Winner_MacMBoxExport_STD.MailBox.EmailExport.Fourteen()@>##");
             }
 
@@ -97,7 +97,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string strExp = string.Format(ConstantsDll.TWELVE, ex);
+                string strExp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 var isSuccess = LogDll.WriteErrorLog("##<@LmntVanam@>##" + strExp + "##<@Function= Winner_MacMBoxExport_STD.MailBox.EmailExport.Fifteen()@>##");
 
                 if (mboxrdStorageWriter != null)
@@ -118,37 +118,37 @@ namespace MacMBoxExport
                 int intTempIndex = -1;
                 string strTempItemTruncated;
 
-                intTempIndex = strTempItem.LastIndexOf(ConstantsDll.TEN);
+                intTempIndex = strTempItem.LastIndexOf(ConstantsDll.SLASH);
 
                 if (intTempIndex != -1)
                 {
                     strTempItemTruncated = strTempItem.Substring(intTempIndex + 1);
 
-                    strCsvFileName = DFP + ConstantsDll.TEN + strTempItem + ConstantsDll.TEN + strTempItemTruncated + ConstantsDll.DotCsv;
+                    strCsvFileName = DFP + ConstantsDll.SLASH + strTempItem + ConstantsDll.SLASH + strTempItemTruncated + ConstantsDll.DotCsv;
                 }
                 else
                 {
-                    strCsvFileName = DFP + ConstantsDll.TEN + strTempItem + ConstantsDll.TEN + strTempItem + ConstantsDll.DotCsv;
+                    strCsvFileName = DFP + ConstantsDll.SLASH + strTempItem + ConstantsDll.SLASH + strTempItem + ConstantsDll.DotCsv;
                 }
 
                 try
                 {
 
-                    strCsvAttDir = DFP + ConstantsDll.TEN + strTempItem + ConstantsDll.TenAttachment;
+                    strCsvAttDir = DFP + ConstantsDll.SLASH + strTempItem + ConstantsDll.TenAttachment;
                     System.IO.Directory.CreateDirectory(strCsvAttDir);
                 }
                 catch (Exception ex)
                 {
-                    string strExp = string.Format(ConstantsDll.TWELVE, ex);
+                    string strExp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     var isSuccess = LogDll.WriteErrorLog("##<@LmntVanam@>##" + strExp + "##<@Function= Winner_MacMBoxExport_STD.MailBox.EmailExport.Sixteen()@>##");
                     strCsvAttDir = DFP;
 
-                    strCsvFileName = DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.DotCsv;
+                    strCsvFileName = DFP + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.DotCsv;
                 }
             }
             catch (Exception ex)
             {
-                string strExp = string.Format(ConstantsDll.TWELVE, ex);
+                string strExp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 var isSuccess = LogDll.WriteErrorLog("##<@LmntVanam@>##" + strExp + "##<@Function= Winner_MacMBoxExport_STD.MailBox.EmailExport.Sixteen()@>##");
             }
 

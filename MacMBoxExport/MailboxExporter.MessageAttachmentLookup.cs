@@ -36,7 +36,7 @@ namespace MacMBoxExport
             }
             catch (System.Exception e)
             {
-                string err = string.Format(ConstantsDll.TWELVE, e);
+                string err = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog("\nOUTLOOK Exception ref: " + err + "\n");
                 if (err.IndexOf("ErrorInvalidIdMalformed") != -1 || err.IndexOf("token has expired") != -1 || err.IndexOf("InvalidAuthenticationToken") != -1 || err.IndexOf("Access token has expired") != -1 || err.IndexOf("ErrorInvalidResourceFormat") != -1 || err.IndexOf("Access denied. You do not have permission to perform this operation") != -1 || err.IndexOf("Unable to read JSON request payload. Please ensure Content-Type header is set and payload is of valid format") != -1 || err.IndexOf("The user or administrator has not consented to use the application with ID") != -1 || err.IndexOf("Insufficient privileges to complete the operation") != -1 || err.IndexOf("Invalid audience. The audience claim does not match expected") != -1 || err.IndexOf("Incorrect base64 encoded value passed in invite ID.") != -1)
                 {
@@ -53,7 +53,7 @@ namespace MacMBoxExport
                     }
                     catch (System.Exception ex)
                     {
-                        String exe = string.Format(ConstantsDll.TWELVE, ex);
+                        String exe = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog("\nOUTLOOK Exception ref: " + exe + "\n");
                     }
                 }
@@ -70,7 +70,7 @@ namespace MacMBoxExport
             }
             catch (System.Exception e)
             {
-                String err = string.Format(ConstantsDll.TWELVE, e);
+                String err = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog("\nOUTLOOK Exception ref: " + err + "\n");
                 if (err.IndexOf("ErrorInvalidIdMalformed") != -1 || err.IndexOf("token has expired") != -1 || err.IndexOf("InvalidAuthenticationToken") != -1 || err.IndexOf("Access token has expired") != -1 || err.IndexOf("ErrorInvalidResourceFormat") != -1 || err.IndexOf("Access denied. You do not have permission to perform this operation") != -1 || err.IndexOf("Unable to read JSON request payload. Please ensure Content-Type header is set and payload is of valid format") != -1 || err.IndexOf("The user or administrator has not consented to use the application with ID") != -1 || err.IndexOf("Insufficient privileges to complete the operation") != -1 || err.IndexOf("Invalid audience. The audience claim does not match expected") != -1 || err.IndexOf("Incorrect base64 encoded value passed in invite ID.") != -1)
                 {
@@ -87,7 +87,7 @@ namespace MacMBoxExport
                     }
                     catch (System.Exception ex)
                     {
-                        String exe = string.Format(ConstantsDll.TWELVE, ex);
+                        String exe = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog("\nOUTLOOK Exception ref: " + exe + "\n");
                     }
                 }

@@ -16,7 +16,7 @@ public partial class MailboxExporter
         }
         catch (Exception error)
         {
-            string errorMsg = String.Format(ConstantsDll.TWELVE, error);
+            string errorMsg = String.Format(ConstantsDll.ERROR_FORMAT, error);
             LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + errorMsg + Lookups.StringLookup.Get(55265));
 
             if (errorMsg.IndexOf(Lookups.StringLookup.Get(9523), StringComparison.OrdinalIgnoreCase) != -1 ||
@@ -44,7 +44,7 @@ public partial class MailboxExporter
                 }
                 catch (Exception retryException)
                 {
-                    string retryErrorMsg = String.Format(ConstantsDll.TWELVE, retryException);
+                    string retryErrorMsg = String.Format(ConstantsDll.ERROR_FORMAT, retryException);
                     LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + retryErrorMsg + Lookups.StringLookup.Get(55359));
                 }
             }
@@ -62,7 +62,7 @@ public partial class MailboxExporter
         }
         catch (Exception error)
         {
-            string errorMsg = String.Format(ConstantsDll.TWELVE, error);
+            string errorMsg = String.Format(ConstantsDll.ERROR_FORMAT, error);
             LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + errorMsg + Lookups.StringLookup.Get(55813));
 
             if (errorMsg.IndexOf(Lookups.StringLookup.Get(9523), StringComparison.OrdinalIgnoreCase) != -1 ||
@@ -90,7 +90,7 @@ public partial class MailboxExporter
                 }
                 catch (Exception retryException)
                 {
-                    string retryErrorMsg = String.Format(ConstantsDll.TWELVE, retryException);
+                    string retryErrorMsg = String.Format(ConstantsDll.ERROR_FORMAT, retryException);
                     LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + retryErrorMsg + Lookups.StringLookup.Get(55903));
                 }
             }

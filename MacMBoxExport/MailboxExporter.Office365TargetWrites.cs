@@ -37,7 +37,7 @@ namespace MacMBoxExport
             }
             catch (Exception e1)
             {
-                string msgError = String.Format(ConstantsDll.TWELVE, e1);
+                string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e1);
                 bool flag = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "   --<Autherize Error.>--");
             }
         }
@@ -51,7 +51,7 @@ namespace MacMBoxExport
             }
             catch (Exception e2)
             {
-                string msgError = String.Format(ConstantsDll.TWELVE, e2);
+                string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e2);
                 bool flag = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "    --<Autherize Error.>--");
             }
         }
@@ -164,7 +164,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string msgError = String.Format(ConstantsDll.TWELVE, e);
+                            string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e);
                             bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Attachment Upload Error.>--");
                         }
                         finally
@@ -203,7 +203,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string msgError = String.Format(ConstantsDll.TWELVE, e);
+                            string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e);
                             bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Attachment Upload Error.>--");
                         }
                         finally
@@ -217,7 +217,7 @@ namespace MacMBoxExport
             }
             catch (Exception e5)
             {
-                string msgError = String.Format(ConstantsDll.TWELVE, e5);
+                string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e5);
                 bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Create Message Error.>--");
             }
             return null;
@@ -310,7 +310,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string msgError = String.Format(ConstantsDll.TWELVE, e);
+                            string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e);
                             bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Attachment Upload Error.>--");
                         }
                         finally
@@ -346,7 +346,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string msgError = String.Format(ConstantsDll.TWELVE, e);
+                            string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e);
                             bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Attachment Upload Error.>--");
                         }
                         finally
@@ -360,7 +360,7 @@ namespace MacMBoxExport
             }
             catch (Exception e5)
             {
-                string msgError = String.Format(ConstantsDll.TWELVE, e5);
+                string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e5);
                 bool logged = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Create Message Error.>--");
             }
             return null;
@@ -425,7 +425,7 @@ namespace MacMBoxExport
             }
             catch (Exception e1)
             {
-                string msgError = String.Format(ConstantsDll.TWELVE, e1);
+                string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e1);
                 bool flag = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Find Calendar Folder Aspose Error.>--");
                 // This is a plain substring test on the formatted error text, so any message
                 // containing, say, "500" anywhere triggers the retry.
@@ -439,7 +439,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e2)
                     {
-                        string msgError1 = String.Format(ConstantsDll.TWELVE, e2);
+                        string msgError1 = String.Format(ConstantsDll.ERROR_FORMAT, e2);
                         bool flag2 = LogDll.WriteErrorLog("Zoho wrote: " + msgError1 + "    --<Find Calendar Folder Aspose Second Error.>--");
                         return "";
                     }
@@ -464,7 +464,7 @@ namespace MacMBoxExport
             }
             catch (Exception e2)
             {
-                string msgError = String.Format(ConstantsDll.TWELVE, e2);
+                string msgError = String.Format(ConstantsDll.ERROR_FORMAT, e2);
                 bool flag = LogDll.WriteErrorLog("Zoho wrote: " + msgError + "  --<Find Calendar Folder Aspose Final Error.>--");
             }
             return "";

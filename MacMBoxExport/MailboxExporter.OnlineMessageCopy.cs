@@ -66,9 +66,9 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex)
                 {
-                    // Logged through the ConstantsDll.TWELVE format; the copy continues with
+                    // Logged through the ConstantsDll.ERROR_FORMAT format; the copy continues with
                     // whatever body and type were set before the exception.
-                    string err = string.Format(ConstantsDll.TWELVE, ex);
+                    string err = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     bool d = LogDll.WriteErrorLog("doOnlineCopyMsg error :: " + err + ";");
                 }
                 // The recipient lists are always non-null even when the source throws, because
@@ -530,7 +530,7 @@ namespace MacMBoxExport
                     {
                         // The formatted exception text is matched below, so the retry decision
                         // depends on what this text contains.
-                        string err = string.Format(ConstantsDll.TWELVE, ex);
+                        string err = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         bool d = LogDll.WriteErrorLog("doOnlineCopyMsg error :: " + err + ";");
                         // Any one of these substrings counts as an authentication problem; for
                         // example, an error containing "Status: 401" triggers a refresh and one
@@ -557,7 +557,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex2)
                                 {
-                                    string err2 = string.Format(ConstantsDll.TWELVE, ex2);
+                                    string err2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                                     bool d2 = LogDll.WriteErrorLog("doOnlineCopyMsg error :: " + err2 + ";");
                                 }
                             }
@@ -637,7 +637,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string err = string.Format(ConstantsDll.TWELVE, ex);
+                                    string err = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     bool d = LogDll.WriteErrorLog("doOnlineCopyMsg error :: " + err + ";");
                                     // The same substring test as for the message post decides
                                     // whether to refresh and retry.
@@ -662,7 +662,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex2)
                                             {
-                                                string err2 = string.Format(ConstantsDll.TWELVE, ex2);
+                                                string err2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                                                 bool d2 = LogDll.WriteErrorLog("doOnlineCopyMsg error :: " + err2 + ";");
                                             }
                                         }
@@ -737,7 +737,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string err = string.Format(ConstantsDll.TWELVE, ex);
+                                            string err = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             bool d = LogDll.WriteErrorLog("doOnlineCopyMsg error :: " + err + ";");
                                             // Authentication-looking errors lead to RefreshOTar
                                             // and one retry, as for the other posts.
@@ -761,7 +761,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex2)
                                                     {
-                                                        string err2 = string.Format(ConstantsDll.TWELVE, ex2);
+                                                        string err2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                                                         bool d2 = LogDll.WriteErrorLog("doOnlineCopyMsg error :: " + err2 + ";");
                                                     }
                                                 }

@@ -23,7 +23,7 @@ namespace MacMBoxExport
             }
             catch (Exception Ex)
             {
-                String Err = String.Format(ConstantsDll.TWELVE, Ex);
+                String Err = String.Format(ConstantsDll.ERROR_FORMAT, Ex);
                 bool BRet = LogDll.WriteErrorLog("Error graph get Contact : " + Err);
                 if (Err.IndexOf("invalid_grant") > 0 || Err.IndexOf("access token") > 0 || Err.IndexOf("token_expired") > 0 || Err.IndexOf("AADSTS50078") > 0 || Err.IndexOf("AADSTS700082") > 0 || Err.IndexOf("AADSTS50089") > 0 || Err.IndexOf("AADSTS50173") > 0 || Err.IndexOf("AADSTS50055") > 0 || Err.IndexOf("AADSTS50086") > 0)
                 {
@@ -41,7 +41,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception Ex2)
                         {
-                            String Err2 = String.Format(ConstantsDll.TWELVE, Ex2);
+                            String Err2 = String.Format(ConstantsDll.ERROR_FORMAT, Ex2);
                             bool BRet2 = LogDll.WriteErrorLog("Error graph get Contact : " + Err2);
                             return null;
                         }
@@ -61,7 +61,7 @@ namespace MacMBoxExport
             }
             catch (Exception Ex)
             {
-                String Err = String.Format(ConstantsDll.TWELVE, Ex);
+                String Err = String.Format(ConstantsDll.ERROR_FORMAT, Ex);
                 LogDll.WriteErrorLog("Error graph childFolders : " + Err);
                 if (Err.IndexOf("invalid_grant") > 0 || Err.IndexOf("access token") > 0 || Err.IndexOf("token_expired") > 0 || Err.IndexOf("AADSTS50078") > 0 || Err.IndexOf("AADSTS700082") > 0 || Err.IndexOf("AADSTS50089") > 0 || Err.IndexOf("AADSTS50173") > 0 || Err.IndexOf("AADSTS50055") > 0 || Err.IndexOf("AADSTS50086") > 0)
                 {
@@ -79,7 +79,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception Ex2)
                         {
-                            String Err2 = String.Format(ConstantsDll.TWELVE, Ex2);
+                            String Err2 = String.Format(ConstantsDll.ERROR_FORMAT, Ex2);
                             LogDll.WriteErrorLog("Error graph get childFolder : " + Err2);
                             return null;
                         }

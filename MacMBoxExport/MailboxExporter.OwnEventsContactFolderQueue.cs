@@ -14,7 +14,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string logstr = string.Format(ConstantsDll.TWELVE, ex);
+                string logstr = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(ConstantsDll.BLANK_17 + logstr + ConstantsDll.QUEUETASK_34);
                 if ((logstr.IndexOf(ConstantsDll.INVALIDAUTHENTICATIONTOKEN, StringComparison.Ordinal) != -1) || (logstr.IndexOf(ConstantsDll.ACCESSTOKENHAS, StringComparison.Ordinal) != -1) ||
                 (logstr.IndexOf(ConstantsDll.COMPACTTOKENHAS, StringComparison.Ordinal) != -1) ||
@@ -41,7 +41,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex2)
                 {
-                    string logstr2 = string.Format(ConstantsDll.TWELVE, ex2);
+                    string logstr2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                     LogDll.WriteErrorLog(ConstantsDll.BLANK_17 + logstr2 + ConstantsDll.GRAPHCLIENT_49);
                 }
             }
@@ -57,7 +57,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string logstr = string.Format(ConstantsDll.TWELVE, ex);
+                string logstr = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(ConstantsDll.BLANK_17 + logstr + ConstantsDll.QUEUETASK_34);
                 if ((logstr.IndexOf(ConstantsDll.INVALIDAUTHENTICATIONTOKEN, StringComparison.Ordinal) != -1) || (logstr.IndexOf(ConstantsDll.ACCESSTOKENHAS, StringComparison.Ordinal) != -1) ||
                 (logstr.IndexOf(ConstantsDll.COMPACTTOKENHAS, StringComparison.Ordinal) != -1) ||
@@ -84,7 +84,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex2)
                 {
-                    string logstr2 = string.Format(ConstantsDll.TWELVE, ex2);
+                    string logstr2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                     bool b6 = LogDll.WriteErrorLog(ConstantsDll.BLANK_17 + logstr2 + ConstantsDll.GRAPHCLIENT_49);
                 }
             }

@@ -28,7 +28,7 @@ namespace MacMBoxExport
 
             catch (Exception ex)
             {
-                string errmsg = string.Format(ConstantsDll.TWELVE, ex);
+                string errmsg = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool write = LogDll.WriteErrorLog(ConstantsDll.PROCERR + errmsg + Constants.ERRJRNTCH);
 
                 if (errmsg.IndexOf("URL が有効ではありません") != -1 ||
@@ -55,7 +55,7 @@ namespace MacMBoxExport
 
                     catch (Exception ex2)
                     {
-                        string errmsg2 = string.Format(ConstantsDll.TWELVE, ex2);
+                        string errmsg2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                         LogDll.WriteErrorLog(ConstantsDll.PROCERR + errmsg2 + Constants.ERRRJRNTCH);
                     }
                 }
@@ -75,7 +75,7 @@ namespace MacMBoxExport
             catch (Exception ex)
             {
                 // Handle exceptions
-                string errmsg = string.Format(ConstantsDll.TWELVE, ex);
+                string errmsg = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool write = LogDll.WriteErrorLog(ConstantsDll.PROCERR + errmsg + ConstantsDll.ERRJRNTCH);
                 if (errmsg.IndexOf(ConstantsDll.URLPRBL) != -1 || errmsg.IndexOf(ConstantsDll.HSTNM) != -1 ||
                     errmsg.IndexOf(ConstantsDll.RMTNM) != -1 ||
@@ -99,7 +99,7 @@ namespace MacMBoxExport
                     catch (Exception ex2)
                     {
                         // Handle exceptions  
-                        string errmsg2 = string.Format(ConstantsDll.TWELVE, ex2);
+                        string errmsg2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                         LogDll.WriteErrorLog(ConstantsDll.PROCERR + errmsg2 + ConstantsDll.ERRRJRNTCH);
                     }
                 }

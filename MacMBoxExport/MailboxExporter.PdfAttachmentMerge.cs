@@ -91,7 +91,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
@@ -103,7 +103,7 @@ namespace MacMBoxExport
                             // exceptions end up in the log and the file is left in place.
                             try
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                                 LoadOptions lOpts = new LoadOptions();
                                 Aspose.Words.Document oDoc;
@@ -123,13 +123,13 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception exC2)
                                 {
-                                    string strtest2 = string.Format(ConstantsDll.TWELVE, exC2);
+                                    string strtest2 = string.Format(ConstantsDll.ERROR_FORMAT, exC2);
                                     bool ret8 = LogDll.WriteErrorLog("C# Error: " + strtest2 + "\n \n");
                                 }
                             }
                             catch (Exception exC1)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC1);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC1);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
@@ -164,13 +164,13 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
                         catch (Exception exC)
                         {
-                            string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                            string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                             LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                         }
                     }
@@ -202,13 +202,13 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
                         catch (Exception exC)
                         {
-                            string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                            string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                             bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                         }
                     }
@@ -229,13 +229,13 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
                         catch (Exception exC)
                         {
-                            string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                            string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                             bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                         }
                     }
@@ -263,7 +263,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
 
@@ -277,13 +277,13 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC1)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC1);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC1);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
                         catch (Exception exC)
                         {
-                            String strWT1 = String.Format(ConstantsDll.TWELVE, exC);
+                            String strWT1 = String.Format(ConstantsDll.ERROR_FORMAT, exC);
                             LogDll.WriteErrorLog("C# Error: " + strWT1 + "\n \n");
                         }
                     }
@@ -306,13 +306,13 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
                         catch (Exception exC)
                         {
-                            string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                            string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                             bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                         }
                     }
@@ -346,13 +346,13 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
                         catch (Exception exC)
                         {
-                            string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                            string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                             bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                         }
                     }
@@ -374,7 +374,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC1)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC1);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC1);
                                 bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
 
@@ -388,13 +388,13 @@ namespace MacMBoxExport
                             }
                             catch (Exception exC)
                             {
-                                string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                                string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                 LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                             }
                         }
                         catch (Exception exC)
                         {
-                            string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                            string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                             bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                         }
                     }
@@ -411,7 +411,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception exC)
                         {
-                            string strtest1 = string.Format(ConstantsDll.TWELVE, exC);
+                            string strtest1 = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                             bool ret7 = LogDll.WriteErrorLog("C# Error: " + strtest1 + "\n \n");
                         }
                     }
@@ -448,7 +448,7 @@ namespace MacMBoxExport
                 // Catches failures outside the per-file blocks, such as opening the message PDF,
                 // enumerating the folder, saving or moving. Each is logged in the same format as
                 // the per-file errors, and the method still returns 0.
-                String strWT1 = String.Format(ConstantsDll.TWELVE, exC);
+                String strWT1 = String.Format(ConstantsDll.ERROR_FORMAT, exC);
                 bool ret1 = LogDll.WriteErrorLog("C# Error: " + strWT1 + "\n \n");
             }
             return 0;

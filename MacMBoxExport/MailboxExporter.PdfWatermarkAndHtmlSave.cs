@@ -55,12 +55,12 @@ namespace MacMBoxExport
         }
         public void ResolveUniquePdfFileName(ref string strActualName, string DFP, string strFileSavingName, string str, int iCurConvertedEMailsPerFolder)
         {
-            strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + @".pdf";
+            strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + @".pdf";
             int iIt = 2;
             while (File.Exists(strActualName))
             {
                 strActualName = string.Empty;
-                strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + iIt.ToString() + @".pdf";
+                strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + ConstantsDll.UNDERSCORE + iIt.ToString() + @".pdf";
                 iIt += 1;
             }
             try
@@ -74,7 +74,7 @@ namespace MacMBoxExport
                     int iItLocal = 1;
                     while (File.Exists(strActualName))
                     {
-                        strActualName = strtemp + ConstantsDll.NINE + iItLocal.ToString() + @".pdf";
+                        strActualName = strtemp + ConstantsDll.UNDERSCORE + iItLocal.ToString() + @".pdf";
                         iItLocal = iItLocal + 1;
                     }
                 }
@@ -82,7 +82,7 @@ namespace MacMBoxExport
             }
             catch(Exception e)
             {
-                string strerr7 = string.Format(ConstantsDll.TWELVE, e);
+                string strerr7 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(ConstantsDll.LOGTEXT + strerr7 + "Mail-182");
             }
             if (File.Exists(strActualName))
@@ -93,14 +93,14 @@ namespace MacMBoxExport
                 }
                 catch (Exception e) 
                 { 
-                    string strerr8 = string.Format(ConstantsDll.TWELVE, e); 
+                    string strerr8 = string.Format(ConstantsDll.ERROR_FORMAT, e); 
                     bool bw = LogDll.WriteErrorLog(ConstantsDll.LOGTEXT + strerr8 + "Mail-199"); 
-                    strActualName = DFP + ConstantsDll.TEN +  iCurConvertedEMailsPerFolder.ToString() +  @".pdf";
+                    strActualName = DFP + ConstantsDll.SLASH +  iCurConvertedEMailsPerFolder.ToString() +  @".pdf";
                 }
             }
             else
             {
-                strActualName = DFP + ConstantsDll.TEN +  iCurConvertedEMailsPerFolder.ToString() +  @".pdf";
+                strActualName = DFP + ConstantsDll.SLASH +  iCurConvertedEMailsPerFolder.ToString() +  @".pdf";
             }
         }
         public void SaveMessageAsMhtml(MailMessage mailMessage, string strActualName)
@@ -110,20 +110,20 @@ namespace MacMBoxExport
         }
         public void ResolveAttachmentPath(ref string strAttDir, ref string strActualName, string DFP, string strFileSavingName, string str, int iCurConvertedEMailsPerFolder)
         {
-            strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.EIGHT;
+            strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + ConstantsDll.EIGHT;
             try
             {
                 if (Directory.Exists(strAttDir))
                 {
 
-                    strAttDir = strAttDir + ConstantsDll.TEN + str + "_ATTACHMENTS";
+                    strAttDir = strAttDir + ConstantsDll.SLASH + str + "_ATTACHMENTS";
                     try
                     {
                         DirectoryInfo di = Directory.CreateDirectory(strAttDir);
                     }
                     catch (Exception e)
                     {
-                        string strerr11 = string.Format(ConstantsDll.TWELVE, e);
+                        string strerr11 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         bool bp = LogDll.WriteErrorLog(ConstantsDll.LOGTEXT + strerr11 + "Mail-253");
 
                         strAttDir = DFP;
@@ -136,7 +136,7 @@ namespace MacMBoxExport
             }
             catch(Exception e)
             { 
-                string strerr10 = string.Format(ConstantsDll.TWELVE, e); 
+                string strerr10 = string.Format(ConstantsDll.ERROR_FORMAT, e); 
                 LogDll.WriteErrorLog(ConstantsDll.LOGTEXT + strerr10 + "Mail-266"); 
                 strAttDir = DFP;
             }
@@ -144,7 +144,7 @@ namespace MacMBoxExport
             while (File.Exists(strActualName))
             {
                 strActualName = string.Empty;
-                strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + iIt.ToString() + ConstantsDll.EIGHT;
+                strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + ConstantsDll.UNDERSCORE + iIt.ToString() + ConstantsDll.EIGHT;
                 iIt += 1;
             }
             try
@@ -158,7 +158,7 @@ namespace MacMBoxExport
                     int iItLocal = 1;
                     while (File.Exists(strActualName))
                     {
-                        strActualName = strtemp + ConstantsDll.NINE + iItLocal.ToString() + ConstantsDll.EIGHT;
+                        strActualName = strtemp + ConstantsDll.UNDERSCORE + iItLocal.ToString() + ConstantsDll.EIGHT;
                         iItLocal = iItLocal + 1;
                     }
                 }
@@ -166,7 +166,7 @@ namespace MacMBoxExport
             }
             catch(Exception e)
             { 
-                string strerr12 = string.Format(ConstantsDll.TWELVE, e); 
+                string strerr12 = string.Format(ConstantsDll.ERROR_FORMAT, e); 
                 LogDll.WriteErrorLog(ConstantsDll.LOGTEXT + strerr12 + "Mail-306"); 
             }
             if (File.Exists(strActualName))
@@ -177,14 +177,14 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strerr13 = string.Format(ConstantsDll.TWELVE, e);
+                    string strerr13 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(ConstantsDll.LOGTEXT + strerr13 + "Mail-325");
-                    strActualName = DFP + ConstantsDll.TEN +  iCurConvertedEMailsPerFolder.ToString() +   ConstantsDll.EIGHT;
+                    strActualName = DFP + ConstantsDll.SLASH +  iCurConvertedEMailsPerFolder.ToString() +   ConstantsDll.EIGHT;
                 }
             }
             else
             {
-                strActualName = DFP + ConstantsDll.TEN + iCurConvertedEMailsPerFolder.ToString() + ConstantsDll.EIGHT;
+                strActualName = DFP + ConstantsDll.SLASH + iCurConvertedEMailsPerFolder.ToString() + ConstantsDll.EIGHT;
             }
         }
         public void SaveMessageAsHtml(MailMessage mailMessage, string strActualName)

@@ -100,10 +100,10 @@ namespace MacMBoxExport
             string strFileSavingName, string DFP, string str, ref string strActualPDFName, int index)
         {
             strAttPath = System.IO.Path.GetTempPath();
-            // Makes sure the temp path ends with ConstantsDll.TEN before the product folder is
+            // Makes sure the temp path ends with ConstantsDll.SLASH before the product folder is
             // appended.
-            if (strAttPath.Substring(strAttPath.Length - 1, 1) != ConstantsDll.TEN)
-                strAttPath = strAttPath + ConstantsDll.TEN;
+            if (strAttPath.Substring(strAttPath.Length - 1, 1) != ConstantsDll.SLASH)
+                strAttPath = strAttPath + ConstantsDll.SLASH;
             try
             {
                 strAttPath = strAttPath + ConstantsDll.PRODUCTROOTDIR + Constants.PERIODSATMPDIR_;
@@ -124,18 +124,18 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errorMessage = string.Format(ConstantsDll.TWELVE, ex);
+                string errorMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bLog = LogDll.WriteErrorLog("Five: " + errorMessage + "  Unable to delete existing files in the folder  ");
             }
-            strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + Constants.ENDSWITH;
+            strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + Constants.ENDSWITH;
 
             var fileIndex = 2;
-            // Numbering starts at 2: if the plain name exists, the loop tries the name with NINE
+            // Numbering starts at 2: if the plain name exists, the loop tries the name with UNDERSCORE
             // and "2", then "3", until no file has that name.
             while (System.IO.File.Exists(strActualName))
             {
                 strActualName = string.Empty;
-                strActualName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + fileIndex
+                strActualName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + ConstantsDll.UNDERSCORE + fileIndex
                     .ToString() + Constants.ENDSWITH;
                 fileIndex = fileIndex + 1;
 
@@ -156,7 +156,7 @@ namespace MacMBoxExport
                     while (System.IO.File.Exists(strActualName))
                     {
 
-                        strActualName = s + ConstantsDll.NINE + i.ToString() + Constants.ENDSWITH;
+                        strActualName = s + ConstantsDll.UNDERSCORE + i.ToString() + Constants.ENDSWITH;
                         i = i + 1;
                     }
                 }
@@ -167,7 +167,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errorMessage = string.Format(ConstantsDll.TWELVE, ex);
+                string errorMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bLog = LogDll.WriteErrorLog("Five: " + errorMessage + "  Unable to create empty file to check the file name ");
             }
             if (System.IO.File.Exists(strActualName))
@@ -178,19 +178,19 @@ namespace MacMBoxExport
             {
                 // When the probe file is absent, the name falls back to strFileSavingName directly
                 // under DFP, with neither the str subfolder nor a suffix.
-                strActualName = DFP + ConstantsDll.TEN + strFileSavingName.ToString() + Constants.ENDSWITH;
+                strActualName = DFP + ConstantsDll.SLASH + strFileSavingName.ToString() + Constants.ENDSWITH;
             }
-            strActualPDFName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + Constants.TXTPDF;
+            strActualPDFName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + Constants.TXTPDF;
             // Unlike the message name, a clash here is settled first with the folder's
             // converted-email count, then with a counter from 1 if that name is also taken.
             if (System.IO.File.Exists(strActualPDFName))
             {
                 strActualPDFName = string.Empty;
-                strActualPDFName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + ConvertedEMailsPerFolderCountList[index].ToString() + Constants.TXTPDF;
+                strActualPDFName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + ConstantsDll.UNDERSCORE + ConvertedEMailsPerFolderCountList[index].ToString() + Constants.TXTPDF;
                 int j = 1;
                 while (System.IO.File.Exists(strActualPDFName))
                 {
-                    strActualPDFName = DFP + ConstantsDll.TEN + str + ConstantsDll.TEN + strFileSavingName + ConstantsDll.NINE + ConvertedEMailsPerFolderCountList[index].ToString() + ConstantsDll.NINE + j.ToString() + Constants.TXTPDF;
+                    strActualPDFName = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + ConstantsDll.UNDERSCORE + ConvertedEMailsPerFolderCountList[index].ToString() + ConstantsDll.UNDERSCORE + j.ToString() + Constants.TXTPDF;
                     j = j + 1;
                 }
 
@@ -207,7 +207,7 @@ namespace MacMBoxExport
                     while (System.IO.File.Exists(strActualPDFName))
                     {
 
-                        strActualPDFName = s + ConstantsDll.NINE + i.ToString() + Constants.TXTPDF;
+                        strActualPDFName = s + ConstantsDll.UNDERSCORE + i.ToString() + Constants.TXTPDF;
                         i = i + 1;
                     }
                 }
@@ -216,7 +216,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errorMessage = string.Format(ConstantsDll.TWELVE, ex);
+                string errorMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool bLog = LogDll.WriteErrorLog("Five: " + errorMessage + "  Unable to create empty file to check the file name ");
             }
 
@@ -228,7 +228,7 @@ namespace MacMBoxExport
             {
                 // This fallback uses only the count from ConvertedEMailsPerFolderCountList[index]
                 // as the PDF name, directly under DFP.
-                strActualPDFName = DFP + ConstantsDll.TEN + ConvertedEMailsPerFolderCountList[index].ToString() + Constants.TXTPDF;
+                strActualPDFName = DFP + ConstantsDll.SLASH + ConvertedEMailsPerFolderCountList[index].ToString() + Constants.TXTPDF;
             }
 
             // Always 0, even after logged failures; the results travel only through the ref

@@ -26,7 +26,7 @@ namespace MacMBoxExport
             {
                 // The same formatted exception text that is logged here is what the check below
                 // searches.
-                string str = string.Format(ConstantsDll.TWELVE, ex); bool res = LogDll.WriteErrorLog("AdminUploadDll :: " + str + " :: GetPstStreamToDelete");
+                string str = string.Format(ConstantsDll.ERROR_FORMAT, ex); bool res = LogDll.WriteErrorLog("AdminUploadDll :: " + str + " :: GetPstStreamToDelete");
                 // This is a case-insensitive substring test on the whole formatted exception, so
                 // any error whose text mentions one of these words, such as "Authorization", leads
                 // to a token refresh. Any other error returns null without a retry.
@@ -47,7 +47,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception exf)
                     {
-                        string str2 = string.Format(ConstantsDll.TWELVE, exf); bool res2 = LogDll.WriteErrorLog("AdminUploadDll :: " + str2 + " :: GetPstStreamToDelete :::: should not fail"); return null;
+                        string str2 = string.Format(ConstantsDll.ERROR_FORMAT, exf); bool res2 = LogDll.WriteErrorLog("AdminUploadDll :: " + str2 + " :: GetPstStreamToDelete :::: should not fail"); return null;
                     }
                 }
                 return null;
@@ -67,7 +67,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string str = string.Format(ConstantsDll.TWELVE, ex); bool res = LogDll.WriteErrorLog("AdminUploadDll :: " + str + " :: GetPstStreamAdminO");
+                string str = string.Format(ConstantsDll.ERROR_FORMAT, ex); bool res = LogDll.WriteErrorLog("AdminUploadDll :: " + str + " :: GetPstStreamAdminO");
                 // Uses the own-mailbox list plus two more substrings, one of them grant_type.
                 if (str.IndexOf("IX431801", StringComparison.OrdinalIgnoreCase) != -1 || str.IndexOf("grant_type", StringComparison.OrdinalIgnoreCase) != -1 || str.IndexOf("mailboxPerm", StringComparison.OrdinalIgnoreCase) != -1 || str.IndexOf("bearer", StringComparison.OrdinalIgnoreCase) != -1 || str.IndexOf("Header", StringComparison.OrdinalIgnoreCase) != -1 || str.IndexOf("HTTP", StringComparison.OrdinalIgnoreCase) != -1 || str.IndexOf("Authorization", StringComparison.OrdinalIgnoreCase) != -1 || str.IndexOf("openid", StringComparison.OrdinalIgnoreCase) != -1 || str.IndexOf("application/", StringComparison.OrdinalIgnoreCase) != -1)
                 {
@@ -82,7 +82,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception exf)
                     {
-                        string str2 = string.Format(ConstantsDll.TWELVE, exf); bool res2 = LogDll.WriteErrorLog("AdminUploadDll :: " + str2 + " :: GetPstStreamAdminO :::: should not fail");
+                        string str2 = string.Format(ConstantsDll.ERROR_FORMAT, exf); bool res2 = LogDll.WriteErrorLog("AdminUploadDll :: " + str2 + " :: GetPstStreamAdminO :::: should not fail");
                     }
                 }
                 // Reached when the error did not match, or when the retry failed and its catch

@@ -18,7 +18,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string text = string.Format(ConstantsDll.TWELVE, ex);
+                string text = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + text + Lookups.StringLookup.Get(56063));
                 if (text.IndexOf(Lookups.StringLookup.Get(9523), Lookups.IntLookup.Get(23723)) == Lookups.IntLookup.Get(23727) &&
                     text.IndexOf(Lookups.StringLookup.Get(9564), Lookups.IntLookup.Get(23731)) == Lookups.IntLookup.Get(23735) &&
@@ -49,7 +49,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex2)
                 {
-                    string text2 = string.Format(ConstantsDll.TWELVE, ex2);
+                    string text2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                     LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + text2 + Lookups.StringLookup.Get(55079));
                 }
             }
@@ -69,7 +69,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string text = string.Format(ConstantsDll.TWELVE, ex);
+                string text = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + text + Lookups.StringLookup.Get(56165));
                 if (text.IndexOf(Lookups.StringLookup.Get(9523), Lookups.IntLookup.Get(23839)) == Lookups.IntLookup.Get(23843) &&
                     text.IndexOf(Lookups.StringLookup.Get(9564), Lookups.IntLookup.Get(23847)) == Lookups.IntLookup.Get(23851) &&
@@ -100,7 +100,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex2)
                 {
-                    string text2 = string.Format(ConstantsDll.TWELVE, ex2);
+                    string text2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                     LogDll.WriteErrorLog(Lookups.StringLookup.Get(2729) + text2 + Lookups.StringLookup.Get(55226));
                 }
             }

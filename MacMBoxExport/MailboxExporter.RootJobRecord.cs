@@ -142,10 +142,10 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        // The exception is passed through the ConstantsDll.TWELVE format string
+                        // The exception is passed through the ConstantsDll.ERROR_FORMAT format string
                         // before logging; any failure while building or running the select ends
                         // with code 10.
-                        string m_exep = string.Format(ConstantsDll.TWELVE, ex);
+                        string m_exep = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog("Exeption is: " + m_exep + " Could not read from the database, Error was while running sql command overall, and after...");
                         try
                         {
@@ -228,7 +228,7 @@ namespace MacMBoxExport
                                 // An insert or id-read exception is only logged, not returned, so
                                 // execution continues and the fallback select can still try to
                                 // recover an id.
-                                string m_exep = string.Format(ConstantsDll.TWELVE, ex);
+                                string m_exep = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog("Exeption is: " + m_exep + " Couldnt insert record into db...");
                             }
                             try
@@ -308,7 +308,7 @@ namespace MacMBoxExport
                                 {
                                     // Any exception in the fallback select closes the command and
                                     // connection and ends with code 7.
-                                    string m_exep = string.Format(ConstantsDll.TWELVE, ex);
+                                    string m_exep = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     bool rres = LogDll.WriteErrorLog("Exeption was: " + m_exep + " Could not read from the database, Error was while running sql command by retrieving an int...");
                                     try
                                     {
@@ -386,7 +386,7 @@ namespace MacMBoxExport
                 // Exceptions from building the connection, opening it or preparing the insert land
                 // here. They are logged, and the index check below then decides between codes 12
                 // and 13.
-                string m_exep = string.Format(ConstantsDll.TWELVE, ex);
+                string m_exep = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool rres = LogDll.WriteErrorLog("Exeption is: " + m_exep + " Could not read from the database, Error was while running sql command on connection...");
             }
 

@@ -222,7 +222,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string STR1 = String.Format(ConstantsDll.TWELVE, ex);
+                string STR1 = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 STR1 = ConstantsDll.STR1 + STR1 + ConstantsDll.TWENTYTHREE;
                 bool retFlag;
                 retFlag = LogDll.WriteErrorLog(STR1);
@@ -245,7 +245,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string STR1 = String.Format(ConstantsDll.TWELVE, ex);
+                string STR1 = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 STR1 = ConstantsDll.STR1 + STR1 + ConstantsDll.TWENTYFOUR;
                 bool retFlag;
                 retFlag = LogDll.WriteErrorLog(STR1);
@@ -509,7 +509,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string STR1 = String.Format(ConstantsDll.TWELVE, e);
+                string STR1 = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 STR1 = ConstantsDll.STR1 + STR1 + ConstantsDll.TWENTYFOUR1;
                 bool retFlag;
                 retFlag = LogDll.WriteErrorLog(STR1);

@@ -17,7 +17,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string test = string.Format(ConstantsDll.TWELVE, ex);
+                string test = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool err = LogDll.WriteErrorLog("***Calendar7a(5)***error message(exception)=" + test + "***");
                 if (test.IndexOf("Acquiring token to call Microsoft Graph", StringComparison.Ordinal) != -1 || test.IndexOf("Object reference not", StringComparison.Ordinal) != -1 ||
                 test.IndexOf("TaskCanceledException", StringComparison.Ordinal) != -1 || test.IndexOf("Failed to acquire token silently ", StringComparison.Ordinal) != -1 || test.IndexOf("Operation returned an invalid status code", StringComparison.Ordinal) != -1 || test.IndexOf("ErrorAccessDenied", StringComparison.Ordinal) != -1 ||
@@ -32,7 +32,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception retryEx)
                         {
-                            string retryText = string.Format(ConstantsDll.TWELVE, retryEx);
+                            string retryText = string.Format(ConstantsDll.ERROR_FORMAT, retryEx);
                             bool retryErr = LogDll.WriteErrorLog("***Calendar7a(5)***error message(exception)=" + retryText + "***(retry)***");
                             return "";
                         }
@@ -61,7 +61,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string listText = string.Format(ConstantsDll.TWELVE, ex);
+                string listText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 bool listErr = LogDll.WriteErrorLog("***Calendar7a(5)***error message(exception)=" + listText + "***(items)***");
             }
 
@@ -79,7 +79,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog("***ContactsExchWebDone7(1)***error message(exception)=" + errorText + "***");
 
                 if (errorText.IndexOf("Acquiring token to call Microsoft Graph", StringComparison.Ordinal) != -1 || errorText.IndexOf("Object reference not", StringComparison.Ordinal) != -1 ||
@@ -94,7 +94,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception retryEx)
                         {
-                            string retryText = string.Format(ConstantsDll.TWELVE, retryEx);
+                            string retryText = string.Format(ConstantsDll.ERROR_FORMAT, retryEx);
                             bool retryErr = LogDll.WriteErrorLog("***ContactsExchWebDone7(1)***error message(exception)=" + retryText + "***(retry)***");
                             return "";
                         }
@@ -124,7 +124,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string listText = string.Format(ConstantsDll.TWELVE, ex);
+                string listText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog("***ContactsExchWebDone7(1)***error message(exception)=" + listText + "***(items)***");
             }
 

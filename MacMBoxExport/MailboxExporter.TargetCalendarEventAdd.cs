@@ -52,7 +52,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string errMessage = string.Format(ConstantsDll.TWELVE, e);
+                string errMessage = string.Format(ConstantsDll.ERROR_FORMAT, e);
 
                 LogDll.WriteErrorLog("Error message" +
                                 errMessage +
@@ -85,7 +85,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e2)
                     {
-                        string errMessage2 = string.Format(ConstantsDll.TWELVE, e2);
+                        string errMessage2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                         bool bResult2 = LogDll.WriteErrorLog("Error message" +
                                         errMessage2 +
                                         ", aborting retry add event");
@@ -127,7 +127,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string errMessage = string.Format(ConstantsDll.TWELVE, e);
+                string errMessage = string.Format(ConstantsDll.ERROR_FORMAT, e);
 
                 LogDll.WriteErrorLog("Error message" +
                                 errMessage +
@@ -160,7 +160,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e2)
                     {
-                        string errMessage2 = string.Format(ConstantsDll.TWELVE, e2);
+                        string errMessage2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                         bool bResult2 = LogDll.WriteErrorLog("Error message" +
                                         errMessage2 +
                                         ", aborting retry add event");

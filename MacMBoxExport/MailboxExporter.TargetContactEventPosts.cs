@@ -37,7 +37,7 @@ public partial class MailboxExporter
         }
         catch (Exception errorM2)
         {
-            string newM3 = String.Format(ConstantsDll.TWELVE, errorM2);
+            string newM3 = String.Format(ConstantsDll.ERROR_FORMAT, errorM2);
             bool resultM2 = LogDll.WriteErrorLog(
                 ConstantsDll.logFilePath +
                 newM3 + ConstantsDll.LineSeparator);
@@ -100,7 +100,7 @@ public partial class MailboxExporter
                 }
                 catch (Exception errorM3)
                 {
-                    string newM4 = String.Format(ConstantsDll.TWELVE, errorM3);
+                    string newM4 = String.Format(ConstantsDll.ERROR_FORMAT, errorM3);
                     bool resultM3 = LogDll.WriteErrorLog(
                         ConstantsDll.logFilePath +
                         newM4 + ConstantsDll.LineSeparator);
@@ -202,7 +202,7 @@ public partial class MailboxExporter
                 }
                 catch (Exception errorAf2)
                 {
-                    string newM = string.Format(ConstantsDll.TWELVE, errorAf2);
+                    string newM = string.Format(ConstantsDll.ERROR_FORMAT, errorAf2);
                     bool resultAf2 = LogDll.WriteErrorLog(ConstantsDll.logFilePath + newM +
                         ConstantsDll.LineSeparator);
                 }
@@ -306,7 +306,7 @@ public partial class MailboxExporter
                     }
                     catch (Exception errorAf2)
                     {
-                        string newM = string.Format(ConstantsDll.TWELVE, errorAf2);
+                        string newM = string.Format(ConstantsDll.ERROR_FORMAT, errorAf2);
                         bool resultAf2 = LogDll.WriteErrorLog(ConstantsDll.logFilePath + newM +
                             ConstantsDll.LineSeparator);
                     }

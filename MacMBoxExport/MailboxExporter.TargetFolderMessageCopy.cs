@@ -81,10 +81,10 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex)
                 {
-                    // ConstantsDll.TWELVE serves as a format string with the exception text as its
+                    // ConstantsDll.ERROR_FORMAT serves as a format string with the exception text as its
                     // single argument. The body keeps whatever value was set before the failure,
                     // so a throw while reading HtmlBody leaves it empty.
-                    bodyError = string.Format(ConstantsDll.TWELVE, ex.ToString());
+                    bodyError = string.Format(ConstantsDll.ERROR_FORMAT, ex.ToString());
                     LogDll.WriteErrorLog("EXCEPTION: 0." + bodyError + " " + "(22830)");
                 }
                 // Each recipient list is created before its loop. An exception partway through
@@ -289,10 +289,10 @@ namespace MacMBoxExport
                 // strings from ConstantsDll between them. For hour 9, minute 5 and second 7, the
                 // time slots hold "09", "05" and "07".
                 deliveryTime = datePart.ToString() +
-                    ConstantsDll.FOUR +
+                    ConstantsDll.CRLF +
                     ConstantsDll.FIVE +
                     month +
-                    ConstantsDll.FOUR +
+                    ConstantsDll.CRLF +
                     ConstantsDll.FIVE +
                     day +
                     ConstantsDll.SIX +
@@ -552,7 +552,7 @@ namespace MacMBoxExport
                         // The match below runs on the formatted ToString text, which includes the
                         // exception type, message, inner exceptions and stack frames, so a
                         // qualifying type or frame anywhere in that text counts.
-                        string postErrorText = string.Format(ConstantsDll.TWELVE, postError.ToString());
+                        string postErrorText = string.Format(ConstantsDll.ERROR_FORMAT, postError.ToString());
                         LogDll.WriteErrorLog("EXCEPTION: 0." + postErrorText + " " + "(23520)");
                         // Any one of these substrings makes the failure retryable. ODataError is
                         // included, so errors reported by the service also get a refresh and
@@ -591,7 +591,7 @@ namespace MacMBoxExport
                                 // A second failure is only logged. There is no further attempt,
                                 // savedMessage stays null and the linked-resource phase is
                                 // skipped.
-                                var retryErrorText = string.Format(ConstantsDll.TWELVE, retryException.ToString());
+                                var retryErrorText = string.Format(ConstantsDll.ERROR_FORMAT, retryException.ToString());
                                 LogDll.WriteErrorLog("EXCEPTION: 0." + retryErrorText + " " + "(23612)");
                             }
                         }
@@ -679,7 +679,7 @@ namespace MacMBoxExport
                                     if (pendingResult != null)
                                     {
                                         Exception attachError = pendingResult;
-                                        string attachErrorText = string.Format(ConstantsDll.TWELVE, attachError.ToString());
+                                        string attachErrorText = string.Format(ConstantsDll.ERROR_FORMAT, attachError.ToString());
                                         LogDll.WriteErrorLog("EXCEPTION: 0." + attachErrorText + " " + "(23780)");
                                         // Same retry rule as for the message post: a matching
                                         // error text leads to one refresh and one repeat of this
@@ -710,7 +710,7 @@ namespace MacMBoxExport
                                             {
                                                 // A failed retry is logged, and the loop moves on to
                                                 // the next resource.
-                                                string retryAttachErrorText = string.Format(ConstantsDll.TWELVE, retryAttachException.ToString());
+                                                string retryAttachErrorText = string.Format(ConstantsDll.ERROR_FORMAT, retryAttachException.ToString());
                                                 LogDll.WriteErrorLog("EXCEPTION: 0." + retryAttachErrorText + " " + "(23822)");
                                             }
                                         }
@@ -794,7 +794,7 @@ namespace MacMBoxExport
                                             if (pendingResult != null)
                                             {
                                                 Exception viewAttachError = pendingResult;
-                                                string viewAttachErrorText = string.Format(ConstantsDll.TWELVE, viewAttachError.ToString());
+                                                string viewAttachErrorText = string.Format(ConstantsDll.ERROR_FORMAT, viewAttachError.ToString());
                                                 LogDll.WriteErrorLog("EXCEPTION: 0." + viewAttachErrorText + " " + "(23935)");
                                                 // Same retry rule as above: only one refresh and one
                                                 // repeat per failing resource.
@@ -824,7 +824,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception retryViewException)
                                                     {
-                                                        string retryViewErrorText = string.Format(ConstantsDll.TWELVE, retryViewException.ToString());
+                                                        string retryViewErrorText = string.Format(ConstantsDll.ERROR_FORMAT, retryViewException.ToString());
                                                         LogDll.WriteErrorLog("EXCEPTION: 0." + retryViewErrorText + " " + "(23975)");
                                                     }
                                                 }

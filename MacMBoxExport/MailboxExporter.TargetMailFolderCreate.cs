@@ -47,7 +47,7 @@ namespace MacMBoxExport {
                                 }
                                 catch (Exception eCreateFolder)
                                 {
-                                    string sCreateFolder = string.Format(ConstantsDll.TWELVE, eCreateFolder);
+                                    string sCreateFolder = string.Format(ConstantsDll.ERROR_FORMAT, eCreateFolder);
                                     bool bError = LogDll.WriteErrorLog(ConstantsDll.SN + sCreateFolder + ConstantsDll.WO);
                                     int iTarFolderExist = sCreateFolder.IndexOf(@"Another folder with the specified name");
 
@@ -75,7 +75,7 @@ namespace MacMBoxExport {
                                         }
                                         catch (Exception eCreateFolder1)
                                         {
-                                            string sCreateFolder1 = string.Format(ConstantsDll.TWELVE, eCreateFolder1);
+                                            string sCreateFolder1 = string.Format(ConstantsDll.ERROR_FORMAT, eCreateFolder1);
                                             bool blOError = LogDll.WriteErrorLog(ConstantsDll.SN + sCreateFolder1 + ConstantsDll.WO);
                                         }
                                     }
@@ -142,7 +142,7 @@ namespace MacMBoxExport {
                                 }
                                 catch (Exception eCreateFolder)
                                 {
-                                    string sCreateFolder = string.Format(ConstantsDll.TWELVE, eCreateFolder);
+                                    string sCreateFolder = string.Format(ConstantsDll.ERROR_FORMAT, eCreateFolder);
                                     bool bError = LogDll.WriteErrorLog(ConstantsDll.SN + sCreateFolder + ConstantsDll.WO);
 
                                     int iSourceFolderExist = sCreateFolder.IndexOf(@"Another folder with the specified name");
@@ -173,7 +173,7 @@ namespace MacMBoxExport {
                                         }
                                         catch (Exception eCreateFolder1)
                                         {
-                                            string sCreateFolder1 = string.Format(ConstantsDll.TWELVE, eCreateFolder1);
+                                            string sCreateFolder1 = string.Format(ConstantsDll.ERROR_FORMAT, eCreateFolder1);
                                             bool blOError = LogDll.WriteErrorLog(ConstantsDll.SN + sCreateFolder1 + ConstantsDll.WO);
                                         }
                                     }
@@ -238,7 +238,7 @@ namespace MacMBoxExport {
                                 }
                                 catch (Exception eCreateFolder)
                                 {
-                                    string sCreateFolder = string.Format(ConstantsDll.TWELVE, eCreateFolder);
+                                    string sCreateFolder = string.Format(ConstantsDll.ERROR_FORMAT, eCreateFolder);
                                     bool bError = LogDll.WriteErrorLog(ConstantsDll.SN + sCreateFolder + ConstantsDll.WO);
                                     int iTarFolderExist = sCreateFolder.IndexOf(@"Another folder with the specified name");
 
@@ -266,7 +266,7 @@ namespace MacMBoxExport {
                                         }
                                         catch (Exception eCreateFolder1)
                                         {
-                                            string sCreateFolder1 = string.Format(ConstantsDll.TWELVE, eCreateFolder1);
+                                            string sCreateFolder1 = string.Format(ConstantsDll.ERROR_FORMAT, eCreateFolder1);
                                             bool blOError = LogDll.WriteErrorLog(ConstantsDll.SN + sCreateFolder1 + ConstantsDll.WO);
                                         }
                                     }
@@ -332,7 +332,7 @@ namespace MacMBoxExport {
                                 }
                                 catch (Exception eCreateFolder)
                                 {
-                                    string sCreateFolder = string.Format(ConstantsDll.TWELVE, eCreateFolder);
+                                    string sCreateFolder = string.Format(ConstantsDll.ERROR_FORMAT, eCreateFolder);
                                     bool bError = LogDll.WriteErrorLog(ConstantsDll.SN + sCreateFolder + ConstantsDll.WO);
 
                                     int iSourceFolderExist = sCreateFolder.IndexOf(@"Another folder with the specified name");
@@ -364,7 +364,7 @@ namespace MacMBoxExport {
                                         }
                                         catch (Exception eCreateFolder1)
                                         {
-                                            string sCreateFolder1 = string.Format(ConstantsDll.TWELVE, eCreateFolder1);
+                                            string sCreateFolder1 = string.Format(ConstantsDll.ERROR_FORMAT, eCreateFolder1);
                                             bool blOError = LogDll.WriteErrorLog(ConstantsDll.SN + sCreateFolder1 + ConstantsDll.WO);
                                         }
                                     }

@@ -39,15 +39,15 @@ namespace MacMBoxExport
                 catch (Exception ex)
                 {
                     // The substring checks below run against the full exception text, formatted
-                    // through ConstantsDll.TWELVE.
-                    string xx = string.Format(ConstantsDll.TWELVE, ex);
+                    // through ConstantsDll.ERROR_FORMAT.
+                    string xx = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx + " (1215, 142)");
 
                     // Only these markers lead to a token refresh and one repeat of the same
                     // request. A failed refresh returns null at once, and a failed repeat leaves
                     // page null.
                     if (xx.IndexOf("InvalidAuthenticationToken") != -1 || xx.IndexOf("AuthenticationFailure") != -1 || xx.IndexOf("CredentialsIssue") != -1 || xx.IndexOf("TokenNotFound") != -1 || xx.IndexOf("InvalidToken") != -1 || xx.IndexOf("AccessDenied") != -1 || xx.IndexOf("access_denied") != -1 || xx.IndexOf("An error occurred sending the request") != -1)
-                    { if (!RefreshOTar()) { LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut (2113, 142)"); return null; } try { page = ConstantsDll.graphClientTar.Me.MailFolders.GetAsync(requestConfiguration => { requestConfiguration.QueryParameters.Top = 953; }).Result; } catch (Exception ex00) { string xx00 = string.Format(ConstantsDll.TWELVE, ex00); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx00 + " (1215, 142)"); } }
+                    { if (!RefreshOTar()) { LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut (2113, 142)"); return null; } try { page = ConstantsDll.graphClientTar.Me.MailFolders.GetAsync(requestConfiguration => { requestConfiguration.QueryParameters.Top = 953; }).Result; } catch (Exception ex00) { string xx00 = string.Format(ConstantsDll.ERROR_FORMAT, ex00); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx00 + " (1215, 142)"); } }
                 }
                 // Reached with page null when the error was not recognised or the repeat also
                 // failed.
@@ -64,13 +64,13 @@ namespace MacMBoxExport
                     try { page = ConstantsDll.graphClientTar.Me.MailFolders.WithUrl(page.OdataNextLink).GetAsync().Result; }
                     catch (Exception ex)
                     {
-                        string xx = string.Format(ConstantsDll.TWELVE, ex);
+                        string xx = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx + " (3156, 144)");
                         // Paging errors are checked against a shorter list than the first request.
                         // A successful repeat continues the search; otherwise the break below ends
                         // the loop and the search returns null.
                         if (xx.IndexOf("InvalidAuthenticationToken") != -1 || xx.IndexOf("AuthenticationFailure") != -1 || xx.IndexOf("AccessDenied") != -1 || xx.IndexOf("CredentialsIssue") != -1 || xx.IndexOf("access_denied") != -1)
-                        { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (840, 149)"); break; } try { page = ConstantsDll.graphClientTar.Me.MailFolders.WithUrl(page.OdataNextLink).GetAsync().Result; continue; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.TWELVE, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (3156, 144)"); } }
+                        { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (840, 149)"); break; } try { page = ConstantsDll.graphClientTar.Me.MailFolders.WithUrl(page.OdataNextLink).GetAsync().Result; continue; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.ERROR_FORMAT, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (3156, 144)"); } }
                         break;
                     }
                 }
@@ -84,12 +84,12 @@ namespace MacMBoxExport
                 try { page = ConstantsDll.graphClientTar.Me.MailFolders[folderID].ChildFolders.GetAsync(requestConfiguration => { requestConfiguration.QueryParameters.Top = 953; }).Result; }
                 catch (Exception ex)
                 {
-                    string xx = string.Format(ConstantsDll.TWELVE, ex);
+                    string xx = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx + " (1215, 142)");
                     // Unlike the top-level branch, an unrecognised error or a failed repeat
                     // returns null at once, so page is never null when the loop below starts.
                     if (xx.IndexOf("InvalidAuthenticationToken") != -1 || xx.IndexOf("AuthenticationFailure") != -1 || xx.IndexOf("CredentialsIssue") != -1 || xx.IndexOf("TokenNotFound") != -1 || xx.IndexOf("InvalidToken") != -1 || xx.IndexOf("AccessDenied") != -1 || xx.IndexOf("access_denied") != -1 || xx.IndexOf("An error occurred sending the request") != -1)
-                    { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (2113, 142)"); return null; } try { page = ConstantsDll.graphClientTar.Me.MailFolders[folderID].ChildFolders.GetAsync(requestConfiguration => { requestConfiguration.QueryParameters.Top = 953; }).Result; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.TWELVE, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (1215, 142)"); return null; } }
+                    { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (2113, 142)"); return null; } try { page = ConstantsDll.graphClientTar.Me.MailFolders[folderID].ChildFolders.GetAsync(requestConfiguration => { requestConfiguration.QueryParameters.Top = 953; }).Result; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.ERROR_FORMAT, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (1215, 142)"); return null; } }
                     else return null;
                 }
                 while (page.Value != null)
@@ -102,10 +102,10 @@ namespace MacMBoxExport
                     try { page = ConstantsDll.graphClientTar.Me.MailFolders[folderID].ChildFolders.WithUrl(page.OdataNextLink).GetAsync().Result; }
                     catch (Exception ex)
                     {
-                        string xx = string.Format(ConstantsDll.TWELVE, ex);
+                        string xx = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx + " (3156, 144)");
                         if (xx.IndexOf("AuthenticationFailure") != -1 || xx.IndexOf("AccessDenied") != -1 || xx.IndexOf("CredentialsIssue") != -1 || xx.IndexOf("access_denied") != -1)
-                        { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (1840, 149)"); break; } try { page = ConstantsDll.graphClientTar.Me.MailFolders[folderID].ChildFolders.WithUrl(page.OdataNextLink).GetAsync().Result; continue; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.TWELVE, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (3156, 144)"); } }
+                        { if (!RefreshOTar()) { LogDll.WriteErrorLog("|Exception occurred during call to FindFolderOut (1840, 149)"); break; } try { page = ConstantsDll.graphClientTar.Me.MailFolders[folderID].ChildFolders.WithUrl(page.OdataNextLink).GetAsync().Result; continue; } catch (Exception ex01) { string xx01 = string.Format(ConstantsDll.ERROR_FORMAT, ex01); LogDll.WriteErrorLog("Exception occurred during call to FindFolderOut " + xx01 + " (3156, 144)"); } }
                         break;
                     }
                 }

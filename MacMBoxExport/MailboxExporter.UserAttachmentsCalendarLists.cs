@@ -21,7 +21,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                String msg_str = String.Format(ConstantsDll.TWELVE, ex);
+                String msg_str = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 Boolean retVal = LogDll.WriteErrorLog("\n\n\n Exception Trace : \n\n" + msg_str + "\n\n\n");
                 if ((msg_str.IndexOf("AuthenticationFailed") == -1) &&
                     (msg_str.IndexOf("AADSTS") == -1) &&
@@ -48,7 +48,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex1)
                 {
-                    String msg_1_str = String.Format(ConstantsDll.TWELVE, ex1);
+                    String msg_1_str = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                     retVal = LogDll.WriteErrorLog("\n\n\n Exception Trace : \n\n" + msg_1_str + "\n\n\n");
                     return null;
                 }
@@ -72,7 +72,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                String msg_str = String.Format(ConstantsDll.TWELVE, ex);
+                String msg_str = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog("\n\n\n Exception Trace : \n\n" + msg_str + "\n\n\n");
                 if ((msg_str.IndexOf("AuthenticationFailed") == -1) &&
                     (msg_str.IndexOf("AADSTS") == -1) &&
@@ -106,7 +106,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex1)
                 {
-                    String msg_1_str = String.Format(ConstantsDll.TWELVE, ex1);
+                    String msg_1_str = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                     LogDll.WriteErrorLog("\n\n\n Exception Trace : \n\n" + msg_1_str + "\n\n\n");
                 }
                 return null;
@@ -130,7 +130,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                String msg_str = String.Format(ConstantsDll.TWELVE, ex);
+                String msg_str = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog("\n\n\n Exception Trace : \n\n" + msg_str + "\n\n\n");
                 if ((msg_str.IndexOf("AuthenticationFailed") == -1) &&
                     (msg_str.IndexOf("AADSTS") == -1) &&
@@ -165,7 +165,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex1)
                 {
-                    String msg_1_str = String.Format(ConstantsDll.TWELVE, ex1);
+                    String msg_1_str = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                     Boolean retVal = LogDll.WriteErrorLog("\n\n\n Exception Trace 1 : \n\n" + msg_1_str + "\n\n\n");
                 }
                 return null;

@@ -22,7 +22,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception e)
 			{
-				string msg = string.Format(ConstantsDll.TWELVE, e);
+				string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
 				bool log = LogDll.WriteErrorLog("Info>Error attempting to retrieve users contact folders: " + msg + " - resultant attempts for refresh" +
 				 " attepts");
 				if (msg.IndexOf("InvalidAuthenticationToken", StringComparison.Ordinal) != ConstantsDll.MINUSONE ||
@@ -57,7 +57,7 @@ namespace MacMBoxExport
 				}
 				catch (Exception e2)
 				{
-					string msg2 = string.Format(ConstantsDll.TWELVE, e2);
+					string msg2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
 					bool log2 = LogDll.WriteErrorLog("Info>Error Report on 2nd attempt to retrieve users contact folders: " + msg2);
 				}
 				return null;
@@ -75,7 +75,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception e)
 			{
-				string msg = string.Format(ConstantsDll.TWELVE, e);
+				string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
 				LogDll.WriteErrorLog("Info>Error attempting to retrieve users contact folders: " + msg + " - resultant attempts for refresh" +
 					 " attepts");
 				if (msg.IndexOf("InvalidAuthenticationToken", StringComparison.Ordinal) != ConstantsDll.MINUSONE ||
@@ -110,7 +110,7 @@ namespace MacMBoxExport
 				}
 				catch (Exception e2)
 				{
-					string msg2 = string.Format(ConstantsDll.TWELVE, e2);
+					string msg2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
 					bool log = LogDll.WriteErrorLog("Info>Error Report on 2nd attempt to retrieve users contact folders: " + msg2);
 				}
 

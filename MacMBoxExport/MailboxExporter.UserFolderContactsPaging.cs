@@ -24,7 +24,7 @@ public partial class MailboxExporter
         }
         catch (Exception ex)
         {
-            var errorMessage = string.Format(ConstantsDll.TWELVE, ex);
+            var errorMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
             LogDll.WriteErrorLog(ConstantsDll.Token + errorMessage + ConstantsDll.ThirteenEnd);
             if (errorMessage.IndexOf("InvalidAuthenticationToken", StringComparison.Ordinal) != -1 || errorMessage.IndexOf("Lifetime validation failed", StringComparison.Ordinal) != -1 ||
                 errorMessage.IndexOf("watch?v=DHK6mN8U7r0", StringComparison.Ordinal) != -1 || errorMessage.IndexOf("The token is expired", StringComparison.Ordinal) != -1 ||
@@ -44,7 +44,7 @@ public partial class MailboxExporter
                     }
                     catch (Exception ex1)
                     {
-                        var errorMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                        var errorMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                         LogDll.WriteErrorLog(ConstantsDll.Token + errorMessage1 + ConstantsDll.ThirteenEnd);
                     }
                 }
@@ -72,7 +72,7 @@ public partial class MailboxExporter
         }
         catch (Exception ex)
         {
-            var errorMessage = string.Format(ConstantsDll.TWELVE, ex);
+            var errorMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
             LogDll.WriteErrorLog(ConstantsDll.Token + errorMessage + ConstantsDll.ThirteenEnd);
             if (errorMessage.IndexOf("InvalidAuthenticationToken", StringComparison.Ordinal) != -1 || errorMessage.IndexOf("Lifetime validation failed", StringComparison.Ordinal) != -1 ||
                 errorMessage.IndexOf("watch?v=DHK6mN8U7r0", StringComparison.Ordinal) != -1 || errorMessage.IndexOf("The token is expired", StringComparison.Ordinal) != -1 ||
@@ -92,7 +92,7 @@ public partial class MailboxExporter
                     }
                     catch (Exception ex1)
                     {
-                        var errorMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                        var errorMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                         LogDll.WriteErrorLog(ConstantsDll.Token + errorMessage1 + ConstantsDll.ThirteenEnd);
                     }
                 }

@@ -212,9 +212,9 @@ namespace MacMBoxExport
             }
             catch (NullReferenceException exp)
             {
-                // The exception is formatted with ConstantsDll.TWELVE and logged with the tag
+                // The exception is formatted with ConstantsDll.ERROR_FORMAT and logged with the tag
                 // VC.ACC.01; the flag is reset so the button works again.
-                string strErr = string.Format(ConstantsDll.TWELVE, exp);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.ACC.01");
                 iAdminCSVButtonClickFlag = ConstantsDll.ZEDL;
             }
@@ -234,7 +234,7 @@ namespace MacMBoxExport
             }
             catch (Exception exp)
             {
-                string strErr = string.Format(ConstantsDll.TWELVE, exp);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.ACHC.001");
             }
 
@@ -298,7 +298,7 @@ namespace MacMBoxExport
             }
             catch (Exception exp)
             {
-                string strErr = string.Format(ConstantsDll.TWELVE, exp);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                 LogDll.WriteErrorLog(" " + strErr + " in BrowseButtonClick func");
                 // On any failure the user is told, and both the field and strDestFilePathTab3 fall
                 // back to the Desktop folder, so a usable destination is always set.
@@ -377,7 +377,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception exp)
                                 {
-                                    string strErr1 = string.Format(ConstantsDll.TWELVE, exp);
+                                    string strErr1 = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                                     LogDll.WriteErrorLog(" " + strErr1 + " in VC.DPAC01");
                                 }
 
@@ -404,7 +404,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception exp)
                                 {
-                                    string strErr1 = string.Format(ConstantsDll.TWELVE, exp);
+                                    string strErr1 = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                                     LogDll.WriteErrorLog(" " + strErr1 + " in VC.DPAC03");
                                 }
                                 return;
@@ -440,8 +440,8 @@ namespace MacMBoxExport
                     }
                     string strAppPath1 = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
                     // Token folder under the user's home, built from the product folder constants
-                    // joined with ConstantsDll.TEN.
-                    string strActiveDir1 = strAppPath1 + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + ConstantsDll.TokFile;
+                    // joined with ConstantsDll.SLASH.
+                    string strActiveDir1 = strAppPath1 + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + ConstantsDll.TokFile;
                     if (Directory.Exists(strActiveDir1))
                     {
                         var EnumeratedFiles1 = Directory.EnumerateFiles(strActiveDir1, "*.*", SearchOption.TopDirectoryOnly);
@@ -463,7 +463,7 @@ namespace MacMBoxExport
                                         if (strName == strEnteredGDriveID)
                                         {
                                             strName = strFileName.Remove(0, col + 3);
-                                            File.Move(currentFile, strActiveDir1 + ConstantsDll.TEN + strName);
+                                            File.Move(currentFile, strActiveDir1 + ConstantsDll.SLASH + strName);
                                             // Records which Google Drive profile is active once
                                             // its token file has been renamed; the loop stops at
                                             // the first match.
@@ -474,7 +474,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception exp)
                                 {
-                                    string strErr1 = string.Format(ConstantsDll.TWELVE, exp);
+                                    string strErr1 = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                                     LogDll.WriteErrorLog(" " + strErr1 + " in VC.DPAC04");
                                 }
                             }
@@ -513,7 +513,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception exp)
                                 {
-                                    string strErr1 = string.Format(ConstantsDll.TWELVE, exp);
+                                    string strErr1 = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                                     LogDll.WriteErrorLog(" " + strErr1 + " in VC.DPAC02");
                                 }
                             }
@@ -526,7 +526,7 @@ namespace MacMBoxExport
                                 if (currentFile.IndexOf("___") == -1)
                                 {
                                     FileInfo fi = new FileInfo(currentFile);
-                                    string strNewFile = strActiveDir1 + ConstantsDll.TEN + strEnteredGDriveID + "___" + fi.Name;
+                                    string strNewFile = strActiveDir1 + ConstantsDll.SLASH + strEnteredGDriveID + "___" + fi.Name;
                                     File.Move(currentFile, strNewFile);
                                     break;
                                 }
@@ -540,7 +540,7 @@ namespace MacMBoxExport
                             {
                                 AlertStyle = NSAlertStyle.Warning,
                                 InformativeText = ConstantsDll.TENFOURTEEN,
-                                MessageText = ConstantsDll.SEVENNINE,
+                                MessageText = ConstantsDll.STATUS_FAILED,
                                 Icon = NSImage.ImageNamed(NSImageName.Caution)
                             };
                             ErrorMessage.RunModal();
@@ -555,7 +555,7 @@ namespace MacMBoxExport
                         // Exceptions from the sign-in or the renames are logged with VC.DPAC05 and
                         // the button is re-enabled; the outer catch (VC.DPAC06) covers the profile
                         // lookup.
-                        string strErr1 = string.Format(ConstantsDll.TWELVE, exp);
+                        string strErr1 = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                         LogDll.WriteErrorLog(" " + strErr1 + " in VC.DPAC05");
                         BeginInvokeOnMainThread(() =>
                         {
@@ -565,7 +565,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception exp)
                 {
-                    string strErr2 = string.Format(ConstantsDll.TWELVE, exp);
+                    string strErr2 = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                     LogDll.WriteErrorLog(" " + strErr2 + " in VC.DPAC06");
                 }
             }
@@ -745,7 +745,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception exp)
                         {
-                            string strErr1 = string.Format(ConstantsDll.TWELVE, exp);
+                            string strErr1 = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                             LogDll.WriteErrorLog(" " + strErr1 + " in EC01");
                         }
                     }
@@ -760,7 +760,7 @@ namespace MacMBoxExport
             }
             catch (Exception exp)
             {
-                string strErr1 = string.Format(ConstantsDll.TWELVE, exp);
+                string strErr1 = string.Format(ConstantsDll.ERROR_FORMAT, exp);
                 LogDll.WriteErrorLog(" " + strErr1 + " in EC13");
             }
         }

@@ -63,7 +63,7 @@ namespace MacMBoxExport
                             count = mailFolders.Value[i].TotalItemCount.GetValueOrDefault();
 
 
-                            string Name1 = name + ConstantsDll.TENTWONINE + count + ConstantsDll.TENTWOEIGHT;//like inbox(15451)
+                            string Name1 = name + ConstantsDll.OPEN_PAREN + count + ConstantsDll.CLOSE_PAREN;//like inbox(15451)
                             Pid = Pid + 1;
                             string rooot = root;
 
@@ -99,7 +99,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string ex1 = string.Format(ConstantsDll.TWELVE, ex);
+                            string ex1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + ex1 + " in VC.GSSD02");
                         }
                     }
@@ -116,7 +116,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string ex1 = string.Format(ConstantsDll.TWELVE, ex);
+                        string ex1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + ex1 + " in VC.GSSD02.003");
                         break;
                     }
@@ -125,7 +125,7 @@ namespace MacMBoxExport
             catch (Exception ex)
             {
 
-                string ex1 = string.Format(ConstantsDll.TWELVE, ex);
+                string ex1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 
                 LogDll.WriteErrorLog(" " + ex1 + " in VC.GSSD02.005");
 
@@ -146,8 +146,8 @@ namespace MacMBoxExport
                         {
                             break;
                         }
-                        string folderName = strFolderName + ConstantsDll.TEN + info.DisplayName; //if folder name is A and sub folder is 1 msg then folder name will be A \$   1 where \$is delemiter
-                        string Name1 = info.DisplayName + ConstantsDll.TENTWONINE + info.TotalCount + ConstantsDll.TENTWOEIGHT;
+                        string folderName = strFolderName + ConstantsDll.SLASH + info.DisplayName; //if folder name is A and sub folder is 1 msg then folder name will be A \$   1 where \$is delemiter
+                        string Name1 = info.DisplayName + ConstantsDll.OPEN_PAREN + info.TotalCount + ConstantsDll.CLOSE_PAREN;
                         Node n = treeNodesRoot;
                         if (archFlag == 1)
                         {
@@ -188,7 +188,7 @@ namespace MacMBoxExport
                     }
                     catch(Exception ex)
                     {
-                        string ex1 = string.Format(ConstantsDll.TWELVE, ex);
+                        string ex1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog("Exception in VC.CSF.001001 : "+ info.DisplayName);
                         if(ex.Message.IndexOf("The request failed with HTTP status 401",0)!=-1 ||
                             ex.Message.IndexOf("401", 0) != -1)
@@ -204,7 +204,7 @@ namespace MacMBoxExport
             catch (Exception ex)
             {
 
-                string ex1 = string.Format(ConstantsDll.TWELVE, ex);
+                string ex1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + ex1 + " in VC.CSF.002");
             }
         }
@@ -242,7 +242,7 @@ namespace MacMBoxExport
                             }
 
                             Node tn2 = tnCollection;
-                            tn2 = new Node(info.DisplayName + ConstantsDll.TENTWONINE + info.TotalCount + ConstantsDll.TENTWOEIGHT, info.DisplayName, info.DisplayName, Pid, PidCsf, 1, 0, info.TotalCount, 0, info.DisplayName, "", "", 0, "", "");
+                            tn2 = new Node(info.DisplayName + ConstantsDll.OPEN_PAREN + info.TotalCount + ConstantsDll.CLOSE_PAREN, info.DisplayName, info.DisplayName, Pid, PidCsf, 1, 0, info.TotalCount, 0, info.DisplayName, "", "", 0, "", "");
                             if (tn2 == null)
                             {
                                 NSAlert alert = new NSAlert()
@@ -306,7 +306,7 @@ namespace MacMBoxExport
                             }
 
                             Node tn2 = tn1;
-                            tn2 = new Node(info.DisplayName + ConstantsDll.TENTWONINE + info.TotalCount + ConstantsDll.TENTWOEIGHT,
+                            tn2 = new Node(info.DisplayName + ConstantsDll.OPEN_PAREN + info.TotalCount + ConstantsDll.CLOSE_PAREN,
                                 info.DisplayName, info.DisplayName, Pid, PidCsf, 1, ConstantsDll.ZEDL, info.TotalCount, 1, info.DisplayName,
                                 "", "", 0, "", "");
                             if (tn2 == null)
@@ -425,7 +425,7 @@ namespace MacMBoxExport
                                             }
 
                                             Node tn2 = tnCollection;
-                                            tn2 = new Node(info.DisplayName + ConstantsDll.TENTWONINE + info.TotalCount + ConstantsDll.TENTWOEIGHT, info.DisplayName, info.DisplayName, Pid, PidCsf, 1, 0, info.TotalCount, 0, info.DisplayName, strUserNameOffice365Admin, "", 0, "", "");
+                                            tn2 = new Node(info.DisplayName + ConstantsDll.OPEN_PAREN + info.TotalCount + ConstantsDll.CLOSE_PAREN, info.DisplayName, info.DisplayName, Pid, PidCsf, 1, 0, info.TotalCount, 0, info.DisplayName, strUserNameOffice365Admin, "", 0, "", "");
                                             if (tn2 == null)
                                             {
                                                 NSAlert alert = new NSAlert()
@@ -503,7 +503,7 @@ namespace MacMBoxExport
                                             }
 
                                             Node tn2 = tn11;
-                                            tn2 = new Node(info.DisplayName + ConstantsDll.TENTWONINE + info.TotalCount + ConstantsDll.TENTWOEIGHT,
+                                            tn2 = new Node(info.DisplayName + ConstantsDll.OPEN_PAREN + info.TotalCount + ConstantsDll.CLOSE_PAREN,
                                                 info.DisplayName, info.DisplayName, Pid, PidCsf, 1, ConstantsDll.ZEDL, info.TotalCount, 1, info.DisplayName,
                                                 "", "", 0, "", "");
                                             if (tn2 == null)
@@ -572,7 +572,7 @@ namespace MacMBoxExport
                             }
 
                             Node tn2 = tnCollection;
-                            tn2 = new Node(info.DisplayName + ConstantsDll.TENTWONINE + info.TotalCount + ConstantsDll.TENTWOEIGHT,
+                            tn2 = new Node(info.DisplayName + ConstantsDll.OPEN_PAREN + info.TotalCount + ConstantsDll.CLOSE_PAREN,
                                 info.DisplayName, info.DisplayName, Pid, PidCsf, 1, ConstantsDll.ZEDL, info.TotalCount, 0, info.DisplayName,
                                 "", "", 0, "", "");
                             if (tn2 == null)
@@ -638,7 +638,7 @@ namespace MacMBoxExport
                              
 
                                 Node tn2 = tn1;
-                                tn2 = new Node(info.DisplayName + ConstantsDll.TENTWONINE + info.TotalCount + ConstantsDll.TENTWOEIGHT, info.DisplayName, info.DisplayName, Pid,
+                                tn2 = new Node(info.DisplayName + ConstantsDll.OPEN_PAREN + info.TotalCount + ConstantsDll.CLOSE_PAREN, info.DisplayName, info.DisplayName, Pid,
                                     PidCsf, 1, ConstantsDll.ZEDL, info.TotalCount, 1, info.DisplayName, "", "", 0, "", "");
                                 if (tn2 == null)
                                 {
@@ -687,7 +687,7 @@ namespace MacMBoxExport
             catch (Exception ex)
             {
 
-                string ex1 = string.Format(ConstantsDll.TWELVE, ex);
+                string ex1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 
                 LogDll.WriteErrorLog(" " + ex1 + " in VC.FDFT2TEWS001");
 
@@ -707,7 +707,7 @@ namespace MacMBoxExport
                   }
                   catch(Exception ex)
                   {
-                string ex1 = string.Format(ConstantsDll.TWELVE, ex);
+                string ex1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + ex1 + " in VC.GetSelectedItems func");
 
 

@@ -351,7 +351,7 @@ namespace MacMBoxExport
 					}
 					catch (Exception exp)
 					{
-						string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+						string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 						LogDll.WriteErrorLog(" " + stlogMessage + " in VC.T2SBC02.001");
 					}
 					this.Tab2WaitCursor.Hidden = false;
@@ -470,9 +470,9 @@ namespace MacMBoxExport
 						//today date
 						DateTime dateTime = DateTime.Now;
 						// The subfolder name is entry 15 of the current culture's DateTime
-						// formats, joined to strDestFilePathTab3 with ConstantsDll.TEN.
+						// formats, joined to strDestFilePathTab3 with ConstantsDll.SLASH.
 						string formattedDateTime = dateTime.GetDateTimeFormats()[15];
-						DFP = strDestFilePathTab3 + ConstantsDll.TEN + formattedDateTime;
+						DFP = strDestFilePathTab3 + ConstantsDll.SLASH + formattedDateTime;
 						// No folder is created for the account titles listed here. For any other
 						// title the dated folder is made, except that TENTWOFOUR makes it only
 						// when bFilter8 is set and leaves filePathExportEmail unchanged.
@@ -502,7 +502,7 @@ namespace MacMBoxExport
 							{
 								// If creating the dated folder throws, DFP falls back to the plain
 								// destination path so the export still has a target folder.
-								string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+								string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 								LogDll.WriteErrorLog(" " + stlogMessage + " in VC.NextButtonClick03 func");
 								DFP = strDestFilePathTab3;
 							}
@@ -519,7 +519,7 @@ namespace MacMBoxExport
 						}
 						catch (Exception exp)
 						{
-							string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+							string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 							LogDll.WriteErrorLog(" " + stlogMessage + " in VC.T2SBC02");
 						}
 						BackgroundWorker bkThreadTab4Next = new BackgroundWorker();
@@ -586,16 +586,16 @@ namespace MacMBoxExport
 			// inputListAEmail is logged before the folder name.
 			if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
 			{
-				LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListAEmail[index] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[index]);
+				LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[index] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[index]);
 			}
 			else
 			{
-				LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[index]);
+				LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[index]);
 			}
-			LogDll.WriteLog(ConstantsDll.EIGHTTWO + Constants.class1Obj.ConvertedEMailsPerFolderCountList[index].ToString());
-			LogDll.WriteLog(ConstantsDll.EIGHTTHREE + Constants.class1Obj.FailedEMailsPerFolderCountList[index].ToString());
-			LogDll.WriteLog(ConstantsDll.EIGHTFIVE + Constants.class1Obj.TotEMailsPerFolderCountList[index].ToString());
-			LogDll.WriteLog(ConstantsDll.FOUR);
+			LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[index].ToString());
+			LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[index].ToString());
+			LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[index].ToString());
+			LogDll.WriteLog(ConstantsDll.CRLF);
 		}
 
 
@@ -610,7 +610,7 @@ namespace MacMBoxExport
 			try
 			{
 				string loadPath1 = System.Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-				string finalSavePath = loadPath1 + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + ConstantsDll.DTokFile;
+				string finalSavePath = loadPath1 + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + ConstantsDll.DTokFile;
 				if (!File.Exists(finalSavePath))
 				{
 					File.WriteAllText(finalSavePath, ConstantsDll.DAccessCode);
@@ -618,7 +618,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception exp)
 			{
-				string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+				string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 				LogDll.WriteErrorLog(" " + stlogMessage + " in VC.SDBT01");
 			}
 		}
@@ -631,7 +631,7 @@ namespace MacMBoxExport
 			try
 			{
 				string loadPath1 = System.Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-				string finalSavePath = loadPath1 + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + ConstantsDll.DTokFile;
+				string finalSavePath = loadPath1 + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + ConstantsDll.DTokFile;
 
 				if (File.Exists(finalSavePath))
 				{
@@ -640,7 +640,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception exp)
 			{
-				string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+				string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 				LogDll.WriteErrorLog(" " + stlogMessage + " in VC.LDBT01");
 				ConstantsDll.DAccessCode = "none";
 			}
@@ -655,7 +655,7 @@ namespace MacMBoxExport
 			try
 			{
 				string loadPath1 = System.Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-				if (System.IO.Directory.Exists(loadPath1 + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + ConstantsDll.TokFile) == true)
+				if (System.IO.Directory.Exists(loadPath1 + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + ConstantsDll.TokFile) == true)
 				{
 					bool bFlag = GoogleDriveAPIV3Dll.GetAuth();
 					if (bFlag == false)
@@ -664,7 +664,7 @@ namespace MacMBoxExport
 						{
 							AlertStyle = NSAlertStyle.Warning,
 							InformativeText = ConstantsDll.TENFOURTEEN,
-							MessageText = ConstantsDll.SEVENNINE,
+							MessageText = ConstantsDll.STATUS_FAILED,
 							Icon = NSImage.ImageNamed(NSImageName.Caution)
 						};
 						alert.RunModal();
@@ -674,7 +674,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception exp)
 			{
-				string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+				string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 				LogDll.WriteErrorLog(" " + stlogMessage + " in VC.LDBT01");
 			}
 		}
@@ -698,7 +698,7 @@ namespace MacMBoxExport
 				}
 				catch (Exception exp)
 				{
-					string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+					string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 					LogDll.WriteErrorLog(" " + stlogMessage + " in VC.ROST01");
 				}
 				if (selectedSource == ConstantsDll.FO)
@@ -724,7 +724,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception exp)
 			{
-				string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+				string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 				LogDll.WriteErrorLog(" " + stlogMessage + " in VC.ROST01");
 			}
 		}
@@ -747,7 +747,7 @@ namespace MacMBoxExport
 				}
 				catch (Exception exp)
 				{
-					string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+					string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 					LogDll.WriteErrorLog(" " + stlogMessage + " in VC.ROT01");
 				}
 
@@ -784,7 +784,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception exp)
 			{
-				string stlogMessage = string.Format(ConstantsDll.TWELVE, exp);
+				string stlogMessage = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 				LogDll.WriteErrorLog(" " + stlogMessage + " in VC.ROT05");
 			}
 		}
@@ -799,7 +799,7 @@ namespace MacMBoxExport
 			{
 				AlertStyle = NSAlertStyle.Critical,
 				InformativeText = "Create folder failed. Error code: ErrorFolderNotFound",
-				MessageText = ConstantsDll.SEVENNINE,
+				MessageText = ConstantsDll.STATUS_FAILED,
 				Icon = NSImage.ImageNamed(NSImageName.Caution)
 			};
 			xalert.RunModal();

@@ -109,7 +109,7 @@ namespace MacMBoxExport
             }
             catch (Exception e1)
             {
-                string ex = string.Format(ConstantsDll.TWELVE, e1);
+                string ex = string.Format(ConstantsDll.ERROR_FORMAT, e1);
                 LogDll.WriteErrorLog(" " + ex + " in VC.T1NT_L03");
 
                 if (Client == null)
@@ -346,7 +346,7 @@ namespace MacMBoxExport
                         if (node.State == 2 || node.State == 3)
                         {
 
-                            if (node.FullName != Tab1SourceEmail && (node.ArchFol != 2) && node.FullName != node.AdminEmail && node.FullName != "Admin (" + Tab1SourceEmail + ConstantsDll.TENTWOEIGHT && node.FItemID != "Cal0")
+                            if (node.FullName != Tab1SourceEmail && (node.ArchFol != 2) && node.FullName != node.AdminEmail && node.FullName != "Admin (" + Tab1SourceEmail + ConstantsDll.CLOSE_PAREN && node.FItemID != "Cal0")
                             {
                                 Constants.class1Obj.inputListFin.Add(node.UpdatedStr);
                                 Constants.inputListFinFID.Add(node.FItemID);
@@ -371,7 +371,7 @@ namespace MacMBoxExport
 
                         if (node.State == 2 || node.State == 3)
                         {
-                            if (node.FullName != Tab1SourceEmail && (node.ArchFol != 2) && node.FullName != node.AdminEmail && node.FullName != "Admin (" + Tab1SourceEmail + ConstantsDll.TENTWOEIGHT && node.FItemID != "Cal0")
+                            if (node.FullName != Tab1SourceEmail && (node.ArchFol != 2) && node.FullName != node.AdminEmail && node.FullName != "Admin (" + Tab1SourceEmail + ConstantsDll.CLOSE_PAREN && node.FItemID != "Cal0")
                             {
                                 Constants.class1Obj.inputListFin.Add(node.UpdatedStr);
                                 Constants.inputListFinFID.Add(node.FItemID);

@@ -47,14 +47,14 @@ namespace MacMBoxExport
                 LogDll.WriteLog(ConstantsDll.SIX);
                 LogDll.WriteLog(ConstantsDll.SEVEN + System.DateTime.Now.ToString());
                 LogDll.WriteLog(ConstantsDll.SIX);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
             }
             catch (Exception ex)
             {
                 // Every error log in this method has the same shape: the exception is formatted
-                // with ConstantsDll.TWELVE and tagged with a fixed "VC.3.nnn" marker, so one log
+                // with ConstantsDll.ERROR_FORMAT and tagged with a fixed "VC.3.nnn" marker, so one log
                 // line can be traced to one catch block.
-                string iStr = string.Format(ConstantsDll.TWELVE, ex);
+                string iStr = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + iStr + " in VC.3.001");
             }
             // iThreadFlag is fixed at 1 and is not changed later in this method, so the
@@ -71,7 +71,7 @@ namespace MacMBoxExport
                 // iExportType.
                 string strExportType = Constants.class1Obj.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + strExportType);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
 
                 // sourceClient serves every folder of the run. RefreshOffice365SourceToken takes
                 // it by reference and can replace it, so all later calls use the renewed client.
@@ -101,11 +101,11 @@ namespace MacMBoxExport
                 ConstantsDll.strDestRoot = strDestFilePathTab3;
                 string strDateCurr = strDate[15];
 
-                // For export types 17 and 23 DFP becomes PRODUCTROOTDIR + NINE + the dated string.
+                // For export types 17 and 23 DFP becomes PRODUCTROOTDIR + UNDERSCORE + the dated string.
                 // It is saved as dFP3 further down and restored at the top of each folder.
                 if (iExportType == 17 || iExportType == 23)
                 {
-                    DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDateCurr;
+                    DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDateCurr;
                 }
 
                 // parentFol is the destination parent handed to the message-create helpers. When
@@ -116,7 +116,7 @@ namespace MacMBoxExport
                 {
                     if (iExportType == 17 || iExportType == 23)
                     {
-                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDateCurr;
+                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDateCurr;
                         parentFol = Constants.class1Obj.CreateFolderOut(DFP);
                     }
                 }
@@ -152,7 +152,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception e)
                             {
-                                string strex = string.Format(ConstantsDll.TWELVE, e);
+                                string strex = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                 LogDll.WriteErrorLog(" " + strex + " in VC.3.010");
                                 // A 401 in the error text, either the full HTTP message or just
                                 // the code, is taken as an expired token:
@@ -174,7 +174,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception e)
                             {
-                                string strex = string.Format(ConstantsDll.TWELVE, e);
+                                string strex = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                 LogDll.WriteErrorLog(" " + strex + " in VC.3.011");
                                 if (e.Message.IndexOf("The request failed with HTTP status 401") != -1 || e.Message.IndexOf("401") != -1)
                                 {
@@ -193,7 +193,7 @@ namespace MacMBoxExport
                     // Connection failures end the run here. The alert response is reset before the
                     // alert is queued, and the method returns before the start button is disabled
                     // or completion is reported.
-                    string e = string.Format(ConstantsDll.TWELVE, ex);
+                    string e = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     LogDll.WriteErrorLog(" " + e + " in VC.3.012");
                     Connection1AlertResponse = ConstantsDll.ZEDL;
                     BeginInvokeOnMainThread(() =>
@@ -336,17 +336,17 @@ namespace MacMBoxExport
                         Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iForIndex]);
                         }
                         else
                         {
-                            LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                         }
 
                         LogDll.WriteLog(ConstantsDll.FOURNINE);
                         LogDll.WriteLog(ConstantsDll.FIFTY);
                         LogDll.WriteLog(ConstantsDll.FIVEONE);
-                        LogDll.WriteLog(ConstantsDll.FOUR);
+                        LogDll.WriteLog(ConstantsDll.CRLF);
                         iTotFoldersSkippedCount = iTotFoldersSkippedCount + 1;
                         iFileCountForDispaly = iFileCountForDispaly + 1;
                         iForIndex = iForIndex + 1;
@@ -360,7 +360,7 @@ namespace MacMBoxExport
 
                         BeginInvokeOnMainThread(() =>
                         {
-                            ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+                            ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
                         });
 
                         // folderInfo_Write takes inputFolder, which is never assigned in this
@@ -419,7 +419,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ee)
                                     {
-                                        string strErrorC = string.Format(ConstantsDll.TWELVE, ee);
+                                        string strErrorC = string.Format(ConstantsDll.ERROR_FORMAT, ee);
                                         LogDll.WriteErrorLog(" " + strErrorC + " in VC.3.014");
                                         RefreshOffice365SourceToken(ref sourceClient, "");
                                         isFolderExist = sourceClient.FolderExists(curRootUri, tempd, out jfiTemp);
@@ -452,7 +452,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ee)
                                     {
-                                        string strErrorC = string.Format(ConstantsDll.TWELVE, ee);
+                                        string strErrorC = string.Format(ConstantsDll.ERROR_FORMAT, ee);
                                         LogDll.WriteErrorLog(" " + strErrorC + " in VC.3.015");
                                         RefreshOffice365SourceToken(ref sourceClient, "");
                                         isFolderExist = sourceClient.FolderExists(curRootUri, TempFolder, out jfiTemp);
@@ -471,7 +471,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string strErrorC = string.Format(ConstantsDll.TWELVE, ex);
+                            string strErrorC = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + strErrorC + " in VC.3.016");
                         }
                         // Reads the first page of the resolved folder; every branch below
@@ -483,7 +483,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string strErrorC = string.Format(ConstantsDll.TWELVE, ex);
+                            string strErrorC = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + strErrorC + " in VC.3.017");
                             // On failure with the FO source the token is refreshed when the client
                             // is null or the error text contains 401. The page is then requested
@@ -518,7 +518,7 @@ namespace MacMBoxExport
                                 // When the second request also fails, the folder counts as skipped
                                 // and displayed, class1Obj.InsertFolderSlots records it as for an empty folder,
                                 // iForIndex advances, and the loop moves to the next folder.
-                                string strErrorD = string.Format(ConstantsDll.TWELVE, excep);
+                                string strErrorD = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                 LogDll.WriteErrorLog(" " + strErrorD + " in VC.3.018");
                                 Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                                 iTotFoldersSkippedCount = iTotFoldersSkippedCount + 1;
@@ -621,7 +621,7 @@ namespace MacMBoxExport
 
 
                         // Destination setup runs only for export types 17 and 23. Other types keep
-                        // path as the source folder path and write files under DFP + TEN + path
+                        // path as the source folder path and write files under DFP + SLASH + path
                         // later.
                         if (iExportType == 17 || iExportType == 23)
                         {
@@ -697,18 +697,18 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            // These branches join with ConstantsDll.TEN and run
+                                            // These branches join with ConstantsDll.SLASH and run
                                             // only when iThreadFlag is not 1.
                                             if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + str1;
+                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + str1;
                                             }
                                             else
                                             {
-                                                path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + str1;
+                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + str1;
                                             }
 
-                                            DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                                         }
                                     }
                                     else
@@ -732,7 +732,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                path = path + ConstantsDll.TEN + str1;
+                                                path = path + ConstantsDll.SLASH + str1;
                                             }
                                         }
                                     }
@@ -796,13 +796,13 @@ namespace MacMBoxExport
                                             if (!bIsTaskFolder)
                                             {
                                                 parentFol = Constants.class1Obj.CreateFolderOut(path);
-                                                IMAPDestPath = DFP + ConstantsDll.TEN + path;
+                                                IMAPDestPath = DFP + ConstantsDll.SLASH + path;
                                             }
                                         }
                                     }
                                     catch (Exception ex)
                                     {
-                                        string strError1 = string.Format(ConstantsDll.TWELVE, ex);
+                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.036");
                                     }
                                 }
@@ -813,7 +813,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception ex)
                             {
-                                string strError1 = string.Format(ConstantsDll.TWELVE, ex);
+                                string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + strError1 + " in VC.3.038");
                             }
                         }
@@ -854,12 +854,12 @@ namespace MacMBoxExport
                             Constants.class1Obj.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
                         }
                         // Every opened folder gets fresh counter entries and the starting
-                        // ConstantsDll.FOURTWO status at iForIndex. All later increments and the
+                        // ConstantsDll.STATUS_IN_PROGRESS status at iForIndex. All later increments and the
                         // final status write use this same index.
                         Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
                         Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
                         Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
-                        Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FOURTWO);
+                        Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
 
                         try
                         {
@@ -872,7 +872,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string sError = string.Format(ConstantsDll.TWELVE, ex);
+                            string sError = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + sError + " in VC.3.044");
                         }
                         // Per-folder loop state: num goes into the temporary item file names, and
@@ -912,7 +912,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception excepTask)
                                         {
-                                            string cregTaskAB = string.Format(ConstantsDll.TWELVE, excepTask);
+                                            string cregTaskAB = string.Format(ConstantsDll.ERROR_FORMAT, excepTask);
                                             LogDll.WriteErrorLog(" " + cregTaskAB + " in VC.3.045");
                                             continue;
                                         }
@@ -953,7 +953,7 @@ namespace MacMBoxExport
                                         {
                                             // For types 17 and 23 a fetched task is counted as
                                             // converted. For other types it is saved as a MSG file
-                                            // under DFP + TEN + path, and the directory is created
+                                            // under DFP + SLASH + path, and the directory is created
                                             // when missing.
                                             if (iExportType == 17 || iExportType == 23)
                                             {
@@ -978,20 +978,20 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception excepTask)
                                                     {
-                                                        string cregTask = string.Format(ConstantsDll.TWELVE, excepTask);
+                                                        string cregTask = string.Format(ConstantsDll.ERROR_FORMAT, excepTask);
                                                         LogDll.WriteErrorLog(" " + cregTask + " in VC.3.050");
                                                     }
                                                 }
                                                 catch (Exception e)
                                                 {
-                                                    string strErrorC = string.Format(ConstantsDll.TWELVE, e);
+                                                    string strErrorC = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                     LogDll.WriteErrorLog(" " + strErrorC + " in VC.3.051");
                                                 }
                                             }
                                             else
                                             {
                                                 string strMsgPath = string.Empty;
-                                                string path_to_create = DFP + ConstantsDll.TEN + path;
+                                                string path_to_create = DFP + ConstantsDll.SLASH + path;
                                                 try
                                                 {
                                                     if (!Directory.Exists(path_to_create))
@@ -999,9 +999,9 @@ namespace MacMBoxExport
                                                 }
                                                 catch { }
 
-                                                // The MSG file is named 'Tasks_' + num + SIXTWO
+                                                // The MSG file is named 'Tasks_' + num + DOT_MSG
                                                 // inside the folder's directory.
-                                                strMsgPath = path_to_create + ConstantsDll.TEN + "Tasks_" + num + ConstantsDll.SIXTWO;
+                                                strMsgPath = path_to_create + ConstantsDll.SLASH + "Tasks_" + num + ConstantsDll.DOT_MSG;
                                                 task.Save(strMsgPath, Aspose.Email.Mapi.TaskSaveFormat.Msg);
                                                 num = num + 1;
 
@@ -1021,7 +1021,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception excepTaskX)
                                                 {
-                                                    string cregTaskABCD = string.Format(ConstantsDll.TWELVE, excepTaskX);
+                                                    string cregTaskABCD = string.Format(ConstantsDll.ERROR_FORMAT, excepTaskX);
                                                     LogDll.WriteErrorLog(" " + cregTaskABCD + " in VC.3.052");
                                                 }
                                             }
@@ -1029,7 +1029,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception excepTaskS)
                                     {
-                                        string cregTaskS = string.Format(ConstantsDll.TWELVE, excepTaskS);
+                                        string cregTaskS = string.Format(ConstantsDll.ERROR_FORMAT, excepTaskS);
                                         LogDll.WriteErrorLog(" " + cregTaskS + " in VC.3.046");
                                         try
                                         {
@@ -1085,7 +1085,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception e)
                                     {
-                                        string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.053");
                                         if (selectedSource == ConstantsDll.FO)
                                         {
@@ -1168,7 +1168,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception excep1)
                                             {
-                                                string cregCal = string.Format(ConstantsDll.TWELVE, excep1);
+                                                string cregCal = string.Format(ConstantsDll.ERROR_FORMAT, excep1);
                                                 LogDll.WriteErrorLog(" " + cregCal + " in VC.3.054");
                                                 continue;
                                             }
@@ -1220,7 +1220,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception e)
                                             {
-                                                string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                 LogDll.WriteErrorLog(" " + strError1 + " in VC.3.055");
 
                                             }
@@ -1239,7 +1239,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception e)
                                             {
-                                                string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                 LogDll.WriteErrorLog(" " + strError1 + " in VC.3.056");
 
                                             }
@@ -1267,7 +1267,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception e)
                                                         {
-                                                            string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                            string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                             LogDll.WriteErrorLog(" " + strError1 + " in VC.3.061");
 
                                                         }
@@ -1288,7 +1288,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception e)
                                                         {
-                                                            string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                            string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                             LogDll.WriteErrorLog(" " + strError1 + " in VC.3.062");
                                                             Constants.class1Obj.FailedEMailsPerFolderCountList[icurIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[icurIndex] + 1;
                                                             iTotFailedEmailsCount = iTotFailedEmailsCount + 1;
@@ -1308,7 +1308,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception e)
                                                         {
-                                                            string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                            string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                             LogDll.WriteErrorLog(" " + strError1 + " in VC.3.063");
 
                                                         }
@@ -1318,7 +1318,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception e)
                                                         {
-                                                            string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                            string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                             LogDll.WriteErrorLog(" " + strError1 + " in VC.3.064");
 
                                                         }
@@ -1327,7 +1327,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception e)
                                                     {
-                                                        string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.065");
                                                         if (iExportType == 16)
                                                         {
@@ -1383,7 +1383,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception exc)
                                                             {
-                                                                string str2 = string.Format(ConstantsDll.TWELVE, exc);
+                                                                string str2 = string.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                                 LogDll.WriteErrorLog(" " + strError1 + " in VC.3.066");
 
                                                             }
@@ -1507,14 +1507,14 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception exc)
                                                                 {
-                                                                    string str2 = string.Format(ConstantsDll.TWELVE, exc);
+                                                                    string str2 = string.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                                     LogDll.WriteErrorLog(" " + strError1 + " in VC.3.067");
 
                                                                 }
                                                             }
                                                             catch (Exception exc)
                                                             {
-                                                                string str2 = string.Format(ConstantsDll.TWELVE, exc);
+                                                                string str2 = string.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                                 LogDll.WriteErrorLog(" " + str2 + " in VC.3.068");
                                                             }
                                                         }
@@ -1541,11 +1541,11 @@ namespace MacMBoxExport
                                                             strTemp = Constants.class1Obj.GetCalendarCSVString(cmi);
                                                             try
                                                             {
-                                                                // Each row is preceded by ConstantsDll.FOUR and
+                                                                // Each row is preceded by ConstantsDll.CRLF and
                                                                 // written to this folder's file from
                                                                 // inputListFinCSVFolderInfo. A write failure counts
                                                                 // the item as failed instead of converted.
-                                                                File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[icurIndex], ConstantsDll.FOUR);
+                                                                File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[icurIndex], ConstantsDll.CRLF);
                                                                 File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[icurIndex], strTemp);
                                                                 try
                                                                 {
@@ -1561,13 +1561,13 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception excep)
                                                                 {
-                                                                    string errro = string.Format(ConstantsDll.TWELVE, excep);
+                                                                    string errro = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                                     LogDll.WriteErrorLog(" " + errro + " in VC.3.069");
                                                                 }
                                                             }
                                                             catch (Exception e)
                                                             {
-                                                                string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                                string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                                 LogDll.WriteErrorLog(" " + strError1 + " in VC.3.070");
                                                                 try
                                                                 {
@@ -1583,7 +1583,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception excep)
                                                                 {
-                                                                    string errro = string.Format(ConstantsDll.TWELVE, excep);
+                                                                    string errro = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                                     LogDll.WriteErrorLog(" " + errro + " in VC.3.071");
                                                                 }
                                                             }
@@ -1599,12 +1599,12 @@ namespace MacMBoxExport
                                                 {
                                                     // Other types save each item as a temporary ICS file
                                                     // and append its text to a merged ICS file in DFP +
-                                                    // TEN + path.
+                                                    // SLASH + path.
                                                     string strMsgContent = string.Empty;
                                                     {
                                                         string strMsgPath = string.Empty;
                                                         {
-                                                            string path_to_create = DFP + ConstantsDll.TEN + path;
+                                                            string path_to_create = DFP + ConstantsDll.SLASH + path;
 
                                                             try
                                                             {
@@ -1617,23 +1617,23 @@ namespace MacMBoxExport
                                                             catch { }
                                                             try
                                                             {
-                                                                strMsgPath = path_to_create + ConstantsDll.TEN + ConstantsDll.TEN0THREE + num + ConstantsDll.TEN0TWO;
+                                                                strMsgPath = path_to_create + ConstantsDll.SLASH + ConstantsDll.TEN0THREE + num + ConstantsDll.TEN0TWO;
                                                                 String sFileName = "";
                                                                 // Choosing the merged file: when flgflag equals
                                                                 // ConstantsDll.ZEDL the base name TEN0FOUR + TEN0TWO
-                                                                // is used. A higher flgflag adds NINE + flgflag when
+                                                                // is used. A higher flgflag adds UNDERSCORE + flgflag when
                                                                 // the base file exists, and falls back to the base
                                                                 // name, resetting flgflag, when it does not.
                                                                 if (flgflag == ConstantsDll.ZEDL)
                                                                 {
-                                                                    sFileName = path_to_create + ConstantsDll.TEN + ConstantsDll.TEN0FOUR + ConstantsDll.TEN0TWO;
+                                                                    sFileName = path_to_create + ConstantsDll.SLASH + ConstantsDll.TEN0FOUR + ConstantsDll.TEN0TWO;
                                                                 }
                                                                 else
                                                                 {
-                                                                    sFileName = path_to_create + ConstantsDll.TEN + ConstantsDll.TEN0FOUR + ConstantsDll.TEN0TWO;
+                                                                    sFileName = path_to_create + ConstantsDll.SLASH + ConstantsDll.TEN0FOUR + ConstantsDll.TEN0TWO;
                                                                     if (File.Exists(sFileName))
                                                                     {
-                                                                        sFileName = path_to_create + ConstantsDll.TEN + ConstantsDll.TEN0FOUR + ConstantsDll.NINE + flgflag + ConstantsDll.TEN0TWO;
+                                                                        sFileName = path_to_create + ConstantsDll.SLASH + ConstantsDll.TEN0FOUR + ConstantsDll.UNDERSCORE + flgflag + ConstantsDll.TEN0TWO;
                                                                     }
                                                                     else
                                                                     {
@@ -1647,7 +1647,7 @@ namespace MacMBoxExport
                                                                 // the next item starts a new numbered file. For
                                                                 // example, a base file at the limit makes flgflag 1,
                                                                 // this item still goes into the base file, and the
-                                                                // next item writes to the name ending NINE + 1.
+                                                                // next item writes to the name ending UNDERSCORE + 1.
                                                                 if (File.Exists(sFileName))
                                                                 {
                                                                     try
@@ -1719,7 +1719,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception excep)
                                                                         {
-                                                                            string errro = string.Format(ConstantsDll.TWELVE, excep);
+                                                                            string errro = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                                             LogDll.WriteErrorLog(" " + errro + " in VC.3.072");
                                                                         }
                                                                         // The temporary ICS file is deleted only after its
@@ -1728,7 +1728,7 @@ namespace MacMBoxExport
                                                                     }
                                                                     catch (Exception e)
                                                                     {
-                                                                        string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.073");
 
                                                                     }
@@ -1738,7 +1738,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception e)
                                                             {
-                                                                string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                                string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                                 LogDll.WriteErrorLog(" " + strError1 + " in VC.3.074");
 
                                                             }
@@ -1810,7 +1810,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception e)
                                         {
-                                            string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                            string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                             LogDll.WriteErrorLog(" " + strError1 + " in VC.3.075");
                                             if (selectedSource == ConstantsDll.FO)
                                             {
@@ -1886,7 +1886,7 @@ namespace MacMBoxExport
                                 catch (Exception e)
                                 {
 
-                                    string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                    string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                     LogDll.WriteErrorLog(" " + strError1 + " in VC.3.076");
                                     continue;
 
@@ -1912,7 +1912,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception excep)
                                     {
-                                        string strError1 = string.Format(ConstantsDll.TWELVE, excep);
+                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.077");
                                         continue;
                                     }
@@ -1952,7 +1952,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception excep)
                                         {
-                                            string cregCont = string.Format(ConstantsDll.TWELVE, excep);
+                                            string cregCont = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                             LogDll.WriteErrorLog(" " + cregCont + " in VC.3.109");
                                         }
                                     }
@@ -2000,7 +2000,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception e)
                                     {
-                                        string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.114");
                                         if (selectedSource == ConstantsDll.FO)
                                         {
@@ -2100,7 +2100,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception e)
                                         {
-                                            string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                            string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                             LogDll.WriteErrorLog(" " + strError1 + " in VC.3.115");
                                             LogDll.WriteErrorLog("Folder : " + str1);
                                             if (e.Message.IndexOf("The request failed with HTTP status 401") != -1 || e.Message.IndexOf("401") != -1)
@@ -2112,7 +2112,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception er)
                                                 {
-                                                    string strError1Z = string.Format(ConstantsDll.TWELVE, er);
+                                                    string strError1Z = string.Format(ConstantsDll.ERROR_FORMAT, er);
                                                     LogDll.WriteErrorLog(" " + strError1Z + " in VC.3.116");
                                                 }
                                             }
@@ -2141,7 +2141,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception excep)
                                             {
-                                                string aegh = string.Format(ConstantsDll.TWELVE, excep);
+                                                string aegh = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                 LogDll.WriteErrorLog(" " + aegh + " in VC.3.117");
 
                                             }
@@ -2156,12 +2156,12 @@ namespace MacMBoxExport
                                         try
                                         {
                                             strnIC = i.ToString();
-                                            strTemp = message.Subject + ConstantsDll.NINE + message.From + ConstantsDll.NINE + message.Date.ToString();
+                                            strTemp = message.Subject + ConstantsDll.UNDERSCORE + message.From + ConstantsDll.UNDERSCORE + message.Date.ToString();
 
                                         }
                                         catch (Exception ex)
                                         {
-                                            string aegh = string.Format(ConstantsDll.TWELVE, ex);
+                                            string aegh = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + aegh + " in VC.3.118");
 
                                         }
@@ -2198,7 +2198,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception e)
                                                 {
-                                                    string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                    string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                     LogDll.WriteErrorLog(" " + strError1 + " in VC.3.119");
 
                                                 }
@@ -2215,7 +2215,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception e)
                                                     {
-                                                        string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.120");
 
                                                     }
@@ -2232,7 +2232,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception e)
                                                     {
-                                                        string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.121");
                                                     }
                                                     try
@@ -2250,7 +2250,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception e)
                                                     {
-                                                        string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.122");
                                                     }
 
@@ -2280,7 +2280,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception excep)
                                                         {
-                                                            string aeghx = string.Format(ConstantsDll.TWELVE, excep);
+                                                            string aeghx = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                             LogDll.WriteErrorLog(" " + aeghx + " in VC.3.124");
                                                         }
                                                         continue;
@@ -2300,7 +2300,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string aeghx = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string aeghx = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + aeghx + " in VC.3.125");
                                                     iTotFailedEmailsCount++;
                                                     try
@@ -2316,7 +2316,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception excep)
                                                     {
-                                                        string errop = string.Format(ConstantsDll.TWELVE, excep);
+                                                        string errop = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                         LogDll.WriteErrorLog(" " + errop + " in VC.3.126");
                                                     }
                                                     continue;
@@ -2351,7 +2351,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception exT)
                                                             {
-                                                                string str2 = string.Format(ConstantsDll.TWELVE, exT);
+                                                                string str2 = string.Format(ConstantsDll.ERROR_FORMAT, exT);
                                                                 LogDll.WriteErrorLog(" " + str2 + " in VC.3.180");
                                                                 try
                                                                 {
@@ -2367,7 +2367,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception excep)
                                                                 {
-                                                                    string aegh = string.Format(ConstantsDll.TWELVE, excep);
+                                                                    string aegh = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                                     LogDll.WriteErrorLog(" " + aegh + " in VC.3.181");
                                                                 }
                                                             }
@@ -2424,7 +2424,7 @@ namespace MacMBoxExport
                                                                             }
                                                                             catch (Exception exc)
                                                                             {
-                                                                                string str2 = string.Format(ConstantsDll.TWELVE, exc);
+                                                                                string str2 = string.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                                                 LogDll.WriteErrorLog(" " + str2 + " in VC.3.182");
                                                                             }
                                                                         }
@@ -2447,27 +2447,27 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str2 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str2 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str2 + " in VC.3.183");
 
                                                                     if (flC1 >= 2)
                                                                     {
                                                                         string stt = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                                                                        stt = stt + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+                                                                        stt = stt + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
                                                                         if (!Directory.Exists(stt))
                                                                         {
                                                                             Directory.CreateDirectory(stt);
                                                                         }
                                                                         string subjectPart = GetFileNamePart(message.Subject);
                                                                         // The fallback name is the cleaned subject plus
-                                                                        // FIVETHREE. On a clash NINE and a counter are
+                                                                        // DOT_EML. On a clash UNDERSCORE and a counter are
                                                                         // inserted, so a second 'Report' gets the name
-                                                                        // ending NINE + 1 and a third NINE + 2.
-                                                                        string strP2 = stt + ConstantsDll.TEN + subjectPart + ConstantsDll.FIVETHREE;
+                                                                        // ending UNDERSCORE + 1 and a third UNDERSCORE + 2.
+                                                                        string strP2 = stt + ConstantsDll.SLASH + subjectPart + ConstantsDll.DOT_EML;
                                                                         int outCount = 1;
                                                                         while (File.Exists(strP2))
                                                                         {
-                                                                            strP2 = stt + ConstantsDll.TEN + subjectPart + ConstantsDll.NINE + outCount + ConstantsDll.FIVETHREE;
+                                                                            strP2 = stt + ConstantsDll.SLASH + subjectPart + ConstantsDll.UNDERSCORE + outCount + ConstantsDll.DOT_EML;
                                                                             outCount++;
                                                                         }
                                                                         message.Save(strP2, SaveOptions.DefaultEml);
@@ -2485,7 +2485,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception excep)
                                                                         {
-                                                                            string aeghx = string.Format(ConstantsDll.TWELVE, excep);
+                                                                            string aeghx = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                                             LogDll.WriteErrorLog(" " + aeghx + " in VC.3.184");
                                                                         }
                                                                         break;
@@ -2497,13 +2497,13 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception exC)
                                                         {
-                                                            string str1CC = string.Format(ConstantsDll.TWELVE, exC);
+                                                            string str1CC = string.Format(ConstantsDll.ERROR_FORMAT, exC);
                                                             LogDll.WriteErrorLog(" " + str1CC + " in VC.3.185");
                                                         }
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string str2 = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string str2 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + str2 + " in VC.3.186");
                                                     }
                                                 }
@@ -2524,7 +2524,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception excep)
                                                 {
-                                                    string cregContt = string.Format(ConstantsDll.TWELVE, excep);
+                                                    string cregContt = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                                     LogDll.WriteErrorLog(" " + cregContt + " in VC.3.211");
 
                                                 }
@@ -2536,26 +2536,26 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string ergh = string.Format(ConstantsDll.TWELVE, ex);
+                                                string ergh = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + ergh + " in VC.3.212");
                                             }
                                         }
                                     }
                                     catch (Exception ex)
                                     {
-                                        string strError1 = string.Format(ConstantsDll.TWELVE, ex);
+                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.213");
                                         try
                                         {
                                             string strFailedInfo = ConstantsDll.SEVENTHREE + iTotalMessages.ToString();
                                             if (strTemp.Length > ConstantsDll.ZEDL)
                                             {
-                                                strFailedInfo = ConstantsDll.SEVENFOUR + strnIC + "(" + strTemp + ConstantsDll.TENTWOEIGHT;
+                                                strFailedInfo = ConstantsDll.SEVENFOUR + strnIC + "(" + strTemp + ConstantsDll.CLOSE_PAREN;
                                             }
                                         }
                                         catch (Exception exI)
                                         {
-                                            string aegh = string.Format(ConstantsDll.TWELVE, exI);
+                                            string aegh = string.Format(ConstantsDll.ERROR_FORMAT, exI);
                                             LogDll.WriteErrorLog(" " + aegh + " in VC.3.214");
 
                                         }
@@ -2576,7 +2576,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception excep)
                                     {
-                                        string cregC = string.Format(ConstantsDll.TWELVE, excep);
+                                        string cregC = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                         LogDll.WriteErrorLog(" " + cregC + " in VC.3.215");
 
                                     }
@@ -2627,7 +2627,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception e)
                                     {
-                                        string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                                        string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                         LogDll.WriteErrorLog(" " + strError1 + " in VC.3.216");
                                         if (selectedSource == ConstantsDll.FO)
                                         {
@@ -2753,20 +2753,20 @@ namespace MacMBoxExport
                             }
                         }
 
-                        // Final status for the folder replaces the starting FOURTWO entry:
-                        // SEVENEIGHT when stopped, SEVENNINE when iFlag1 is 2, and SEVENFIVE
+                        // Final status for the folder replaces the starting STATUS_IN_PROGRESS entry:
+                        // STATUS_STOPPED when stopped, STATUS_FAILED when iFlag1 is 2, and STATUS_COMPLETED
                         // otherwise.
                         if (StopFlag)
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENEIGHT;
+                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                         }
                         else if (iFlag1 == 2)
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENNINE;
+                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                         }
                         else
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENFIVE;
+                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                         }
                         // The overall bar moves to the end of this folder's share; ProgressValue
                         // 10 after folder index 2 gives 30.
@@ -2781,23 +2781,23 @@ namespace MacMBoxExport
                         // the folder total.
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iForIndex]);
                         }
                         else
                         {
-                            LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                         }
-                        // Types 24 and 25 log the converted count under EIGHTONE, and the other
-                        // types under EIGHTTWO.
+                        // Types 24 and 25 log the converted count under LOG_PROCESSED_EMAILS, and the other
+                        // types under LOG_CONVERTED_EMAILS.
                         if (iExportType == 24 || iExportType == 25)
                         {
-                            LogDll.WriteLog(ConstantsDll.EIGHTONE + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
                         }
                         else
                         {
-                            LogDll.WriteLog(ConstantsDll.EIGHTTWO + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTTHREE + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
                         if (NewFailedList.Count > 0)
                         {
                             string lstStrFailed = "";
@@ -2812,7 +2812,7 @@ namespace MacMBoxExport
                                     lstStrFailed = lstStrFailed + ", " + lstTemp.ToString();
                                 }
                             }
-                            LogDll.WriteLog(ConstantsDll.EIGHTFOUR + lstStrFailed);
+                            LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + lstStrFailed);
                         }
                         if (iLibFlag == 2)
                         {
@@ -2830,11 +2830,11 @@ namespace MacMBoxExport
                                         lstStrFailed = lstStrFailed + ", " + lstTemp.ToString();
                                     }
                                 }
-                                LogDll.WriteLog(ConstantsDll.EIGHTFOUR + lstStrFailed);
+                                LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + lstStrFailed);
 
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTFIVE + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
 
 
                         if (iExportType == 24)
@@ -2846,7 +2846,7 @@ namespace MacMBoxExport
                             LogDll.WriteLog(ConstantsDll.EIGHTSEVEN + iTotMessagesAllfolder);
                         }
                         LogDll.WriteLog(ConstantsDll.SIX);
-                        LogDll.WriteLog(ConstantsDll.FOUR);
+                        LogDll.WriteLog(ConstantsDll.CRLF);
 
                         // Both counters advance only after the summary, so the index used above
                         // still points at this folder.
@@ -2876,7 +2876,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                    string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strError1 + " in VC.3.218");
 
                 }
@@ -2900,7 +2900,7 @@ namespace MacMBoxExport
                 // Any unhandled error ends the run. The completion routine and the start button
                 // run as on success, ShowXButton is added, and bMainThreadComplete is left
                 // unchanged.
-                string strError1 = string.Format(ConstantsDll.TWELVE, e);
+                string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strError1 + " in VC.3.219");
                 BeginInvokeOnMainThread(() =>
                 {

@@ -38,7 +38,7 @@ namespace MacMBoxExport
                         {
                             if (Tab2StopFlag == 1) { break; }
                             var tempTree4 = tempTree;
-                            Node dirTree2 = new Node(fileInfo2.DisplayName + ConstantsDll.TENTWONINE + fileInfo2.TotalCount + ConstantsDll.TENTWOEIGHT, fileInfo2.DisplayName, fileInfo2.DisplayName, checkNodeCount, PrevNodeCount, 1, 0, fileInfo2.TotalCount, 0, fileInfo2.DisplayName, "", "", 0, "", "");
+                            Node dirTree2 = new Node(fileInfo2.DisplayName + ConstantsDll.OPEN_PAREN + fileInfo2.TotalCount + ConstantsDll.CLOSE_PAREN, fileInfo2.DisplayName, fileInfo2.DisplayName, checkNodeCount, PrevNodeCount, 1, 0, fileInfo2.TotalCount, 0, fileInfo2.DisplayName, "", "", 0, "", "");
 
                             if (dirTree2 == null)
                             {
@@ -90,7 +90,7 @@ namespace MacMBoxExport
                             }
 
                             if (Tab2StopFlag == 1) { break; }
-                            Node dirTree3 = new Node(fileInfo3.DisplayName + ConstantsDll.TENTWONINE + fileInfo3.TotalCount + ConstantsDll.TENTWOEIGHT, fileInfo3.DisplayName, fileInfo3.DisplayName, checkNodeCount, PrevNodeCount, 1, 0, fileInfo3.TotalCount, 1, fileInfo3.DisplayName, "", "", 0, "", "");
+                            Node dirTree3 = new Node(fileInfo3.DisplayName + ConstantsDll.OPEN_PAREN + fileInfo3.TotalCount + ConstantsDll.CLOSE_PAREN, fileInfo3.DisplayName, fileInfo3.DisplayName, checkNodeCount, PrevNodeCount, 1, 0, fileInfo3.TotalCount, 1, fileInfo3.DisplayName, "", "", 0, "", "");
 
                             if (dirTree3 == null)
                             {
@@ -134,7 +134,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string msg = string.Format(ConstantsDll.TWELVE, e);
+                        string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TEWS001001");
                     }
                     if (users == null)
@@ -199,7 +199,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception e)
                                         {
-                                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                             LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.0043333");
                                         }
                                         var folderID = Task.Run(async () => await Constants.class1Obj.GetMailFoldersRootAdmin(result.Id)).GetAwaiter().GetResult();
@@ -217,7 +217,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception e)
                                                 {
-                                                    string msg = string.Format(ConstantsDll.TWELVE, e);
+                                                    string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                     LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.003");
                                                     try
                                                     {
@@ -225,12 +225,12 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception e2)
                                                     {
-                                                        string msg2 = string.Format(ConstantsDll.TWELVE, e2);
+                                                        string msg2 = string.Format(ConstantsDll.ERROR_FORMAT, e2);
                                                         LogDll.WriteErrorLog(" " + msg2 + " in VC.FDFT2TO.004");
                                                         continue;
                                                     }
                                                 }
-                                                Node dirTree2 = new Node(folderID.Value[i].DisplayName + ConstantsDll.TENTWONINE + intFolderCount + ConstantsDll.TENTWOEIGHT, folderID.Value[i].DisplayName, folderID.Value[i].DisplayName, checkNodeCount, PrevNodeCount, 1, 0, intFolderCount, 0, folderID.Value[i].DisplayName, EmailAddNameStr, "", 0, folderID.Value[i].Id, user.Id);
+                                                Node dirTree2 = new Node(folderID.Value[i].DisplayName + ConstantsDll.OPEN_PAREN + intFolderCount + ConstantsDll.CLOSE_PAREN, folderID.Value[i].DisplayName, folderID.Value[i].DisplayName, checkNodeCount, PrevNodeCount, 1, 0, intFolderCount, 0, folderID.Value[i].DisplayName, EmailAddNameStr, "", 0, folderID.Value[i].Id, user.Id);
 
                                                 if (dirTree2 == null)
                                                 {
@@ -255,7 +255,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception e)
                                             {
-                                                string msg = string.Format(ConstantsDll.TWELVE, e);
+                                                string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                 LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.007");
                                                 break;
                                             }
@@ -266,7 +266,7 @@ namespace MacMBoxExport
                                             int allContactsCount = 0;
                                             ContactCollectionResponse contactsListResp = null;
                                             try { contactsListResp = Task.Run(async () => await Constants.class1Obj.GetContactsFromRootAdminRead(result.Id)).GetAwaiter().GetResult(); }
-                                            catch (Exception e) { string msg = string.Format(ConstantsDll.TWELVE, e); LogDll.WriteErrorLog(" " + msg + " in VC.1.040090"); }
+                                            catch (Exception e) { string msg = string.Format(ConstantsDll.ERROR_FORMAT, e); LogDll.WriteErrorLog(" " + msg + " in VC.1.040090"); }
                                             if (contactsListResp != null)
                                             {
                                                 while (contactsListResp.Value != null)
@@ -275,7 +275,7 @@ namespace MacMBoxExport
                                                     break;
                                                 }
                                                 string ReturnStr = "";
-                                                ReturnStr = "Contacts" + ConstantsDll.TENTWONINE + allContactsCount + ConstantsDll.TENTWOEIGHT;
+                                                ReturnStr = "Contacts" + ConstantsDll.OPEN_PAREN + allContactsCount + ConstantsDll.CLOSE_PAREN;
                                                 try
                                                 {
                                                     Node customNode = new Node(ReturnStr, "Contacts", "Contacts", 0, 0, 1, 0, allContactsCount, 0, "Contacts", EmailAddNameStr, "", 0, "Con0", user.Id);
@@ -293,7 +293,7 @@ namespace MacMBoxExport
                                                 catch (Exception e)
                                                 {
                                                     BeginInvokeOnMainThread(() => { RefreshTab2(); });
-                                                    string msg = string.Format(ConstantsDll.TWELVE, e);
+                                                    string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                     LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.013");
 
                                                     return 1;
@@ -305,7 +305,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception e)
                                         {
-                                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                             LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.021");
                                         }
                                         ContactFolderCollectionResponse contactFolders = null;
@@ -315,7 +315,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception e)
                                         {
-                                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                             LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.02103");
                                         }
 
@@ -334,7 +334,7 @@ namespace MacMBoxExport
                                                         contactsList = Task.Run(async () => await Constants.class1Obj.GetContactsFromFoldersAdminRead(folder.Id, result.Id)).GetAwaiter().GetResult();
                                                         if (contactsList == null) { continue; }
                                                     }
-                                                    catch (Exception e) { string msg = string.Format(ConstantsDll.TWELVE, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.021067"); }
+                                                    catch (Exception e) { string msg = string.Format(ConstantsDll.ERROR_FORMAT, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.021067"); }
                                                     if (contactsList != null)
                                                     {
                                                         while (contactsList.Value != null)
@@ -346,7 +346,7 @@ namespace MacMBoxExport
                                                         if (folder.DisplayName != "Contacts")
                                                         {
                                                             string ReturnStr = "";
-                                                            ReturnStr = folder.DisplayName + ConstantsDll.TENTWONINE + intCount + ConstantsDll.TENTWOEIGHT;
+                                                            ReturnStr = folder.DisplayName + ConstantsDll.OPEN_PAREN + intCount + ConstantsDll.CLOSE_PAREN;
                                                             try
                                                             {
                                                                 Node customNode = new Node(ReturnStr, folder.DisplayName, folder.DisplayName, 0, 0, 1, 0, intCount, 0, folder.DisplayName, EmailAddNameStr, "", 0, "Con" + folder.Id, user.Id);
@@ -362,7 +362,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception e)
                                                             {
-                                                                string msg = string.Format(ConstantsDll.TWELVE, e);
+                                                                string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                                 LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.021");
                                                                 BeginInvokeOnMainThread(() => { RefreshTab2(); });
                                                                 return 1;
@@ -393,7 +393,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception e)
                                         {
-                                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                             LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.0025");
 
                                             return 1;
@@ -405,7 +405,7 @@ namespace MacMBoxExport
                                             int intCount = 0;
                                             CalendarCollectionResponse calendersCollection = null;
                                             try { calendersCollection = Task.Run(async () => await Constants.class1Obj.GetCalendarFoldersRootAdmin(result.Id)).GetAwaiter().GetResult(); }
-                                            catch (Exception e) { string msg = string.Format(ConstantsDll.TWELVE, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.0025098"); }
+                                            catch (Exception e) { string msg = string.Format(ConstantsDll.ERROR_FORMAT, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.0025098"); }
                                             if (calendersCollection != null)
                                             {
                                                 while (calendersCollection.Value != null)
@@ -416,7 +416,7 @@ namespace MacMBoxExport
                                                         if (Tab2StopFlag == 1) { break; }
                                                         intCount = 0;
                                                         string ReturnStr = "";
-                                                        ReturnStr = calendarFolder.Name + ConstantsDll.TENTWONINE + intCount + ConstantsDll.TENTWOEIGHT;
+                                                        ReturnStr = calendarFolder.Name + ConstantsDll.OPEN_PAREN + intCount + ConstantsDll.CLOSE_PAREN;
                                                         Node ostTreeNode = null;
                                                         try
                                                         {
@@ -433,7 +433,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception e)
                                                         {
-                                                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                                                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                             LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.030");
 
                                                             return 1;
@@ -441,14 +441,14 @@ namespace MacMBoxExport
 
                                                         EventCollectionResponse calendarsList = null;
                                                         try { calendarsList = Task.Run(async () => await Constants.class1Obj.GetCalendarsFromFoldersAdminRead(calendarFolder.Id, result.Id)).GetAwaiter().GetResult(); }
-                                                        catch (Exception e) { string msg = string.Format(ConstantsDll.TWELVE, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.03009"); }
+                                                        catch (Exception e) { string msg = string.Format(ConstantsDll.ERROR_FORMAT, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.03009"); }
                                                         if (calendarsList != null)
                                                         {
                                                             while (calendarsList.Value != null)
                                                             {
                                                                 if (Tab2StopFlag == 1) { break; }
                                                                 intCount = intCount + (int)calendarsList.OdataCount;
-                                                                ReturnStr = calendarFolder.Name + ConstantsDll.TENTWONINE + intCount + ConstantsDll.TENTWOEIGHT;
+                                                                ReturnStr = calendarFolder.Name + ConstantsDll.OPEN_PAREN + intCount + ConstantsDll.CLOSE_PAREN;
                                                                 ostTreeNode.Name = ReturnStr;
                                                                 ostTreeNode.fileCount = intCount;
                                                                 BeginInvokeOnMainThread(() => { RefreshTab2(); });
@@ -466,7 +466,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception e)
                                         {
-                                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                             LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.031");
 
                                             return 1;
@@ -487,7 +487,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string msg = string.Format(ConstantsDll.TWELVE, e);
+                            string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                             LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.007");
                             break;
                         }
@@ -512,7 +512,7 @@ namespace MacMBoxExport
                             {
                                 if (Tab2StopFlag == 1) { break; }
                                 var tempTree4 = tempTree;
-                                Node dirTree2 = new Node(fileInfo2.DisplayName + ConstantsDll.TENTWONINE + fileInfo2.TotalCount + ConstantsDll.TENTWOEIGHT, fileInfo2.DisplayName, fileInfo2.DisplayName, checkNodeCount, PrevNodeCount, 1, 0, fileInfo2.TotalCount, 0, fileInfo2.DisplayName, "", "", 0, "", "");
+                                Node dirTree2 = new Node(fileInfo2.DisplayName + ConstantsDll.OPEN_PAREN + fileInfo2.TotalCount + ConstantsDll.CLOSE_PAREN, fileInfo2.DisplayName, fileInfo2.DisplayName, checkNodeCount, PrevNodeCount, 1, 0, fileInfo2.TotalCount, 0, fileInfo2.DisplayName, "", "", 0, "", "");
 
                                 if (dirTree2 == null)
                                 {
@@ -566,7 +566,7 @@ namespace MacMBoxExport
                                     }
 
                                     if (Tab2StopFlag == 1) { break; }
-                                    Node dirTree3 = new Node(fileInfo3.DisplayName + ConstantsDll.TENTWONINE + fileInfo3.TotalCount + ConstantsDll.TENTWOEIGHT, fileInfo3.DisplayName, ConstantsDll.NINEEIGHT + fileInfo3.DisplayName, checkNodeCount, PrevNodeCount, 1, 0, fileInfo3.TotalCount, 1, fileInfo3.DisplayName, "", "", 0, "", "");
+                                    Node dirTree3 = new Node(fileInfo3.DisplayName + ConstantsDll.OPEN_PAREN + fileInfo3.TotalCount + ConstantsDll.CLOSE_PAREN, fileInfo3.DisplayName, ConstantsDll.NINEEIGHT + fileInfo3.DisplayName, checkNodeCount, PrevNodeCount, 1, 0, fileInfo3.TotalCount, 1, fileInfo3.DisplayName, "", "", 0, "", "");
 
                                     if (dirTree3 == null)
                                     {
@@ -598,14 +598,14 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string msg = string.Format(ConstantsDll.TWELVE, e);
+                        string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TEWS002");
                     }
                 }
             }
             catch (Exception e)
             {
-                string msg = string.Format(ConstantsDll.TWELVE, e);
+                string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TEWS001");
             }
 

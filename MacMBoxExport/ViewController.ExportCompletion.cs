@@ -27,25 +27,25 @@ namespace MacMBoxExport
 						var localDate_tmpr = DateTime.Now.ToString("dd-MM-yyyy HH-mm");
 						string strOlmName = "Outlook for Mac Archive_" + localDate_tmpr + ".olm";
 
-						string sDirPath = DFP + ConstantsDll.TEN + strUserEmail;
-						string strOlmPath = DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + strOlmName;
+						string sDirPath = DFP + ConstantsDll.SLASH + strUserEmail;
+						string strOlmPath = DFP + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + strOlmName;
 						Constants.class1Obj.CreateOLMFile(sDirPath, strOlmPath);
 						bOlmCreated = true;
 					}
 					catch (Exception TempEx)
 					{
-						string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+						string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 						LogDll.WriteErrorLog(" " + stringException + " in VC.MTCP01");
 
 					}
 					try
 					{
 						if (bOlmCreated)
-							Directory.Delete(DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + "Local", true);
+							Directory.Delete(DFP + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + "Local", true);
 					}
 					catch (Exception TempEx)
 					{
-						string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+						string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 						LogDll.WriteErrorLog(" " + stringException + " in VC.MTCP02");
 					}
 				}
@@ -57,24 +57,24 @@ namespace MacMBoxExport
 						string strOlmName = "Outlook for Mac Archive_" + localDate_tmpr + ".olm";
 
 						string sDirPath = DFP;
-						string strOlmPath = DFP + ConstantsDll.TEN + strOlmName;
+						string strOlmPath = DFP + ConstantsDll.SLASH + strOlmName;
 						Constants.class1Obj.CreateOLMFile(sDirPath, strOlmPath);
 						bOlmCreated = true;
 					}
 					catch (Exception TempEx)
 					{
-						string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+						string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 						LogDll.WriteErrorLog(" " + stringException + " in VC.MTCP01");
 
 					}
 					try
 					{
 						if (bOlmCreated)
-							Directory.Delete(DFP + ConstantsDll.TEN + "Local", true);
+							Directory.Delete(DFP + ConstantsDll.SLASH + "Local", true);
 					}
 					catch (Exception TempEx)
 					{
-						string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+						string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 						LogDll.WriteErrorLog(" " + stringException + " in VC.MTCP02");
 					}
 				}
@@ -84,7 +84,7 @@ namespace MacMBoxExport
 			{
 				if (iExportType == 13 || iExportType == 14 || iExportType == 15 || iExportType == 16 || iExportType == 17 || iExportType == 18 || iExportType == 19 || iExportType == 23)
 				{
-					LogDll.WriteLog("Destination Path : " + IMAPEmailDest + ConstantsDll.TEN + DFP);
+					LogDll.WriteLog("Destination Path : " + IMAPEmailDest + ConstantsDll.SLASH + DFP);
 				}
 				else
 				{
@@ -93,11 +93,11 @@ namespace MacMBoxExport
 
 
 				LogDll.WriteLog("==============================================");
-				LogDll.WriteLog(ConstantsDll.FOUR);
+				LogDll.WriteLog(ConstantsDll.CRLF);
 			}
 			catch (Exception TempEx)
 			{
-				string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+				string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 				LogDll.WriteErrorLog(" " + stringException + " in VC.MTCP03");
 			}
 
@@ -108,12 +108,12 @@ namespace MacMBoxExport
 			}
 			catch (Exception TempEx)
 			{
-				string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+				string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 				LogDll.WriteErrorLog(" " + stringException + " in VC.MTCP04");
 			}
 			try
 			{
-				LogDll.WriteLog("Total Folders Processed :" + nFolders.ToString() + ConstantsDll.TEN + Constants.class1Obj.inputListFin.Count.ToString());
+				LogDll.WriteLog("Total Folders Processed :" + nFolders.ToString() + ConstantsDll.SLASH + Constants.class1Obj.inputListFin.Count.ToString());
 				LogDll.WriteLog("Total Folders Skipped :" + iTotFoldersSkippedCount.ToString());
 				if (iExportType == 24 || iExportType == 25 || iExportType == 27)
 				{
@@ -136,7 +136,7 @@ namespace MacMBoxExport
 				{
 					LogDll.WriteLog("Total Attachments Extracted: " + iTotAttDeletedCount.ToString());
 				}
-				LogDll.WriteLog(ConstantsDll.FOUR);
+				LogDll.WriteLog(ConstantsDll.CRLF);
 				if (StopFlag)
 				{
 					LogDll.WriteLog("Conversion aborted.");
@@ -149,7 +149,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception TempEx)
 			{
-				string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+				string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 				LogDll.WriteErrorLog(" " + stringException + " in VC.MTCP05");
 			}
 
@@ -166,7 +166,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception TempEx)
 			{
-				string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+				string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 				LogDll.WriteErrorLog(" " + stringException + " in VC.MTCP06");
 			}
 			return;
@@ -195,7 +195,7 @@ namespace MacMBoxExport
 				}
 				catch (Exception TempEx)
 				{
-					string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+					string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 					LogDll.WriteErrorLog(" " + stringException + " in VC.PA01");
 				}
 			}
@@ -216,7 +216,7 @@ namespace MacMBoxExport
 				}
 				catch (Exception TempEx)
 				{
-					string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+					string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 					LogDll.WriteErrorLog(" " + stringException + " in VC.PA02");
 				}
 
@@ -279,14 +279,14 @@ namespace MacMBoxExport
 					}
 					catch (Exception TempEx)
 					{
-						string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+						string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 						LogDll.WriteErrorLog(" " + stringException + " in VC.IAA01");
 					}
 				}
 			}
 			catch (Exception TempEx)
 			{
-				string stringException = string.Format(ConstantsDll.TWELVE, TempEx);
+				string stringException = string.Format(ConstantsDll.ERROR_FORMAT, TempEx);
 				LogDll.WriteErrorLog(" " + stringException + " in VC.IAA02");
 				IMAPAppendAlertReturnFlag = 0;
 			}

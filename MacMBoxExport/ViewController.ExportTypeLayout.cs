@@ -142,7 +142,7 @@ namespace MacMBoxExport
                 // This default column pair is applied on every change. The delete and extraction
                 // branches below call ChangeColumnName again with their own pairs, so leaving
                 // those selections goes back to this one.
-                ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+                ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
 
                 // The labels are reset to their backup wording first so that the later delete and
                 // extraction branches can replace them. These two are set unconditionally, unlike
@@ -488,7 +488,7 @@ namespace MacMBoxExport
                     {
                         // If the lookup throws, the error is logged and the Desktop folder is used
                         // instead, so the field is never left holding an old value.
-                        string err = String.Format(ConstantsDll.TWELVE, e);
+                        string err = String.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + err + " in VC.FindFileInInputList func");
                         strDestFilePathTab3 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
                         DestPathField.StringValue = strDestFilePathTab3;
@@ -540,7 +540,7 @@ namespace MacMBoxExport
 						EmailBkReports.Title = "Deletion Reports";
 					}
                     // This replaces the default column pair with the one for this action.
-                    ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.THREETHREE);
+                    ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_REMOVED);
                     
                 }
                 if (Tab2Combo.SelectedItem.Title == ConstantsDll.TENTWOFIVE)
@@ -583,9 +583,9 @@ namespace MacMBoxExport
 
 					Tab2Box2.Hidden = true;
                     Tab2DefaultFolder.Hidden = true;
-                    // Both this branch and the deletion one pass ConstantsDll.THREETWO as the
+                    // Both this branch and the deletion one pass ConstantsDll.COLUMN_PROCESSED as the
                     // first argument, but the second value differs.
-                    ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.FOURONE);
+                    ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_EXTRACTED);
 
                 }
                 if (Tab2Combo.SelectedItem.Title == ConstantsDll.ONEONEONE)
@@ -619,7 +619,7 @@ namespace MacMBoxExport
 						StartEmailBk.Title = "Start Extraction";
 						EmailBkReports.Title = "Extraction Reports";
 					}
-                    ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.ONEONEFOUR);
+                    ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_EMAIL_IDS_EXTRACTED);
                     
                 }
 
@@ -651,9 +651,9 @@ namespace MacMBoxExport
 			}
 			catch (Exception e)
             {
-                // The exception text is formatted with ConstantsDll.TWELVE and logged with this
+                // The exception text is formatted with ConstantsDll.ERROR_FORMAT and logged with this
                 // handler's tag, and nothing is shown to the user.
-                string err = String.Format(ConstantsDll.TWELVE, e);
+                string err = String.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + err + " in PUETC.001 ");
             }
 		}

@@ -149,7 +149,7 @@ namespace MacMBoxExport {
             } catch (Exception ex) {
                 // Failures are logged instead of rethrown, so a broken alert cannot stop the view;
                 // the message holds the full exception text followed by a location tag.
-                var res = string.Format (ConstantsDll.TWELVE, ex);
+                var res = string.Format (ConstantsDll.ERROR_FORMAT, ex);
                 var  msg = " " + res + " in T3C1FHC01";
                 LogDll.WriteErrorLog (msg);
             }
@@ -172,7 +172,7 @@ namespace MacMBoxExport {
                 };
                 myAlert.RunModal ();
             } catch (Exception ex) {
-                var res = string.Format (ConstantsDll.TWELVE, ex);
+                var res = string.Format (ConstantsDll.ERROR_FORMAT, ex);
                 var  msg = " " + res + " in T3C1THC01";
                 LogDll.WriteErrorLog (msg);
             }
@@ -191,7 +191,7 @@ namespace MacMBoxExport {
                 };
                 myAlert.RunModal ();
             } catch (Exception ex) {
-                var res = string.Format (ConstantsDll.TWELVE, ex);
+                var res = string.Format (ConstantsDll.ERROR_FORMAT, ex);
                 var  msg = " " + res + " in T3C1THC01";
                 LogDll.WriteErrorLog (msg);
             }
@@ -211,7 +211,7 @@ namespace MacMBoxExport {
                 };
                 myAlert.RunModal ();
             } catch (Exception ex) {
-                var res = string.Format (ConstantsDll.TWELVE, ex);
+                var res = string.Format (ConstantsDll.ERROR_FORMAT, ex);
                 var  msg = " " + res + " in T3C1THC01";
                 LogDll.WriteErrorLog (msg);
             }

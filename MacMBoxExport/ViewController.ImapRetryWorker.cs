@@ -118,7 +118,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception ex)
                             {
-                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.048148");
                                 int check1TimeAlertFlag = 0;
                                 Connection1AlertFlag = true;
@@ -157,7 +157,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception innerEx)
                                 {
-                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.046098");
                                 }
                                 // This check repeats outside the try, so that a stop is honoured
@@ -183,7 +183,7 @@ namespace MacMBoxExport
                                     // contain one of four known markers, or the text "not yet
                                     // connected to the server". Other errors skip the message and
                                     // keep the current client.
-                                    if (errorText.IndexOf(ConstantsDll.FIVEFOUR) != -1 || errorText.IndexOf(ConstantsDll.FIVEFIVE) != -1 || errorText.IndexOf(ConstantsDll.FIVESIX) != -1 || errorText.IndexOf(ConstantsDll.FIVESEVEN) != -1 || errorText.ToLower().IndexOf("not yet connected to the server") != -1)
+                                    if (errorText.IndexOf(ConstantsDll.ERR_SOCKET) != -1 || errorText.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 || errorText.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 || errorText.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1 || errorText.ToLower().IndexOf("not yet connected to the server") != -1)
                                     {
                                         try
                                         {
@@ -203,7 +203,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception innerEx)
                                         {
-                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.049149");
                                             imapClientObjMailBee = null;
                                         }
@@ -240,7 +240,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                        string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + errorText + " in VC.1.045");
                                     }
                                     continue;
@@ -248,7 +248,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception ex)
                             {
-                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.047");
                                 try
                                 {
@@ -275,7 +275,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception innerEx)
                                 {
-                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.046");
                                 }
                                 if (!Connection1AlertFlag)
@@ -295,12 +295,12 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception innerEx)
                                 {
-                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.048");
                                 }
                                 // This reconnect rule is the same as in the envelope step. Either
                                 // way, the message is not retried in this pass.
-                                if (errorText.IndexOf(ConstantsDll.FIVEFOUR) != -1 || errorText.IndexOf(ConstantsDll.FIVEFIVE) != -1 || errorText.IndexOf(ConstantsDll.FIVESIX) != -1 || errorText.IndexOf(ConstantsDll.FIVESEVEN) != -1 || errorText.ToLower().IndexOf("not yet connected to the server") != -1)
+                                if (errorText.IndexOf(ConstantsDll.ERR_SOCKET) != -1 || errorText.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 || errorText.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 || errorText.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1 || errorText.ToLower().IndexOf("not yet connected to the server") != -1)
                                 {
                                     try
                                     {
@@ -316,7 +316,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception innerEx)
                                     {
-                                        string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                        string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                         LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.049");
                                         imapClientObjMailBee = null;
                                     }
@@ -347,7 +347,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.050");
                                 }
                                 continue;
@@ -361,13 +361,13 @@ namespace MacMBoxExport
                             try
                             {
                                 // emailDetails is built from subject, sender and date joined with
-                                // ConstantsDll.NINE. A failure here is only logged, and the export
+                                // ConstantsDll.UNDERSCORE. A failure here is only logged, and the export
                                 // goes on.
-                                emailDetails = objMailMessage.Subject + ConstantsDll.NINE + objMailMessage.From + ConstantsDll.NINE + objMailMessage.Date.ToString();
+                                emailDetails = objMailMessage.Subject + ConstantsDll.UNDERSCORE + objMailMessage.From + ConstantsDll.UNDERSCORE + objMailMessage.Date.ToString();
                             }
                             catch (Exception ex)
                             {
-                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.R.1.051");
                             }
                             // With no filter (T3C1 false), every message is saved. If
@@ -399,7 +399,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                        string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.055");
                                     }
                                     // When both options are set, the body, attachments and linked
@@ -414,7 +414,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.056");
                                         }
                                         try
@@ -426,7 +426,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.057");
                                         }
                                         try
@@ -438,7 +438,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.058");
                                         }
                                     }
@@ -463,7 +463,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.061");
                                             }
                                             continue;
@@ -473,7 +473,7 @@ namespace MacMBoxExport
                                     {
                                         // When an exception is thrown, the message is counted as
                                         // failed and the loop moves to the next message.
-                                        string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                        string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.062");
                                         iTotFailedEmailsCount++;
                                         FailedListR.Add(item2);
@@ -487,7 +487,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception innerEx)
                                         {
-                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.063");
                                         }
                                         continue;
@@ -502,7 +502,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.065");
                                             try
                                             {
@@ -516,7 +516,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception innerEx)
                                             {
-                                                string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.066");
                                             }
                                             // When converted plus failed reaches the folder total,
@@ -526,7 +526,7 @@ namespace MacMBoxExport
                                             if (Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex] + Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex] >= Constants.class1Obj.TotEMailsPerFolderCountList[folderIndex])
                                             {
                                                 LogDll.WriteErrorLog("1=Constants.class1Obj.ConvertedEMailsPerFolderCountList[index] :" + Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex] + "Constants.class1Obj.FailedEMailsPerFolderCountList[index]" + Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex] + "TotEMailsPerFolderCountList[index]" + Constants.class1Obj.TotEMailsPerFolderCountList[folderIndex]);
-                                                Constants.class1Obj.ExportedStatusList[folderIndex] = ConstantsDll.SEVENFIVE;
+                                                Constants.class1Obj.ExportedStatusList[folderIndex] = ConstantsDll.STATUS_COMPLETED;
                                                 ThreadParam logParam = new ThreadParam("", folderIndex, 0);
                                                 BackgroundWorker logWorker = new BackgroundWorker();
                                                 logWorker.DoWork += UpdateLog;
@@ -557,14 +557,14 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception innerEx)
                                                 {
-                                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.068");
                                                 }
                                                 // For the limited product, a folder is also marked
                                                 // finished once converted plus failed reaches 25.
                                                 if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex] + Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex] >= 25)
                                                 {
-                                                    Constants.class1Obj.ExportedStatusList[folderIndex] = ConstantsDll.SEVENFIVE;
+                                                    Constants.class1Obj.ExportedStatusList[folderIndex] = ConstantsDll.STATUS_COMPLETED;
                                                     ThreadParam limitLogParam = new ThreadParam("", folderIndex, 0);
                                                     BackgroundWorker limitLogWorker = new BackgroundWorker();
                                                     limitLogWorker.DoWork += UpdateLog;
@@ -591,7 +591,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.070");
                                         }
                                     }
@@ -609,7 +609,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.071");
                                             saveName = iCurConvertedEMailsPerFolder.ToString();
                                         }
@@ -623,7 +623,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.072");
                                             try
                                             {
@@ -637,7 +637,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception innerEx)
                                             {
-                                                string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.073");
                                             }
                                             continue;
@@ -697,7 +697,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.074");
                                         }
                                     }
@@ -711,7 +711,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.075");
                                             saveName = iCurConvertedEMailsPerFolder.ToString();
                                         }
@@ -724,7 +724,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.076");
                                             try
                                             {
@@ -738,7 +738,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception innerEx)
                                             {
-                                                string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.077");
                                             }
                                             continue;
@@ -757,7 +757,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.078");
                                         }
                                     }
@@ -769,7 +769,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.080");
                                             try
                                             {
@@ -783,7 +783,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception innerEx)
                                             {
-                                                string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.081");
                                             }
                                         }
@@ -798,7 +798,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.082");
                                         }
                                     }
@@ -817,7 +817,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.083");
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
@@ -828,7 +828,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.084");
                                                 try
                                                 {
@@ -842,7 +842,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception innerEx)
                                                 {
-                                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.085");
                                                 }
                                             }
@@ -857,7 +857,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.086");
                                             }
                                         }
@@ -873,7 +873,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.087");
                                                     saveName = iCurConvertedEMailsPerFolder.ToString();
                                                 }
@@ -889,7 +889,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.088");
                                                     try
                                                     {
@@ -903,7 +903,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception innerEx)
                                                     {
-                                                        string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                        string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                         LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.089");
                                                     }
                                                 }
@@ -918,7 +918,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.090");
                                                 }
                                                 // The file is read and the bytes are discarded. If
@@ -929,7 +929,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.091");
                                             }
                                         }
@@ -950,7 +950,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.092");
                                         }
                                         string csvLine = string.Empty;
@@ -960,22 +960,22 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.093");
                                         }
                                         try
                                         {
-                                            // A separator from ConstantsDll.FOUR is written before
+                                            // A separator from ConstantsDll.CRLF is written before
                                             // each row, so rows are delimited by their leading
                                             // separator.
-                                            File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[folderIndex], ConstantsDll.FOUR);
+                                            File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[folderIndex], ConstantsDll.CRLF);
                                             // If GetCSVStringFromEmail failed, an empty row is
                                             // still appended and counted as converted.
                                             File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[folderIndex], csvLine);
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.094");
                                             try
                                             {
@@ -989,7 +989,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception innerEx)
                                             {
-                                                string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.095");
                                             }
                                         }
@@ -1004,7 +1004,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.097");
                                         }
                                     }
@@ -1023,7 +1023,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.098");
                                                 tempName = iCurConvertedEMailsPerFolder.ToString();
                                             }
@@ -1039,7 +1039,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.099");
                                                 try
                                                 {
@@ -1053,7 +1053,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception innerEx)
                                                 {
-                                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.100");
                                                 }
                                                 continue;
@@ -1068,7 +1068,7 @@ namespace MacMBoxExport
                                             catch (Exception ex)
                                             {
                                                 objMailMessage.Date.ToString();
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.101");
                                             }
                                             string attachmentFolder = string.Empty;
@@ -1096,7 +1096,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.102");
                                                 try
                                                 {
@@ -1119,7 +1119,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception innerEx)
                                                 {
-                                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.103");
                                                 }
                                             }
@@ -1168,7 +1168,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.104");
                                                 }
                                             }
@@ -1180,7 +1180,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.105");
                                                 }
                                             }
@@ -1194,7 +1194,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.106");
                                                 }
                                             }
@@ -1209,7 +1209,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.107");
                                             }
                                             if (File.Exists(htmlFileName))
@@ -1227,7 +1227,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.108");
                                             if (File.Exists(htmlPathToDelete))
                                             {
@@ -1253,13 +1253,13 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.109");
                                                 }
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.110");
                                                 try
                                                 {
@@ -1273,14 +1273,14 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception innerEx)
                                                 {
-                                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.111");
                                                 }
                                             }
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.112");
                                         }
                                     }
@@ -1307,13 +1307,13 @@ namespace MacMBoxExport
                                                 catch (Exception uploadEx)
                                                 {
                                                     uploadFlag = false;
-                                                    string uploadErrorText = string.Format(ConstantsDll.TWELVE, uploadEx);
+                                                    string uploadErrorText = string.Format(ConstantsDll.ERROR_FORMAT, uploadEx);
                                                     LogDll.WriteErrorLog(" " + uploadErrorText + " in VC.R.1.113");
                                                     // Connection-type errors lead to a new login through
                                                     // Tab2MailBeeLoginRe. A result of 1 means the login
                                                     // failed, so the upload is counted as failed without
                                                     // trying again.
-                                                    if (uploadErrorText.IndexOf(ConstantsDll.FIVEFOUR) != -1 || uploadErrorText.IndexOf(ConstantsDll.FIVEFIVE) != -1 || uploadErrorText.IndexOf(ConstantsDll.FIVESIX) != -1 || uploadErrorText.IndexOf(ConstantsDll.FIVESEVEN) != -1)
+                                                    if (uploadErrorText.IndexOf(ConstantsDll.ERR_SOCKET) != -1 || uploadErrorText.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 || uploadErrorText.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 || uploadErrorText.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1)
                                                     {
                                                         try
                                                         {
@@ -1337,7 +1337,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception innerEx)
                                                             {
-                                                                string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                                string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.114");
                                                             }
                                                         }
@@ -1352,7 +1352,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception innerEx)
                                                         {
-                                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.115");
                                                         }
                                                     }
@@ -1378,7 +1378,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception innerEx)
                                                         {
-                                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.116");
                                                         }
                                                         try
@@ -1388,7 +1388,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception innerEx)
                                                         {
-                                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.117");
                                                         }
                                                     }
@@ -1407,33 +1407,33 @@ namespace MacMBoxExport
                                                     try
                                                     {
                                                         string failedFolder = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                                                        failedFolder = failedFolder + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+                                                        failedFolder = failedFolder + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
                                                         if (!Directory.Exists(failedFolder))
                                                         {
                                                             Directory.CreateDirectory(failedFolder);
                                                         }
                                                         string sender = "(" + message.From.DisplayName + ") " + message.From.Email;
-                                                        sender = sender.Replace(ConstantsDll.TEN, ConstantsDll.NINE);
+                                                        sender = sender.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE);
                                                         string subject = message.Subject;
-                                                        subject = subject.Replace(ConstantsDll.TEN, ConstantsDll.NINE);
+                                                        subject = subject.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE);
                                                         // The file name is built from sender and subject,
-                                                        // joined with ConstantsDll.NINE, with
-                                                        // ConstantsDll.TEN replaced by ConstantsDll.NINE so
+                                                        // joined with ConstantsDll.UNDERSCORE, with
+                                                        // ConstantsDll.SLASH replaced by ConstantsDll.UNDERSCORE so
                                                         // that no extra path levels are created. A counter
                                                         // is appended until the name is unused, for example
-                                                        // base, then base+NINE+1, then base+NINE+2.
-                                                        string failedFile = failedFolder + ConstantsDll.TEN + sender + ConstantsDll.NINE + subject + ConstantsDll.FIVETHREE;
+                                                        // base, then base+UNDERSCORE+1, then base+UNDERSCORE+2.
+                                                        string failedFile = failedFolder + ConstantsDll.SLASH + sender + ConstantsDll.UNDERSCORE + subject + ConstantsDll.DOT_EML;
                                                         int counter = 1;
                                                         while (File.Exists(failedFile))
                                                         {
-                                                            failedFile = failedFolder + ConstantsDll.TEN + sender + ConstantsDll.NINE + subject + ConstantsDll.NINE + counter + ConstantsDll.FIVETHREE;
+                                                            failedFile = failedFolder + ConstantsDll.SLASH + sender + ConstantsDll.UNDERSCORE + subject + ConstantsDll.UNDERSCORE + counter + ConstantsDll.DOT_EML;
                                                             counter++;
                                                         }
                                                         objMailMessage.Save(failedFile, SaveOptions.DefaultEml);
                                                     }
                                                     catch (Exception innerEx)
                                                     {
-                                                        string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                        string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                         LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.118");
                                                     }
                                                 }
@@ -1449,13 +1449,13 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.119");
                                             }
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.120");
                                         }
                                     }
@@ -1497,9 +1497,9 @@ namespace MacMBoxExport
                                                 catch (Exception uploadEx)
                                                 {
                                                     uploadFlag = false;
-                                                    string uploadErrorText = string.Format(ConstantsDll.TWELVE, uploadEx);
+                                                    string uploadErrorText = string.Format(ConstantsDll.ERROR_FORMAT, uploadEx);
                                                     LogDll.WriteErrorLog(" " + uploadErrorText + " in VC.R.1.121");
-                                                    if (uploadErrorText.IndexOf(ConstantsDll.FIVEFOUR) != -1 || uploadErrorText.IndexOf(ConstantsDll.FIVEFIVE) != -1 || uploadErrorText.IndexOf(ConstantsDll.FIVESIX) != -1 || uploadErrorText.IndexOf(ConstantsDll.FIVESEVEN) != -1)
+                                                    if (uploadErrorText.IndexOf(ConstantsDll.ERR_SOCKET) != -1 || uploadErrorText.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 || uploadErrorText.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 || uploadErrorText.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1)
                                                     {
                                                         try
                                                         {
@@ -1523,7 +1523,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception innerEx)
                                                             {
-                                                                string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                                string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.122");
                                                             }
                                                         }
@@ -1541,7 +1541,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception innerEx)
                                                         {
-                                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.123");
                                                         }
                                                     }
@@ -1561,7 +1561,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception innerEx)
                                                         {
-                                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.124");
                                                         }
                                                         try
@@ -1571,7 +1571,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception innerEx)
                                                         {
-                                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.125");
                                                         }
                                                     }
@@ -1590,27 +1590,27 @@ namespace MacMBoxExport
                                                         // The failed-message folder is named after
                                                         // IMAPDestPath, not after the INBOX-prefixed path
                                                         // used for the upload.
-                                                        failedFolder = failedFolder + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+                                                        failedFolder = failedFolder + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
                                                         if (!Directory.Exists(failedFolder))
                                                         {
                                                             Directory.CreateDirectory(failedFolder);
                                                         }
                                                         string sender = "(" + message.From.DisplayName + ") " + message.From.Email;
-                                                        sender = sender.Replace(ConstantsDll.TEN, ConstantsDll.NINE);
+                                                        sender = sender.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE);
                                                         string subject = message.Subject;
-                                                        subject = subject.Replace(ConstantsDll.TEN, ConstantsDll.NINE);
-                                                        string failedFile = failedFolder + ConstantsDll.TEN + sender + ConstantsDll.NINE + subject + ConstantsDll.FIVETHREE;
+                                                        subject = subject.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE);
+                                                        string failedFile = failedFolder + ConstantsDll.SLASH + sender + ConstantsDll.UNDERSCORE + subject + ConstantsDll.DOT_EML;
                                                         int counter = 1;
                                                         while (File.Exists(failedFile))
                                                         {
-                                                            failedFile = failedFolder + ConstantsDll.TEN + sender + ConstantsDll.NINE + subject + ConstantsDll.NINE + counter + ConstantsDll.FIVETHREE;
+                                                            failedFile = failedFolder + ConstantsDll.SLASH + sender + ConstantsDll.UNDERSCORE + subject + ConstantsDll.UNDERSCORE + counter + ConstantsDll.DOT_EML;
                                                             counter++;
                                                         }
                                                         objMailMessage.Save(failedFile, SaveOptions.DefaultEml);
                                                     }
                                                     catch (Exception innerEx)
                                                     {
-                                                        string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                        string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                         LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.126");
                                                     }
                                                 }
@@ -1626,13 +1626,13 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.127");
                                             }
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.129");
                                         }
                                     }
@@ -1648,7 +1648,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.130");
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
@@ -1665,7 +1665,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.131");
                                                 try
                                                 {
@@ -1680,7 +1680,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception innerEx)
                                                 {
-                                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.132");
                                                 }
                                             }
@@ -1706,7 +1706,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception innerEx)
                                                         {
-                                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.133");
                                                         }
                                                     }
@@ -1723,7 +1723,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.134");
                                                     try
                                                     {
@@ -1737,7 +1737,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception innerEx)
                                                     {
-                                                        string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                        string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                         LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.135");
                                                     }
                                                 }
@@ -1758,7 +1758,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.137");
                                         }
                                     }
@@ -1774,7 +1774,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.140");
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
@@ -1788,7 +1788,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.141");
                                                 try
                                                 {
@@ -1803,7 +1803,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception innerEx)
                                                 {
-                                                    string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                    string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                     LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.142");
                                                 }
                                             }
@@ -1829,7 +1829,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception innerEx)
                                                         {
-                                                            string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                            string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                             LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.143");
                                                         }
                                                     }
@@ -1846,7 +1846,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.144");
                                                     try
                                                     {
@@ -1860,7 +1860,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception innerEx)
                                                     {
-                                                        string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                        string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                         LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.145");
                                                     }
                                                 }
@@ -1878,7 +1878,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.146");
                                         }
                                     }
@@ -1891,7 +1891,7 @@ namespace MacMBoxExport
                                             // messageIndex comes from tempIndex, which goes up
                                             // once per message, so the names stay distinct within
                                             // this pass.
-                                            string folderName = Constants.class1Obj.inputListFinOLMFolderInfo[folderIndex] + ConstantsDll.TEN + ConstantsDll.FIVENINE + messageIndex + ConstantsDll.SIXTY;
+                                            string folderName = Constants.class1Obj.inputListFinOLMFolderInfo[folderIndex] + ConstantsDll.SLASH + ConstantsDll.FIVENINE + messageIndex + ConstantsDll.SIXTY;
                                             Constants.class1Obj.CreateXMLFile(objMailMessage, mapiMessage, folderName, Constants.class1Obj.inputListFinOLMFolderInfo[folderIndex], DFP);
                                             try
                                             {
@@ -1904,13 +1904,13 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception innerEx)
                                             {
-                                                string innerErrorText = string.Format(ConstantsDll.TWELVE, innerEx);
+                                                string innerErrorText = string.Format(ConstantsDll.ERROR_FORMAT, innerEx);
                                                 LogDll.WriteErrorLog(" " + innerErrorText + " in VC.R.1.150");
                                             }
                                         }
                                         catch (Exception ex)
                                         {
-                                            string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                            string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.151");
                                         }
                                     }
@@ -1929,7 +1929,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                        string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.169");
                                     }
                                     // Checked again after the export, so that a stop set during
@@ -1941,7 +1941,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string errorText = string.Format(ConstantsDll.TWELVE, ex);
+                                    string errorText = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.170");
                                 }
                                 // tempIndex goes up only when the message reached the export
@@ -1951,7 +1951,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception loopEx)
                         {
-                            string loopErrorText = string.Format(ConstantsDll.TWELVE, loopEx);
+                            string loopErrorText = string.Format(ConstantsDll.ERROR_FORMAT, loopEx);
                             LogDll.WriteErrorLog(" " + loopErrorText + " in VC.R.1.171");
                         }
                         // This runs after every message, including skipped ones, so the
@@ -1969,7 +1969,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception progressEx)
                         {
-                            string progressErrorText = string.Format(ConstantsDll.TWELVE, progressEx);
+                            string progressErrorText = string.Format(ConstantsDll.ERROR_FORMAT, progressEx);
                             LogDll.WriteErrorLog(" " + progressErrorText + " in VC.1.173");
                         }
                     }
@@ -1979,7 +1979,7 @@ namespace MacMBoxExport
             {
                 // Only an error outside the per-message handlers reaches this point. It re-enables
                 // the start button so the user can run the backup again.
-                string retryErrorText = string.Format(ConstantsDll.TWELVE, retryEx);
+                string retryErrorText = string.Format(ConstantsDll.ERROR_FORMAT, retryEx);
                 LogDll.WriteErrorLog(" " + retryErrorText + " in VC.R.1.272");
                 BeginInvokeOnMainThread(delegate
                 {

@@ -32,18 +32,18 @@ namespace MacMBoxExport
                 LogDll.WriteLog(ConstantsDll.SIX);
                 LogDll.WriteLog(ConstantsDll.SEVEN + DateTime.Now.ToString());
                 LogDll.WriteLog(ConstantsDll.SIX);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
             }
             catch (System.Exception ex)
             {
-                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.001");
             }
             try
             {
                 string sExportType = Constants.class1Obj.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + sExportType);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
                 ThreadInitializaion();
                 // Shared counters are reset at the start of each run, so a second backup in the
                 // same session does not carry over the upload indices of the first.
@@ -62,7 +62,7 @@ namespace MacMBoxExport
                 // DFP combines the product root with the timestamp. It serves as the Exchange
                 // subfolder name, as the destination prefix and, through PathForDropBox, as a
                 // shared path.
-                DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDateStr;
+                DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDateStr;
                 IEWSClient imapServer = Client;
                 string sFolder = string.Empty;
                 // The parent folder depends on the export type. Type 16 leaves sFolder empty.
@@ -106,12 +106,12 @@ namespace MacMBoxExport
                 }
                 catch (System.Exception ex)
                 {
-                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.002");
-                    // Only exceptions whose text contains EIGHTEIGHT raise the folder-creation
+                    // Only exceptions whose text contains ERR_ACCESS_DENIED raise the folder-creation
                     // alert. Every other failure here still ends the run quietly, with only the
                     // buttons reset.
-                    if (strMessage.IndexOf(ConstantsDll.EIGHTEIGHT) != -1)
+                    if (strMessage.IndexOf(ConstantsDll.ERR_ACCESS_DENIED) != -1)
                     {
                         this.BeginInvokeOnMainThread(() =>
                         {
@@ -155,7 +155,7 @@ namespace MacMBoxExport
                     }
                     catch (System.Exception ex)
                     {
-                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.003");
                         objMailBeeClient = null;
                     }
@@ -170,7 +170,7 @@ namespace MacMBoxExport
                         }
                         catch (System.Exception ex)
                         {
-                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.004");
                             objClient = null;
                         }
@@ -194,7 +194,7 @@ namespace MacMBoxExport
                     }
                     catch (System.Exception ex)
                     {
-                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.004");
                         objClient = null;
                     }
@@ -244,7 +244,7 @@ namespace MacMBoxExport
                     }
                     catch (System.Exception ex)
                     {
-                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.005");
                         // If reading the resume entry fails, the folder is exported from the start
                         // rather than skipped.
@@ -271,25 +271,25 @@ namespace MacMBoxExport
                         Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
                         Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
                         Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FIFTEEN);
-                        LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                         LogDll.WriteLog(ConstantsDll.FOURNINE);
                         LogDll.WriteLog(ConstantsDll.FIFTY);
                         LogDll.WriteLog(ConstantsDll.FIVEONE);
-                        LogDll.WriteLog(ConstantsDll.FOUR);
+                        LogDll.WriteLog(ConstantsDll.CRLF);
                         iTotFoldersSkippedCount++;
                         iFileCountForDispaly++;
                         iForIndex++;
                     }
                     else
                     {
-                        // With bDF false, the Exchange path is DFP + TEN + the source folder. With
+                        // With bDF false, the Exchange path is DFP + SLASH + the source folder. With
                         // bDF true, the source folder path is used as it is, and optionally
                         // translated below.
                         string sTempFolderInCode = sFolderInVar;
                         if (bDF == false)
                         {
                             sTempFolderInCode = DFP;
-                            sTempFolderInCode = sTempFolderInCode + ConstantsDll.TEN + sFolderInVar;
+                            sTempFolderInCode = sTempFolderInCode + ConstantsDll.SLASH + sFolderInVar;
                         }
                         ExchangeFolderInfo exchangeFolderInfo1 = new ExchangeFolderInfo();
                         if (bDF == false)
@@ -312,10 +312,10 @@ namespace MacMBoxExport
                                     }
                                     catch (System.Exception ex)
                                     {
-                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.008");
                                         // If the token refresh throws, the folder is marked with
-                                        // status SEVENNINE and skipped without reading any
+                                        // status STATUS_FAILED and skipped without reading any
                                         // messages.
                                         iUploadFlag = 1;
                                         break;
@@ -332,12 +332,12 @@ namespace MacMBoxExport
                             {
                                 Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
                                 Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.SEVENNINE);
-                                LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
+                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                                 LogDll.WriteLog(ConstantsDll.FOURNINE);
                                 LogDll.WriteLog(ConstantsDll.EIGHTNINE);
                                 LogDll.WriteLog(ConstantsDll.NINETY);
-                                LogDll.WriteLog(ConstantsDll.FOUR);
+                                LogDll.WriteLog(ConstantsDll.CRLF);
                                 iFileCountForDispaly++;
                                 iForIndex++;
                                 continue;
@@ -346,10 +346,10 @@ namespace MacMBoxExport
                         }
                         else
                         {
-                            // The path is split on the separator TEN and each segment is
+                            // The path is split on the separator SLASH and each segment is
                             // translated on its own. A segment with no translation keeps its
-                            // original text. For example, "A" + TEN + "B", where only "A"
-                            // translates to "X", becomes "X" + TEN + "B".
+                            // original text. For example, "A" + SLASH + "B", where only "A"
+                            // translates to "X", becomes "X" + SLASH + "B".
                             if (ChangeLangFlag == true && selectedLang != ConstantsDll.NINEONE)
                             {
                                 string sTempFolder = sTempFolderInCode;
@@ -357,7 +357,7 @@ namespace MacMBoxExport
                                 int iStartIndex1 = 1;
                                 while (iStartIndex1 != -1)
                                 {
-                                    iStartIndex1 = sTempFolder.IndexOf(ConstantsDll.TEN);
+                                    iStartIndex1 = sTempFolder.IndexOf(ConstantsDll.SLASH);
                                     if (iStartIndex1 != -1)
                                     {
                                         string sTempFolderInTranslate = sTempFolder.Substring(0, iStartIndex1);
@@ -371,7 +371,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            sTempFolderInDF1 = sTempFolderInDF1 + ConstantsDll.TEN + sTempFolderInTranslate;
+                                            sTempFolderInDF1 = sTempFolderInDF1 + ConstantsDll.SLASH + sTempFolderInTranslate;
                                         }
                                         // This drops the translated segment and one character
                                         // after it, assuming the separator is a single character.
@@ -392,7 +392,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            sTempFolderInDF1 = sTempFolderInDF1 + ConstantsDll.TEN + sTempFolderInTranslate;
+                                            sTempFolderInDF1 = sTempFolderInDF1 + ConstantsDll.SLASH + sTempFolderInTranslate;
                                         }
                                     }
                                 }
@@ -406,15 +406,15 @@ namespace MacMBoxExport
                             Constants.class1Obj.CreateEWSFolder(ref imapServer, sTempFolderInCode, sFolder, ref exchangeFolderInfo1);
                             // With bDF true, the local EML fallback path still includes DFP, even
                             // though the Exchange folder was created without it.
-                            IMAPDestPath = DFP + ConstantsDll.TEN + sTempFolderInCode;
+                            IMAPDestPath = DFP + ConstantsDll.SLASH + sTempFolderInCode;
                         }
                         iFileCountForDispaly++;
                         iCurConvertedEMailsPerFolder = 0;
                         // Counters for the folder are inserted at iForIndex, and the status starts
-                        // as FOURTWO until the outcome is known.
+                        // as STATUS_IN_PROGRESS until the outcome is known.
                         Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
                         Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                        Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FOURTWO);
+                        Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
                         try
                         {
                             this.BeginInvokeOnMainThread(() =>
@@ -424,7 +424,7 @@ namespace MacMBoxExport
                         }
                         catch (System.Exception ex)
                         {
-                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.009");
                         }
                         // Aspose lists messages in pages of 30, sorted ascending so that older
@@ -456,7 +456,7 @@ namespace MacMBoxExport
                         }
                         catch (System.Exception ex)
                         {
-                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.010");
                             Connection1AlertResponse = 0;
                             this.BeginInvokeOnMainThread(() =>
@@ -525,7 +525,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.011");
                                             }
                                             continue;
@@ -533,7 +533,7 @@ namespace MacMBoxExport
                                     }
                                     catch (System.Exception ex)
                                     {
-                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.012");
                                         try
                                         {
@@ -563,16 +563,16 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex1)
                                         {
-                                            string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                            string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                             LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.013");
                                         }
                                         if (Connection1AlertFlag == false)
                                         {
                                             break;
                                         }
-                                        strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                        strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.014");
-                                        LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + iLoop2.ToString() + ConstantsDll.FOURSIX + sFilePathMbox);
+                                        LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + iLoop2.ToString() + ConstantsDll.LOG_FAILED_IN_FOLDER + sFilePathMbox);
                                         // A message whose download threw is counted as failed and
                                         // added to FailedList. It is not queued for retry; only
                                         // append failures are queued.
@@ -588,7 +588,7 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex1)
                                         {
-                                            string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                            string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                             LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.015");
                                         }
                                         try
@@ -607,7 +607,7 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex1)
                                         {
-                                            string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                            string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                             LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.016");
                                             objMailBeeClient = null;
                                         }
@@ -644,7 +644,7 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex)
                                         {
-                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.017");
                                         }
                                         continue;
@@ -657,11 +657,11 @@ namespace MacMBoxExport
                                     {
                                         strSub1 = iLoop2.ToString();
 
-                                        strSub = message.Subject + ConstantsDll.NINE + message.From + ConstantsDll.NINE + message.Date.ToString();
+                                        strSub = message.Subject + ConstantsDll.UNDERSCORE + message.From + ConstantsDll.UNDERSCORE + message.Date.ToString();
                                     }
                                     catch (System.Exception ex)
                                     {
-                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.018");
                                     }
                                     bool bSaveFlag = true;
@@ -693,7 +693,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.019");
                                             }
                                             // With T3C2 and T3C22 both set, only the headers are
@@ -708,7 +708,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.020");
                                                 }
                                                 try
@@ -720,7 +720,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.021");
                                                 }
                                                 try
@@ -733,7 +733,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.022");
                                                 }
                                             }
@@ -760,7 +760,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (System.Exception ex)
                                                     {
-                                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.024");
                                                     }
                                                     continue;
@@ -768,7 +768,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.025");
 
                                                 iTotFailedEmailsCount++;
@@ -782,7 +782,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex1)
                                                 {
-                                                    string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                    string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                     LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.026");
                                                 }
                                             }
@@ -810,7 +810,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (System.Exception ex)
                                                     {
-                                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.027");
                                                         try
                                                         {
@@ -823,7 +823,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (System.Exception ex1)
                                                         {
-                                                            string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                            string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                             LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.028");
                                                         }
                                                     }
@@ -858,7 +858,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (System.Exception ex)
                                                                 {
-                                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.029");
                                                                 }
 
@@ -867,7 +867,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (System.Exception ex)
                                                         {
-                                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.030");
                                                             // The counter starts at 0 and goes up after each
                                                             // failed append. The third failure for one message
@@ -877,23 +877,23 @@ namespace MacMBoxExport
                                                             if (iLoopAppendMsg >= 2)
                                                             {
                                                                 string sFullPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                                                                sFullPath = sFullPath + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+                                                                sFullPath = sFullPath + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
                                                                 if (!Directory.Exists(sFullPath))
                                                                 {
                                                                     Directory.CreateDirectory(sFullPath);
                                                                 }
                                                                 string sEmlName = ToEmlFileName(message.Subject);
-                                                                string sfilePathEML = sFullPath + ConstantsDll.TEN + sEmlName + ConstantsDll.FIVETHREE;
+                                                                string sfilePathEML = sFullPath + ConstantsDll.SLASH + sEmlName + ConstantsDll.DOT_EML;
                                                                 int iFileNumber = 1;
                                                                 // Name collisions are resolved by adding a counter
                                                                 // between the name and the extension. For example,
-                                                                // if "Report" + FIVETHREE exists, the code tries
-                                                                // "Report" + NINE + "1" + FIVETHREE, then "2", until
+                                                                // if "Report" + DOT_EML exists, the code tries
+                                                                // "Report" + UNDERSCORE + "1" + DOT_EML, then "2", until
                                                                 // a free name is found. Existing files are never
                                                                 // overwritten.
                                                                 while (File.Exists(sfilePathEML))
                                                                 {
-                                                                    sfilePathEML = sFullPath + ConstantsDll.TEN + sEmlName + ConstantsDll.NINE + iFileNumber.ToString() + ConstantsDll.FIVETHREE;
+                                                                    sfilePathEML = sFullPath + ConstantsDll.SLASH + sEmlName + ConstantsDll.UNDERSCORE + iFileNumber.ToString() + ConstantsDll.DOT_EML;
                                                                     iFileNumber++;
                                                                 }
                                                                 message.Save(sfilePathEML, Aspose.Email.SaveOptions.DefaultEml);
@@ -909,7 +909,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (System.Exception ex1)
                                                                 {
-                                                                    string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                                    string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                                     LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.031");
                                                                 }
 
@@ -951,13 +951,13 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.032");
                                                 }
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.033");
                                             }
                                             try
@@ -980,7 +980,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.034");
                                             }
                                             if (StopFlag == true)
@@ -990,14 +990,14 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex)
                                         {
-                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.035");
                                         }
                                     }
                                 }
                                 catch (System.Exception ex)
                                 {
-                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.036");
                                 }
                                 try
@@ -1014,7 +1014,7 @@ namespace MacMBoxExport
                                 }
                                 catch (System.Exception ex)
                                 {
-                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.038");
                                 }
                             }
@@ -1060,7 +1060,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.039");
                                                 }
                                                 continue;
@@ -1068,7 +1068,7 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex)
                                         {
-                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.040");
                                             try
                                             {
@@ -1092,14 +1092,14 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex1)
                                             {
-                                                string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                 LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.041");
                                             }
                                             if (Connection1AlertFlag == false)
                                             {
                                                 break;
                                             }
-                                            LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + iLoop2.ToString() + ConstantsDll.FOURSIX + sFilePathMbox);
+                                            LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + iLoop2.ToString() + ConstantsDll.LOG_FAILED_IN_FOLDER + sFilePathMbox);
                                             iTotFailedEmailsCount++;
                                             Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                             FailedList.Add(iLoop2);
@@ -1121,7 +1121,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex1)
                                             {
-                                                string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                 LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.042");
                                                 objMailBeeClient = null;
                                             }
@@ -1151,7 +1151,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.044");
                                             }
                                             continue;
@@ -1164,11 +1164,11 @@ namespace MacMBoxExport
                                         {
                                             strSub1 = iLoop2.ToString();
 
-                                            strSub = message.Subject + ConstantsDll.NINE + message.From + ConstantsDll.NINE + message.Date.ToString();
+                                            strSub = message.Subject + ConstantsDll.UNDERSCORE + message.From + ConstantsDll.UNDERSCORE + message.Date.ToString();
                                         }
                                         catch (System.Exception ex)
                                         {
-                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.045");
                                         }
                                         try
@@ -1179,7 +1179,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.046");
                                             }
                                             if (T3C2 == true && T3C22 == true)
@@ -1191,7 +1191,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.047");
                                                 }
                                                 try
@@ -1203,7 +1203,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.048");
                                                 }
                                                 try
@@ -1216,7 +1216,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.049");
                                                 }
                                             }
@@ -1237,7 +1237,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (System.Exception ex)
                                                     {
-                                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.051");
                                                     }
                                                     continue;
@@ -1245,7 +1245,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.053");
 
                                                 iTotFailedEmailsCount++;
@@ -1259,7 +1259,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex1)
                                                 {
-                                                    string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                    string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                     LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.054");
                                                 }
                                             }
@@ -1283,7 +1283,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (System.Exception ex)
                                                     {
-                                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.055");
                                                         try
                                                         {
@@ -1296,7 +1296,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (System.Exception ex1)
                                                         {
-                                                            string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                            string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                             LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.056");
                                                         }
                                                     }
@@ -1323,7 +1323,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (System.Exception ex)
                                                                 {
-                                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.057");
                                                                 }
 
@@ -1332,25 +1332,25 @@ namespace MacMBoxExport
                                                         }
                                                         catch (System.Exception ex)
                                                         {
-                                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.058");
                                                             if (iLoopAppendMsg >= 2)
                                                             {
                                                                 string sFullPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                                                                sFullPath = sFullPath + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+                                                                sFullPath = sFullPath + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
                                                                 if (!Directory.Exists(sFullPath))
                                                                 {
                                                                     Directory.CreateDirectory(sFullPath);
                                                                 }
                                                                 string sEmlName = ToEmlFileName(message.Subject);
-                                                                string sfilePathEML = sFullPath + ConstantsDll.TEN + sEmlName + ConstantsDll.FIVETHREE;
+                                                                string sfilePathEML = sFullPath + ConstantsDll.SLASH + sEmlName + ConstantsDll.DOT_EML;
                                                                 int iFileNumber = 1;
                                                                 // The same collision rule as in the main pass
                                                                 // applies, so retried messages cannot overwrite EML
                                                                 // files saved earlier.
                                                                 while (File.Exists(sfilePathEML))
                                                                 {
-                                                                    sfilePathEML = sFullPath + ConstantsDll.TEN + sEmlName + ConstantsDll.NINE + iFileNumber.ToString() + ConstantsDll.FIVETHREE;
+                                                                    sfilePathEML = sFullPath + ConstantsDll.SLASH + sEmlName + ConstantsDll.UNDERSCORE + iFileNumber.ToString() + ConstantsDll.DOT_EML;
                                                                     iFileNumber++;
                                                                 }
                                                                 message.Save(sfilePathEML, Aspose.Email.SaveOptions.DefaultEml);
@@ -1366,7 +1366,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (System.Exception ex1)
                                                                 {
-                                                                    string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                                    string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                                     LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.059");
                                                                 }
 
@@ -1387,14 +1387,14 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.060");
                                                 }
 
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.061");
                                             }
                                             try
@@ -1410,7 +1410,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.063");
                                             }
                                             if (StopFlag == true)
@@ -1420,13 +1420,13 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex)
                                         {
-                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.065");
                                         }
                                     }
                                     catch (System.Exception ex)
                                     {
-                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.066");
                                     }
                                     try
@@ -1443,7 +1443,7 @@ namespace MacMBoxExport
                                     }
                                     catch (System.Exception ex)
                                     {
-                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.068");
                                     }
                                 }
@@ -1514,11 +1514,11 @@ namespace MacMBoxExport
                                             // this method resets to 0 and never changes.
                                             strSub1 = iTotalMessages.ToString();
 
-                                            strSub = info.Subject + ConstantsDll.NINE + info.From + ConstantsDll.NINE + info.Date.ToString();
+                                            strSub = info.Subject + ConstantsDll.UNDERSCORE + info.From + ConstantsDll.UNDERSCORE + info.Date.ToString();
                                         }
                                         catch (System.Exception ex)
                                         {
-                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.069");
                                         }
                                         Aspose.Email.MailMessage message = null;
@@ -1542,7 +1542,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.070");
                                                 }
                                                 continue;
@@ -1550,7 +1550,7 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex)
                                         {
-                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.071");
                                             iTotFailedEmailsCount++;
                                             try
@@ -1563,7 +1563,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex1)
                                             {
-                                                string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                 LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.073");
                                             }
                                             continue;
@@ -1576,7 +1576,7 @@ namespace MacMBoxExport
                                         }
                                         catch (System.Exception ex)
                                         {
-                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.074");
                                         }
                                         bool bSaveFlag = true;
@@ -1603,7 +1603,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (System.Exception ex)
                                                     {
-                                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.075");
                                                     }
                                                     try
@@ -1615,7 +1615,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (System.Exception ex)
                                                     {
-                                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.076");
                                                     }
                                                     try
@@ -1628,7 +1628,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (System.Exception ex)
                                                     {
-                                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.078");
                                                     }
                                                 }
@@ -1652,14 +1652,14 @@ namespace MacMBoxExport
                                                         }
                                                         catch (System.Exception ex)
                                                         {
-                                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.080");
                                                         }
                                                     }
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.081");
 
                                                     iTotFailedEmailsCount++;
@@ -1673,7 +1673,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (System.Exception ex1)
                                                     {
-                                                        string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                        string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                         LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.083");
                                                     }
                                                 }
@@ -1704,7 +1704,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (System.Exception ex)
                                                             {
-                                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.084");
                                                                 try
                                                                 {
@@ -1717,7 +1717,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (System.Exception ex1)
                                                                 {
-                                                                    string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                                                                    string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                                     LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.085");
                                                                 }
                                                             }
@@ -1743,7 +1743,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (System.Exception ex)
                                                                         {
-                                                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.086");
                                                                         }
                                                                     }
@@ -1751,7 +1751,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (System.Exception ex)
                                                                 {
-                                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.087");
                                                                     // The flag must be set to 2 before the alert is
                                                                     // queued. If it were set later, the wait loop could
@@ -1783,14 +1783,14 @@ namespace MacMBoxExport
                                                         }
                                                         catch (System.Exception ex)
                                                         {
-                                                            string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + strMessage + " in VC.2.090");
                                                         }
 
                                                     }
                                                     catch (System.Exception ex)
                                                     {
-                                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.091");
                                                     }
 
@@ -1809,7 +1809,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (System.Exception ex)
                                                 {
-                                                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.092");
                                                 }
                                                 if (StopFlag == true)
@@ -1819,7 +1819,7 @@ namespace MacMBoxExport
                                             }
                                             catch (System.Exception ex)
                                             {
-                                                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.093");
                                             }
                                         }
@@ -1840,8 +1840,8 @@ namespace MacMBoxExport
                                 // Fetching the next page is tried up to five times. Success stores
                                 // the page and sets iFlag1 to 1. Reaching the last page sets
                                 // iFlag21 to 1, which ends the outer do/while. Each failure sets
-                                // iFlag1 to 2, which later gives the folder status SEVENNINE
-                                // instead of SEVENFIVE.
+                                // iFlag1 to 2, which later gives the folder status STATUS_FAILED
+                                // instead of STATUS_COMPLETED.
                                 while (iPage21 < 5)
                                 {
                                     try
@@ -1861,7 +1861,7 @@ namespace MacMBoxExport
                                     }
                                     catch (System.Exception ex)
                                     {
-                                        string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                                        string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.095");
                                         iFlag1 = 2;
                                         iPage21++;
@@ -1869,26 +1869,26 @@ namespace MacMBoxExport
                                 }
                             } while (iFlag21 != 1);
                         }
-                        // Each folder gets one of three statuses: SEVENEIGHT when stopped by the
-                        // user or by SkipFile, SEVENNINE when page listing failed, and SEVENFIVE
-                        // otherwise. The status overwrites the FOURTWO placeholder set when the
+                        // Each folder gets one of three statuses: STATUS_STOPPED when stopped by the
+                        // user or by SkipFile, STATUS_FAILED when page listing failed, and STATUS_COMPLETED
+                        // otherwise. The status overwrites the STATUS_IN_PROGRESS placeholder set when the
                         // folder started.
                         if (StopFlag)
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENEIGHT;
+                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                         }
                         else
                         {
                             // iFlag1 == 2 can only be set by a page-fetch failure in the Aspose
                             // path. The MailBee path resets iFlag1 to 0, so a folder read with
-                            // MailBee is marked SEVENFIVE unless StopFlag is set.
+                            // MailBee is marked STATUS_COMPLETED unless StopFlag is set.
                             if (iFlag1 == 2)
                             {
-                                Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENNINE;
+                                Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                             }
                             else
                             {
-                                Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENFIVE;
+                                Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                             }
                         }
                         // Overall progress is set to the end of this folder's share. For example,
@@ -1898,9 +1898,9 @@ namespace MacMBoxExport
                         {
                             UpdateProgressBar();
                         });
-                        LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
-                        LogDll.WriteLog(ConstantsDll.EIGHTTWO + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex].ToString());
-                        LogDll.WriteLog(ConstantsDll.EIGHTTHREE + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex].ToString());
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex].ToString());
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex].ToString());
                         if (NewFailedList.Count > 0)
                         {
                             string tempStr1 = "";
@@ -1915,7 +1915,7 @@ namespace MacMBoxExport
                                     tempStr1 = tempStr1 + ", " + iNum.ToString();
                                 }
                             }
-                            LogDll.WriteLog(ConstantsDll.EIGHTFOUR + tempStr1);
+                            LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + tempStr1);
                         }
                         // Only the Aspose path reaches this extra report, and it is printed only
                         // when FailedList has entries.
@@ -1935,12 +1935,12 @@ namespace MacMBoxExport
                                         tempStr = tempStr + ", " + iNum.ToString();
                                     }
                                 }
-                                LogDll.WriteLog(ConstantsDll.EIGHTFOUR + tempStr);
+                                LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + tempStr);
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTFIVE + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex].ToString());
+                        LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex].ToString());
                         LogDll.WriteLog(ConstantsDll.SIX);
-                        LogDll.WriteLog(ConstantsDll.FOUR);
+                        LogDll.WriteLog(ConstantsDll.CRLF);
                         // iCurMsgFilesCount counts only folders that were processed; folders
                         // skipped above do not add to it.
                         iCurMsgFilesCount++;
@@ -1968,7 +1968,7 @@ namespace MacMBoxExport
                 }
                 catch (System.Exception ex)
                 {
-                    string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                    string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     LogDll.WriteErrorLog(" " + strMessage + " in VC.2.097");
                 }
                 // Completion is flagged and the UI reset on the normal path, just as in the outer
@@ -1987,9 +1987,9 @@ namespace MacMBoxExport
             {
                 // Any exception escaping the folder loop ends the whole run. Folders not reached
                 // keep no status entry.
-                string strMessage = string.Format(ConstantsDll.TWELVE, ex);
+                string strMessage = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.098");
-                if (strMessage.IndexOf(ConstantsDll.EIGHTEIGHT) != -1)
+                if (strMessage.IndexOf(ConstantsDll.ERR_ACCESS_DENIED) != -1)
                 {
                     this.BeginInvokeOnMainThread(() =>
                     {
@@ -2018,7 +2018,7 @@ namespace MacMBoxExport
                 }
                 catch (System.Exception ex1)
                 {
-                    string strMessage1 = string.Format(ConstantsDll.TWELVE, ex1);
+                    string strMessage1 = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                     LogDll.WriteErrorLog(" " + strMessage1 + " in VC.2.099");
                 }
                 bMainThreadComplete = true;
@@ -2035,7 +2035,7 @@ namespace MacMBoxExport
 
         /// <summary>
         /// ToEmlFileName builds a file name from a subject. A null subject becomes an empty name,
-        /// so the file is just the FIVETHREE extension, and the collision counter keeps repeated
+        /// so the file is just the DOT_EML extension, and the collision counter keeps repeated
         /// names apart. Characters the platform rejects, plus '/' and '\\', are replaced with '_'.
         /// For example, "Q1/Q2 plan" becomes "Q1_Q2 plan".
         /// </summary>

@@ -116,35 +116,35 @@ namespace MacMBoxExport {
         }
 
         /// <summary>
-        /// Passes the pair ConstantsDll.TWOSIX and ConstantsDll.TWOSEVEN; InvokeChangeColumnName3
+        /// Passes the pair ConstantsDll.COLUMN_CONVERTED and ConstantsDll.COLUMN_FAILED; InvokeChangeColumnName3
         /// passes the very same pair, so either one gives the same result.
         /// </summary>
         private void InvokeChangeColumnName() {
-	        ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+	        ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
         }
 
         /// <summary>
-        /// First argument ConstantsDll.THREETWO, second ConstantsDll.THREETHREE;
+        /// First argument ConstantsDll.COLUMN_PROCESSED, second ConstantsDll.COLUMN_ATT_REMOVED;
         /// InvokeChangeColumnName4 repeats this pair exactly.
         /// </summary>
         private void InvokeChangeColumnName0() {
-	        ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.THREETHREE);
+	        ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_REMOVED);
         }
 
         /// <summary>
-        /// Keeps THREETWO as the first argument and passes FOURONE as the second;
+        /// Keeps COLUMN_PROCESSED as the first argument and passes COLUMN_ATT_EXTRACTED as the second;
         /// InvokeChangeColumnName5 repeats this pair.
         /// </summary>
         private void InvokeChangeColumnName1() {
-	        ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.FOURONE);
+	        ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_EXTRACTED);
         }
 
         /// <summary>
-        /// The only wrapper that passes ONEONEFOUR as the second argument, still with THREETWO
+        /// The only wrapper that passes COLUMN_EMAIL_IDS_EXTRACTED as the second argument, still with COLUMN_PROCESSED
         /// first; no later wrapper duplicates it.
         /// </summary>
         private void InvokeChangeColumnName2() {
-	        ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.ONEONEFOUR);
+	        ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_EMAIL_IDS_EXTRACTED);
         }
 
         /// <summary>
@@ -1017,24 +1017,24 @@ namespace MacMBoxExport {
         }
 
         /// <summary>
-        /// Duplicates InvokeChangeColumnName exactly, with the TWOSIX and TWOSEVEN pair.
+        /// Duplicates InvokeChangeColumnName exactly, with the COLUMN_CONVERTED and COLUMN_FAILED pair.
         /// </summary>
         private void InvokeChangeColumnName3() {
-	        ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+	        ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
         }
 
         /// <summary>
-        /// Duplicates InvokeChangeColumnName0, with the THREETWO and THREETHREE pair.
+        /// Duplicates InvokeChangeColumnName0, with the COLUMN_PROCESSED and COLUMN_ATT_REMOVED pair.
         /// </summary>
         private void InvokeChangeColumnName4() {
-	        ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.THREETHREE);
+	        ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_REMOVED);
         }
 
         /// <summary>
-        /// Duplicates InvokeChangeColumnName1, with the THREETWO and FOURONE pair.
+        /// Duplicates InvokeChangeColumnName1, with the COLUMN_PROCESSED and COLUMN_ATT_EXTRACTED pair.
         /// </summary>
         private void InvokeChangeColumnName5() {
-	        ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.FOURONE);
+	        ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_EXTRACTED);
         }
 
         private void InvokeUpdateExportStatus110() {

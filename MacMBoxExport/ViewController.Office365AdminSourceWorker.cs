@@ -59,11 +59,11 @@ namespace MacMBoxExport
                 LogDll.WriteLog(ConstantsDll.SIX);
                 LogDll.WriteLog(ConstantsDll.SEVEN + DateTime.Now.ToString());
                 LogDll.WriteLog(ConstantsDll.SIX);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
             }
             catch (Exception ex)
             {
-                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.001");
             }
 
@@ -74,7 +74,7 @@ namespace MacMBoxExport
             {
                 string exportTypeText = Constants.class1Obj.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + exportTypeText);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
 
                 ThreadInitializaion();
 
@@ -105,7 +105,7 @@ namespace MacMBoxExport
                     // destination account. Type 18 uses the bare date string as the folder name.
                     if ((iExportType == 14) || (iExportType == 15) || (iExportType == 18) || (iExportType == 19))
                     {
-                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + mailMessage1;
+                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + mailMessage1;
                         try
                         {
                             if (iExportType == 18)
@@ -123,7 +123,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.T3004");
                         }
                     }
@@ -132,7 +132,7 @@ namespace MacMBoxExport
                     // TWO prefix.
                     if (iExportType == 13)
                     {
-                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + mailMessage1;
+                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + mailMessage1;
                         try
                         {
                             if (targetType == 1)
@@ -162,7 +162,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.005");
                         }
                     }
@@ -170,12 +170,12 @@ namespace MacMBoxExport
                     // returned id becomes the parent for later folders.
                     if ((iExportType == 17) || (iExportType == 23))
                     {
-                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + mailMessage1;
+                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + mailMessage1;
                         parentFol = Constants.class1Obj.CreateFolderOut(DFP);
                     }
                     if ((iExportType == 16))
                     {
-                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + mailMessage1;
+                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + mailMessage1;
                         parentFol = Constants.class1Obj.CreateFolderOut(DFP);
                     }
                 }
@@ -206,7 +206,7 @@ namespace MacMBoxExport
                                 // The directory gets the FOURTEEN suffix, while the mbox file
                                 // below is created under the same base name without it. The two
                                 // sit side by side.
-                                TBPP = TBPP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + sT3 + ConstantsDll.FOURTEEN;
+                                TBPP = TBPP + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + sT3 + ConstantsDll.FOURTEEN;
                                 strDestFilePathForDisplay = TBPP;
                                 DFP = TBPP;
                                 try
@@ -215,14 +215,14 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.006");
                                 }
                                 if (System.IO.Directory.Exists(TBPP))
                                 {
                                     try
                                     {
-                                        string completePath = lPath + (ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + sT3);
+                                        string completePath = lPath + (ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + sT3);
                                         try
                                         {
                                             // This stream belongs to thunderbirdWriter, so
@@ -231,7 +231,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.007");
                                             if (thunderbirdWriter != null)
                                             {
@@ -245,7 +245,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.3.008");
                                     }
                                 }
@@ -258,7 +258,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + excepLog + " in VC.3.009");
                     }
                 }
@@ -383,11 +383,11 @@ namespace MacMBoxExport
                         Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iForIndex]);
                         }
                         else
                         {
-                            LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                         }
                         if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                         {
@@ -399,7 +399,7 @@ namespace MacMBoxExport
                         }
                         LogDll.WriteLog(ConstantsDll.FIFTY);
                         LogDll.WriteLog(ConstantsDll.FIVEONE);
-                        LogDll.WriteLog(ConstantsDll.FOUR);
+                        LogDll.WriteLog(ConstantsDll.CRLF);
                         iTotFoldersSkippedCount++;
                         iFileCountForDispaly++;
                         iForIndex++;
@@ -409,7 +409,7 @@ namespace MacMBoxExport
                     path = item;
                     BeginInvokeOnMainThread(() =>
                     {
-                        ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+                        ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
                     });
                     try
                     {
@@ -420,7 +420,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + excepLog + " in VC.3.017");
                         iTotFoldersSkippedCount++;
                         iFileCountForDispaly++;
@@ -442,7 +442,7 @@ namespace MacMBoxExport
                                 {
                                     pstStorage.Dispose();
                                 }
-                                pstStorage = PersonalStorage.Create(DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.ELEVEN, FileFormatVersion.Unicode);
+                                pstStorage = PersonalStorage.Create(DFP + ConstantsDll.SLASH + strUserEmail + ConstantsDll.ELEVEN, FileFormatVersion.Unicode);
                                 pstStorage.Store.ChangeDisplayName(Tab1SourceEmail);
                                 rootFolder = pstStorage.RootFolder;
                                 folderInfo_Write = rootFolder;
@@ -454,7 +454,7 @@ namespace MacMBoxExport
                                 {
                                     pstStorage.Dispose();
                                 }
-                                pstStorage = PersonalStorage.Create(DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.ELEVEN, FileFormatVersion.Unicode);
+                                pstStorage = PersonalStorage.Create(DFP + ConstantsDll.SLASH + strUserEmail + ConstantsDll.ELEVEN, FileFormatVersion.Unicode);
                                 pstStorage.Store.ChangeDisplayName(Tab1SourceEmail);
                                 rootFolder = pstStorage.RootFolder;
                                 folderInfo_Write = rootFolder;
@@ -462,7 +462,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.0171");
                         }
                         try
@@ -499,7 +499,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.022");
                             iTotFoldersSkippedCount++;
                             iFileCountForDispaly++;
@@ -516,52 +516,52 @@ namespace MacMBoxExport
                             // The last path segment names the mbox file inside a directory named
                             // after the full folder path. A name without a separator uses the
                             // whole item name for both.
-                            iSepIndex = item.LastIndexOf(ConstantsDll.TEN);
+                            iSepIndex = item.LastIndexOf(ConstantsDll.SLASH);
                             if (iSepIndex != -1)
                             {
                                 string strLastName = item.Substring(iSepIndex + 1);
                                 if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                                 {
-                                    strMboxPath = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item + ConstantsDll.TEN + strLastName + ConstantsDll.TWOEIGHT;
+                                    strMboxPath = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + strLastName + ConstantsDll.TWOEIGHT;
                                 }
                                 else
                                 {
-                                    strMboxPath = DFP + ConstantsDll.TEN + item + ConstantsDll.TEN + strLastName + ConstantsDll.TWOEIGHT;
+                                    strMboxPath = DFP + ConstantsDll.SLASH + item + ConstantsDll.SLASH + strLastName + ConstantsDll.TWOEIGHT;
                                 }
                             }
                             else if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                strMboxPath = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item + ConstantsDll.TEN + item + ConstantsDll.TWOEIGHT;
+                                strMboxPath = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + item + ConstantsDll.TWOEIGHT;
                             }
                             else
                             {
-                                strMboxPath = DFP + ConstantsDll.TEN + item + ConstantsDll.TEN + item + ConstantsDll.TWOEIGHT;
+                                strMboxPath = DFP + ConstantsDll.SLASH + item + ConstantsDll.SLASH + item + ConstantsDll.TWOEIGHT;
                             }
                             if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                if (!System.IO.Directory.Exists(DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item))
+                                if (!System.IO.Directory.Exists(DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item))
                                 {
-                                    System.IO.Directory.CreateDirectory(DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item);
+                                    System.IO.Directory.CreateDirectory(DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item);
                                 }
                             }
-                            else if (!System.IO.Directory.Exists(DFP + ConstantsDll.TEN + item))
+                            else if (!System.IO.Directory.Exists(DFP + ConstantsDll.SLASH + item))
                             {
-                                System.IO.Directory.CreateDirectory(DFP + ConstantsDll.TEN + item);
+                                System.IO.Directory.CreateDirectory(DFP + ConstantsDll.SLASH + item);
                             }
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.023");
                             // If building the path fails, a flat file directly under DFP is used
                             // as the fallback.
-                            strMboxPath = DFP + ConstantsDll.TEN + item + ConstantsDll.TWOEIGHT;
+                            strMboxPath = DFP + ConstantsDll.SLASH + item + ConstantsDll.TWOEIGHT;
                         }
                         try
                         {
                             int iSuffix = ConstantsDll.ZEDL;
                             // Paths over 250 characters are cut to 250 and given the TWOEIGHT
-                            // extension. If that name exists, NINE plus a counter starting at 0 is
+                            // extension. If that name exists, UNDERSCORE plus a counter starting at 0 is
                             // inserted until the name is free.
                             if (strMboxPath.Length > 250)
                             {
@@ -572,7 +572,7 @@ namespace MacMBoxExport
                                 iSuffix = ConstantsDll.ZEDL;
                                 while (System.IO.File.Exists(strMboxPath))
                                 {
-                                    strMboxPath = strShortPath + ConstantsDll.NINE + iSuffix.ToString() + ConstantsDll.TWOEIGHT;
+                                    strMboxPath = strShortPath + ConstantsDll.UNDERSCORE + iSuffix.ToString() + ConstantsDll.TWOEIGHT;
                                     iSuffix++;
                                 }
                             }
@@ -586,7 +586,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.024");
                         }
                         try
@@ -604,7 +604,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.025");
                             Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
                             iTotFoldersSkippedCount++;
@@ -618,7 +618,7 @@ namespace MacMBoxExport
                         try
                         {
                             int iSepIndex = -1;
-                            iSepIndex = item.LastIndexOf(ConstantsDll.TEN);
+                            iSepIndex = item.LastIndexOf(ConstantsDll.SLASH);
                             if (iSepIndex != -1)
                             {
                                 string strLastName = item.Substring(iSepIndex + 1);
@@ -627,32 +627,32 @@ namespace MacMBoxExport
                                     // Admin exports put each mailbox under its own address
                                     // directory. DFP is extended as well, so later paths for this
                                     // folder resolve under that mailbox.
-                                    strCsvFileName = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item + ConstantsDll.TEN + strLastName + ConstantsDll.NINENINE;
-                                    DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                    strCsvFileName = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + strLastName + ConstantsDll.NINENINE;
+                                    DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                                 }
                                 else
                                 {
-                                    strCsvFileName = DFP + ConstantsDll.TEN + item + ConstantsDll.TEN + strLastName + ConstantsDll.NINENINE;
+                                    strCsvFileName = DFP + ConstantsDll.SLASH + item + ConstantsDll.SLASH + strLastName + ConstantsDll.NINENINE;
                                 }
                             }
                             else if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                strCsvFileName = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item + ConstantsDll.TEN + item + ConstantsDll.NINENINE;
-                                DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                strCsvFileName = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + item + ConstantsDll.NINENINE;
+                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                             }
                             else
                             {
-                                strCsvFileName = DFP + ConstantsDll.TEN + item + ConstantsDll.TEN + item + ConstantsDll.NINENINE;
+                                strCsvFileName = DFP + ConstantsDll.SLASH + item + ConstantsDll.SLASH + item + ConstantsDll.NINENINE;
                             }
                             try
                             {
                                 if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                                 {
-                                    strCsvAttDir = DFP + ConstantsDll.TEN + item + ConstantsDll.HUNDRED;
+                                    strCsvAttDir = DFP + ConstantsDll.SLASH + item + ConstantsDll.HUNDRED;
                                 }
                                 else
                                 {
-                                    strCsvAttDir = DFP + ConstantsDll.TEN + item + ConstantsDll.HUNDRED;
+                                    strCsvAttDir = DFP + ConstantsDll.SLASH + item + ConstantsDll.HUNDRED;
                                 }
                                 // Attachments saved for the CSV rows go into this directory. If it
                                 // cannot be made, both the CSV and its attachments fall back to
@@ -661,15 +661,15 @@ namespace MacMBoxExport
                             }
                             catch (Exception ex)
                             {
-                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.026");
                                 strCsvAttDir = DFP;
-                                strCsvFileName = DFP + (ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINENINE);
+                                strCsvFileName = DFP + (ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINENINE);
                             }
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.027");
                         }
                     }
@@ -684,8 +684,8 @@ namespace MacMBoxExport
                             {
                                 if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                                 {
-                                    strTBBasePath = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
-                                    DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                    strTBBasePath = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                    DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                                 }
                                 else
                                 {
@@ -694,8 +694,8 @@ namespace MacMBoxExport
                             }
                             else if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                strTBBasePath = TBPP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
-                                DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                strTBBasePath = TBPP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                             }
                             else
                             {
@@ -714,7 +714,7 @@ namespace MacMBoxExport
                                 {
                                     string strSubDir = subDirs[iSubIndex];
                                     strPrevPath = strCurPath;
-                                    strCurPath = strCurPath + ConstantsDll.TEN + strSubDir + ConstantsDll.FOURTEEN;
+                                    strCurPath = strCurPath + ConstantsDll.SLASH + strSubDir + ConstantsDll.FOURTEEN;
                                     if (!System.IO.Directory.Exists(strCurPath))
                                     {
                                         System.IO.Directory.CreateDirectory(strCurPath);
@@ -724,7 +724,7 @@ namespace MacMBoxExport
                                         strTBFolderPath = strCurPath;
                                         try
                                         {
-                                            string strMboxFile = strPrevPath + ConstantsDll.TEN + strSubDir;
+                                            string strMboxFile = strPrevPath + ConstantsDll.SLASH + strSubDir;
                                             if (!System.IO.File.Exists(strMboxFile))
                                             {
                                                 if (iSubIndex == subDirs.Length - 1)
@@ -739,7 +739,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.3.028");
                                                         if (mboxrdStorageWriterTB != null)
                                                         {
@@ -758,7 +758,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.029");
                                             iForIndex++;
                                             iFileCountForDispaly++;
@@ -769,7 +769,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.030");
                             iForIndex++;
                             iFileCountForDispaly++;
@@ -798,11 +798,11 @@ namespace MacMBoxExport
                         {
                             if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                             {
-                                path = ConstantsDll.NINEEIGHT + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + item;
+                                path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                             }
                             else
                             {
-                                path = strUserEmail + ConstantsDll.TEN + item;
+                                path = strUserEmail + ConstantsDll.SLASH + item;
                             }
                         }
                         else
@@ -826,13 +826,13 @@ namespace MacMBoxExport
                                 {
                                     if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                     {
-                                        path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                        path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
                                     }
                                     else
                                     {
-                                        path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item;
+                                        path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
                                     }
-                                    DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                    DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                                 }
                             }
                             else if (targetType == 1)
@@ -852,19 +852,19 @@ namespace MacMBoxExport
                             }
                             else
                             {
-                                path = path + ConstantsDll.TEN + item;
+                                path = path + ConstantsDll.SLASH + item;
                             }
                         }
                         try
                         {
-                            // Type 18 replaces separators with NINE and caps folder names at 20
+                            // Type 18 replaces separators with UNDERSCORE and caps folder names at 20
                             // characters. If that name is taken, it tries the first 17 characters
-                            // plus NINE plus a suffix from 1 up to ONHUDL-1. For example, a
+                            // plus UNDERSCORE plus a suffix from 1 up to ONHUDL-1. For example, a
                             // 20-character name taken twice becomes the first 17 characters plus
-                            // NINE plus "2".
+                            // UNDERSCORE plus "2".
                             if (iExportType == 18)
                             {
-                                path = path.Replace(ConstantsDll.TEN, ConstantsDll.NINE);
+                                path = path.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE);
                                 if (path.Length > 20)
                                 {
                                     path = path.Substring(ConstantsDll.ZEDL, 20);
@@ -882,7 +882,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.3.031");
                                     }
                                     if (bFolderExists)
@@ -890,7 +890,7 @@ namespace MacMBoxExport
                                         for (int iSuffix = 1; iSuffix < ConstantsDll.ONHUDL; iSuffix++)
                                         {
                                             string strNewPath = path.Substring(ConstantsDll.ZEDL, 17);
-                                            strNewPath = strNewPath + ConstantsDll.NINE + iSuffix.ToString();
+                                            strNewPath = strNewPath + ConstantsDll.UNDERSCORE + iSuffix.ToString();
                                             if (targetType == 1)
                                             {
                                                 bFolderExists = objMailBeeDest.ExamineFolder(strNewPath);
@@ -950,7 +950,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         if (iExportType == 14)
                                         {
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.032");
@@ -1002,7 +1002,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.038");
                         }
                     }
@@ -1032,11 +1032,11 @@ namespace MacMBoxExport
                         {
                             if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                             {
-                                path = ConstantsDll.NINEEIGHT + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + item;
+                                path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                             }
                             else
                             {
-                                path = strUserEmail + ConstantsDll.TEN + item;
+                                path = strUserEmail + ConstantsDll.SLASH + item;
                             }
                         }
                         else
@@ -1060,13 +1060,13 @@ namespace MacMBoxExport
                                 {
                                     if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                     {
-                                        path = path + ConstantsDll.TEN + strUserEmail + "/" + ConstantsDll.NINEEIGHT + item;
+                                        path = path + ConstantsDll.SLASH + strUserEmail + "/" + ConstantsDll.NINEEIGHT + item;
                                     }
                                     else
                                     {
-                                        path = path + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + item;
+                                        path = path + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                                     }
-                                    DFP = DFP + ConstantsDll.TEN + strUserEmail;
+                                    DFP = DFP + ConstantsDll.SLASH + strUserEmail;
                                 }
                             }
                             else if (targetType == 1)
@@ -1086,7 +1086,7 @@ namespace MacMBoxExport
                             }
                             else
                             {
-                                path = path + ConstantsDll.TEN + item;
+                                path = path + ConstantsDll.SLASH + item;
                             }
                         }
                         try
@@ -1097,11 +1097,11 @@ namespace MacMBoxExport
                                 {
                                     // Separators in the assembled path are turned into the
                                     // destination delimiter before the folder is created.
-                                    path = path.Replace(ConstantsDll.TEN, Constants.class1Obj.MailBeeDelimeterDest);
+                                    path = path.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
                                 }
                                 else
                                 {
-                                    path = path.Replace(ConstantsDll.TEN, imapClientDest.Delimiter);
+                                    path = path.Replace(ConstantsDll.SLASH, imapClientDest.Delimiter);
                                 }
                                 string strOrgPath = path;
                                 if (targetType == 1)
@@ -1126,7 +1126,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.039");
                                 }
                                 if (!bFolderExists)
@@ -1167,7 +1167,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.040");
                         }
                     }
@@ -1189,18 +1189,18 @@ namespace MacMBoxExport
                                 {
                                     string strDate = DateTime.Now.ToString("dd-MM-yyyy hh-mm");
                                     string strOlmName = "Outlook for Mac Archive_" + strDate + ".olm";
-                                    string strOlmSource = DFP + ConstantsDll.TEN + strUserEmail;
-                                    string strOlmFile = DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + strOlmName;
+                                    string strOlmSource = DFP + ConstantsDll.SLASH + strUserEmail;
+                                    string strOlmFile = DFP + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + strOlmName;
                                     Constants.class1Obj.CreateOLMFile(strOlmSource, strOlmFile);
                                 }
                                 catch (Exception ex)
                                 {
-                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.MTCP01");
                                 }
                                 try
                                 {
-                                    System.IO.Directory.Delete(DFP + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + "Local", true);
+                                    System.IO.Directory.Delete(DFP + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + "Local", true);
                                 }
                                 catch
                                 {
@@ -1215,17 +1215,17 @@ namespace MacMBoxExport
                         {
                             if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                             }
                             string strOLMPath = "";
                             strOLMPath = DFP + (ConstantsDll.THREEONE + item);
                             int iSuffix = 1;
                             string strOLMBase = strOLMPath;
                             // Each folder gets its own OLM working directory. A numeric suffix
-                            // (NINE plus 1, 2, …) is added when the name already exists.
+                            // (UNDERSCORE plus 1, 2, …) is added when the name already exists.
                             while (System.IO.Directory.Exists(strOLMPath))
                             {
-                                strOLMPath = strOLMBase + ConstantsDll.NINE + iSuffix.ToString();
+                                strOLMPath = strOLMBase + ConstantsDll.UNDERSCORE + iSuffix.ToString();
                                 iSuffix++;
                             }
                             System.IO.Directory.CreateDirectory(strOLMPath);
@@ -1233,7 +1233,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.041");
                         }
                     }
@@ -1243,24 +1243,24 @@ namespace MacMBoxExport
                         // attachments or addresses rather than emails.
                         BeginInvokeOnMainThread(() =>
                         {
-                            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.THREETHREE);
+                            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_REMOVED);
                         });
                     }
                     else if (iExportType == 25)
                     {
                         BeginInvokeOnMainThread(() =>
                         {
-                            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.FOURONE);
+                            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_EXTRACTED);
                         });
                         string strAddrDir = DFP;
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            strAddrDir = strAddrDir + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item;
-                            DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                            strAddrDir = strAddrDir + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                         }
                         else
                         {
-                            strAddrDir = strAddrDir + ConstantsDll.TEN + item;
+                            strAddrDir = strAddrDir + ConstantsDll.SLASH + item;
                         }
                         try
                         {
@@ -1268,7 +1268,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.042");
                         }
                     }
@@ -1276,17 +1276,17 @@ namespace MacMBoxExport
                     {
                         BeginInvokeOnMainThread(() =>
                         {
-                            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.ONEONEFOUR);
+                            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_EMAIL_IDS_EXTRACTED);
                         });
                         string strAttDir = DFP;
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            strAttDir = strAttDir + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item;
-                            DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                            strAttDir = strAttDir + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                         }
                         else
                         {
-                            strAttDir = strAttDir + ConstantsDll.TEN + item;
+                            strAttDir = strAttDir + ConstantsDll.SLASH + item;
                         }
                         try
                         {
@@ -1294,7 +1294,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.042");
                         }
                     }
@@ -1325,13 +1325,13 @@ namespace MacMBoxExport
                         {
                             if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                             {
-                                strFolderDir = strFolderDir + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
-                                DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                strFolderDir = strFolderDir + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                             }
                             else
                             {
-                                strFolderDir = strFolderDir + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item;
-                                DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                strFolderDir = strFolderDir + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                             }
                         }
                         else if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
@@ -1340,7 +1340,7 @@ namespace MacMBoxExport
                         }
                         else
                         {
-                            strFolderDir = strFolderDir + ConstantsDll.TEN + item;
+                            strFolderDir = strFolderDir + ConstantsDll.SLASH + item;
                         }
                         try
                         {
@@ -1348,7 +1348,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.043");
                         }
                     }
@@ -1382,11 +1382,11 @@ namespace MacMBoxExport
                         Constants.class1Obj.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
                     }
                     // The counters start at zero for this folder. ExportedStatusList is set to
-                    // FOURTWO until the folder finishes.
+                    // STATUS_IN_PROGRESS until the folder finishes.
                     Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
                     Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
                     Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
-                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FOURTWO);
+                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
                     try
                     {
                         BeginInvokeOnMainThread(() =>
@@ -1396,7 +1396,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + excepLog + " in VC.3.044");
                     }
                     iTotalMessages = ConstantsDll.ZEDL;
@@ -1435,7 +1435,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception ex)
                             {
-                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.044");
                             }
                         }
@@ -1446,11 +1446,11 @@ namespace MacMBoxExport
                             {
                                 if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                 {
-                                    path = ConstantsDll.NINEEIGHT + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + item;
+                                    path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                                 }
                                 else
                                 {
-                                    path = strUserEmail + ConstantsDll.TEN + item;
+                                    path = strUserEmail + ConstantsDll.SLASH + item;
                                 }
                                 // When a target language is selected, each separator-delimited
                                 // part of the path is translated on its own and then rejoined.
@@ -1464,7 +1464,7 @@ namespace MacMBoxExport
                                     int iSepIndex = 1;
                                     while (iSepIndex != -1)
                                     {
-                                        iSepIndex = strRemaining.IndexOf(ConstantsDll.TEN);
+                                        iSepIndex = strRemaining.IndexOf(ConstantsDll.SLASH);
                                         if (iSepIndex != -1)
                                         {
                                             string strPart = strRemaining.Substring(0, iSepIndex);
@@ -1479,7 +1479,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                strTranslated = strTranslated + ConstantsDll.TEN + strPart;
+                                                strTranslated = strTranslated + ConstantsDll.SLASH + strPart;
                                             }
                                             strRemaining = strRemaining.Remove(0, iSepIndex + 1);
                                         }
@@ -1497,7 +1497,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                strTranslated = strTranslated + ConstantsDll.TEN + strPart;
+                                                strTranslated = strTranslated + ConstantsDll.SLASH + strPart;
                                             }
                                         }
                                     }
@@ -1528,13 +1528,13 @@ namespace MacMBoxExport
                                     {
                                         if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                         {
-                                            path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                            path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
                                         }
                                         else
                                         {
-                                            path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item;
+                                            path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
                                         }
-                                        DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                        DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                                     }
                                 }
                                 else if (targetType == 1)
@@ -1554,7 +1554,7 @@ namespace MacMBoxExport
                                 }
                                 else
                                 {
-                                    path = path + ConstantsDll.TEN + item;
+                                    path = path + ConstantsDll.SLASH + item;
                                 }
                             }
                             if (strItemType == "Con")
@@ -1590,7 +1590,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040090");
                                 }
                             }
@@ -1602,7 +1602,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040091");
                                 }
                             }
@@ -1697,14 +1697,14 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040001");
                                             }
                                             continue;
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040002");
                                             Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
                                             iTotFailedEmailsCount++;
@@ -1717,7 +1717,7 @@ namespace MacMBoxExport
                                         {
                                             // The CSV header is written only when the file does
                                             // not exist yet, so the first item of the folder
-                                            // creates it. Each row is then preceded by FOUR.
+                                            // creates it. Each row is then preceded by CRLF.
                                             if (!System.IO.File.Exists(strCsvFileName))
                                             {
                                                 string strContents = Constants.class1Obj.strContentsConDll;
@@ -1726,7 +1726,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.103");
                                         }
                                         String strLine = String.Empty;
@@ -1739,17 +1739,17 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.104");
                                         }
                                         try
                                         {
-                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.FOUR);
+                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
                                             System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], strLine);
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.105");
                                             try
                                             {
@@ -1762,7 +1762,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exp)
                                             {
-                                                string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.3.106");
                                             }
                                         }
@@ -1777,7 +1777,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.107");
                                         }
                                         continue;
@@ -1797,7 +1797,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.117");
                                             }
                                         }
@@ -1820,7 +1820,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.1070901");
                                                 strContactName = iTotConvertedEmailsCount.ToString();
                                             }
@@ -1860,13 +1860,13 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.10709");
                                                 }
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.107091");
                                                 iTotFailedEmailsCount++;
                                                 Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
@@ -1879,7 +1879,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.10709102");
                                         }
                                     }
@@ -1929,7 +1929,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.0400911");
                                     break;
                                 }
@@ -1944,7 +1944,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception ex)
                             {
-                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040091098");
                             }
                             if (eventCollectionResponse != null)
@@ -2019,14 +2019,14 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040001");
                                                 }
                                                 continue;
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040002");
                                                 Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotFailedEmailsCount++;
@@ -2045,7 +2045,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.103");
                                             }
                                             String strLine = String.Empty;
@@ -2058,17 +2058,17 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.104");
                                             }
                                             try
                                             {
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.FOUR);
+                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
                                                 System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], strLine);
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.105");
                                                 try
                                                 {
@@ -2081,7 +2081,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.3.106");
                                                 }
                                             }
@@ -2096,7 +2096,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.107");
                                             }
                                             continue;
@@ -2126,7 +2126,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.117");
                                                 }
                                             }
@@ -2146,7 +2146,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.10708101");
                                                     strEventName = iTotConvertedEmailsCount.ToString();
                                                 }
@@ -2182,7 +2182,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.107081");
                                                     iTotFailedEmailsCount++;
                                                     Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
@@ -2195,7 +2195,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.10708102");
                                             }
                                         }
@@ -2238,7 +2238,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.0400911");
                                         break;
                                     }
@@ -2259,11 +2259,11 @@ namespace MacMBoxExport
                                 {
                                     if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                     {
-                                        path = ConstantsDll.NINEEIGHT + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + item;
+                                        path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                                     }
                                     else
                                     {
-                                        path = strUserEmail + ConstantsDll.TEN + item;
+                                        path = strUserEmail + ConstantsDll.SLASH + item;
                                     }
                                     if (ChangeLangFlag && selectedLang != ConstantsDll.NINEONE)
                                     {
@@ -2272,7 +2272,7 @@ namespace MacMBoxExport
                                         int iSepIndex = 1;
                                         while (iSepIndex != -1)
                                         {
-                                            iSepIndex = strRemaining.IndexOf(ConstantsDll.TEN);
+                                            iSepIndex = strRemaining.IndexOf(ConstantsDll.SLASH);
                                             if (iSepIndex != -1)
                                             {
                                                 string strPart = strRemaining.Substring(0, iSepIndex);
@@ -2287,7 +2287,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    strTranslated = strTranslated + ConstantsDll.TEN + strPart;
+                                                    strTranslated = strTranslated + ConstantsDll.SLASH + strPart;
                                                 }
                                                 strRemaining = strRemaining.Remove(0, iSepIndex + 1);
                                             }
@@ -2305,7 +2305,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    strTranslated = strTranslated + ConstantsDll.TEN + strPart;
+                                                    strTranslated = strTranslated + ConstantsDll.SLASH + strPart;
                                                 }
                                             }
                                         }
@@ -2336,13 +2336,13 @@ namespace MacMBoxExport
                                         {
                                             if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
                                             }
                                             else
                                             {
-                                                path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item;
+                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
                                             }
-                                            DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                                         }
                                     }
                                     else if (targetType == 1)
@@ -2362,16 +2362,16 @@ namespace MacMBoxExport
                                     }
                                     else
                                     {
-                                        path = path + ConstantsDll.TEN + item;
+                                        path = path + ConstantsDll.SLASH + item;
                                     }
                                 }
                                 parentFol = Constants.class1Obj.CreateFolderOut(path);
-                                IMAPDestPath = DFP + ConstantsDll.TEN + path;
+                                IMAPDestPath = DFP + ConstantsDll.SLASH + path;
                             }
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.044023");
                         }
                         try
@@ -2382,11 +2382,11 @@ namespace MacMBoxExport
                                 {
                                     if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                     {
-                                        path = ConstantsDll.NINEEIGHT + ConstantsDll.TEN + strUserEmail + ConstantsDll.TEN + item;
+                                        path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                                     }
                                     else
                                     {
-                                        path = strUserEmail + ConstantsDll.TEN + item;
+                                        path = strUserEmail + ConstantsDll.SLASH + item;
                                     }
                                     if (ChangeLangFlag && selectedLang != ConstantsDll.NINEONE)
                                     {
@@ -2395,7 +2395,7 @@ namespace MacMBoxExport
                                         int iSepIndex = 1;
                                         while (iSepIndex != -1)
                                         {
-                                            iSepIndex = strRemaining.IndexOf(ConstantsDll.TEN);
+                                            iSepIndex = strRemaining.IndexOf(ConstantsDll.SLASH);
                                             if (iSepIndex != -1)
                                             {
                                                 string strPart = strRemaining.Substring(0, iSepIndex);
@@ -2410,7 +2410,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    strTranslated = strTranslated + ConstantsDll.TEN + strPart;
+                                                    strTranslated = strTranslated + ConstantsDll.SLASH + strPart;
                                                 }
                                                 strRemaining = strRemaining.Remove(0, iSepIndex + 1);
                                             }
@@ -2428,7 +2428,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    strTranslated = strTranslated + ConstantsDll.TEN + strPart;
+                                                    strTranslated = strTranslated + ConstantsDll.SLASH + strPart;
                                                 }
                                             }
                                         }
@@ -2459,13 +2459,13 @@ namespace MacMBoxExport
                                         {
                                             if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
                                             }
                                             else
                                             {
-                                                path = path + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + item;
+                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
                                             }
-                                            DFP = DFP + ConstantsDll.TEN + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
                                         }
                                     }
                                     else if (targetType == 1)
@@ -2485,16 +2485,16 @@ namespace MacMBoxExport
                                     }
                                     else
                                     {
-                                        path = path + ConstantsDll.TEN + item;
+                                        path = path + ConstantsDll.SLASH + item;
                                     }
                                 }
                                 parentFol = Constants.class1Obj.CreateFolderOut(path);
-                                IMAPDestPath = DFP + ConstantsDll.TEN + path;
+                                IMAPDestPath = DFP + ConstantsDll.SLASH + path;
                             }
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.044023");
                         }
 
@@ -2508,7 +2508,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.044");
                         }
                         if (messageCollectionResponse != null)
@@ -2550,7 +2550,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.029098");
                                         iTotFailedEmailsCount++;
                                         Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
@@ -2602,7 +2602,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.02909804");
                                         iTotFailedEmailsCount++;
                                         Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
@@ -2623,7 +2623,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.02909802");
                                         try
                                         {
@@ -2632,7 +2632,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception exp)
                                         {
-                                            string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                            string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                             LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.02909803");
                                             iTotFailedEmailsCount++;
                                             Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
@@ -2657,7 +2657,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.042009");
                                     }
                                     bool blMailRead = false;
@@ -2721,7 +2721,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.056");
                                         }
                                         try
@@ -2733,7 +2733,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.057");
                                         }
                                         try
@@ -2745,7 +2745,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.058");
                                         }
                                     }
@@ -2757,7 +2757,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.065");
                                             try
                                             {
@@ -2770,18 +2770,18 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exp)
                                             {
-                                                string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.066");
                                             }
                                             // When converted plus failed reaches the folder total,
-                                            // the folder is marked done (SEVENFIVE). The log
+                                            // the folder is marked done (STATUS_COMPLETED). The log
                                             // update then runs on its own worker and the progress
                                             // bar moves to the end of this folder.
                                             if ((Constants.class1Obj.ConvertedEMailsPerFolderCountList[i] + Constants.class1Obj.FailedEMailsPerFolderCountList[i]) >= Constants.class1Obj.TotEMailsPerFolderCountList[i])
                                             {
                                                 LogDll.WriteErrorLog("1=Constants.class1Obj.ConvertedEMailsPerFolderCountList[index] :" + Constants.class1Obj.ConvertedEMailsPerFolderCountList[i] + "Constants.class1Obj.FailedEMailsPerFolderCountList[index]" + Constants.class1Obj.FailedEMailsPerFolderCountList[i] + "TotEMailsPerFolderCountList[index]" + Constants.class1Obj.TotEMailsPerFolderCountList[i]);
 
-                                                Constants.class1Obj.ExportedStatusList[i] = ConstantsDll.SEVENFIVE;
+                                                Constants.class1Obj.ExportedStatusList[i] = ConstantsDll.STATUS_COMPLETED;
                                                 ThreadParam threadParam = new ThreadParam("", i, 0);
                                                 BackgroundWorker bkThreadTab3UpdateLog = new BackgroundWorker();
                                                 bkThreadTab3UpdateLog.DoWork += new DoWorkEventHandler(UpdateLog);
@@ -2808,12 +2808,12 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.068");
                                                 }
                                                 if (strProductType == ConstantsDll.TWOFIVE && ((Constants.class1Obj.ConvertedEMailsPerFolderCountList[i] + Constants.class1Obj.FailedEMailsPerFolderCountList[i]) >= 25))
                                                 {
-                                                    Constants.class1Obj.ExportedStatusList[i] = ConstantsDll.SEVENFIVE;
+                                                    Constants.class1Obj.ExportedStatusList[i] = ConstantsDll.STATUS_COMPLETED;
                                                     ThreadParam threadParam = new ThreadParam("", i, 0);
                                                     BackgroundWorker bkThreadTab3UpdateLog = new BackgroundWorker();
                                                     bkThreadTab3UpdateLog.DoWork += new DoWorkEventHandler(UpdateLog);
@@ -2838,7 +2838,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.070");
                                         }
                                     }
@@ -2852,7 +2852,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.071");
                                             fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                         }
@@ -2864,7 +2864,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.072");
                                             try
                                             {
@@ -2877,7 +2877,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exp)
                                             {
-                                                string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.073");
                                             }
                                             continue;
@@ -2935,7 +2935,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.074");
                                         }
                                     }
@@ -2949,7 +2949,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.075");
                                             fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                         }
@@ -2960,7 +2960,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.076");
                                             try
                                             {
@@ -2973,7 +2973,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exp)
                                             {
-                                                string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.077");
                                             }
                                             continue;
@@ -2989,7 +2989,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.078");
                                         }
                                     }
@@ -3001,7 +3001,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.080");
                                             try
                                             {
@@ -3014,7 +3014,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exp)
                                             {
-                                                string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.081");
                                             }
                                             continue;
@@ -3030,7 +3030,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.082");
                                         }
                                     }
@@ -3046,7 +3046,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.083");
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
@@ -3057,7 +3057,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.084");
                                                 try
                                                 {
@@ -3070,7 +3070,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.085");
                                                 }
                                                 continue;
@@ -3086,7 +3086,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.086");
                                             }
                                         }
@@ -3102,7 +3102,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.087");
                                                     fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                                 }
@@ -3115,7 +3115,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.088");
                                                     try
                                                     {
@@ -3128,7 +3128,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception exp)
                                                     {
-                                                        string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                        string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                         LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.089");
                                                     }
                                                     continue;
@@ -3144,7 +3144,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.090");
                                                 }
                                                 // The saved file is handed to WrapMessageFileAsHtmlPage together with
@@ -3154,7 +3154,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.091");
                                             }
                                         }
@@ -3171,7 +3171,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.092");
                                         }
                                         String strLine = String.Empty;
@@ -3181,17 +3181,17 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.093");
                                         }
                                         try
                                         {
-                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[i], ConstantsDll.FOUR);
+                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[i], ConstantsDll.CRLF);
                                             System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[i], strLine);
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.094");
                                             try
                                             {
@@ -3204,7 +3204,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exp)
                                             {
-                                                string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.095");
                                             }
                                             continue;
@@ -3220,7 +3220,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.097");
                                         }
                                     }
@@ -3242,13 +3242,13 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.109");
                                                 }
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.110");
                                                 try
                                                 {
@@ -3261,14 +3261,14 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.111");
                                                 }
                                             }
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.112");
                                         }
                                     }
@@ -3276,7 +3276,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            string xmlPath = Constants.class1Obj.inputListFinOLMFolderInfo[i] + ConstantsDll.TEN + ConstantsDll.FIVENINE + aZeroIndex.ToString() + ConstantsDll.SIXTY;
+                                            string xmlPath = Constants.class1Obj.inputListFinOLMFolderInfo[i] + ConstantsDll.SLASH + ConstantsDll.FIVENINE + aZeroIndex.ToString() + ConstantsDll.SIXTY;
                                             Constants.class1Obj.CreateXMLFile(mailMessage, mapiMessage, xmlPath, Constants.class1Obj.inputListFinOLMFolderInfo[i], DFP);
                                             try
                                             {
@@ -3289,13 +3289,13 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.150");
                                             }
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.151");
                                         }
                                     }
@@ -3311,7 +3311,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.130");
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
@@ -3324,7 +3324,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.131");
                                                 try
                                                 {
@@ -3337,7 +3337,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.132");
                                                 }
                                             }
@@ -3362,7 +3362,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.133");
                                                     }
                                                 }
@@ -3378,7 +3378,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.134");
                                                 try
                                                 {
@@ -3391,7 +3391,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.135");
                                                 }
                                             }
@@ -3402,7 +3402,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.137");
                                         }
                                     }
@@ -3418,7 +3418,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.140");
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
@@ -3431,7 +3431,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.141");
                                                 try
                                                 {
@@ -3444,7 +3444,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.142");
                                                 }
                                             }
@@ -3466,7 +3466,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.143");
                                                     }
                                                 }
@@ -3482,7 +3482,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.144");
                                                 try
                                                 {
@@ -3495,7 +3495,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.145");
                                                 }
                                             }
@@ -3506,7 +3506,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.146");
                                         }
                                     }
@@ -3525,7 +3525,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.098");
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
@@ -3542,7 +3542,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.099");
                                                 try
                                                 {
@@ -3555,7 +3555,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.100");
                                                 }
                                             }
@@ -3566,7 +3566,7 @@ namespace MacMBoxExport
                                             catch (Exception exp)
                                             {
                                                 mailMessage.Date.ToString();
-                                                string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.101");
                                             }
                                             string attachmentName = string.Empty;
@@ -3592,7 +3592,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.102");
                                                 try
                                                 {
@@ -3609,7 +3609,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exp)
                                                 {
-                                                    string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                    string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.103");
                                                 }
                                             }
@@ -3646,7 +3646,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.104");
                                                 }
                                             }
@@ -3658,7 +3658,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.105");
                                                 }
                                             }
@@ -3672,7 +3672,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.106");
                                                 }
                                             }
@@ -3687,7 +3687,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.107");
                                             }
                                             // The intermediate HTML and the staged attachment
@@ -3705,7 +3705,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.108");
                                             if (System.IO.File.Exists(strFileNamePdf))
                                             {
@@ -3750,12 +3750,12 @@ namespace MacMBoxExport
                                             catch (Exception ex)
                                             {
                                                 bFlagReturn = false;
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.113");
-                                                // Error texts FIVEFOUR to FIVESEVEN trigger a
+                                                // Error texts ERR_SOCKET to ERR_TIMED_OUT trigger a
                                                 // reconnect and one retry. If Tab2MailBeeLoginRe
                                                 // returns 1, the message counts as failed.
-                                                if (excepLog.IndexOf(ConstantsDll.FIVEFOUR) != -1 || excepLog.IndexOf(ConstantsDll.FIVEFIVE) != -1 || excepLog.IndexOf(ConstantsDll.FIVESIX) != -1 || excepLog.IndexOf(ConstantsDll.FIVESEVEN) != -1)
+                                                if (excepLog.IndexOf(ConstantsDll.ERR_SOCKET) != -1 || excepLog.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 || excepLog.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 || excepLog.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1)
                                                 {
                                                     try
                                                     {
@@ -3778,7 +3778,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex1)
                                                         {
-                                                            string excepLog1 = String.Format(ConstantsDll.TWELVE, ex1);
+                                                            string excepLog1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                             LogDll.WriteErrorLog(" " + excepLog1 + " in VC.1.114");
                                                         }
                                                     }
@@ -3793,7 +3793,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex1)
                                                     {
-                                                        string excepLog1 = String.Format(ConstantsDll.TWELVE, ex1);
+                                                        string excepLog1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                         LogDll.WriteErrorLog(" " + excepLog1 + " in VC.1.115");
                                                     }
                                                 }
@@ -3816,7 +3816,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex1)
                                                     {
-                                                        string excepLog1 = String.Format(ConstantsDll.TWELVE, ex1);
+                                                        string excepLog1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                         LogDll.WriteErrorLog(" " + excepLog1 + " in VC.1.116");
                                                     }
                                                     try
@@ -3826,7 +3826,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex1)
                                                     {
-                                                        string excepLog1 = String.Format(ConstantsDll.TWELVE, ex1);
+                                                        string excepLog1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                         LogDll.WriteErrorLog(" " + excepLog1 + " in VC.1.117");
                                                     }
                                                 }
@@ -3848,7 +3848,7 @@ namespace MacMBoxExport
                                                 {
                                                     string destinationFailedMBS;
                                                     destinationFailedMBS = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-                                                    destinationFailedMBS = destinationFailedMBS + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+                                                    destinationFailedMBS = destinationFailedMBS + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
                                                     if (!System.IO.Directory.Exists(destinationFailedMBS))
                                                     {
                                                         System.IO.Directory.CreateDirectory(destinationFailedMBS);
@@ -3856,19 +3856,19 @@ namespace MacMBoxExport
                                                     string mailMessageSender = "(" + mailBeeMessage.From.DisplayName + ") " + mailBeeMessage.From.Email;
                                                     mailMessageSender = mailMessageSender.Replace("/", "_");
                                                     String mailMessageSubject = mailBeeMessage.Subject;
-                                                    mailMessageSubject = mailMessageSubject.Replace(ConstantsDll.TEN, ConstantsDll.NINE).Replace("/", "_");
-                                                    string destFileMBS = destinationFailedMBS + ConstantsDll.TEN + mailMessageSender + ConstantsDll.NINE + mailMessageSubject + ConstantsDll.FIVETHREE;
+                                                    mailMessageSubject = mailMessageSubject.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE).Replace("/", "_");
+                                                    string destFileMBS = destinationFailedMBS + ConstantsDll.SLASH + mailMessageSender + ConstantsDll.UNDERSCORE + mailMessageSubject + ConstantsDll.DOT_EML;
                                                     int i1 = 1;
                                                     while (System.IO.File.Exists(destFileMBS))
                                                     {
-                                                        destFileMBS = destinationFailedMBS + ConstantsDll.TEN + mailMessageSender + ConstantsDll.NINE + mailMessageSubject + ConstantsDll.NINE + i1 + ConstantsDll.FIVETHREE;
+                                                        destFileMBS = destinationFailedMBS + ConstantsDll.SLASH + mailMessageSender + ConstantsDll.UNDERSCORE + mailMessageSubject + ConstantsDll.UNDERSCORE + i1 + ConstantsDll.DOT_EML;
                                                         i1++;
                                                     }
                                                     mailMessage.Save(destFileMBS, Aspose.Email.SaveOptions.DefaultEml);
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.118");
                                                 }
                                             }
@@ -3884,7 +3884,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.119");
                                         }
                                     }
@@ -3907,9 +3907,9 @@ namespace MacMBoxExport
                                             catch (Exception ex)
                                             {
                                                 bFlagReturn = false;
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.113");
-                                                if (excepLog.IndexOf(ConstantsDll.FIVEFOUR) != -1 || excepLog.IndexOf(ConstantsDll.FIVEFIVE) != -1 || excepLog.IndexOf(ConstantsDll.FIVESIX) != -1 || excepLog.IndexOf(ConstantsDll.FIVESEVEN) != -1)
+                                                if (excepLog.IndexOf(ConstantsDll.ERR_SOCKET) != -1 || excepLog.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 || excepLog.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 || excepLog.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1)
                                                 {
                                                     try
                                                     {
@@ -3932,7 +3932,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex1)
                                                         {
-                                                            string excepLog1 = String.Format(ConstantsDll.TWELVE, ex1);
+                                                            string excepLog1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                             LogDll.WriteErrorLog(" " + excepLog1 + " in VC.1.114");
                                                         }
                                                     }
@@ -3947,7 +3947,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex1)
                                                     {
-                                                        string excepLog1 = String.Format(ConstantsDll.TWELVE, ex1);
+                                                        string excepLog1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                         LogDll.WriteErrorLog(" " + excepLog1 + " in VC.1.115");
                                                     }
                                                 }
@@ -3967,7 +3967,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex1)
                                                     {
-                                                        string excepLog1 = String.Format(ConstantsDll.TWELVE, ex1);
+                                                        string excepLog1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                         LogDll.WriteErrorLog(" " + excepLog1 + " in VC.1.116");
                                                     }
                                                     try
@@ -3977,7 +3977,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex1)
                                                     {
-                                                        string excepLog1 = String.Format(ConstantsDll.TWELVE, ex1);
+                                                        string excepLog1 = String.Format(ConstantsDll.ERROR_FORMAT, ex1);
                                                         LogDll.WriteErrorLog(" " + excepLog1 + " in VC.1.117");
                                                     }
                                                 }
@@ -3994,7 +3994,7 @@ namespace MacMBoxExport
                                                 {
                                                     string destinationFailedMBS;
                                                     destinationFailedMBS = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-                                                    destinationFailedMBS = destinationFailedMBS + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+                                                    destinationFailedMBS = destinationFailedMBS + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
                                                     if (!System.IO.Directory.Exists(destinationFailedMBS))
                                                     {
                                                         System.IO.Directory.CreateDirectory(destinationFailedMBS);
@@ -4002,19 +4002,19 @@ namespace MacMBoxExport
                                                     string mailMessageSender = "(" + mailBeeMessage.From.DisplayName + ") " + mailBeeMessage.From.Email;
                                                     mailMessageSender = mailMessageSender.Replace("/", "_");
                                                     String mailMessageSubject = mailBeeMessage.Subject;
-                                                    mailMessageSubject = mailMessageSubject.Replace(ConstantsDll.TEN, ConstantsDll.NINE).Replace("/", "_");
-                                                    string destFileMBS = destinationFailedMBS + ConstantsDll.TEN + mailMessageSender + ConstantsDll.NINE + mailMessageSubject + ConstantsDll.FIVETHREE;
+                                                    mailMessageSubject = mailMessageSubject.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE).Replace("/", "_");
+                                                    string destFileMBS = destinationFailedMBS + ConstantsDll.SLASH + mailMessageSender + ConstantsDll.UNDERSCORE + mailMessageSubject + ConstantsDll.DOT_EML;
                                                     int i1 = 1;
                                                     while (System.IO.File.Exists(destFileMBS))
                                                     {
-                                                        destFileMBS = destinationFailedMBS + ConstantsDll.TEN + mailMessageSender + ConstantsDll.NINE + mailMessageSubject + ConstantsDll.NINE + i1 + ConstantsDll.FIVETHREE;
+                                                        destFileMBS = destinationFailedMBS + ConstantsDll.SLASH + mailMessageSender + ConstantsDll.UNDERSCORE + mailMessageSubject + ConstantsDll.UNDERSCORE + i1 + ConstantsDll.DOT_EML;
                                                         i1++;
                                                     }
                                                     mailMessage.Save(destFileMBS, Aspose.Email.SaveOptions.DefaultEml);
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.118");
                                                 }
                                             }
@@ -4030,7 +4030,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.119");
                                         }
                                     }
@@ -4059,7 +4059,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.180");
                                                     try
                                                     {
@@ -4072,7 +4072,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception exp)
                                                     {
-                                                        string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                        string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                         LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.3.181");
                                                     }
                                                 }
@@ -4116,7 +4116,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.182");
                                                                 }
                                                             }
@@ -4134,23 +4134,23 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                        string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.3.183");
                                                         if (tryCount >= 2)
                                                         {
                                                             string destinationFailedMBS;
                                                             destinationFailedMBS = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-                                                            destinationFailedMBS = destinationFailedMBS + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+                                                            destinationFailedMBS = destinationFailedMBS + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
                                                             if (!System.IO.Directory.Exists(destinationFailedMBS))
                                                             {
                                                                 System.IO.Directory.CreateDirectory(destinationFailedMBS);
                                                             }
-                                                            string strFailedSubject = (mailMessage.Subject ?? string.Empty).Replace(ConstantsDll.TEN, ConstantsDll.NINE).Replace("/", "_");
-                                                            string destFileMBS = destinationFailedMBS + ConstantsDll.TEN + strFailedSubject + ConstantsDll.FIVETHREE;
+                                                            string strFailedSubject = (mailMessage.Subject ?? string.Empty).Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE).Replace("/", "_");
+                                                            string destFileMBS = destinationFailedMBS + ConstantsDll.SLASH + strFailedSubject + ConstantsDll.DOT_EML;
                                                             int i1 = 1;
                                                             while (System.IO.File.Exists(destFileMBS))
                                                             {
-                                                                destFileMBS = destinationFailedMBS + ConstantsDll.TEN + strFailedSubject + ConstantsDll.NINE + i1 + ConstantsDll.FIVETHREE;
+                                                                destFileMBS = destinationFailedMBS + ConstantsDll.SLASH + strFailedSubject + ConstantsDll.UNDERSCORE + i1 + ConstantsDll.DOT_EML;
                                                                 i1++;
                                                             }
                                                             mailMessage.Save(destFileMBS, Aspose.Email.SaveOptions.DefaultEml);
@@ -4165,7 +4165,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception exp)
                                                             {
-                                                                string exceptoinMsg = String.Format(ConstantsDll.TWELVE, exp);
+                                                                string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                                 LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.3.184");
                                                             }
                                                             break;
@@ -4176,13 +4176,13 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.185");
                                             }
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.186");
                                         }
                                     }
@@ -4218,14 +4218,14 @@ namespace MacMBoxExport
                                                         }
                                                         // Item attachments (content type SIXONE) have no
                                                         // file extension. They are matched against the
-                                                        // filter as SIXTWO.
+                                                        // filter as DOT_MSG.
                                                         if (att.ContentType == ConstantsDll.SIXONE)
                                                         {
                                                             bItemAtt = true;
                                                         }
                                                         if (bItemAtt)
                                                         {
-                                                            sExt1 = ConstantsDll.SIXTWO;
+                                                            sExt1 = ConstantsDll.DOT_MSG;
                                                         }
                                                         // With bFilter5, only attachments passing the
                                                         // extension filter (bFilter6) and the size filter
@@ -4254,7 +4254,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.153");
                                                                 }
                                                             }
@@ -4305,7 +4305,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.156");
                                             }
                                         }
@@ -4351,7 +4351,7 @@ namespace MacMBoxExport
                                             }
                                             else if (Constants.class1Obj.FindFileInFromFList(mailMessage.From.Address) == false)
                                             {
-                                                Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.TEN + curFolderList[i], "From.csv", mailMessage.From);
+                                                Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "From.csv", mailMessage.From);
                                                 iFolderAttCount++;
                                                 iTotAttDeletedCount++;
                                                 Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
@@ -4360,7 +4360,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.161");
                                         }
                                         try
@@ -4380,7 +4380,7 @@ namespace MacMBoxExport
                                                 }
                                                 else if (Constants.class1Obj.FindFileInToFList(mailAddr.ToString()) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.TEN + curFolderList[i], "To.csv", mailAddr);
+                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "To.csv", mailAddr);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
                                                     Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
@@ -4390,7 +4390,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.162");
                                         }
                                         try
@@ -4410,7 +4410,7 @@ namespace MacMBoxExport
                                                 }
                                                 else if (Constants.class1Obj.FindFileInCcFList(mailAddr.ToString()) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.TEN + curFolderList[i], "Cc.csv", mailAddr);
+                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Cc.csv", mailAddr);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
                                                     Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
@@ -4420,7 +4420,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.164");
                                         }
                                         try
@@ -4440,7 +4440,7 @@ namespace MacMBoxExport
                                                 }
                                                 else if (Constants.class1Obj.FindFileInBccFList(mailAddr.ToString()) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.TEN + curFolderList[i], "Bcc.csv", mailAddr);
+                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Bcc.csv", mailAddr);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
                                                     Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
@@ -4450,7 +4450,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.165");
                                         }
                                         try
@@ -4473,7 +4473,7 @@ namespace MacMBoxExport
                                                 }
                                                 else if (Constants.class1Obj.FindFileInBodyFList(strAddress) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddrFromBody(strDestFinal + ConstantsDll.TEN + curFolderList[i], "Body.csv", strAddress);
+                                                    Constants.class1Obj.writeEmailAddrFromBody(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Body.csv", strAddress);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
                                                     Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
@@ -4483,7 +4483,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                            string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.166");
                                         }
                                     }
@@ -4520,7 +4520,7 @@ namespace MacMBoxExport
                                                         }
                                                         if (bItemAtt)
                                                         {
-                                                            sExt1 = ConstantsDll.SIXTWO;
+                                                            sExt1 = ConstantsDll.DOT_MSG;
                                                         }
                                                         if (bFilter5)
                                                         {
@@ -4545,7 +4545,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.153");
                                                                 }
                                                             }
@@ -4605,7 +4605,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.04010231");
                                     break;
                                 }
@@ -4686,19 +4686,19 @@ namespace MacMBoxExport
                             System.IO.Directory.Delete(ConstantsDll.PathForDropBox, true);
                         }
                     }
-                    // The folder status becomes stopped (SEVENEIGHT), partial (SEVENNINE when
-                    // iFlag1 is 2) or done (SEVENFIVE).
+                    // The folder status becomes stopped (STATUS_STOPPED), partial (STATUS_FAILED when
+                    // iFlag1 is 2) or done (STATUS_COMPLETED).
                     if (StopFlag)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENEIGHT;
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                     }
                     else if (iFlag1 == 2)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENNINE;
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                     }
                     else
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENFIVE;
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                     }
                     // Progress jumps to the end of this folder's share, whatever the message
                     // count.
@@ -4709,21 +4709,21 @@ namespace MacMBoxExport
                     });
                     if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                     {
-                        LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iForIndex]);
                     }
                     else
                     {
-                        LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                     }
                     if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                     {
-                        LogDll.WriteLog(ConstantsDll.EIGHTONE + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
                     }
                     else
                     {
-                        LogDll.WriteLog(ConstantsDll.EIGHTTWO + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
                     }
-                    LogDll.WriteLog(ConstantsDll.EIGHTTHREE + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
                     if (NewFailedList.Count > 0)
                     {
                         string fList = "";
@@ -4738,7 +4738,7 @@ namespace MacMBoxExport
                                 fList += ", " + fNumber;
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTFOUR + fList);
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + fList);
                     }
                     if (iLibFlag == 2 && FailedList.Count > 0)
                     {
@@ -4754,9 +4754,9 @@ namespace MacMBoxExport
                                 fList += ", " + fNumber;
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTFOUR + fList);
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + fList);
                     }
-                    LogDll.WriteLog(ConstantsDll.EIGHTFIVE + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
                     if (iExportType == 24)
                     {
                         LogDll.WriteLog(ConstantsDll.EIGHTSIX + iFolderAttCount);
@@ -4770,7 +4770,7 @@ namespace MacMBoxExport
                         LogDll.WriteLog(ConstantsDll.TENNINTEEN + iFolderAttCount);
                     }
                     LogDll.WriteLog(ConstantsDll.SIX);
-                    LogDll.WriteLog(ConstantsDll.FOUR);
+                    LogDll.WriteLog(ConstantsDll.CRLF);
                     iCurMsgFilesCount++;
                     iForIndex++;
                 }
@@ -4789,7 +4789,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex)
                 {
-                    string excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                    string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.218");
                 }
                 // bMainThreadComplete is set before completion is posted to the UI thread, so the
@@ -4806,7 +4806,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                String excepLog = String.Format(ConstantsDll.TWELVE, ex);
+                String excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.219");
                 BeginInvokeOnMainThread(() =>
                 {

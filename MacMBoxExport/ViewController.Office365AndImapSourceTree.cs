@@ -49,7 +49,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                             }
                             catch (Exception ex)
                             {
-                                string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                                string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.003");
                                 try
                                 {
@@ -57,13 +57,13 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                                 }
                                 catch (Exception ex2)
                                 {
-                                    string err2 = string.Format(ConstantsDll.TWELVE, ex2);
+                                    string err2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
                                     LogDll.WriteErrorLog(" " + err2 + " in VC.FDFT2TO.004");
                                     continue;
                                 }
                             }
 
-                            Node q = new Node(folderID.Value[x].DisplayName + ConstantsDll.TENTWONINE + ii + ConstantsDll.TENTWOEIGHT,
+                            Node q = new Node(folderID.Value[x].DisplayName + ConstantsDll.OPEN_PAREN + ii + ConstantsDll.CLOSE_PAREN,
                                          folderID.Value[x].DisplayName,
                                              folderID.Value[x].DisplayName,
                                              newpid,
@@ -99,7 +99,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                         }
                         catch (Exception ex)
                         {
-                            string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                            string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.006");
                         }
                     }
@@ -115,7 +115,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                     }
                     catch (Exception ex)
                     {
-                        string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                        string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.007");
                         break;
                     }
@@ -124,7 +124,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
             }
             catch(Exception ex)
             {
-                string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.008");
                 return Constants.ONE;
             }
@@ -157,7 +157,7 @@ aa = nodeTree;
         break;
         }
         string dName = "";
-        dName = "Contacts" + ConstantsDll.TENTWONINE + cntall + ConstantsDll.TENTWOEIGHT;
+        dName = "Contacts" + ConstantsDll.OPEN_PAREN + cntall + ConstantsDll.CLOSE_PAREN;
 
                                         try
                                         {
@@ -194,7 +194,7 @@ aa = nodeTree;
                                             {
                                                 RefreshTab2();
                                             });
-                                            string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.013");
                                             return Constants.ONE;
                                         }
@@ -205,7 +205,7 @@ aa = nodeTree;
                                 }
                                 catch (Exception ex)
                                 {
-                                    string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                                    string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.0014");
                                     return Constants.ONE;
                                 }
@@ -260,7 +260,7 @@ Microsoft.Graph.Models.ContactFolderCollectionResponse result2 = null;
                      if(folder.DisplayName != "Contacts")
                      {
                         string dName = "";
-                        dName = folder.DisplayName + ConstantsDll.TENTWONINE + ii + ConstantsDll.TENTWOEIGHT;
+                        dName = folder.DisplayName + ConstantsDll.OPEN_PAREN + ii + ConstantsDll.CLOSE_PAREN;
 
                         try
                         {
@@ -292,7 +292,7 @@ Microsoft.Graph.Models.ContactFolderCollectionResponse result2 = null;
                         }
                         catch (Exception ex)
                         {
-                            string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                            string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.021");
                            BeginInvokeOnMainThread(() =>
                             {
@@ -327,7 +327,7 @@ Microsoft.Graph.Models.ContactFolderCollectionResponse result2 = null;
         
         catch (Exception ex)
         {
-            string err1 = string.Format(ConstantsDll.TWELVE, ex);
+            string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
             LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.0024");
             return Constants.ONE;
         }
@@ -382,7 +382,7 @@ Microsoft.Graph.Models.ContactFolderCollectionResponse result2 = null;
                         }
                         catch (Exception ex)
                         {
-                            string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                            string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.0025");
                             return Constants.ONE;
                         }
@@ -419,7 +419,7 @@ if(result11 !=null)
         
                                                            
                         string dName = "";
-                        dName = folder.Name + ConstantsDll.TENTWONINE + cntall + ConstantsDll.TENTWOEIGHT;
+                        dName = folder.Name + ConstantsDll.OPEN_PAREN + cntall + ConstantsDll.CLOSE_PAREN;
 
                         Node q = null;
 
@@ -453,7 +453,7 @@ if(result11 !=null)
                         }
                         catch (Exception ex)
                         {
-                            string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                            string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.030");
                             return Constants.ONE;
                         }
@@ -473,7 +473,7 @@ Microsoft.Graph.Models.EventCollectionResponse result1 = null;
 
                	dName = "";
 
-                dName = folder.Name + ConstantsDll.TENTWONINE + cntall + ConstantsDll.TENTWOEIGHT;
+                dName = folder.Name + ConstantsDll.OPEN_PAREN + cntall + ConstantsDll.CLOSE_PAREN;
 
                 q.Name = dName;
                 q.fileCount = cntall;
@@ -505,7 +505,7 @@ Microsoft.Graph.Models.EventCollectionResponse result1 = null;
  
 catch (Exception ex)
     {
-        string err1 = string.Format(ConstantsDll.TWELVE, ex);
+        string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2TO.031");
 return Constants.ONE;
 }
@@ -554,7 +554,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                             mc = folderID.Value[x].TotalItemCount.GetValueOrDefault();
 
                             mmName = "";
-                            mmName = tempname + ConstantsDll.TENTWONINE + mc + ConstantsDll.TENTWOEIGHT;
+                            mmName = tempname + ConstantsDll.OPEN_PAREN + mc + ConstantsDll.CLOSE_PAREN;
                             Pid++;
                             tempname = root;
                             q = new Node(mmName, tempname + "/" + folderID.Value[x].DisplayName,
@@ -594,7 +594,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                         }
                         catch (Exception ex)
                         {
-                            string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                            string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + err1 + " in VC.GSSD02");
                         }
                     }
@@ -610,7 +610,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
                     }
                     catch (Exception ex)
                     {
-                        string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                        string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + err1 + " in VC.GSSD02.003");
                         break;
                     }
@@ -619,7 +619,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
             }
             catch (Exception ex)
             {
-                string err1 = string.Format(ConstantsDll.TWELVE, ex);
+                string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + err1 + " in VC.GSSD02.005");
                 return;
             }
@@ -680,9 +680,9 @@ if(iLibFlag == 1)
 	}
 	catch (Exception ex)
 	{
-	      string err1 = string.Format(ConstantsDll.TWELVE, ex);
+	      string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 	      LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2.001");
-	      if (err1.IndexOf(ConstantsDll.FIVEFIVE) != -1 || err1.IndexOf(ConstantsDll.FIVESIX) != -1 || err1.IndexOf(ConstantsDll.FIVESEVEN) != -1)
+	      if (err1.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 || err1.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 || err1.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1)
 	      {
 	              try
 	              {
@@ -706,7 +706,7 @@ if(iLibFlag == 1)
 
 	              catch (Exception ex2)
 	              {
-	                   string err2 = string.Format(ConstantsDll.TWELVE, ex2);
+	                   string err2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
 	                   LogDll.WriteErrorLog(" " + err2 + " in VC.FDFT2.0010897");
 	                   continue;
 	               }
@@ -767,11 +767,11 @@ if(iLibFlag == 1)
 			}
 			catch(Exception ex)
 			{
-			string err = string.Format(ConstantsDll.TWELVE, ex);
+			string err = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 			mc=0;
 			}
 
-			string temp2 = dirInfo[z]+ConstantsDll.TENTWONINE+mc+ConstantsDll.TENTWOEIGHT;
+			string temp2 = dirInfo[z]+ConstantsDll.OPEN_PAREN+mc+ConstantsDll.CLOSE_PAREN;
 			
 			string mailFolderPath = mmFullName;
 			if(pfc == 1)
@@ -843,12 +843,12 @@ if(iLibFlag == 1)
 				}
 				catch(Exception ex)
 				{
-				      string err = string.Format(ConstantsDll.TWELVE, ex);
+				      string err = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				      LogDll.WriteErrorLog(" " + err + " in VC.FDFT2T.004");
 					mc=0;
 				}
 				xxx++;
-				string nodeText1 = folder +ConstantsDll.TENTWONINE+mc+ConstantsDll.TENTWOEIGHT;
+				string nodeText1 = folder +ConstantsDll.OPEN_PAREN+mc+ConstantsDll.CLOSE_PAREN;
 
 				
 				node = new Node( nodeText1, folder, tempPath, PidCur, Pidprev, Constants.ONE, 0,
@@ -887,10 +887,10 @@ if(iLibFlag == 1)
 	}
 	catch(Exception ex2)
 	{
-	      string err2 = string.Format(ConstantsDll.TWELVE, ex2);
+	      string err2 = string.Format(ConstantsDll.ERROR_FORMAT, ex2);
 	      LogDll.WriteErrorLog(" " + err2 + " in VC.FDFT2.006");
 
-	      if(err2.IndexOf(ConstantsDll.FIVEFIVE) != -1 || err2.IndexOf(ConstantsDll.FIVESIX) != -1 || err2.IndexOf(ConstantsDll.FIVESEVEN) != -1 || err2.IndexOf(ConstantsDll.FIVEEIGHT) != -1)
+	      if(err2.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 || err2.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 || err2.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1 || err2.IndexOf(ConstantsDll.FIVEEIGHT) != -1)
 	      {
                 try
 	         {
@@ -913,7 +913,7 @@ if(iLibFlag == 1)
 }
 catch(Exception ex)
 {
-string err1 = string.Format(ConstantsDll.TWELVE, ex);
+string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2.006123");
 try
 {
@@ -966,14 +966,14 @@ string nodeText1 = string.Empty;
 
 if (cFolderInfo == null)
 {
-nodeText1 = cFolderTemp.Name + ConstantsDll.TENTWONINE +
-0 + ConstantsDll.TENTWOEIGHT;
+nodeText1 = cFolderTemp.Name + ConstantsDll.OPEN_PAREN +
+0 + ConstantsDll.CLOSE_PAREN;
 mc = 0;
 }
 else
 {
-nodeText1 = cFolderInfo.Name + ConstantsDll.TENTWONINE + 
-cFolderInfo.TotalMessageCount + ConstantsDll.TENTWOEIGHT;
+nodeText1 = cFolderInfo.Name + ConstantsDll.OPEN_PAREN + 
+cFolderInfo.TotalMessageCount + ConstantsDll.CLOSE_PAREN;
 mc = cFolderInfo.TotalMessageCount;
 }
 
@@ -1015,7 +1015,7 @@ BeginInvokeOnMainThread(() =>
 }
 catch(Exception ex)
 {
-string err1 = string.Format(ConstantsDll.TWELVE, ex);
+string err1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 LogDll.WriteErrorLog(" " + err1 + " in VC.FDFT2T04");
 return Constants.ONE;
 }

@@ -29,7 +29,7 @@ namespace MacMBoxExport
         /// </summary>
         void bkThreadTab4Next_DoWorkSO(object sender, DoWorkEventArgs eArgs)
         {
-            string strCache = ConstantsDll.TEN;
+            string strCache = ConstantsDll.SLASH;
             int iMergeFlg = 1;
             string strLclTemp = Path.GetTempPath();
 
@@ -41,11 +41,11 @@ namespace MacMBoxExport
                 LogDll.WriteLog(ConstantsDll.SIX);
                 LogDll.WriteLog(ConstantsDll.SEVEN + DateTime.Now.ToString());
                 LogDll.WriteLog(ConstantsDll.SIX);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
             }
             catch (Exception ex)
             {
-                string str1 = string.Format(ConstantsDll.TWELVE, ex);
+                string str1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + str1 + " in VC.1.001");
             }
 
@@ -53,7 +53,7 @@ namespace MacMBoxExport
             {
                 string strSelType = Constants.class1Obj.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + strSelType);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
 
                 ThreadInitializaion();
 
@@ -105,7 +105,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.002");
                         BeginInvokeOnMainThread(() =>
                         {
@@ -122,7 +122,7 @@ namespace MacMBoxExport
                     if (iExportType == 14 || iExportType == 15 || iExportType == 16 || iExportType == 18 || iExportType == 19)
                     {
                         string strDate = dateTimeFormats[15];
-                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDate;
+                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDate;
 
                         try
                         {
@@ -154,7 +154,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.003");
                         }
                     }
@@ -162,7 +162,7 @@ namespace MacMBoxExport
                     if (iExportType == 13)
                     {
                         string strDate = dateTimeFormats[15];
-                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDate;
+                        DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDate;
 
 
                         try
@@ -197,7 +197,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.004");
                         }
                     }
@@ -231,7 +231,7 @@ namespace MacMBoxExport
                                 string strFNTop = TBPP;
                                 // Thunderbird layout: an mbox file next to a directory of the same
                                 // name plus a suffix, which holds the subfolders.
-                                TBPP = TBPP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDate + ConstantsDll.FOURTEEN;
+                                TBPP = TBPP + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDate + ConstantsDll.FOURTEEN;
 
                                 strDestFilePathForDisplay = TBPP;
                                 DFP = TBPP;
@@ -242,7 +242,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.005");
                                 }
 
@@ -250,7 +250,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        string strFNameTB = strFNTop + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDate;
+                                        string strFNameTB = strFNTop + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDate;
 
                                         try
                                         {
@@ -260,7 +260,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str4 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str4 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str4 + " in VC.1.006");
                                             if (mboxrdStorageWriterTop != null)
                                             {
@@ -271,7 +271,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.007");
                                     }
                                 }
@@ -285,7 +285,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string str4 = string.Format(ConstantsDll.TWELVE, ex);
+                        string str4 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + str4 + " in VC.1.008");
                     }
                 }
@@ -406,7 +406,7 @@ namespace MacMBoxExport
                         Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
 
 
-                        LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                         if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                         {
                             LogDll.WriteLog(ConstantsDll.ONEONETHREE);
@@ -417,7 +417,7 @@ namespace MacMBoxExport
                         }
                         LogDll.WriteLog(ConstantsDll.FIFTY);
                         LogDll.WriteLog(ConstantsDll.FIVEONE);
-                        LogDll.WriteLog(ConstantsDll.FOUR);
+                        LogDll.WriteLog(ConstantsDll.CRLF);
 
                         iTotFoldersSkippedCount++;
                         iFileCountForDispaly++;
@@ -428,7 +428,7 @@ namespace MacMBoxExport
 
                     BeginInvokeOnMainThread(() =>
                     {
-                        ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+                        ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
                     });
 
 
@@ -477,7 +477,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.012");
                             continue;
                         }
@@ -503,7 +503,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.013");
                             continue;
                         }
@@ -516,7 +516,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.014");
                         }
                     }
@@ -554,7 +554,7 @@ namespace MacMBoxExport
                                     // The path builds one level deeper each pass. strFNameSingle
                                     // keeps the parent path, so the mbox file sits beside its
                                     // directory.
-                                    strFNameTB = strFNameTB + ConstantsDll.TEN + strSubType + ConstantsDll.FOURTEEN;
+                                    strFNameTB = strFNameTB + ConstantsDll.SLASH + strSubType + ConstantsDll.FOURTEEN;
 
                                     if (!Directory.Exists(strFNameTB))
                                     {
@@ -565,7 +565,7 @@ namespace MacMBoxExport
 
                                         try
                                         {
-                                            string strFNameTBSingle = strFNameSingle + ConstantsDll.TEN + strSubType;
+                                            string strFNameTBSingle = strFNameSingle + ConstantsDll.SLASH + strSubType;
 
                                             if (!File.Exists(strFNameTBSingle))
                                             {
@@ -591,7 +591,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.017");
                                                         if (mboxrdStorageWriterTB != null)
                                                         {
@@ -611,7 +611,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.018");
                                             iForIndex++;
                                             iFileCountForDispaly++;
@@ -623,7 +623,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.019");
                             iForIndex++;
                             iFileCountForDispaly++;
@@ -648,7 +648,7 @@ namespace MacMBoxExport
 
                                 while (iFlagLang != -1)
                                 {
-                                    iFlagLang = strTempForLang.IndexOf(ConstantsDll.TEN);
+                                    iFlagLang = strTempForLang.IndexOf(ConstantsDll.SLASH);
                                     if (iFlagLang != -1)
                                     {
                                         string tempSub = strTempForLang.Substring(0, iFlagLang);
@@ -664,7 +664,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            strTempSub = strTempSub + ConstantsDll.TEN + tempSub;
+                                            strTempSub = strTempSub + ConstantsDll.SLASH + tempSub;
                                         }
                                         // The segment and its separator are removed, so the next
                                         // IndexOf finds the next level.
@@ -686,7 +686,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            strTempSub = strTempSub + ConstantsDll.TEN + tempSub;
+                                            strTempSub = strTempSub + ConstantsDll.SLASH + tempSub;
                                         }
                                     }
                                 }
@@ -728,7 +728,7 @@ namespace MacMBoxExport
                             {
                                 // Type 18 flattens the path into one name and caps it at 20
                                 // characters.
-                                strIMAPDest = strIMAPDest.Replace(ConstantsDll.TEN, ConstantsDll.NINE);
+                                strIMAPDest = strIMAPDest.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE);
                                 if (strIMAPDest.Length > 20)
                                 {
                                     strIMAPDest = strIMAPDest.Substring(0, 20);
@@ -746,7 +746,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.020");
                                     }
 
@@ -759,7 +759,7 @@ namespace MacMBoxExport
                                         for (int iChk = 1; iChk < ConstantsDll.ONHUDL; iChk++)
                                         {
                                             string strIMAPHold = strIMAPDest.Substring(0, 17);
-                                            strIMAPHold = strIMAPHold + ConstantsDll.NINE + iChk.ToString();
+                                            strIMAPHold = strIMAPHold + ConstantsDll.UNDERSCORE + iChk.ToString();
 
                                             if (iMergeFlg == 1)
                                             {
@@ -810,11 +810,11 @@ namespace MacMBoxExport
                                     strIMAPDest = text2;
                                     if (iMergeFlg == 1)
                                     {
-                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.TEN, Constants.class1Obj.MailBeeDelimeterDest);
+                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
                                     }
                                     else
                                     {
-                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.TEN, imapClientDest.Delimiter);
+                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.SLASH, imapClientDest.Delimiter);
                                     }
 
                                     string strIMAPDupCheck = strIMAPDest;
@@ -842,7 +842,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.021");
                                     }
 
@@ -874,7 +874,7 @@ namespace MacMBoxExport
                                 {
                                     if (iMergeFlg == 1)
                                     {
-                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.TEN, Constants.class1Obj.MailBeeDelimeterDest);
+                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
 
                                         if (Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind) == 1)
                                         {
@@ -982,7 +982,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + (iExportType == 14 ? " in VC.1.022" : " in VC.1.023"));
                                             }
 
@@ -1101,7 +1101,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.025");
                                             }
 
@@ -1141,7 +1141,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.026");
                         }
                     }
@@ -1162,7 +1162,7 @@ namespace MacMBoxExport
 
                                 while (iFlagLang != -1)
                                 {
-                                    iFlagLang = strTempForLang.IndexOf(ConstantsDll.TEN);
+                                    iFlagLang = strTempForLang.IndexOf(ConstantsDll.SLASH);
                                     if (iFlagLang != -1)
                                     {
                                         string tempSub = strTempForLang.Substring(0, iFlagLang);
@@ -1178,7 +1178,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            strTempSub = strTempSub + ConstantsDll.TEN + tempSub;
+                                            strTempSub = strTempSub + ConstantsDll.SLASH + tempSub;
                                         }
                                         strTempForLang = strTempForLang.Remove(0, iFlagLang + 1);
                                     }
@@ -1198,7 +1198,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            strTempSub = strTempSub + ConstantsDll.TEN + tempSub;
+                                            strTempSub = strTempSub + ConstantsDll.SLASH + tempSub;
                                         }
                                     }
                                 }
@@ -1211,12 +1211,12 @@ namespace MacMBoxExport
 
                             if (iMergeFlg == 1)
                             {
-                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.TEN, Constants.class1Obj.MailBeeDelimeterDest);
+                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
                                 strDelimDest = Constants.class1Obj.MailBeeDelimeterDest;
                             }
                             else
                             {
-                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.TEN, imapClientDest.Delimiter);
+                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, imapClientDest.Delimiter);
                                 strDelimDest = imapClientDest.Delimiter;
                             }
                         }
@@ -1235,7 +1235,7 @@ namespace MacMBoxExport
                             if (iMergeFlg == 1)
                             {
                                 strIMAPDest1 = strIMAPDest1 + Constants.class1Obj.MailBeeDelimeterDest + strTD;
-                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.TEN, Constants.class1Obj.MailBeeDelimeterDest);
+                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
                             }
                             else
                             {
@@ -1262,7 +1262,7 @@ namespace MacMBoxExport
 
                                         while (iFlagLang != -1)
                                         {
-                                            iFlagLang = strTempForLang.IndexOf(ConstantsDll.TEN);
+                                            iFlagLang = strTempForLang.IndexOf(ConstantsDll.SLASH);
                                             if (iFlagLang != -1)
                                             {
                                                 string tempSub = strTempForLang.Substring(0, iFlagLang);
@@ -1278,7 +1278,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    strTempSub = strTempSub + ConstantsDll.TEN + tempSub;
+                                                    strTempSub = strTempSub + ConstantsDll.SLASH + tempSub;
                                                 }
                                                 strTempForLang = strTempForLang.Remove(0, iFlagLang + 1);
                                             }
@@ -1298,7 +1298,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    strTempSub = strTempSub + ConstantsDll.TEN + tempSub;
+                                                    strTempSub = strTempSub + ConstantsDll.SLASH + tempSub;
                                                 }
                                             }
                                         }
@@ -1376,11 +1376,11 @@ namespace MacMBoxExport
                                     {
                                         if (iMergeFlg == 1)
                                         {
-                                            strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.TEN, Constants.class1Obj.MailBeeDelimeterDest);
+                                            strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
                                         }
                                         else
                                         {
-                                            strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.TEN, imapClientDest.Delimiter);
+                                            strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, imapClientDest.Delimiter);
                                         }
 
                                         string strIMAPDupCheck = strIMAPDest1;
@@ -1429,7 +1429,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.027");
                                         }
 
@@ -1461,7 +1461,7 @@ namespace MacMBoxExport
                                 {
                                     if (iMergeFlg == 1)
                                     {
-                                        strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.TEN, Constants.class1Obj.MailBeeDelimeterDest);
+                                        strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
 
                                         if (Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind) == 1)
                                         {
@@ -1487,7 +1487,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.028");
                         }
                     }
@@ -1504,7 +1504,7 @@ namespace MacMBoxExport
                             // a numeric suffix: name, name-1, name-2, and so on.
                             while (Directory.Exists(strDestPath))
                             {
-                                strDestPath = strPathHolder + ConstantsDll.NINE + iFolderPathCount;
+                                strDestPath = strPathHolder + ConstantsDll.UNDERSCORE + iFolderPathCount;
                                 iFolderPathCount++;
                             }
 
@@ -1515,7 +1515,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.029");
                         }
                     }
@@ -1523,19 +1523,19 @@ namespace MacMBoxExport
                     {
                         BeginInvokeOnMainThread(() =>
                         {
-                            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.THREETHREE);
+                            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_REMOVED);
                         });
                     }
                     else if (iExportType == 25)
                     {
                         BeginInvokeOnMainThread(() =>
                         {
-                            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.FOURONE);
+                            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_EXTRACTED);
                         });
 
                         string strDestPath = str;
 
-                        strDestPath = strDestPath + ConstantsDll.TEN + text2;
+                        strDestPath = strDestPath + ConstantsDll.SLASH + text2;
 
                         try
                         {
@@ -1543,7 +1543,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str4 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str4 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str4 + " in VC.1.037");
                         }
                     }
@@ -1551,12 +1551,12 @@ namespace MacMBoxExport
                     {
                         BeginInvokeOnMainThread(() =>
                         {
-                            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.ONEONEFOUR);
+                            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_EMAIL_IDS_EXTRACTED);
                         });
 
                         string strDestPath = str;
 
-                        strDestPath = strDestPath + ConstantsDll.TEN + text2;
+                        strDestPath = strDestPath + ConstantsDll.SLASH + text2;
 
                         try
                         {
@@ -1564,7 +1564,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str4 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str4 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str4 + " in VC.1.037001");
                         }
                     }
@@ -1572,7 +1572,7 @@ namespace MacMBoxExport
                         && iExportType != 14 && iExportType != 15 && iExportType != 16 && iExportType != 18 && iExportType != 19)
                     {
                         string strDestPath = str;
-                        strDestPath = strDestPath + ConstantsDll.TEN + text2;
+                        strDestPath = strDestPath + ConstantsDll.SLASH + text2;
 
                         try
                         {
@@ -1580,7 +1580,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str4 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str4 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str4 + " in VC.1.038");
                         }
                     }
@@ -1620,7 +1620,7 @@ namespace MacMBoxExport
                     Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
                     Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
                     Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FOURTWO);
+                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
 
                     try
                     {
@@ -1631,7 +1631,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception ex)
                     {
-                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.040");
                     }
 
@@ -1669,7 +1669,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.040090");
                                 }
                             }
@@ -1681,7 +1681,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.040091");
                                 }
                             }
@@ -1775,13 +1775,13 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.040001");
                                                 }
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.040002");
 
                                                 Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
@@ -1805,7 +1805,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.103");
                                             }
 
@@ -1819,7 +1819,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.104");
                                             }
 
@@ -1829,13 +1829,13 @@ namespace MacMBoxExport
                                                 // The separator is written before each row, not
                                                 // after it, so the file never ends with a trailing
                                                 // separator.
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.FOUR);
+                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
                                                 System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], sCSVTextLine);
 
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.105");
 
                                                 try
@@ -1850,7 +1850,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex33)
                                                 {
-                                                    string str33 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                    string str33 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                     LogDll.WriteErrorLog(" " + str33 + " in VC.3.106");
                                                 }
                                             }
@@ -1868,7 +1868,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.107");
                                             }
 
@@ -1902,7 +1902,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.3.1070901");
                                                     strItemName = iTotConvertedEmailsCount.ToString();
                                                 }
@@ -1941,13 +1941,13 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + str3 + " in VC.3.10709");
                                                     }
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.3.107091");
                                                     iTotFailedEmailsCount++;
 
@@ -1963,7 +1963,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.10709102");
                                             }
                                         }
@@ -2023,7 +2023,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.0400911");
                                             break;
                                         }
@@ -2045,7 +2045,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception ex)
                             {
-                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.040091098");
                             }
 
@@ -2131,13 +2131,13 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.040001");
                                                 }
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.040002");
 
                                                 Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
@@ -2158,7 +2158,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.103");
                                             }
 
@@ -2172,20 +2172,20 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.104");
                                             }
 
 
                                             try
                                             {
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.FOUR);
+                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
                                                 System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], sCSVTextLine);
 
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.105");
 
                                                 try
@@ -2200,7 +2200,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex33)
                                                 {
-                                                    string str33 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                    string str33 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                     LogDll.WriteErrorLog(" " + str33 + " in VC.3.106");
                                                 }
                                             }
@@ -2218,7 +2218,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.107");
                                             }
 
@@ -2243,7 +2243,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.3.10708101");
                                                     strItemName = iTotConvertedEmailsCount.ToString();
                                                 }
@@ -2278,7 +2278,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.3.107081");
                                                     iTotFailedEmailsCount++;
 
@@ -2294,7 +2294,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.3.10708102");
                                             }
                                         }
@@ -2342,7 +2342,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.0400911");
                                             break;
                                         }
@@ -2366,7 +2366,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.040100");
                         }
 
@@ -2455,7 +2455,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.040101");
                                         iTotFailedEmailsCount++;
                                         Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
@@ -2504,7 +2504,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.045");
                                             continue;
                                         }
@@ -2534,7 +2534,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.045045087");
 
                                             iTotFailedEmailsCount++;
@@ -2551,7 +2551,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex33)
                                             {
-                                                string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.045087");
                                             }
 
@@ -2571,7 +2571,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.0450087");
 
                                             try
@@ -2582,7 +2582,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex33)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.0290087");
 
                                                 iTotFailedEmailsCount++;
@@ -2609,7 +2609,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.042009");
                                         }
 
@@ -2683,7 +2683,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.045");
                                                     }
 
@@ -2694,10 +2694,10 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.047");
 
-                                                LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + iTotMess.ToString() + ConstantsDll.FOURSIX + text);
+                                                LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + iTotMess.ToString() + ConstantsDll.LOG_FAILED_IN_FOLDER + text);
                                                 iTotFailedEmailsCount++;
                                                 continue;
                                             }
@@ -2717,14 +2717,14 @@ namespace MacMBoxExport
                                                 // A label for the error log, made from the subject,
                                                 // sender and date, in case processing throws below.
                                                 local_subj = iTotMess.ToString();
-                                                iToTI = asposeMessage.Subject + ConstantsDll.NINE +
-                                                    asposeMessage.From + ConstantsDll.NINE +
+                                                iToTI = asposeMessage.Subject + ConstantsDll.UNDERSCORE +
+                                                    asposeMessage.From + ConstantsDll.UNDERSCORE +
                                                     asposeMessage.Date;
 
                                             }
                                             catch (Exception ex)
                                             {
-                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.051");
                                             }
 
@@ -2756,7 +2756,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + str5 + " in VC.1.055");
                                                     }
 
@@ -2772,7 +2772,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.056");
                                                         }
 
@@ -2789,7 +2789,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.057");
                                                         }
 
@@ -2805,7 +2805,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.058");
                                                         }
 
@@ -2821,7 +2821,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.065");
 
                                                             try
@@ -2836,7 +2836,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex33)
                                                             {
-                                                                string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.066");
                                                             }
 
@@ -2853,7 +2853,7 @@ namespace MacMBoxExport
                                                                     + Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]
                                                                     + "TotEMailsPerFolderCountList[index]"
                                                                     + Constants.class1Obj.TotEMailsPerFolderCountList[iOPTFolderCounter]);
-                                                                Constants.class1Obj.ExportedStatusList[iOPTFolderCounter] = ConstantsDll.SEVENFIVE;
+                                                                Constants.class1Obj.ExportedStatusList[iOPTFolderCounter] = ConstantsDll.STATUS_COMPLETED;
                                                                 ThreadParam p5 = new ThreadParam("", iOPTFolderCounter, 0);
                                                                 BackgroundWorker backWorker = new BackgroundWorker();
                                                                 backWorker.DoWork += new DoWorkEventHandler(UpdateLog);
@@ -2884,7 +2884,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch
                                                                 {
-                                                                    String.Format(ConstantsDll.TWELVE, ex);
+                                                                    String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.068");
                                                                 }
 
@@ -2894,7 +2894,7 @@ namespace MacMBoxExport
                                                                 // checked in the loops.
                                                                 if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter] + Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]) >= 25)
                                                                 {
-                                                                    Constants.class1Obj.ExportedStatusList[iOPTFolderCounter] = ConstantsDll.SEVENFIVE;
+                                                                    Constants.class1Obj.ExportedStatusList[iOPTFolderCounter] = ConstantsDll.STATUS_COMPLETED;
                                                                     ThreadParam p5 = new ThreadParam("", iOPTFolderCounter, 0);
                                                                     BackgroundWorker backWorker = new BackgroundWorker();
                                                                     backWorker.DoWork += new DoWorkEventHandler(UpdateLog);
@@ -2921,7 +2921,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.070");
                                                         }
                                                     }
@@ -2939,7 +2939,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.071");
                                                             strItemName = iCurConvertedEMailsPerFolder.ToString();
                                                         }
@@ -2955,7 +2955,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.072");
 
                                                             try
@@ -2970,7 +2970,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex33)
                                                             {
-                                                                string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.073");
                                                             }
 
@@ -3041,7 +3041,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.074");
                                                         }
                                                     }
@@ -3056,7 +3056,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.075");
                                                             strItemName = iCurConvertedEMailsPerFolder.ToString();
                                                         }
@@ -3070,7 +3070,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.076");
 
                                                             try
@@ -3085,7 +3085,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex33)
                                                             {
-                                                                string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.077");
                                                             }
                                                             continue;
@@ -3104,7 +3104,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.078");
                                                         }
                                                     }
@@ -3118,7 +3118,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.080");
 
                                                             try
@@ -3134,7 +3134,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex33)
                                                             {
-                                                                string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.081");
                                                             }
                                                             continue;
@@ -3152,7 +3152,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.082");
                                                         }
                                                     }
@@ -3168,7 +3168,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.083");
                                                                 itemName = iCurConvertedEMailsPerFolder.ToString();
                                                             }
@@ -3183,7 +3183,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.084");
 
                                                                 try
@@ -3198,7 +3198,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex33)
                                                                 {
-                                                                    string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                    string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.085");
                                                                 }
                                                                 continue;
@@ -3216,7 +3216,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.086");
                                                             }
                                                         }
@@ -3232,7 +3232,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.087");
                                                                     text6 = iCurConvertedEMailsPerFolder.ToString();
                                                                 }
@@ -3250,7 +3250,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.088");
                                                                     try
                                                                     {
@@ -3264,7 +3264,7 @@ namespace MacMBoxExport
                                                                     }
                                                                     catch (Exception ex33)
                                                                     {
-                                                                        string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                        string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                         LogDll.WriteErrorLog(" " + str333 + " in VC.1.089");
                                                                     }
                                                                     continue;
@@ -3282,7 +3282,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.090");
                                                                 }
 
@@ -3293,7 +3293,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex33)
                                                             {
-                                                                string str3 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.091");
                                                             }
                                                         }
@@ -3312,7 +3312,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.092");
                                                         }
 
@@ -3323,20 +3323,20 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.093");
                                                         }
 
 
                                                         try
                                                         {
-                                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iOPTFolderCounter], ConstantsDll.FOUR);
+                                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iOPTFolderCounter], ConstantsDll.CRLF);
                                                             System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iOPTFolderCounter], strCSVLine);
 
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.094");
 
                                                             try
@@ -3351,7 +3351,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex33)
                                                             {
-                                                                string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.095");
                                                             }
                                                             continue;
@@ -3371,7 +3371,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.097");
                                                         }
                                                     }
@@ -3391,7 +3391,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.098");
                                                                 strItemName = iCurConvertedEMailsPerFolder.ToString();
                                                             }
@@ -3410,7 +3410,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.099");
                                                                 try
                                                                 {
@@ -3424,7 +3424,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex33)
                                                                 {
-                                                                    string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                    string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.100");
                                                                 }
                                                             }
@@ -3436,7 +3436,7 @@ namespace MacMBoxExport
                                                             catch (Exception ex)
                                                             {
                                                                 asposeMessage.Date.ToString();
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.101");
                                                             }
                                                             string text17 = string.Empty;
@@ -3466,7 +3466,7 @@ namespace MacMBoxExport
                                                             catch (Exception ex)
                                                             {
 
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.102");
 
                                                                 try
@@ -3494,7 +3494,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex33)
                                                                 {
-                                                                    string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                    string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.103");
                                                                 }
                                                             }
@@ -3544,7 +3544,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.104");
                                                                 }
                                                             }
@@ -3556,7 +3556,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.105");
                                                                 }
                                                             }
@@ -3572,7 +3572,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.106");
                                                                 }
 
@@ -3590,7 +3590,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.107");
                                                             }
 
@@ -3611,7 +3611,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.108");
 
                                                             if (File.Exists(text16))
@@ -3642,13 +3642,13 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.109");
                                                                 }
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.110");
 
                                                                 try
@@ -3663,14 +3663,14 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex33)
                                                                 {
-                                                                    string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                    string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.111");
                                                                 }
                                                             }
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.112");
                                                         }
                                                     }
@@ -3696,16 +3696,16 @@ namespace MacMBoxExport
                                                             catch (Exception ex)
                                                             {
                                                                 bResIMAP = false;
-                                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.113");
                                                                 // These error texts trigger a reconnect to the
                                                                 // destination account and one retry. The client is
                                                                 // set to null first, so the login call can recreate
                                                                 // it.
-                                                                if (str3.IndexOf(ConstantsDll.FIVEFOUR) != -1 ||
-                                                                    str3.IndexOf(ConstantsDll.FIVEFIVE) != -1 ||
-                                                                    str3.IndexOf(ConstantsDll.FIVESIX) != -1 ||
-                                                                    str3.IndexOf(ConstantsDll.FIVESEVEN) != -1)
+                                                                if (str3.IndexOf(ConstantsDll.ERR_SOCKET) != -1 ||
+                                                                    str3.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 ||
+                                                                    str3.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 ||
+                                                                    str3.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1)
                                                                 {
                                                                     try
                                                                     {
@@ -3731,7 +3731,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception ex33)
                                                                         {
-                                                                            string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                            string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                             LogDll.WriteErrorLog(" " + str333 + " in VC.1.114");
                                                                         }
 
@@ -3752,7 +3752,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception ex33)
                                                                         {
-                                                                            string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                            string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                             LogDll.WriteErrorLog(" " + str333 + " in VC.1.115");
                                                                         }
                                                                     }
@@ -3776,7 +3776,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception ex33)
                                                                         {
-                                                                            string str33 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                            string str33 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                             LogDll.WriteErrorLog(" " + str33 + " in VC.1.116");
                                                                         }
 
@@ -3788,7 +3788,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception ex33)
                                                                         {
-                                                                            string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                            string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                             LogDll.WriteErrorLog(" " + str333 + " in VC.1.117");
                                                                         }
                                                                     }
@@ -3813,8 +3813,8 @@ namespace MacMBoxExport
                                                                 try
                                                                 {
                                                                     string st1 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-                                                                    st1 = st1 + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR
-                                                                        + ConstantsDll.TEN + IMAPDestPath;
+                                                                    st1 = st1 + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR
+                                                                        + ConstantsDll.SLASH + IMAPDestPath;
 
                                                                     if (!Directory.Exists(st1))
                                                                     {
@@ -3825,11 +3825,11 @@ namespace MacMBoxExport
                                                                     // subject are replaced, so they cannot create extra
                                                                     // directory levels in the file name.
                                                                     string st2 = "(" + mbMailObj.From.DisplayName + ") " + mbMailObj.From.Email;
-                                                                    st2 = st2.Replace(ConstantsDll.TEN, ConstantsDll.NINE).Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.NINE);
+                                                                    st2 = st2.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE).Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.UNDERSCORE);
                                                                     string st3 = mbMailObj.Subject;
-                                                                    st3 = st3.Replace(ConstantsDll.TEN, ConstantsDll.NINE).Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.NINE);
+                                                                    st3 = st3.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE).Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.UNDERSCORE);
 
-                                                                    string strFNameTB = st1 + ConstantsDll.TEN + st2 + ConstantsDll.NINE + st3 + ConstantsDll.FIVETHREE;
+                                                                    string strFNameTB = st1 + ConstantsDll.SLASH + st2 + ConstantsDll.UNDERSCORE + st3 + ConstantsDll.DOT_EML;
                                                                     int ixt = 1;
 
                                                                     // EML file name clashes are resolved with an
@@ -3837,7 +3837,7 @@ namespace MacMBoxExport
                                                                     // extension.
                                                                     while (File.Exists(strFNameTB))
                                                                     {
-                                                                        strFNameTB = st1 + ConstantsDll.TEN + st2 + ConstantsDll.NINE + st3 + ConstantsDll.NINE + ixt.ToString() + ConstantsDll.FIVETHREE;
+                                                                        strFNameTB = st1 + ConstantsDll.SLASH + st2 + ConstantsDll.UNDERSCORE + st3 + ConstantsDll.UNDERSCORE + ixt.ToString() + ConstantsDll.DOT_EML;
                                                                         ixt++;
                                                                     }
 
@@ -3845,7 +3845,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.118");
                                                                 }
                                                             }
@@ -3863,7 +3863,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.119");
                                                         }
                                                     }
@@ -3906,12 +3906,12 @@ namespace MacMBoxExport
                                                             catch (Exception ex)
                                                             {
                                                                 bResIMAP = false;
-                                                                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.121");
-                                                                if (str3.IndexOf(ConstantsDll.FIVEFOUR) != -1 ||
-                                                                    str3.IndexOf(ConstantsDll.FIVEFIVE) != -1 ||
-                                                                    str3.IndexOf(ConstantsDll.FIVESIX) != -1 ||
-                                                                    str3.IndexOf(ConstantsDll.FIVESEVEN) != -1)
+                                                                if (str3.IndexOf(ConstantsDll.ERR_SOCKET) != -1 ||
+                                                                    str3.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1 ||
+                                                                    str3.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1 ||
+                                                                    str3.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1)
                                                                 {
                                                                     try
                                                                     {
@@ -3937,7 +3937,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception ex33)
                                                                         {
-                                                                            string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                            string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                             LogDll.WriteErrorLog(" " + str333 + " in VC.1.122");
                                                                         }
 
@@ -3959,7 +3959,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception ex33)
                                                                         {
-                                                                            string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                            string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                             LogDll.WriteErrorLog(" " + str333 + " in VC.1.123");
                                                                         }
                                                                     }
@@ -3979,7 +3979,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception ex33)
                                                                         {
-                                                                            string str33 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                            string str33 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                             LogDll.WriteErrorLog(" " + str33 + " in VC.1.124");
                                                                         }
 
@@ -3991,7 +3991,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception ex33)
                                                                         {
-                                                                            string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                            string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                             LogDll.WriteErrorLog(" " + str333 + " in VC.1.125");
                                                                         }
                                                                     }
@@ -4012,8 +4012,8 @@ namespace MacMBoxExport
                                                                 try
                                                                 {
                                                                     string st1 = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
-                                                                    st1 = st1 + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR
-                                                                        + ConstantsDll.TEN + IMAPDestPath;
+                                                                    st1 = st1 + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR
+                                                                        + ConstantsDll.SLASH + IMAPDestPath;
 
                                                                     if (!Directory.Exists(st1))
                                                                     {
@@ -4021,16 +4021,16 @@ namespace MacMBoxExport
                                                                     }
 
                                                                     string st2 = "(" + mbMailObj.From.DisplayName + ") " + mbMailObj.From.Email;
-                                                                    st2 = st2.Replace(ConstantsDll.TEN, ConstantsDll.NINE).Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.NINE);
+                                                                    st2 = st2.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE).Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.UNDERSCORE);
                                                                     string st3 = mbMailObj.Subject;
-                                                                    st3 = st3.Replace(ConstantsDll.TEN, ConstantsDll.NINE).Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.NINE);
+                                                                    st3 = st3.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE).Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.UNDERSCORE);
 
-                                                                    string strFNameTB = st1 + ConstantsDll.TEN + st2 + ConstantsDll.NINE + st3 + ConstantsDll.FIVETHREE;
+                                                                    string strFNameTB = st1 + ConstantsDll.SLASH + st2 + ConstantsDll.UNDERSCORE + st3 + ConstantsDll.DOT_EML;
                                                                     int ixt = 1;
 
                                                                     while (File.Exists(strFNameTB))
                                                                     {
-                                                                        strFNameTB = st1 + ConstantsDll.TEN + st2 + ConstantsDll.NINE + st3 + ConstantsDll.NINE + ixt.ToString() + ConstantsDll.FIVETHREE;
+                                                                        strFNameTB = st1 + ConstantsDll.SLASH + st2 + ConstantsDll.UNDERSCORE + st3 + ConstantsDll.UNDERSCORE + ixt.ToString() + ConstantsDll.DOT_EML;
                                                                         ixt++;
                                                                     }
 
@@ -4038,7 +4038,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
-                                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.126");
                                                                 }
                                                             }
@@ -4056,7 +4056,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.127");
                                                         }
                                                     }
@@ -4072,7 +4072,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.130");
                                                                 text6 = iCurConvertedEMailsPerFolder.ToString();
                                                             }
@@ -4087,7 +4087,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.131");
                                                                 try
                                                                 {
@@ -4101,7 +4101,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex33)
                                                                 {
-                                                                    string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                    string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.132");
                                                                 }
                                                             }
@@ -4127,7 +4127,7 @@ namespace MacMBoxExport
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
-                                                                        string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                        string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                         LogDll.WriteErrorLog(" " + str5 + " in VC.1.133");
                                                                     }
                                                                 }
@@ -4144,7 +4144,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.134");
 
 
@@ -4160,7 +4160,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex33)
                                                                 {
-                                                                    string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                    string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.135");
                                                                 }
                                                             }
@@ -4175,7 +4175,7 @@ namespace MacMBoxExport
 
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.137");
                                                         }
                                                     }
@@ -4191,7 +4191,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.140");
                                                                 strItemName = iCurConvertedEMailsPerFolder.ToString();
                                                             }
@@ -4206,7 +4206,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.141");
                                                                 try
                                                                 {
@@ -4220,7 +4220,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex33)
                                                                 {
-                                                                    string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                    string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.142");
                                                                 }
                                                             }
@@ -4247,7 +4247,7 @@ namespace MacMBoxExport
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
-                                                                        string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                        string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                         LogDll.WriteErrorLog(" " + str5 + " in VC.1.143");
                                                                     }
                                                                 }
@@ -4264,7 +4264,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.144");
 
                                                                 try
@@ -4279,7 +4279,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception ex33)
                                                                 {
-                                                                    string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                                    string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                                     LogDll.WriteErrorLog(" " + str333 + " in VC.1.145");
                                                                 }
                                                             }
@@ -4287,7 +4287,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.146");
                                                         }
                                                     }
@@ -4297,7 +4297,7 @@ namespace MacMBoxExport
                                                         {
                                                             // OLM item files are numbered by the running item
                                                             // counter inside the folder's directory.
-                                                            string str2 = Constants.class1Obj.inputListFinOLMFolderInfo[iOPTFolderCounter] + ConstantsDll.TEN + ConstantsDll.FIVENINE
+                                                            string str2 = Constants.class1Obj.inputListFinOLMFolderInfo[iOPTFolderCounter] + ConstantsDll.SLASH + ConstantsDll.FIVENINE
                                                                 + iOPTItemsCounter + ConstantsDll.SIXTY;
 
                                                             Constants.class1Obj.CreateXMLFile(asposeMessage, mapiMessage, str2, Constants.class1Obj.inputListFinOLMFolderInfo[iOPTFolderCounter], DFP);
@@ -4314,7 +4314,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.150");
                                                             }
 
@@ -4322,7 +4322,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.151");
                                                         }
                                                     }
@@ -4380,7 +4380,7 @@ namespace MacMBoxExport
 
                                                                         if (bToCheckContType)
                                                                         {
-                                                                            strFileExt = ConstantsDll.SIXTWO;
+                                                                            strFileExt = ConstantsDll.DOT_MSG;
                                                                         }
 
 
@@ -4415,7 +4415,7 @@ namespace MacMBoxExport
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
-                                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.153");
                                                                                 }
                                                                             }
@@ -4482,7 +4482,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.156");
                                                             }
 
@@ -4558,7 +4558,7 @@ namespace MacMBoxExport
                                                                 if (!Constants.class1Obj.FindFileInFromFList(asposeMessage.From.Address))
                                                                 {
 
-                                                                    Constants.class1Obj.writeEmailAddr(str + ConstantsDll.TEN + curFolderList[iOPTFolderCounter], "From.csv", asposeMessage.From);
+                                                                    Constants.class1Obj.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "From.csv", asposeMessage.From);
 
 
                                                                     iFolderAttCount++;
@@ -4573,7 +4573,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.161");
                                                         }
 
@@ -4604,7 +4604,7 @@ namespace MacMBoxExport
                                                                 {
                                                                     if (!Constants.class1Obj.FindFileInToFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.TEN + curFolderList[iOPTFolderCounter], "To.csv", mailAddress);
+                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "To.csv", mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
@@ -4618,7 +4618,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.162");
                                                         }
 
@@ -4648,7 +4648,7 @@ namespace MacMBoxExport
                                                                 {
                                                                     if (!Constants.class1Obj.FindFileInCcFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.TEN + curFolderList[iOPTFolderCounter], "Cc.csv", mailAddress);
+                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Cc.csv", mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
@@ -4661,7 +4661,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.164");
                                                         }
 
@@ -4691,7 +4691,7 @@ namespace MacMBoxExport
                                                                 {
                                                                     if (!Constants.class1Obj.FindFileInBccFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.TEN + curFolderList[iOPTFolderCounter], "Bcc.csv", mailAddress);
+                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Bcc.csv", mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
@@ -4704,7 +4704,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.165");
                                                         }
 
@@ -4740,7 +4740,7 @@ namespace MacMBoxExport
                                                                     if (!Constants.class1Obj.FindFileInBodyFList(mailAddress))
                                                                     {
 
-                                                                        Constants.class1Obj.writeEmailAddrFromBody(str + ConstantsDll.TEN + curFolderList[iOPTFolderCounter], "Body.csv", mailAddress);
+                                                                        Constants.class1Obj.writeEmailAddrFromBody(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Body.csv", mailAddress);
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
                                                                         Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
@@ -4752,7 +4752,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                            string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                             LogDll.WriteErrorLog(" " + str5 + " in VC.1.166");
                                                         }
                                                     }
@@ -4800,7 +4800,7 @@ namespace MacMBoxExport
 
                                                                         if (bToCheckContType)
                                                                         {
-                                                                            strFileExt = ConstantsDll.SIXTWO;
+                                                                            strFileExt = ConstantsDll.DOT_MSG;
                                                                         }
 
 
@@ -4830,7 +4830,7 @@ namespace MacMBoxExport
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
-                                                                                    string str5 = string.Format(ConstantsDll.TWELVE, ex);
+                                                                                    string str5 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.153");
                                                                                 }
                                                                             }
@@ -4922,7 +4922,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception ex)
                                                     {
-                                                        string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                        string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.169");
                                                     }
 
@@ -4933,7 +4933,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.170");
                                                 }
 
@@ -4946,7 +4946,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.171");
                                             try
                                             {
@@ -4957,14 +4957,14 @@ namespace MacMBoxExport
 
                                                 if (iToTI.Length > 0)
                                                 {
-                                                    str42 = ConstantsDll.SEVENFOUR + local_subj + "(" + iToTI + ConstantsDll.TENTWOEIGHT;
+                                                    str42 = ConstantsDll.SEVENFOUR + local_subj + "(" + iToTI + ConstantsDll.CLOSE_PAREN;
                                                 }
 
 
                                             }
                                             catch (Exception ex33)
                                             {
-                                                string str333 = string.Format(ConstantsDll.TWELVE, ex33);
+                                                string str333 = string.Format(ConstantsDll.ERROR_FORMAT, ex33);
                                                 LogDll.WriteErrorLog(" " + str333 + " in VC.1.172");
                                             }
                                         }
@@ -4988,7 +4988,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                            string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + str3 + " in VC.1.173");
                                         }
                                     }
@@ -5037,7 +5037,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.04010231");
                                     break;
                                 }
@@ -5142,15 +5142,15 @@ namespace MacMBoxExport
                     // iFlag1 is reset to 0 for every folder and page.
                     if (StopFlag)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENEIGHT;
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                     }
                     else if (iFlag1 == 2)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENNINE;
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                     }
                     else
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENFIVE;
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                     }
 
                     Progress = ProgressValue * (iForIndex + 1);
@@ -5159,17 +5159,17 @@ namespace MacMBoxExport
                         UpdateProgressBar();
                     });
 
-                    LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                     if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                     {
-                        LogDll.WriteLog(ConstantsDll.EIGHTONE + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
                     }
                     else
                     {
-                        LogDll.WriteLog(ConstantsDll.EIGHTTWO + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
                     }
 
-                    LogDll.WriteLog(ConstantsDll.EIGHTTHREE + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
 
                     try
                     {
@@ -5225,7 +5225,7 @@ namespace MacMBoxExport
                                 strNewList = strNewList + ", " + item.ToString();
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTFOUR + strNewList);
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strNewList);
                     }
 
                     // For this library flag, the list printed is FailedList, the same list the
@@ -5244,10 +5244,10 @@ namespace MacMBoxExport
                                 strNewList = strNewList + ", " + item.ToString();
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTFOUR + strNewList);
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strNewList);
                     }
 
-                    LogDll.WriteLog(ConstantsDll.EIGHTFIVE + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
                     if (iExportType == 24)
                     {
                         LogDll.WriteLog(ConstantsDll.EIGHTSIX + iFolderAttCount.ToString());
@@ -5262,7 +5262,7 @@ namespace MacMBoxExport
                         LogDll.WriteLog(ConstantsDll.TENNINTEEN + iFolderAttCount.ToString());
                     }
                     LogDll.WriteLog(ConstantsDll.SIX);
-                    LogDll.WriteLog(ConstantsDll.FOUR);
+                    LogDll.WriteLog(ConstantsDll.CRLF);
 
                     iCurMsgFilesCount++;
                     iForIndex++;
@@ -5290,7 +5290,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex)
                 {
-                    string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                    string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                     LogDll.WriteErrorLog(" " + str3 + " in VC.1.271");
                 }
 
@@ -5313,7 +5313,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                string str3 = string.Format(ConstantsDll.TWELVE, ex);
+                string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.272");
 
                 // A failure outside the per-folder handlers still re-enables the start button, but

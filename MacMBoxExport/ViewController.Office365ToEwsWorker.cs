@@ -43,19 +43,19 @@ namespace MacMBoxExport
                     LogDll.WriteLog(ConstantsDll.SIX);
                     LogDll.WriteLog(ConstantsDll.SEVEN + System.DateTime.Now.ToString());
                     LogDll.WriteLog(ConstantsDll.SIX);
-                    LogDll.WriteLog(ConstantsDll.FOUR);
+                    LogDll.WriteLog(ConstantsDll.CRLF);
                 }
             }
             catch (Exception ex)
             {
-                string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.001");
             }
             try
             {
                 string sExportType = Constants.class1Obj.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + sExportType);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
                 ThreadInitializaion();
                 ConstantsDll.iFileIndexForProgress = 0;
                 ConstantsDll.iLastUpload = 0;
@@ -69,7 +69,7 @@ namespace MacMBoxExport
                 // GetDateTimeFormats, so its text varies with the user's locale. That list must
                 // hold at least 16 entries, or the IndexOutOfRange lands in the outer catch.
                 String strDFpart2 = st[15];
-                DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDFpart2;
+                DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDFpart2;
                 var exportSO = Client;//IEWSClient
                 var rootPath = string.Empty;
                 // For export types 16, 22 and 26, the mailbox root is used only when bPMailBox is
@@ -108,9 +108,9 @@ namespace MacMBoxExport
                 }
                 catch (Exception exc1)
                 {
-                    string sTemp = string.Format(ConstantsDll.TWELVE, exc1);
+                    string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, exc1);
                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.002");
-                    if (sTemp.IndexOf(ConstantsDll.EIGHTEIGHT) != -1)
+                    if (sTemp.IndexOf(ConstantsDll.ERR_ACCESS_DENIED) != -1)
                     {
                         this.BeginInvokeOnMainThread(delegate { CreatFolderFailedAlert(); });
                     }
@@ -147,7 +147,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception exc)
                         {
-                            string sTemp = string.Format(ConstantsDll.TWELVE, exc);
+                            string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.005");
                             start_index = 1;
                         }
@@ -174,11 +174,11 @@ namespace MacMBoxExport
                         Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
                         Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
                         Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FIFTEEN);
-                        LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                         LogDll.WriteLog(ConstantsDll.FOURNINE);
                         LogDll.WriteLog(ConstantsDll.FIFTY);
                         LogDll.WriteLog(ConstantsDll.FIVEONE);
-                        LogDll.WriteLog(ConstantsDll.FOUR);
+                        LogDll.WriteLog(ConstantsDll.CRLF);
                         iTotFoldersSkippedCount++;
                         iFileCountForDispaly++;
                         iForIndex++;
@@ -188,7 +188,7 @@ namespace MacMBoxExport
                     if (!bDF)
                     {
                         strDestPath = DFP;
-                        strDestPath = strDestPath + ConstantsDll.TEN + folderName;
+                        strDestPath = strDestPath + ConstantsDll.SLASH + folderName;
                     }
 
                     ExchangeFolderInfo folderInfo = new ExchangeFolderInfo();
@@ -236,7 +236,7 @@ namespace MacMBoxExport
                         {
                             // At most two attempts. Return code 2 on type 16 is treated as an
                             // expired session: the token is refreshed and the possibly new Client
-                            // is taken up. If the refresh throws, the folder is marked SEVENNINE,
+                            // is taken up. If the refresh throws, the folder is marked STATUS_FAILED,
                             // logged and skipped.
                             int tryCnt = 0, bForbidden = 0, iRet1;
                             do
@@ -250,7 +250,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                                        string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.008");
                                         bForbidden = 1;
                                         break;
@@ -265,8 +265,8 @@ namespace MacMBoxExport
                             {
                                 Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
                                 Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.SEVENNINE);
-                                LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
+                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                                 if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                                 {
                                     LogDll.WriteLog(ConstantsDll.ONEONETHREE); 
@@ -277,7 +277,7 @@ namespace MacMBoxExport
                                 }
                                 LogDll.WriteLog(ConstantsDll.EIGHTNINE);
                                 LogDll.WriteLog(ConstantsDll.NINETY);
-                                LogDll.WriteLog(ConstantsDll.FOUR);
+                                LogDll.WriteLog(ConstantsDll.CRLF);
                                 iFileCountForDispaly++;
                                 iForIndex++;
                                 continue;
@@ -290,16 +290,16 @@ namespace MacMBoxExport
                         // Do the folder name translation
                         if (ChangeLangFlag && (selectedLang != ConstantsDll.NINEONE))
                         {
-                            // Translation splits the path on the TEN separator and translates each
+                            // Translation splits the path on the SLASH separator and translates each
                             // segment on its own. A segment with no translation keeps its original
-                            // text. For example, "Inbox" TEN "Work" becomes the translated "Inbox"
-                            // joined by TEN to "Work" when only "Inbox" has a translation.
+                            // text. For example, "Inbox" SLASH "Work" becomes the translated "Inbox"
+                            // joined by SLASH to "Work" when only "Inbox" has a translation.
                             string strSource = strDestPath;
                             String strResult1 = string.Empty;
                             int index1 = 1;
                             while (index1 != -1)
                             {
-                                index1 = strSource.IndexOf(ConstantsDll.TEN);
+                                index1 = strSource.IndexOf(ConstantsDll.SLASH);
                                 if (index1 != -1)
                                 {
                                     string strRes = strSource.Substring(0, index1);
@@ -312,7 +312,7 @@ namespace MacMBoxExport
                                     if (strResult1.Length == 0)
                                         strResult1 += strRes;
                                     else
-                                        strResult1 = strResult1 + ConstantsDll.TEN + strRes;
+                                        strResult1 = strResult1 + ConstantsDll.SLASH + strRes;
                                     strSource = strSource.Remove(0, index1 + 1);
                                 }
                                 else
@@ -327,7 +327,7 @@ namespace MacMBoxExport
                                     if (strResult1.Length == 0)
                                         strResult1 += strRes;
                                     else
-                                        strResult1 = strResult1 + ConstantsDll.TEN + strRes;
+                                        strResult1 = strResult1 + ConstantsDll.SLASH + strRes;
                                 }
                             }
                             if (strResult1.Length > 0)
@@ -376,18 +376,18 @@ namespace MacMBoxExport
                             {
                                 Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
                                 Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.SEVENNINE);
-                                LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
+                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
                                 LogDll.WriteLog(ConstantsDll.EIGHTNINE);
                                 LogDll.WriteLog(ConstantsDll.NINETY);
-                                LogDll.WriteLog(ConstantsDll.FOUR);
+                                LogDll.WriteLog(ConstantsDll.CRLF);
                                 iFileCountForDispaly++;
                                 iForIndex++;
                                 continue;
                             }
                             // IMAPDestPath is also the relative path of the desktop folder where
                             // undeliverable items are saved.
-                            IMAPDestPath = DFP + ConstantsDll.TEN + strDestPath;
+                            IMAPDestPath = DFP + ConstantsDll.SLASH + strDestPath;
                         }
                     }
                     iFileCountForDispaly++;
@@ -398,14 +398,14 @@ namespace MacMBoxExport
                     // first.
                     Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
                     Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FOURTWO);
+                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
                     try
                     {
                         this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                     }
                     catch (Exception ex1)
                     {
-                        string sTemp = string.Format(ConstantsDll.TWELVE, ex1);
+                        string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex1);
                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.009");
                     }
                     int iConvertedEMailsPerFolder = 0;
@@ -431,7 +431,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                                    string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.1.040090");
                                 }
                             }
@@ -444,7 +444,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception ex)
                                 {
-                                    string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                                    string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.1.040091");
                                 }
                             }
@@ -472,7 +472,7 @@ namespace MacMBoxExport
                                         // is deleted first so each vCard save starts from an empty
                                         // file.
                                         String strTempPath1 = SystemIO.Path.GetTempPath();
-                                        strTempPath1 += ("tempMsg" + ConstantsDll.SIXTWO);
+                                        strTempPath1 += ("tempMsg" + ConstantsDll.DOT_MSG);
                                         if (SystemIO.File.Exists(strTempPath1))
                                         {
                                             SystemIO.File.Delete(strTempPath1);
@@ -503,7 +503,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.3.108");
                                             }
                                             // Slash separation is turned off only for the append
@@ -515,7 +515,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.3.108");
                                                 Client.UseSlashAsFolderSeparator = true;
                                             }
@@ -533,7 +533,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.029");
                                             }
                                         }
@@ -573,7 +573,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                                        string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.1.04009112");
                                         break;
                                     }
@@ -590,7 +590,7 @@ namespace MacMBoxExport
                             }
                             catch (Exception ex)
                             {
-                                string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                                string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.1.040091098");
                             }
                             if (eventCollectionResponse != null)
@@ -614,7 +614,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception exc)
                                         {
-                                            string sTemp = string.Format(ConstantsDll.TWELVE, exc);
+                                            string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.3.056012");
                                             // An event that cannot be mapped, converted or
                                             // appended is logged and skipped without being counted
@@ -633,7 +633,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.3.056");
                                                 continue;
                                             }
@@ -649,7 +649,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.3.061");
                                                 }
                                                 Client.UseSlashAsFolderSeparator = false;
@@ -658,7 +658,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.3.061023");
                                                 continue;
                                             }
@@ -672,7 +672,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.029");
                                                 }
                                             }
@@ -697,7 +697,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                                        string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.1.04009112");
                                         break;
                                     }
@@ -742,7 +742,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                                        string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.1.029098");
                                         continue;
                                     }
@@ -772,7 +772,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception ex)
                                         {
-                                            string sTemp = string.Format(ConstantsDll.TWELVE, ex);
+                                            string sTemp = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.1.0290998");
                                         }
                                         continue;
@@ -794,7 +794,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception ex)
                                     {
-                                        string sTemp = String.Format(ConstantsDll.TWELVE, ex);
+                                        string sTemp = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.1.0290998098");
                                         Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
                                         FailedList.Add(ii);
@@ -813,7 +813,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception exc)
                                     {
-                                        String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                        String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.1.042009");
                                     }
 
@@ -845,7 +845,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                string sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                string sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.017");
                                             }
                                             continue;
@@ -856,11 +856,11 @@ namespace MacMBoxExport
                                             try
                                             {
                                                 mailSubject = ii.ToString();
-                                                strMailSubject = msg.Subject + ConstantsDll.NINE + msg.From + ConstantsDll.NINE + msg.Date;
+                                                strMailSubject = msg.Subject + ConstantsDll.UNDERSCORE + msg.From + ConstantsDll.UNDERSCORE + msg.Date;
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.018");
                                             }
                                             Boolean bOperationExport1 = true;
@@ -886,7 +886,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception exc)
                                                     {
-                                                        String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                        String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.019");
                                                     }
                                                     // When both options are set, the body text, HTML
@@ -904,7 +904,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception exc)
                                                         {
-                                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.020");
                                                         }
                                                         try
@@ -917,7 +917,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception exc)
                                                         {
-                                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.021");
                                                         }
                                                         try
@@ -929,7 +929,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception exc)
                                                         {
-                                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.022");
                                                         }
                                                     }
@@ -954,7 +954,7 @@ namespace MacMBoxExport
                                                             }
                                                             catch (Exception exc)
                                                             {
-                                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.027");
                                                                 try
                                                                 {
@@ -964,7 +964,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception exc1)
                                                                 {
-                                                                    String sTemp1 = String.Format(ConstantsDll.TWELVE, exc1);
+                                                                    String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc1);
                                                                     LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.028");
                                                                 }
                                                             }
@@ -1005,7 +1005,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception exc)
                                                                         {
-                                                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.029");
                                                                         }
                                                                     }
@@ -1013,27 +1013,27 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception exc)
                                                                 {
-                                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.030");
                                                                     if (tryCount >= 2)
                                                                     {
                                                                         string targetPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                                                                        targetPath += (ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath); //No I18N
+                                                                        targetPath += (ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath); //No I18N
                                                                         if (!SystemIO.Directory.Exists(targetPath))
                                                                         {
                                                                             SystemIO.Directory.CreateDirectory(targetPath);
                                                                         }
                                                                         string subjectFileName = FileNameFromSubject(msg.Subject);
-                                                                        string strFileName = targetPath + ConstantsDll.TEN + subjectFileName + ConstantsDll.FIVETHREE;
-                                                                        // A name clash adds NINE and a counter before
-                                                                        // FIVETHREE, for example Subject FIVETHREE, then
-                                                                        // Subject NINE 1 FIVETHREE, and so on. An empty
+                                                                        string strFileName = targetPath + ConstantsDll.SLASH + subjectFileName + ConstantsDll.DOT_EML;
+                                                                        // A name clash adds UNDERSCORE and a counter before
+                                                                        // DOT_EML, for example Subject DOT_EML, then
+                                                                        // Subject UNDERSCORE 1 DOT_EML, and so on. An empty
                                                                         // subject gives a file named only by the extension
                                                                         // and its counter variants.
                                                                         int idx1 = 1;
                                                                         while (SystemIO.File.Exists(strFileName))
                                                                         {
-                                                                            strFileName = targetPath + ConstantsDll.TEN + subjectFileName + ConstantsDll.NINE + idx1.ToString() + ConstantsDll.FIVETHREE;
+                                                                            strFileName = targetPath + ConstantsDll.SLASH + subjectFileName + ConstantsDll.UNDERSCORE + idx1.ToString() + ConstantsDll.DOT_EML;
                                                                             idx1++;
                                                                         }
                                                                         msg.Save(strFileName, SaveOptions.DefaultEml);
@@ -1045,7 +1045,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         catch (Exception exc1)
                                                                         {
-                                                                            String sTemp1 = String.Format(ConstantsDll.TWELVE, exc1);
+                                                                            String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc1);
                                                                             LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.031");
                                                                         }
                                                                         break;
@@ -1076,13 +1076,13 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception exc)
                                                         {
-                                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.032");
                                                         }
                                                     }
                                                     catch (Exception exc)
                                                     {
-                                                        String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                        String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.033");
                                                     }
                                                     try
@@ -1102,7 +1102,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception exc)
                                                     {
-                                                        String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                        String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.034");
                                                     }
                                                     if (StopFlag)
@@ -1112,7 +1112,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.035");
                                                 }
                                                 i++;
@@ -1121,19 +1121,19 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception exc)
                                     {
-                                        String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                        String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.036");
                                         try
                                         {
                                             String strProgress = ConstantsDll.SEVENTHREE + iTotalMessages.ToString();
                                             if (strMailSubject.Length > 0)
                                             {
-                                                strProgress = ConstantsDll.SEVENFOUR + mailSubject + "(" + strMailSubject + ConstantsDll.TENTWOEIGHT;
+                                                strProgress = ConstantsDll.SEVENFOUR + mailSubject + "(" + strMailSubject + ConstantsDll.CLOSE_PAREN;
                                             }
                                         }
                                         catch (Exception exc1)
                                         {
-                                            String sTemp1 = String.Format(ConstantsDll.TWELVE, exc1);
+                                            String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc1);
                                             LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.037");
                                         }
                                     }
@@ -1148,7 +1148,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception exc)
                                     {
-                                        String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                        String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.038");
                                     }
                                 }
@@ -1163,7 +1163,7 @@ namespace MacMBoxExport
                                 if (messageCollectionResponse != null)
                                 {
                                     // iFlag1 is reset on every new page. The folder status after
-                                    // the loop reads it, and SEVENNINE is chosen only when it
+                                    // the loop reads it, and STATUS_FAILED is chosen only when it
                                     // equals 2.
                                     iFlag1 = 0;
                                     continue;
@@ -1211,7 +1211,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.039");
                                             }
                                             continue;
@@ -1219,7 +1219,7 @@ namespace MacMBoxExport
                                     }
                                     catch (Exception exc)
                                     {
-                                        String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                        String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.040");
                                         try
                                         {
@@ -1243,14 +1243,14 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception exc1)
                                         {
-                                            String sTemp1 = String.Format(ConstantsDll.TWELVE, exc1);
+                                            String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc1);
                                             LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.041");
                                         }
                                         if (!Connection1AlertFlag)
                                         {
                                             break;
                                         }
-                                        LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + ii.ToString() + ConstantsDll.FOURSIX + inputFolder);
+                                        LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + ii.ToString() + ConstantsDll.LOG_FAILED_IN_FOLDER + inputFolder);
                                         iTotFailedEmailsCount++;
                                         Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                         FailedList.Add(ii);
@@ -1267,7 +1267,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception exc1)
                                         {
-                                            String sTemp1 = String.Format(ConstantsDll.TWELVE, exc1);
+                                            String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc1);
                                             LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.042");
                                             imap = null;
                                         }
@@ -1301,7 +1301,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception exc)
                                         {
-                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.044");
                                         }
                                         continue;
@@ -1312,11 +1312,11 @@ namespace MacMBoxExport
                                         try
                                         {
                                             mailSubject = ii.ToString();
-                                            strMailSubject = msg.Subject + ConstantsDll.NINE + msg.From + ConstantsDll.NINE + msg.Date;
+                                            strMailSubject = msg.Subject + ConstantsDll.UNDERSCORE + msg.From + ConstantsDll.UNDERSCORE + msg.Date;
                                         }
                                         catch (Exception exc)
                                         {
-                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.045");
                                         }
                                         try
@@ -1327,7 +1327,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.046");
                                             }
                                             if (T3C2 == true&&T3C22==true)//remove attachments
@@ -1339,7 +1339,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.047");
                                                 }
                                                 try
@@ -1351,7 +1351,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.048");
                                                 }
                                                 try
@@ -1363,7 +1363,7 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.049");
                                                 }
                                             }
@@ -1384,7 +1384,7 @@ namespace MacMBoxExport
                                                     }
                                                     catch (Exception exc)
                                                     {
-                                                        String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                        String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.055");
                                                         try
                                                         {
@@ -1394,7 +1394,7 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception exc1)
                                                         {
-                                                            String sTemp1 = String.Format(ConstantsDll.TWELVE, exc1);
+                                                            String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc1);
                                                             LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.056");
                                                         }
                                                     }
@@ -1426,7 +1426,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception exc)
                                                                 {
-                                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.057");
                                                                 }
                                                             }
@@ -1434,22 +1434,22 @@ namespace MacMBoxExport
                                                         }
                                                         catch (Exception exc)
                                                         {
-                                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.058");
                                                             if (tryCount >= 2)
                                                             {
                                                                 string targetPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-                                                                targetPath += (ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath); //No I18N
+                                                                targetPath += (ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath); //No I18N
                                                                 if (!SystemIO.Directory.Exists(targetPath))
                                                                 {
                                                                     SystemIO.Directory.CreateDirectory(targetPath);
                                                                 }
                                                                 string subjectFileName = FileNameFromSubject(msg.Subject);
-                                                                string strFileName = targetPath + ConstantsDll.TEN + subjectFileName + ConstantsDll.FIVETHREE;
+                                                                string strFileName = targetPath + ConstantsDll.SLASH + subjectFileName + ConstantsDll.DOT_EML;
                                                                 int idx1 = 1;
                                                                 while (SystemIO.File.Exists(strFileName))
                                                                 {
-                                                                    strFileName = targetPath + ConstantsDll.TEN + subjectFileName + ConstantsDll.NINE + idx1.ToString() + ConstantsDll.FIVETHREE;
+                                                                    strFileName = targetPath + ConstantsDll.SLASH + subjectFileName + ConstantsDll.UNDERSCORE + idx1.ToString() + ConstantsDll.DOT_EML;
                                                                     idx1++;
                                                                 }
                                                                 msg.Save(strFileName, SaveOptions.DefaultEml);
@@ -1461,7 +1461,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 catch (Exception exc1)
                                                                 {
-                                                                    String sTemp1 = String.Format(ConstantsDll.TWELVE, exc1);
+                                                                    String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc1);
                                                                     LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.059");
                                                                 }
                                                                 break;
@@ -1477,13 +1477,13 @@ namespace MacMBoxExport
                                                 }
                                                 catch (Exception exc)
                                                 {
-                                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.060");
                                                 }
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.061");
                                             }
                                             try
@@ -1496,7 +1496,7 @@ namespace MacMBoxExport
                                             }
                                             catch (Exception exc)
                                             {
-                                                String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.063");
                                             }
                                             if (StopFlag)
@@ -1506,7 +1506,7 @@ namespace MacMBoxExport
                                         }
                                         catch (Exception exc)
                                         {
-                                            String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                            String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                             LogDll.WriteErrorLog(" " + sTemp + " in VC.2.065");
                                         }
                                         i++;
@@ -1514,19 +1514,19 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception exc)
                                 {
-                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.066");
                                     try
                                     {
                                         String strProgress = ConstantsDll.SEVENTHREE + iTotalMessages.ToString();
                                         if (strMailSubject.Length > 0)
                                         {
-                                            strProgress = ConstantsDll.SEVENFOUR + mailSubject + "(" + strMailSubject + ConstantsDll.TENTWOEIGHT;
+                                            strProgress = ConstantsDll.SEVENFOUR + mailSubject + "(" + strMailSubject + ConstantsDll.CLOSE_PAREN;
                                         }
                                     }
                                     catch (Exception exc1)
                                     {
-                                        String sTemp1 = String.Format(ConstantsDll.TWELVE, exc1);
+                                        String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc1);
                                         LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.067");
                                     }
                                 }
@@ -1540,7 +1540,7 @@ namespace MacMBoxExport
                                 }
                                 catch (Exception exc)
                                 {
-                                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.068");
                                 }
                             }
@@ -1559,21 +1559,21 @@ namespace MacMBoxExport
                             this.BeginInvokeOnMainThread(delegate { LogDll.RemoveEntryFromInfoFile(sScanInfoStr); });
                         }
                     }
-                    // A stop marks the folder SEVENEIGHT before any other outcome is checked, even
+                    // A stop marks the folder STATUS_STOPPED before any other outcome is checked, even
                     // if all of its items were copied.
                     if (StopFlag)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENEIGHT;
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                     }
                     else
                     {
                         if (iFlag1 == 2)
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENNINE;
+                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                         }
                         else
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENFIVE;
+                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                         }
                     }
 
@@ -1584,9 +1584,9 @@ namespace MacMBoxExport
 
                     // The per-folder summary is written to the log in this order: name, converted,
                     // failed, failed items, then total.
-                    LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
-                    LogDll.WriteLog(ConstantsDll.EIGHTTWO + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
-                    LogDll.WriteLog(ConstantsDll.EIGHTTHREE + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
                     try
                     {
                         if (FailedSub.Count > 0)
@@ -1625,7 +1625,7 @@ namespace MacMBoxExport
                                 strTemp2 = strTemp2 + ", " + i1.ToString();
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTFOUR + strTemp2);
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strTemp2);
                     }
                     if (iLibFlag == 2 && FailedList.Count > 0)
                     {
@@ -1641,11 +1641,11 @@ namespace MacMBoxExport
                                 strTemp2 = strTemp2 + ", " + i1.ToString();
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.EIGHTFOUR + strTemp2);
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strTemp2);
                     }
-                    LogDll.WriteLog(ConstantsDll.EIGHTFIVE + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
                     LogDll.WriteLog(ConstantsDll.SIX);
-                    LogDll.WriteLog(ConstantsDll.FOUR);
+                    LogDll.WriteLog(ConstantsDll.CRLF);
                     iCurMsgFilesCount++;
                     iForIndex++;
                 }
@@ -1665,7 +1665,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception exc)
                 {
-                    String sTemp = String.Format(ConstantsDll.TWELVE, exc);
+                    String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                     LogDll.WriteErrorLog(" " + sTemp + " in VC.2.097");
                 }
                 // bMainThreadComplete is set before the UI callbacks are queued, so
@@ -1676,9 +1676,9 @@ namespace MacMBoxExport
             }
             catch (Exception exc2)
             {
-                String sTemp = String.Format(ConstantsDll.TWELVE, exc2);
+                String sTemp = String.Format(ConstantsDll.ERROR_FORMAT, exc2);
                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.098");
-                if (sTemp.IndexOf(ConstantsDll.EIGHTEIGHT) != -1)
+                if (sTemp.IndexOf(ConstantsDll.ERR_ACCESS_DENIED) != -1)
                 {
                     this.BeginInvokeOnMainThread(delegate { CreatFolderFailedAlert(); });
                 }
@@ -1695,7 +1695,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception exc)
                 {
-                    String sTemp1 = String.Format(ConstantsDll.TWELVE, exc);
+                    String sTemp1 = String.Format(ConstantsDll.ERROR_FORMAT, exc);
                     LogDll.WriteErrorLog(" " + sTemp1 + " in VC.2.099");
                 }
                 bMainThreadComplete = true;

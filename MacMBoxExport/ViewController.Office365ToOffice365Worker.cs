@@ -18,7 +18,7 @@ namespace MacMBoxExport
 		// *********************************************************************************************************************************
 		private void bkThreadTab4Next_DoWorkSOTO(object sender, DoWorkEventArgs eArgs)
 		{
-			string delitem = ConstantsDll.TEN;
+			string delitem = ConstantsDll.SLASH;
 			string PersonalFolderTempFileDirPath = Path.GetTempPath();
 			// The header log lines sit in their own try so a logging failure cannot stop the run.
 			try
@@ -27,11 +27,11 @@ namespace MacMBoxExport
 				LogDll.WriteLog(ConstantsDll.SIX);
 				LogDll.WriteLog(ConstantsDll.SEVEN + DateTime.Now.ToString());
 				LogDll.WriteLog(ConstantsDll.SIX);
-				LogDll.WriteLog(ConstantsDll.FOUR);
+				LogDll.WriteLog(ConstantsDll.CRLF);
 			}
 			catch (Exception ex)
 			{
-				string strExceptionName = string.Format(ConstantsDll.TWELVE, ex);
+				string strExceptionName = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + strExceptionName + " in VC.1.001");
 			}
 			try
@@ -41,7 +41,7 @@ namespace MacMBoxExport
 				// start button.
 				string strExportTypeString = Constants.class1Obj.GetExportTypeString(iExportType);
 				LogDll.WriteLog(ConstantsDll.THREE + strExportTypeString);
-				LogDll.WriteLog(ConstantsDll.FOUR);
+				LogDll.WriteLog(ConstantsDll.CRLF);
 
 				ThreadInitializaion();
 
@@ -73,13 +73,13 @@ namespace MacMBoxExport
 					if (iExportType == 17 || iExportType == 23)
 					{
 						string strExTitle2 = asStrings[15];
-						DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strExTitle2;
+						DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strExTitle2;
 						parentFol = Constants.class1Obj.CreateFolderOut(DFP);
 					}
 					if (iExportType == 16)
 					{
 						string strExTitle2 = asStrings[15];
-						DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strExTitle2;
+						DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strExTitle2;
 						parentFol = Constants.class1Obj.CreateFolderOut(DFP);
 					}
 				}
@@ -205,11 +205,11 @@ namespace MacMBoxExport
 					if ((EmptyFolderFlag == false) && (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0))
 					{
 						Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
-						LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+						LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
 						LogDll.WriteLog(ConstantsDll.FOURNINE);
 						LogDll.WriteLog(ConstantsDll.FIFTY);
 						LogDll.WriteLog(ConstantsDll.FIVEONE);
-						LogDll.WriteLog(ConstantsDll.FOUR);
+						LogDll.WriteLog(ConstantsDll.CRLF);
 						iTotFoldersSkippedCount++;
 
 						iFileCountForDispaly++;
@@ -220,16 +220,16 @@ namespace MacMBoxExport
 
 					BeginInvokeOnMainThread(delegate
 					{
-						ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+						ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
 					});
 
 					folderInfo_Write = subFolderInfo_Write;
 
 					// Types 17 and 23 and type 16 below build the destination path the same way.
 					// When bDF is set and a language other than NINEONE is chosen, each
-					// TEN-separated segment of the folder path is translated one by one. A segment
-					// with no translation (empty result) keeps its text. For example, with TEN as
-					// the separator, "A" + TEN + "B" becomes tr(A) + TEN + tr(B).
+					// SLASH-separated segment of the folder path is translated one by one. A segment
+					// with no translation (empty result) keeps its text. For example, with SLASH as
+					// the separator, "A" + SLASH + "B" becomes tr(A) + SLASH + tr(B).
 					if (iExportType == 17 || iExportType == 23)
 					{
 						string strPath;
@@ -250,7 +250,7 @@ namespace MacMBoxExport
 								// else branch, after which IndexOf returns -1 and the loop ends.
 								while (iTempCount != -1)
 								{
-									iTempCount = strTempPath.IndexOf(ConstantsDll.TEN);
+									iTempCount = strTempPath.IndexOf(ConstantsDll.SLASH);
 									if (iTempCount != -1)
 									{
 										strLableText = strTempPath.Substring(0, iTempCount);
@@ -270,7 +270,7 @@ namespace MacMBoxExport
 										}
 										else
 										{
-											strMergedLableText += ConstantsDll.TEN + strLableText;
+											strMergedLableText += ConstantsDll.SLASH + strLableText;
 										}
 
 										strTempPath = strTempPath.Remove(0, iTempCount + 1);
@@ -293,7 +293,7 @@ namespace MacMBoxExport
 										}
 										else
 										{
-											strMergedLableText += ConstantsDll.TEN + strLastLableText;
+											strMergedLableText += ConstantsDll.SLASH + strLastLableText;
 										}
 									}
 								}
@@ -342,7 +342,7 @@ namespace MacMBoxExport
 							}
 							catch (Exception ex)
 							{
-								string strException = string.Format(ConstantsDll.TWELVE, ex);
+								string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 								LogDll.WriteErrorLog(" " + strException + " in VC.1.026");
 							}
 						}
@@ -366,7 +366,7 @@ namespace MacMBoxExport
 
 								while (iTempCount != -1)
 								{
-									iTempCount = strTempPath.IndexOf(ConstantsDll.TEN);
+									iTempCount = strTempPath.IndexOf(ConstantsDll.SLASH);
 									if (iTempCount != -1)
 									{
 										strLableText = strTempPath.Substring(0, iTempCount);
@@ -386,7 +386,7 @@ namespace MacMBoxExport
 										}
 										else
 										{
-											strMergedLableText += ConstantsDll.TEN + strLableText;
+											strMergedLableText += ConstantsDll.SLASH + strLableText;
 										}
 
 										strTempPath = strTempPath.Remove(0, iTempCount + 1);
@@ -409,7 +409,7 @@ namespace MacMBoxExport
 										}
 										else
 										{
-											strMergedLableText += ConstantsDll.TEN + strLastLableText;
+											strMergedLableText += ConstantsDll.SLASH + strLastLableText;
 										}
 									}
 								}
@@ -454,7 +454,7 @@ namespace MacMBoxExport
 							}
 							catch (Exception ex)
 							{
-								string strException = string.Format(ConstantsDll.TWELVE, ex);
+								string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 								LogDll.WriteErrorLog(" " + strException + " in VC.1.026");
 							}
 						}
@@ -494,7 +494,7 @@ namespace MacMBoxExport
 					Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
 					Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
 					Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-					Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FOURTWO);
+					Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
 
 					try
 					{
@@ -505,7 +505,7 @@ namespace MacMBoxExport
 					}
 					catch (Exception oEx)
 					{
-						string strException = string.Format(ConstantsDll.TWELVE, oEx);
+						string strException = string.Format(ConstantsDll.ERROR_FORMAT, oEx);
 						LogDll.WriteErrorLog(" " + strException + " in VC.1.040");
 					}
 
@@ -539,7 +539,7 @@ namespace MacMBoxExport
 								}
 								catch (Exception em)
 								{
-									string s1 = string.Format(ConstantsDll.TWELVE, em);
+									string s1 = string.Format(ConstantsDll.ERROR_FORMAT, em);
 									LogDll.WriteErrorLog(" " + s1 + " in VC.1.040090");
 								}
 							}
@@ -551,7 +551,7 @@ namespace MacMBoxExport
 								}
 								catch (Exception ex)
 								{
-									string strException = string.Format(ConstantsDll.TWELVE, ex);
+									string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 									LogDll.WriteErrorLog(" " + strException + " in VC.1.040091");
 								}
 							}
@@ -633,7 +633,7 @@ namespace MacMBoxExport
 											}
 											catch (Exception ex)
 											{
-												string strException = string.Format(ConstantsDll.TWELVE, ex);
+												string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 												LogDll.WriteErrorLog(" " + strException + " in VC.1.117");
 											}
 										}
@@ -687,7 +687,7 @@ namespace MacMBoxExport
 										}
 										catch (Exception ex)
 										{
-											string strException = string.Format(ConstantsDll.TWELVE, ex);
+											string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 											LogDll.WriteErrorLog(" " + strException + " in VC.2.010901");
 											break;
 										}
@@ -704,7 +704,7 @@ namespace MacMBoxExport
 							}
 							catch (Exception ex)
 							{
-								string strException = string.Format(ConstantsDll.TWELVE, ex);
+								string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 								LogDll.WriteErrorLog(" " + strException + " in VC.1.040091098");
 							}
 
@@ -790,7 +790,7 @@ namespace MacMBoxExport
 											}
 											catch (Exception ex)
 											{
-												string strException = string.Format(ConstantsDll.TWELVE, ex);
+												string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 												LogDll.WriteErrorLog(" " + strException + " in VC.1.117");
 											}
 										}
@@ -837,7 +837,7 @@ namespace MacMBoxExport
 										}
 										catch (Exception ex)
 										{
-											string strException = string.Format(ConstantsDll.TWELVE, ex);
+											string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 											LogDll.WriteErrorLog(" " + strException + " in VC.2.010901");
 											break;
 										}
@@ -854,7 +854,7 @@ namespace MacMBoxExport
 						}
 						catch (Exception ex)
 						{
-							string strException = string.Format(ConstantsDll.TWELVE, ex);
+							string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 							LogDll.WriteErrorLog(" " + strException + " in VC.2.01090");
 						}
 
@@ -933,7 +933,7 @@ namespace MacMBoxExport
 									}
 									catch (Exception ex)
 									{
-										string strException = string.Format(ConstantsDll.TWELVE, ex);
+										string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 										LogDll.WriteErrorLog(" " + strException + " in VC.1.117098");
 										continue;
 									}
@@ -973,7 +973,7 @@ namespace MacMBoxExport
 										}
 										catch (Exception ex)
 										{
-											string strException = string.Format(ConstantsDll.TWELVE, ex);
+											string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 											LogDll.WriteErrorLog(" " + strException + " in VC.1.045");
 										}
 										continue;
@@ -1000,7 +1000,7 @@ namespace MacMBoxExport
 										}
 										catch (Exception ex)
 										{
-											string strException = string.Format(ConstantsDll.TWELVE, ex);
+											string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 											LogDll.WriteErrorLog(" " + strException + " in VC.1.045045098");
 											iTotFailedEmailsCount++;
 											try
@@ -1016,7 +1016,7 @@ namespace MacMBoxExport
 											}
 											catch (Exception exe)
 											{
-												string strException1 = string.Format(ConstantsDll.TWELVE, exe);
+												string strException1 = string.Format(ConstantsDll.ERROR_FORMAT, exe);
 												LogDll.WriteErrorLog(" " + strException1 + " in VC.1.045098");
 											}
 											continue;
@@ -1035,7 +1035,7 @@ namespace MacMBoxExport
 										}
 										catch (Exception ex)
 										{
-											string strException = string.Format(ConstantsDll.TWELVE, ex);
+											string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 											LogDll.WriteErrorLog(" " + strException + " in VC.1.02909802098");
 											try
 											{
@@ -1044,7 +1044,7 @@ namespace MacMBoxExport
 											}
 											catch (Exception exe)
 											{
-												string strException1 = string.Format(ConstantsDll.TWELVE, exe);
+												string strException1 = string.Format(ConstantsDll.ERROR_FORMAT, exe);
 												LogDll.WriteErrorLog(" " + strException1 + " in VC.1.02909803098");
 												iTotFailedEmailsCount++;
 
@@ -1117,7 +1117,7 @@ namespace MacMBoxExport
 													}
 													catch (Exception ex)
 													{
-														string strException = string.Format(ConstantsDll.TWELVE, ex);
+														string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 														LogDll.WriteErrorLog(" " + strException + " in VC.1.045");
 													}
 
@@ -1126,9 +1126,9 @@ namespace MacMBoxExport
 											}
 											catch (Exception ex)
 											{
-												string strException = string.Format(ConstantsDll.TWELVE, ex);
+												string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 												LogDll.WriteErrorLog(" " + strException + " in VC.1.047");
-												LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + curMessageNumberInFolder.ToString() + ConstantsDll.FOURSIX + strsTemp);
+												LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + curMessageNumberInFolder.ToString() + ConstantsDll.LOG_FAILED_IN_FOLDER + strsTemp);
 												iTotFailedEmailsCount++;
 												continue;
 											}
@@ -1144,14 +1144,14 @@ namespace MacMBoxExport
 											{
 												m_strId = curMessageNumberInFolder.ToString();
 												strFolderMessSubject = mailMessage.Subject +
-													ConstantsDll.NINE +
+													ConstantsDll.UNDERSCORE +
 													mailMessage.From +
-													ConstantsDll.NINE +
+													ConstantsDll.UNDERSCORE +
 													mailMessage.Date.ToString();
 											}
 											catch (Exception ex)
 											{
-												string strException = string.Format(ConstantsDll.TWELVE, ex);
+												string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 												LogDll.WriteErrorLog(" " + strException + " in VC.1.051");
 											}
 
@@ -1197,7 +1197,7 @@ namespace MacMBoxExport
 													}
 													catch (Exception ex)
 													{
-														string strException = string.Format(ConstantsDll.TWELVE, ex);
+														string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 														LogDll.WriteErrorLog(" " + strException + " in VC.1.055");
 													}
 
@@ -1215,7 +1215,7 @@ namespace MacMBoxExport
 															}
 															catch (Exception ex)
 															{
-																string strException = string.Format(ConstantsDll.TWELVE, ex);
+																string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																LogDll.WriteErrorLog(" " + strException + " in VC.1.056");
 															}
 															try
@@ -1228,7 +1228,7 @@ namespace MacMBoxExport
 															}
 															catch (Exception ex)
 															{
-																string strException = string.Format(ConstantsDll.TWELVE, ex);
+																string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																LogDll.WriteErrorLog(" " + strException + " in VC.1.057");
 															}
 															try
@@ -1241,7 +1241,7 @@ namespace MacMBoxExport
 															}
 															catch (Exception ex)
 															{
-																string strException = string.Format(ConstantsDll.TWELVE, ex);
+																string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																LogDll.WriteErrorLog(" " + strException + " in VC.1.058");
 															}
 														}
@@ -1281,7 +1281,7 @@ namespace MacMBoxExport
 																}
 																catch (Exception ex)
 																{
-																	string strException = string.Format(ConstantsDll.TWELVE, ex);
+																	string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																	LogDll.WriteErrorLog(" " + strException + " in VC.1.113");
 
 																	try
@@ -1295,7 +1295,7 @@ namespace MacMBoxExport
 																	}
 																	catch (Exception exe)
 																	{
-																		string strException1 = string.Format(ConstantsDll.TWELVE, exe);
+																		string strException1 = string.Format(ConstantsDll.ERROR_FORMAT, exe);
 																		LogDll.WriteErrorLog(" " + strException1 + " in VC.1.114");
 																	}
 																}
@@ -1315,24 +1315,24 @@ namespace MacMBoxExport
 																		{
 																			string tempCsvFilePath1 = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
-																			tempCsvFilePath1 = tempCsvFilePath1 + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR +
-																								ConstantsDll.TEN + IMAPDestPath;
+																			tempCsvFilePath1 = tempCsvFilePath1 + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR +
+																								ConstantsDll.SLASH + IMAPDestPath;
 																			if (!Directory.Exists(tempCsvFilePath1))
 																			{
 																				Directory.CreateDirectory(tempCsvFilePath1);
 																			}
 
 																			string strSubjectPart = ToFileNamePart(mailMessage.Subject);
-																			string tempCsvAttFilePath1 = tempCsvFilePath1 + ConstantsDll.TEN + strSubjectPart + ConstantsDll.FIVETHREE;
+																			string tempCsvAttFilePath1 = tempCsvFilePath1 + ConstantsDll.SLASH + strSubjectPart + ConstantsDll.DOT_EML;
 																			int tempCsvAttFilePathcounter1 = 1;
 																			// A numeric suffix is added until the file name is
 																			// unused, so messages with the same subject do not
 																			// overwrite each other. For example, Subject.eml,
-																			// then Subject + NINE + 1.eml, and so on.
+																			// then Subject + UNDERSCORE + 1.eml, and so on.
 																			while (File.Exists(tempCsvAttFilePath1))
 																			{
-																				tempCsvAttFilePath1 = tempCsvFilePath1 + ConstantsDll.TEN + strSubjectPart + ConstantsDll.NINE +
-																									 tempCsvAttFilePathcounter1.ToString() + ConstantsDll.FIVETHREE;
+																				tempCsvAttFilePath1 = tempCsvFilePath1 + ConstantsDll.SLASH + strSubjectPart + ConstantsDll.UNDERSCORE +
+																									 tempCsvAttFilePathcounter1.ToString() + ConstantsDll.DOT_EML;
 																				tempCsvAttFilePathcounter1++;
 																			}
 																			mailMessage.Save(tempCsvAttFilePath1, Aspose.Email.SaveOptions.DefaultEml);
@@ -1348,7 +1348,7 @@ namespace MacMBoxExport
 																			}
 																			catch (Exception ex)
 																			{
-																				string strException = string.Format(ConstantsDll.TWELVE, ex);
+																				string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																				LogDll.WriteErrorLog(" " + strException + " in VC.1.115");
 																			}
 
@@ -1359,7 +1359,7 @@ namespace MacMBoxExport
 																	}
 																	catch (Exception ex)
 																	{
-																		string strException = string.Format(ConstantsDll.TWELVE, ex);
+																		string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																		LogDll.WriteErrorLog(" " + strException + " in VC.1.116");
 																	}
 
@@ -1400,7 +1400,7 @@ namespace MacMBoxExport
 																				}
 																				catch (Exception ex)
 																				{
-																					string strException = string.Format(ConstantsDll.TWELVE, ex);
+																					string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																					LogDll.WriteErrorLog(" " + strException + " in VC.1.117");
 																				}
 																			}
@@ -1418,7 +1418,7 @@ namespace MacMBoxExport
 																	}
 																	catch (Exception ex)
 																	{
-																		string strException = string.Format(ConstantsDll.TWELVE, ex);
+																		string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																		LogDll.WriteErrorLog(" " + strException + " in VC.1.118");
 
 																		// On the third failed attempt (u is 2) the message
@@ -1430,8 +1430,8 @@ namespace MacMBoxExport
 																		{
 																			string tempCsvFilePath1 = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
-																			tempCsvFilePath1 = tempCsvFilePath1 + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN +
-																				ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + IMAPDestPath;
+																			tempCsvFilePath1 = tempCsvFilePath1 + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH +
+																				ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + IMAPDestPath;
 																			if (!Directory.Exists(tempCsvFilePath1))
 																			{
 																				Directory.CreateDirectory(tempCsvFilePath1);
@@ -1440,17 +1440,17 @@ namespace MacMBoxExport
 																			string strTemp = ToFileNamePart("(" + mailMessage.From.DisplayName + ") " + mailMessage.From.Address);
 
 																			string strTemp1 = mailMessage.Subject ?? string.Empty;
-																			strTemp1 = strTemp1.Replace(ConstantsDll.TEN, ConstantsDll.NINE);
+																			strTemp1 = strTemp1.Replace(ConstantsDll.SLASH, ConstantsDll.UNDERSCORE);
 																			strTemp1 = ToFileNamePart(strTemp1);
 
-																			string tempCsvAttFilePath = tempCsvFilePath1 + ConstantsDll.TEN + strTemp
-																									   + ConstantsDll.NINE + strTemp1 + ConstantsDll.FIVETHREE;
+																			string tempCsvAttFilePath = tempCsvFilePath1 + ConstantsDll.SLASH + strTemp
+																									   + ConstantsDll.UNDERSCORE + strTemp1 + ConstantsDll.DOT_EML;
 																			int tempCsvAttFilePathcounter = 1;
 																			while (File.Exists(tempCsvAttFilePath))
 																			{
-																				tempCsvAttFilePath = tempCsvFilePath1 + ConstantsDll.TEN + strTemp
-																										   + ConstantsDll.NINE + strTemp1 +
-																										 ConstantsDll.NINE + tempCsvAttFilePathcounter.ToString() + ConstantsDll.FIVETHREE;
+																				tempCsvAttFilePath = tempCsvFilePath1 + ConstantsDll.SLASH + strTemp
+																										   + ConstantsDll.UNDERSCORE + strTemp1 +
+																										 ConstantsDll.UNDERSCORE + tempCsvAttFilePathcounter.ToString() + ConstantsDll.DOT_EML;
 																				tempCsvAttFilePathcounter++;
 																			}
 																			mailMessage.Save(tempCsvAttFilePath, Aspose.Email.SaveOptions.DefaultEml);
@@ -1471,10 +1471,10 @@ namespace MacMBoxExport
 
 																		// Exceptions whose text matches one of these markers
 																		// are retried without raising iReplace2.
-																		if ((strException.IndexOf(ConstantsDll.FIVEFOUR) != -1) ||
-																			(strException.IndexOf(ConstantsDll.FIVEFIVE) != -1) ||
-																			(strException.IndexOf(ConstantsDll.FIVESIX) != -1) ||
-																			(strException.IndexOf(ConstantsDll.FIVESEVEN) != -1) ||
+																		if ((strException.IndexOf(ConstantsDll.ERR_SOCKET) != -1) ||
+																			(strException.IndexOf(ConstantsDll.ERR_CONNECTION_CLOSED) != -1) ||
+																			(strException.IndexOf(ConstantsDll.ERR_CONNECTION_RESET) != -1) ||
+																			(strException.IndexOf(ConstantsDll.ERR_TIMED_OUT) != -1) ||
 																			(strException.IndexOf(ConstantsDll.FIVEEIGHT) != -1))
 																		{
 																			continue;
@@ -1491,13 +1491,13 @@ namespace MacMBoxExport
 															}
 															catch (Exception ex)
 															{
-																string strException = string.Format(ConstantsDll.TWELVE, ex);
+																string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 																LogDll.WriteErrorLog(" " + strException + " in VC.1.119");
 															}
 														}
 														catch (Exception ex)
 														{
-															string strException = string.Format(ConstantsDll.TWELVE, ex);
+															string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 															LogDll.WriteErrorLog(" " + strException + " in VC.1.120");
 														}
 													}
@@ -1521,7 +1521,7 @@ namespace MacMBoxExport
 													}
 													catch (Exception ex)
 													{
-														string strException = string.Format(ConstantsDll.TWELVE, ex);
+														string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 														LogDll.WriteErrorLog(" " + strException + " in VC.1.169");
 													}
 
@@ -1532,7 +1532,7 @@ namespace MacMBoxExport
 												}
 												catch (Exception ex)
 												{
-													string strException = string.Format(ConstantsDll.TWELVE, ex);
+													string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 													LogDll.WriteErrorLog(" " + strException + " in VC.1.170");
 												}
 
@@ -1541,7 +1541,7 @@ namespace MacMBoxExport
 										}
 										catch (Exception eOte)
 										{
-											string strException = string.Format(ConstantsDll.TWELVE, eOte);
+											string strException = string.Format(ConstantsDll.ERROR_FORMAT, eOte);
 											LogDll.WriteErrorLog(" " + strException + " in VC.1.171");
 
 											try
@@ -1552,12 +1552,12 @@ namespace MacMBoxExport
 												{
 													strTemp4 += ConstantsDll.SEVENFOUR + m_strId.ToString() + "(" +
 															strFolderMessSubject +
-															ConstantsDll.TENTWOEIGHT;
+															ConstantsDll.CLOSE_PAREN;
 												}
 											}
 											catch (Exception ex)
 											{
-												string strException1 = string.Format(ConstantsDll.TWELVE, ex);
+												string strException1 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 												LogDll.WriteErrorLog(" " + strException1 + " in VC.1.172");
 											}
 										}
@@ -1575,7 +1575,7 @@ namespace MacMBoxExport
 										}
 										catch (Exception ex)
 										{
-											string strException = string.Format(ConstantsDll.TWELVE, ex);
+											string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 											LogDll.WriteErrorLog(" " + strException + " in VC.1.173");
 										}
 									}
@@ -1623,7 +1623,7 @@ namespace MacMBoxExport
 									}
 									catch (Exception ex)
 									{
-										string strException = string.Format(ConstantsDll.TWELVE, ex);
+										string strException = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 										LogDll.WriteErrorLog(" " + strException + " in VC.2.01010981");
 										break;
 									}
@@ -1730,15 +1730,15 @@ namespace MacMBoxExport
 					// set.
 					if (StopFlag == true)
 					{
-						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENEIGHT;
+						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
 					}
 					else if (iFlag1 == 2)
 					{
-						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENNINE;
+						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
 					}
 					else
 					{
-						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.SEVENFIVE;
+						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
 					}
 
 					// The overall bar is moved to the end of this folder, whatever partial
@@ -1749,17 +1749,17 @@ namespace MacMBoxExport
 						UpdateProgressBar();
 					});
 
-					LogDll.WriteLog(ConstantsDll.FOUREIGHT + Constants.class1Obj.inputListFin[iForIndex]);
+					LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
 					if (iExportType == 24 || iExportType == 25)
 					{
-						LogDll.WriteLog(ConstantsDll.EIGHTONE + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+						LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
 					}
 					else
 					{
-						LogDll.WriteLog(ConstantsDll.EIGHTTWO + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+						LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
 					}
 
-					LogDll.WriteLog(ConstantsDll.EIGHTTHREE + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+					LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
 					try
 					{
 						// The failed-message list is written only when there is more than one
@@ -1809,7 +1809,7 @@ namespace MacMBoxExport
 							}
 						}
 
-						LogDll.WriteLog(ConstantsDll.EIGHTFOUR + strtemp11);
+						LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strtemp11);
 					}
 
 					if (iLibFlag == 2 && FailedList.Count > 0)
@@ -1828,10 +1828,10 @@ namespace MacMBoxExport
 							}
 						}
 
-						LogDll.WriteLog(ConstantsDll.EIGHTFOUR + strtemp11);
+						LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strtemp11);
 					}
 
-					LogDll.WriteLog(ConstantsDll.EIGHTFIVE + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+					LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
 
 					if (iExportType == 24)
 					{
@@ -1844,7 +1844,7 @@ namespace MacMBoxExport
 					}
 
 					LogDll.WriteLog(ConstantsDll.SIX);
-					LogDll.WriteLog(ConstantsDll.FOUR);
+					LogDll.WriteLog(ConstantsDll.CRLF);
 					iCurMsgFilesCount++;
 					iForIndex++;
 				}
@@ -1863,7 +1863,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception oEx)
 			{
-				string strException = string.Format(ConstantsDll.TWELVE, oEx);
+				string strException = string.Format(ConstantsDll.ERROR_FORMAT, oEx);
 				LogDll.WriteErrorLog(" " + strException + " in VC.1.272");
 
 				BeginInvokeOnMainThread(delegate {
@@ -1874,7 +1874,7 @@ namespace MacMBoxExport
 
 		/// <summary>
 		/// Replaces every character that cannot appear in a file name, as well as both directory
-		/// separators, with NINE. Null or empty input is returned unchanged.
+		/// separators, with UNDERSCORE. Null or empty input is returned unchanged.
 		/// </summary>
 		private static string ToFileNamePart(string strName)
 		{
@@ -1884,9 +1884,9 @@ namespace MacMBoxExport
 			}
 			foreach (char c in Path.GetInvalidFileNameChars())
 			{
-				strName = strName.Replace(c.ToString(), ConstantsDll.NINE);
+				strName = strName.Replace(c.ToString(), ConstantsDll.UNDERSCORE);
 			}
-			return strName.Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.NINE).Replace(Path.AltDirectorySeparatorChar.ToString(), ConstantsDll.NINE);
+			return strName.Replace(Path.DirectorySeparatorChar.ToString(), ConstantsDll.UNDERSCORE).Replace(Path.AltDirectorySeparatorChar.ToString(), ConstantsDll.UNDERSCORE);
 		}
 
 		#endregion

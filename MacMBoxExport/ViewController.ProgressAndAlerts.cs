@@ -34,27 +34,27 @@ namespace MacMBoxExport
 				
 				if (Constants.class1Obj.ConvertedEMailsPerFolderCountList.Count == ConstantsDll.ZEDL) {
                 if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS) {
-                    Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[ConstantsDll.ZEDL] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[ConstantsDll.ZEDL], Constants.class1Obj.TotEMailsPerFolderCountList[ConstantsDll.ZEDL].ToString(), "0", "0", Constants.class1Obj.ExportedStatusList[ConstantsDll.ZEDL]));
+                    Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[ConstantsDll.ZEDL] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[ConstantsDll.ZEDL], Constants.class1Obj.TotEMailsPerFolderCountList[ConstantsDll.ZEDL].ToString(), "0", "0", Constants.class1Obj.ExportedStatusList[ConstantsDll.ZEDL]));
                 } else {
-                    Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[ConstantsDll.ZEDL] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[ConstantsDll.ZEDL], Constants.class1Obj.TotEMailsPerFolderCountList[ConstantsDll.ZEDL].ToString(), "0", "0", Constants.class1Obj.ExportedStatusList[ConstantsDll.ZEDL]));
+                    Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[ConstantsDll.ZEDL] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[ConstantsDll.ZEDL], Constants.class1Obj.TotEMailsPerFolderCountList[ConstantsDll.ZEDL].ToString(), "0", "0", Constants.class1Obj.ExportedStatusList[ConstantsDll.ZEDL]));
                 }
 			} else {
 				for (int iCounter = ConstantsDll.ZEDL; iCounter < iFileCountForDispaly; iCounter++) {
                     if (iExportType == 24 || iExportType == 25 || iExportType == 27) {
                         if (Constants.class1Obj.inputListFin.Count >= iCounter + 1 && Constants.class1Obj.TotEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.ConvertedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.DeletedAttPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.ExportedStatusList.Count >= iCounter + 1) {
 							if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS) {
-                            Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[iCounter] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.DeletedAttPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
+                            Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[iCounter] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.DeletedAttPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
 							} else {
-								Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[iCounter] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.DeletedAttPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
+								Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[iCounter] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.DeletedAttPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
 							}
 						}
 					}
 					else {
                         if (Constants.class1Obj.inputListFin.Count >= iCounter + 1 && Constants.class1Obj.TotEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.ConvertedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.FailedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.ExportedStatusList.Count >= iCounter + 1) {
 							if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS) {
-                            Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[iCounter] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.FailedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
+                            Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[iCounter] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.FailedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
 							} else {
-								Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[iCounter] + ConstantsDll.TEN + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.FailedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
+								Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[iCounter] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.FailedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
 							}
 						}
 					}
@@ -67,7 +67,7 @@ namespace MacMBoxExport
 			Tab4FileCount.DoubleValue = (double)iCurMsgFilesCount;
  		}
 		catch(Exception exp) {
-			string strExp = string.Format(ConstantsDll.TWELVE, exp);
+			string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 			LogDll.WriteErrorLog(" " + strExp + " in UpdateExportStatus func");
 		}
 		}
@@ -77,7 +77,7 @@ namespace MacMBoxExport
         Tab4ProgressBar.DoubleValue = Progress;
 
     } catch (Exception e) {
-      string strExp = string.Format(ConstantsDll.TWELVE, e);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, e);
       LogDll.WriteErrorLog(" " + strExp + " in UpdateProgressBar func");
     }
   }
@@ -96,7 +96,7 @@ namespace MacMBoxExport
     });
     
     } catch (Exception exp) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exp);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
       LogDll.WriteErrorLog(" " + strExp + " in UPBFT1.01");
     }
   }
@@ -113,7 +113,7 @@ namespace MacMBoxExport
             UpdateIntermediateProgressBar();
         });
     } catch (Exception exp) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exp);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
       LogDll.WriteErrorLog(" " + strExp + " in UPBFGDT.01");
     }
   }
@@ -129,7 +129,7 @@ namespace MacMBoxExport
             UpdateIntermediateProgressBar();
         });
     } catch (Exception exp) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exp);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
       LogDll.WriteErrorLog(" " + strExp + " in UPBFGDT.01");
     }
   }
@@ -137,7 +137,7 @@ namespace MacMBoxExport
     try {
       Tab4ProgressBar.DoubleValue = ConstantsDll.dProgress;
     } catch (Exception e) {
-      string strExp = string.Format(ConstantsDll.TWELVE, e);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, e);
       LogDll.WriteErrorLog(" " + strExp + " in UPBFT2.01");
     }
   }
@@ -146,7 +146,7 @@ namespace MacMBoxExport
     try {
         Tab4ProgressBar.DoubleValue = IntermediateProgress;
     } catch (Exception e) {
-      string strExp = string.Format(ConstantsDll.TWELVE, e);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, e);
       LogDll.WriteErrorLog(" " + strExp + " in UpdateIntermediateProgressBar func");
     }
   }
@@ -166,7 +166,7 @@ namespace MacMBoxExport
       try {
         sourceLoginFlag = false;
       }catch (Exception exp) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exp);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
         LogDll.WriteErrorLog(" " + strExp + " in OEC0101");
       }
       StopButton.Title = "Show Report";
@@ -227,11 +227,11 @@ namespace MacMBoxExport
       }
       if (respond == ConstantsDll.ONTHDL) {
         string sMsg = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-        sMsg = sMsg + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + "Log.txt";
+        sMsg = sMsg + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + "Log.txt";
         try {
           Process.Start("open", sMsg);
         } catch (Exception exp) {
-        string strExp = string.Format(ConstantsDll.TWELVE, exp);
+        string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
           LogDll.WriteErrorLog(" " + strExp + " in OEC01");
         }
       }
@@ -239,7 +239,7 @@ namespace MacMBoxExport
         Process.Start("open", DFP);
       }
     } catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
       LogDll.WriteErrorLog(" " + strExp + " in OEC02");
     }
   }
@@ -252,7 +252,7 @@ namespace MacMBoxExport
           imapClient.Dispose();
         }
       } catch (Exception exp) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exp);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
         LogDll.WriteErrorLog(" " + strExp + " in OECICOE0101");
       }
       try {
@@ -260,7 +260,7 @@ namespace MacMBoxExport
           imapClientDest.Dispose();
         }
       } catch (Exception exp) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exp);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
         LogDll.WriteErrorLog(" " + strExp + " in OECICOE0102");
       }
       StopButton.Title = "Show Report";
@@ -292,7 +292,7 @@ namespace MacMBoxExport
                 AlertStyle = NSAlertStyle.Informational,
                 InformativeText = strStopMessage,
                 Icon = NSImage.ImageNamed(NSImageName.Caution),
-                MessageText = ConstantsDll.SEVENEIGHT
+                MessageText = ConstantsDll.STATUS_STOPPED
             };
             alert.AddButton("Ok");
             alert.AddButton("Cancel");
@@ -308,11 +308,11 @@ namespace MacMBoxExport
       }
             if (respond == ConstantsDll.ONTHDL) {
                 string sMsg = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                sMsg = sMsg + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.TEN + "Log.txt";
+                sMsg = sMsg + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + ConstantsDll.SLASH + "Log.txt";
         try {
           Process.Start("open", sMsg);
         } catch (Exception exp) {
-        string strExp = string.Format(ConstantsDll.TWELVE, exp);
+        string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
           LogDll.WriteErrorLog(" " + strExp + " in OECICOE01");
         }
       }
@@ -321,7 +321,7 @@ namespace MacMBoxExport
 			Process.Start("open", strDestFilePathTab3);
       }
     } catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
       LogDll.WriteErrorLog(" " + strExp + " in OECICOE02");
     }
   }
@@ -388,7 +388,7 @@ namespace MacMBoxExport
       iTotFoldersSkippedCount = ConstantsDll.ZEDL;
       curFolderList.Clear();
     } catch (Exception exp) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exp);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
       LogDll.WriteErrorLog(" " + strExp + " in VC.TI01");
     }
   }
@@ -420,7 +420,7 @@ namespace MacMBoxExport
       }
       iAlertFlag = ConstantsDll.ZEDL;
     } catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
       LogDll.WriteErrorLog(" " + strExp + " in VC.C1A01");
       Connection1AlertFlag = true;
     }
@@ -444,7 +444,7 @@ namespace MacMBoxExport
       Connection1AlertResponse = 1;
       iAlert1Flag = ConstantsDll.ZEDL;
     } catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
       LogDll.WriteErrorLog(" " + strExp + " in VC.C1A01");
     }
   }
@@ -459,7 +459,7 @@ namespace MacMBoxExport
             };
 			alert.RunModal();
     } catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
       LogDll.WriteErrorLog(" " + strExp + " in VC.ILA01");
     }
     try {
@@ -476,7 +476,7 @@ namespace MacMBoxExport
 					break;
 			}
     } catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
       LogDll.WriteErrorLog(" " + strExp + " in VC.ITOA02");
     }
   }
@@ -490,7 +490,7 @@ namespace MacMBoxExport
             };
 			alert.RunModal();
 		} catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
 			LogDll.WriteErrorLog(" " + strExp + " in VC.ITOA01");
 		}
     try {
@@ -507,7 +507,7 @@ namespace MacMBoxExport
 						break;
 				}
     } catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
 			LogDll.WriteErrorLog(" " + strExp + " in VC.ITOA02");
 		}
 	}
@@ -521,7 +521,7 @@ namespace MacMBoxExport
             };
 			alert.RunModal();
 		} catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
 			LogDll.WriteErrorLog(" " + strExp + " in VC.IA01");
 		}
 	}
@@ -535,7 +535,7 @@ namespace MacMBoxExport
 			};
 			alert.RunModal();
 		} catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
 			LogDll.WriteErrorLog(" " + strExp + " in VC.ILE01");
 		}
 	}
@@ -550,7 +550,7 @@ namespace MacMBoxExport
                 };
 				alert.RunModal();
 			} catch (Exception exc) {
-      string strExp = string.Format(ConstantsDll.TWELVE, exc);
+      string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exc);
 				LogDll.WriteErrorLog(" " + strExp + " in VC.MEA01");
 			}
 		}
@@ -605,7 +605,7 @@ namespace MacMBoxExport
 				}
 
 			} catch (Exception exp) {
-			string strExp = string.Format(ConstantsDll.TWELVE, exp);
+			string strExp = string.Format(ConstantsDll.ERROR_FORMAT, exp);
 				LogDll.WriteErrorLog(" " + strExp + " in VC.T2MBLR.01");
 				string emailLogin = "";
 				try {
@@ -635,7 +635,7 @@ namespace MacMBoxExport
 						}
 					}
 				} catch (Exception exp1) {
-				string strExp1 = string.Format(ConstantsDll.TWELVE, exp1);
+				string strExp1 = string.Format(ConstantsDll.ERROR_FORMAT, exp1);
 					LogDll.WriteErrorLog(" " + strExp1 + " in VC.T2MBLR.02");
 
 				}

@@ -81,7 +81,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ex);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + st + " in VC.SAFHC.001");
 			}
 		}
@@ -247,7 +247,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ex);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + st + " in VC.SLVC01");
 			}
 		}
@@ -288,13 +288,13 @@ namespace MacMBoxExport
 				else if (StopButton.Title == "Show Report")
 				{
 					string strReportPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-					strReportPath = strReportPath + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR + "/Log.txt";
+					strReportPath = strReportPath + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR + "/Log.txt";
 					System.Diagnostics.Process.Start("open", strReportPath);
 				}
 			}
 			catch (Exception ec)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ec);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ec);
 				LogDll.WriteErrorLog(" " + st + " in VC.T4StopButtonClick func");
 			}
 		}
@@ -346,7 +346,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ex);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + st + " in SYC01");
 			}
 		}
@@ -382,7 +382,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ex);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + st + " in VC.T1B1PHC01");
 			}
 		}
@@ -434,7 +434,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ex);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + st + " in VC.T1H1C01");
 			}
 		}
@@ -447,7 +447,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ex);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + st + " in VC.T1HC01");
 			}
 		}
@@ -599,7 +599,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ex);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + st + " in VC.T1RC01");
 			}
 		}
@@ -612,7 +612,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				var st = string.Format(ConstantsDll.TWELVE, ex);
+				var st = string.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + st + " in VC.T1H1C01");
 			}
 		}

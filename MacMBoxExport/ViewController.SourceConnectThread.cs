@@ -55,7 +55,7 @@ namespace MacMBoxExport
                         catch (System.Exception 
                         e)
                         {
-                            string strErr = string.Format(ConstantsDll.TWELVE, e);
+                            string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e);
                             LogDll.WriteErrorLog(" " + strErr + " in VC.FDFT2.001");
                         }
                         Node parentNode = objRoot;
@@ -111,11 +111,11 @@ namespace MacMBoxExport
                                 }
                                 catch (System.Exception e)
                                 {
-                                    string strErr = string.Format(ConstantsDll.TWELVE, e);
+                                    string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                     LogDll.WriteErrorLog(" " + strErr + " in VC.FDFT2T.003");
                                     nTotalMessageCount = 0;
                                 }
-                                string localfullname1 = subDirInfo[i] + ConstantsDll.TENTWONINE + nTotalMessageCount + ConstantsDll.TENTWOEIGHT;
+                                string localfullname1 = subDirInfo[i] + ConstantsDll.OPEN_PAREN + nTotalMessageCount + ConstantsDll.CLOSE_PAREN;
                                 string fullPath = curdir;
                                 if (isPrefixed == 1)
                                 {
@@ -174,12 +174,12 @@ namespace MacMBoxExport
                                 }
                                 catch (System.Exception e)
                                 {
-                                    string strErr = string.Format(ConstantsDll.TWELVE, e);
+                                    string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                     LogDll.WriteErrorLog(" " + strErr + " in VC.FDFT2T.004");
                                     nTotalMessageCount = 0;
                                 }
                                 ij++;
-                                string localfullname2 = dirInfo + ConstantsDll.TENTWONINE + nTotalMessageCount + ConstantsDll.TENTWOEIGHT;
+                                string localfullname2 = dirInfo + ConstantsDll.OPEN_PAREN + nTotalMessageCount + ConstantsDll.CLOSE_PAREN;
                                 string fullPath = curdir;
                                 if (isPrefixed == 1)
                                 {
@@ -216,7 +216,7 @@ namespace MacMBoxExport
                 }
                 catch (System.Exception e)
                 {
-                    string strErr = string.Format(ConstantsDll.TWELVE, e);
+                    string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strErr + " in VC.FDFT2.006");
                     try
                     {
@@ -305,7 +305,7 @@ namespace MacMBoxExport
                             for (int i = depth; i < subDirInfo.Length; i++)
                             {
                                 curdir = (i == 0) ? subDirInfo[i] : curdir + imapClient.Delimiter + subDirInfo[i];
-                                string localfullname1 = subDirInfo[i] + ConstantsDll.TENTWONINE + nTotalMessageCount + ConstantsDll.TENTWOEIGHT;
+                                string localfullname1 = subDirInfo[i] + ConstantsDll.OPEN_PAREN + nTotalMessageCount + ConstantsDll.CLOSE_PAREN;
                                 string fullPath = curdir;
                                 if (isPrefixed == 1)
                                 {
@@ -352,7 +352,7 @@ namespace MacMBoxExport
                                     curdir = curdir + imapClient.Delimiter + dirInfo;
                                 }
                                 ij++;
-                                string localfullname2 = dirInfo + ConstantsDll.TENTWONINE + nTotalMessageCount + ConstantsDll.TENTWOEIGHT;
+                                string localfullname2 = dirInfo + ConstantsDll.OPEN_PAREN + nTotalMessageCount + ConstantsDll.CLOSE_PAREN;
                                 string fullPath = curdir;
                                 if (isPrefixed == 1)
                                 {
@@ -382,7 +382,7 @@ namespace MacMBoxExport
                 }
                 catch (System.Exception e)
                 {
-                    string strErr = string.Format(ConstantsDll.TWELVE, e);
+                    string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strErr + " in VC.FDFT2T04");
                     return 1;
                 }
@@ -463,8 +463,8 @@ namespace MacMBoxExport
                 {
                     if (bIAmAdminFlagS)
                     {
-                        nodeTree.Name = "Admin (" + Tab1SourceEmail + ConstantsDll.TENTWOEIGHT;
-                        nodeTree.FullName = "Admin (" + Tab1SourceEmail + ConstantsDll.TENTWOEIGHT;
+                        nodeTree.Name = "Admin (" + Tab1SourceEmail + ConstantsDll.CLOSE_PAREN;
+                        nodeTree.FullName = "Admin (" + Tab1SourceEmail + ConstantsDll.CLOSE_PAREN;
                         nodeTree.Fid = 999;
                     }
                     else {
@@ -549,7 +549,7 @@ namespace MacMBoxExport
             {
                 BeginInvokeOnMainThread(() => { Tab2StopBusyCursor(); });
                 BeginInvokeOnMainThread(() => { Tab2UIStatusUpdatePostOLMScan(); });
-                string strErr = string.Format(ConstantsDll.TWELVE, ie);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, ie);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.bkThreadTab1Next_DoWork func");
             }
         }
@@ -562,7 +562,7 @@ namespace MacMBoxExport
             }
             catch (System.Exception e1)
             {
-                string strErr = string.Format(ConstantsDll.TWELVE, e1);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e1);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.ENB01");
             }
         }
@@ -575,7 +575,7 @@ namespace MacMBoxExport
             }
             catch (System.Exception e1)
             {
-                string strErr = string.Format(ConstantsDll.TWELVE, e1);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e1);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.EBB01");
             }
         }
@@ -602,7 +602,7 @@ namespace MacMBoxExport
                 Tab1ProgressBar.StopAnimation(this);
                 Tab1ConnectionStatusText.StringValue = "Connection failed. No internet.";
                 BeginInvokeOnMainThread(() => { EnableTab1LoginButton(); });
-                string strErr = string.Format(ConstantsDll.TWELVE, e);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.CFIC01");
                 return false;
             }
@@ -621,7 +621,7 @@ namespace MacMBoxExport
             }
             catch (System.Exception e)
             {
-                string strErr = string.Format(ConstantsDll.TWELVE, e);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.CFIC1.01");
                 return false;
             }
@@ -670,7 +670,7 @@ namespace MacMBoxExport
             }
             catch (System.Exception e)
             {
-                string strErr = string.Format(ConstantsDll.TWELVE, e);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.getSubDirInfo func");
                 return null;
             }
@@ -753,7 +753,7 @@ namespace MacMBoxExport
             }
             catch (System.Exception e1)
             {
-                string strErr = string.Format(ConstantsDll.TWELVE, e1);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e1);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.Tab2UIStatusUpdatePostOLMScan func");
             }
         }
@@ -765,7 +765,7 @@ namespace MacMBoxExport
             }
             catch (System.Exception e1)
             {
-                string strErr = string.Format(ConstantsDll.TWELVE, e1);
+                string strErr = string.Format(ConstantsDll.ERROR_FORMAT, e1);
                 LogDll.WriteErrorLog(" " + strErr + " in VC.Tab2ScanInProgressStatusUpdate func");
             }
         }
@@ -790,7 +790,7 @@ namespace MacMBoxExport
                     }
                 }
             }
-            catch (System.Exception e) { string.Format(ConstantsDll.TWELVE, e); };
+            catch (System.Exception e) { string.Format(ConstantsDll.ERROR_FORMAT, e); };
         }
 
     }

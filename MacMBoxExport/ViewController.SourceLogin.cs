@@ -105,7 +105,7 @@ namespace MacMBoxExport
                             {
                                 subFolderName = folder.Name.Remove(0, subindex + 1);
                             }
-                            formedSubFolderEntry = subFolderName + ConstantsDll.TENTWONINE + ConstantsDll.ZEDL + ConstantsDll.TENTWOEIGHT;
+                            formedSubFolderEntry = subFolderName + ConstantsDll.OPEN_PAREN + ConstantsDll.ZEDL + ConstantsDll.CLOSE_PAREN;
                         }
                         else
                         {
@@ -114,7 +114,7 @@ namespace MacMBoxExport
                             {
                                 subFolderName = FolderInfo.Name.Remove(0, subindex + 1);
                             }
-                            formedSubFolderEntry = subFolderName + ConstantsDll.TENTWONINE + FolderInfo.TotalMessageCount + ConstantsDll.TENTWOEIGHT;
+                            formedSubFolderEntry = subFolderName + ConstantsDll.OPEN_PAREN + FolderInfo.TotalMessageCount + ConstantsDll.CLOSE_PAREN;
                             iMsgs = FolderInfo.TotalMessageCount;
                         }
                         Pid = Pid + 1;
@@ -144,14 +144,14 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string strLog = string.Format(ConstantsDll.TWELVE, e);
+                        string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + strLog + " in VC.GSSD02");
                     }
                 }
             }
             catch (Exception e1)
             {
-                string strLog = string.Format(ConstantsDll.TWELVE, e1);
+                string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e1);
                 LogDll.WriteErrorLog(" " + strLog + " in VC.GSSD03");
             }
         }
@@ -202,7 +202,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strLog = string.Format(ConstantsDll.TWELVE, e);
+                string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strLog + " in VC.T1NT_L03");
                 return 1;
             }
@@ -255,7 +255,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strLog = string.Format(ConstantsDll.TWELVE, e);
+                string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strLog + " in VC.T1NT_L0301");
                 return 1;
             }
@@ -403,7 +403,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string strLog = string.Format(ConstantsDll.TWELVE, e);
+                            string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                             LogDll.WriteErrorLog(" " + strLog + " in VC.T1EWSL01");
                         }
                     }
@@ -455,7 +455,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string strLog = string.Format(ConstantsDll.TWELVE, e);
+                        string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + strLog + " in VC.T1EWSL02");
                         return 1;
                     }
@@ -473,7 +473,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string strLog = string.Format(ConstantsDll.TWELVE, e);
+                            string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                             LogDll.WriteErrorLog(" " + strLog + " in VC.T1EWSL03");
                             return 1;
                         }
@@ -482,7 +482,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strLog = string.Format(ConstantsDll.TWELVE, e);
+                string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strLog + " in VC.T1EWSL02");
                 return 1;
             }
@@ -529,7 +529,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string strLog = string.Format(ConstantsDll.TWELVE, e);
+                        string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + strLog + " in VC.FDFT2TO.007");
                         break;
                     }
@@ -574,7 +574,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string strLog = string.Format(ConstantsDll.TWELVE, e);
+                        string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + strLog + " in DL.IL.001");
                     }
 
@@ -592,7 +592,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string strLog = string.Format(ConstantsDll.TWELVE, e);
+                        string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + strLog + " in DL.IL.002");
                     }
 
@@ -664,7 +664,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string strLog = string.Format(ConstantsDll.TWELVE, e);
+                        string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + strLog + " in DL.IL.003");
                         return 2;
                     }
@@ -696,7 +696,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string strLog = string.Format(ConstantsDll.TWELVE, e);
+                        string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + strLog + " in DL.IL.004");
                         return 2;
                     }
@@ -737,7 +737,7 @@ namespace MacMBoxExport
                     }
                     catch (Exception e)
                     {
-                        string strLog = string.Format(ConstantsDll.TWELVE, e);
+                        string strLog = string.Format(ConstantsDll.ERROR_FORMAT, e);
                         LogDll.WriteErrorLog(" " + strLog + " in DL.IL.005");
                         return 1;
                     }

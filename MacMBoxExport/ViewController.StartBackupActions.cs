@@ -516,7 +516,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex41)
                 {
-                    string message412 = String.Format(ConstantsDll.TWELVE, ex41);
+                    string message412 = String.Format(ConstantsDll.ERROR_FORMAT, ex41);
                     LogDll.WriteErrorLog(" " + message412 + " in VC.T2SBC02.001");
                 }
                 Tab2WaitCursor.Hidden = false;
@@ -591,9 +591,9 @@ namespace MacMBoxExport
                 DateTime tempNow = DateTime.Now;
                 // tempDate is entry 15 of the current culture's DateTime format list for this
                 // moment, so the suffix follows the user's locale. DFP joins strDestFilePathTab3,
-                // ConstantsDll.TEN and that stamp, giving each run its own folder name.
+                // ConstantsDll.SLASH and that stamp, giving each run its own folder name.
                 string tempDate = tempNow.GetDateTimeFormats()[15];
-                DFP = strDestFilePathTab3 + ConstantsDll.TEN + tempDate;
+                DFP = strDestFilePathTab3 + ConstantsDll.SLASH + tempDate;
                 // No local folder is made for the titles listed here. For TENTWOFOUR the folder is
                 // made only when bFilter8 is set. Every other title also records DFP in
                 // filePathExportEmail.
@@ -619,7 +619,7 @@ namespace MacMBoxExport
                         // If the dated folder cannot be created, the error is logged and DFP falls
                         // back to strDestFilePathTab3 itself, so the run still goes ahead in the
                         // chosen root.
-                        string message03 = String.Format(ConstantsDll.TWELVE, ex03);
+                        string message03 = String.Format(ConstantsDll.ERROR_FORMAT, ex03);
                         LogDll.WriteErrorLog(" " + message03 + " in VC.NextButtonClick03 func");
                         DFP = strDestFilePathTab3;
                     }
@@ -637,7 +637,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception ex41)
                 {
-                    string message411 = String.Format(ConstantsDll.TWELVE, ex41);
+                    string message411 = String.Format(ConstantsDll.ERROR_FORMAT, ex41);
                     LogDll.WriteErrorLog(" " + message411 + " in VC.T2SBC02");
                 }
                 BackgroundWorker bw1 = new BackgroundWorker();
@@ -783,7 +783,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex02)
             {
-                string message02 = String.Format(ConstantsDll.TWELVE, ex02);
+                string message02 = String.Format(ConstantsDll.ERROR_FORMAT, ex02);
                 LogDll.WriteErrorLog(" " + message02 + " in VC.T3AEHC01");
             }
         }
@@ -885,7 +885,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex06)
             {
-                string message06 = String.Format(ConstantsDll.TWELVE, ex06);
+                string message06 = String.Format(ConstantsDll.ERROR_FORMAT, ex06);
                 LogDll.WriteErrorLog(" " + message06 + " in T3C1BHC01");
             }
         }
@@ -908,7 +908,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex06)
             {
-                string message06 = String.Format(ConstantsDll.TWELVE, ex06);
+                string message06 = String.Format(ConstantsDll.ERROR_FORMAT, ex06);
                 // This uses the same T3C1BHC01 tag as the Bcc help handler, so a log entry with
                 // that tag can come from either handler.
                 LogDll.WriteErrorLog(" " + message06 + " in T3C1BHC01");
@@ -934,7 +934,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex06)
             {
-                string message06 = String.Format(ConstantsDll.TWELVE, ex06);
+                string message06 = String.Format(ConstantsDll.ERROR_FORMAT, ex06);
                 LogDll.WriteErrorLog(" " + message06 + " in T3C1CHC01");
             }
         }

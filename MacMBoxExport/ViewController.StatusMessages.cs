@@ -386,17 +386,17 @@ namespace MacMBoxExport
 
         private void ti()
         {
-            ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+            ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
         }
 
         private void tj()
         {
-            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.THREETHREE);
+            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_REMOVED);
         }
 
         private void tk()
         {
-            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.FOURONE);
+            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_EXTRACTED);
         }
 
         private void tl()
@@ -876,22 +876,22 @@ namespace MacMBoxExport
 
         private void xc()
         {
-            ChangeColumnName(ConstantsDll.TWOSIX, ConstantsDll.TWOSEVEN);
+            ChangeColumnName(ConstantsDll.COLUMN_CONVERTED, ConstantsDll.COLUMN_FAILED);
         }
 
         private void xd()
         {
-            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.THREETHREE);
+            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_REMOVED);
         }
 
         private void xe()
         {
-            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.FOURONE);
+            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_ATT_EXTRACTED);
         }
 
         private void xf()
         {
-            ChangeColumnName(ConstantsDll.THREETWO, ConstantsDll.ONEONEFOUR);
+            ChangeColumnName(ConstantsDll.COLUMN_PROCESSED, ConstantsDll.COLUMN_EMAIL_IDS_EXTRACTED);
         }
 
         private void xg()

@@ -77,7 +77,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				String StrLog = String.Format(ConstantsDll.TWELVE, ex);
+				String StrLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + StrLog + " in VC.T1EL1.01");
 				return 1;
 			}
@@ -110,7 +110,7 @@ namespace MacMBoxExport
 			}
 			catch (Exception ex)
 			{
-				String StrLog = String.Format(ConstantsDll.TWELVE, ex);
+				String StrLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
 				LogDll.WriteErrorLog(" " + StrLog + " in VC.T1EL1.01");
 				return 1;
 			}

@@ -31,10 +31,10 @@ namespace MacMBoxExport
         // so an earlier backup is never overwritten.
         string NewPstFilePath()
         {
-            string strPstFilePath = DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.ELEVEN;
+            string strPstFilePath = DFP + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.ELEVEN;
             for (int iIndx = 1; System.IO.File.Exists(strPstFilePath) == true; iIndx++)
             {
-                strPstFilePath = DFP + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + iIndx.ToString() + ConstantsDll.ELEVEN;
+                strPstFilePath = DFP + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + iIndx.ToString() + ConstantsDll.ELEVEN;
             }
             return strPstFilePath;
         }
@@ -53,9 +53,9 @@ namespace MacMBoxExport
                 LogDll.WriteLog(ConstantsDll.SIX);
                 LogDll.WriteLog(ConstantsDll.SEVEN + DateTime.Now.ToString());
                 LogDll.WriteLog(ConstantsDll.SIX);
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
                 LogDll.WriteLog(ConstantsDll.THREE + Constants.class1Obj.GetExportTypeString(iExportType));
-                LogDll.WriteLog(ConstantsDll.FOUR);
+                LogDll.WriteLog(ConstantsDll.CRLF);
                 ThreadInitializaion();
                 ConstantsDll.iFileIndexForProgress = 0;
                 ConstantsDll.iLastUpload = 0;
@@ -115,15 +115,15 @@ namespace MacMBoxExport
                         }
                         else if (iExportType >= 13 && iExportType <= 19 && !bDF)
                         {
-                            DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.NINE + strDate;
+                            DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDate;
                             Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
                         }
                     }
                     // In a batch each account's folders go under the account's name.
-                    string sPath = e.Argument == null ? sFolder : sUser + ConstantsDll.TEN + sFolder;
+                    string sPath = e.Argument == null ? sFolder : sUser + ConstantsDll.SLASH + sFolder;
                     curFolderList.Insert(iForIndex, sPath);
                     bool bSkip = !bLogin || (!EmptyFolderFlag && Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0);
-                    string sStatus = !bLogin ? ConstantsDll.SEVENNINE : bSkip ? ConstantsDll.FIFTEEN : ConstantsDll.FOURTWO;
+                    string sStatus = !bLogin ? ConstantsDll.STATUS_FAILED : bSkip ? ConstantsDll.FIFTEEN : ConstantsDll.STATUS_IN_PROGRESS;
                     // The folder's place in the destination, which the retry worker finds by
                     // folder index.
                     folderInfo_Write = pstRoot;
@@ -165,14 +165,14 @@ namespace MacMBoxExport
                         }
                         else
                         {
-                            Directory.CreateDirectory(DFP + ConstantsDll.TEN + sPath);
+                            Directory.CreateDirectory(DFP + ConstantsDll.SLASH + sPath);
                         }
                     }
                     catch (Exception ex)
                     {
-                        LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.TWELVE, ex) + " in VC.W.001");
+                        LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.ERROR_FORMAT, ex) + " in VC.W.001");
                         bSkip = true;
-                        sStatus = ConstantsDll.SEVENNINE;
+                        sStatus = ConstantsDll.STATUS_FAILED;
                     }
                     if (iExportType == 0)
                     {
@@ -218,9 +218,9 @@ namespace MacMBoxExport
                         }
                         catch (Exception ex)
                         {
-                            LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.TWELVE, ex) + " in VC.W.002");
+                            LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.ERROR_FORMAT, ex) + " in VC.W.002");
                         }
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = StopFlag ? ConstantsDll.SEVENEIGHT : ConstantsDll.SEVENFIVE;
+                        Constants.class1Obj.ExportedStatusList[iForIndex] = StopFlag ? ConstantsDll.STATUS_STOPPED : ConstantsDll.STATUS_COMPLETED;
                         iCurMsgFilesCount++;
                     }
                     Progress = ProgressValue * (iForIndex + 1);
@@ -262,7 +262,7 @@ namespace MacMBoxExport
             }
             catch (Exception ex)
             {
-                LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.TWELVE, ex) + " in VC.W.003");
+                LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.ERROR_FORMAT, ex) + " in VC.W.003");
             }
             bMainThreadComplete = true;
             BeginInvokeOnMainThread(MainThreadCompleteProc);

@@ -16,7 +16,7 @@ namespace MacMBoxExport
                 try
                 {
                     string strHomePath = Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
-                    strHomePath = strHomePath + ConstantsDll.TEN + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.TEN + ConstantsDll.PRODUCTNAMEDIR;
+                    strHomePath = strHomePath + ConstantsDll.SLASH + ConstantsDll.PRODUCTROOTDIR + ConstantsDll.SLASH + ConstantsDll.PRODUCTNAMEDIR;
 
 
                     if (!System.IO.Directory.Exists(strHomePath))
@@ -26,7 +26,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.IF01");
                 }
 
@@ -38,7 +38,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.IF0101");
                 }
 
@@ -49,7 +49,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.IF02");
                 }
 
@@ -75,7 +75,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.IF0202");
                 }
 
@@ -95,7 +95,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.IF020201");
                 }
 
@@ -176,7 +176,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.IF02-02");
                 }
 
@@ -186,7 +186,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VWA028");
                 }
 
@@ -196,7 +196,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VWA02801");
                 }
 
@@ -206,7 +206,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VWA02802");
                 }
 
@@ -216,7 +216,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VWA02803");
                 }
 
@@ -226,7 +226,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VWA02802101");
                 }
 
@@ -236,7 +236,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VWA02802101");
                 }
 
@@ -246,7 +246,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VWA02802102");
                 }
 
@@ -256,7 +256,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VWA02802102");
                 }
 
@@ -267,7 +267,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.VWA12");
                 }
 
@@ -282,7 +282,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.IF03");
                 }
 
@@ -303,7 +303,7 @@ namespace MacMBoxExport
                 }
                 catch (Exception e)
                 {
-                    string strEx = string.Format(ConstantsDll.TWELVE, e);
+                    string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                     LogDll.WriteErrorLog(" " + strEx + " in VC.IF031");
                 }
 
@@ -418,7 +418,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in VC.initFunc2 func");
             }
         }
@@ -440,7 +440,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in VC.ViewDidLoad func");
             }
         }
@@ -454,7 +454,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in VC.SetWindowTitle func");
             }
         }
@@ -502,7 +502,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in UDE01");
             }
         }
@@ -645,7 +645,7 @@ namespace MacMBoxExport
                         }
                         catch (Exception e)
                         {
-                            string strEx = string.Format(ConstantsDll.TWELVE, e);
+                            string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                             LogDll.WriteErrorLog(" " + strEx + " in VC.GAS.001");
                             dTab3AttSizeCheckDouble1 = 0;
                             bFilter71 = false;
@@ -683,7 +683,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in VC.GAS.002");
                 return false;
             }
@@ -766,7 +766,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in VC.FindFileInInputList func");
                 return false;
             }
@@ -780,7 +780,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in VC.HelpButtonClick func");
             }
         }
@@ -793,7 +793,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in VC.SuportBottonClick func");
             }
         }
@@ -806,7 +806,7 @@ namespace MacMBoxExport
             }
             catch (Exception e)
             {
-                string strEx = string.Format(ConstantsDll.TWELVE, e);
+                string strEx = string.Format(ConstantsDll.ERROR_FORMAT, e);
                 LogDll.WriteErrorLog(" " + strEx + " in VC.BuyBottonClick func");
             }
         }
