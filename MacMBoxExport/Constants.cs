@@ -4,12 +4,12 @@ using Foundation;
 namespace MacMBoxExport
 {
     /// <summary>
-    /// State the window shares with the exporter: class1Obj is the one MailboxExporter the window
+    /// State the window shares with the exporter: exporter is the one MailboxExporter the window
     /// works through; the other members are the small values the two parts read.
     /// </summary>
     public static class Constants
     {
-        public static MailboxExporter class1Obj = new MailboxExporter();
+        public static MailboxExporter exporter = new MailboxExporter();
         public static int ONE = 1;
         public static int ZERO = 0;
         public static int TWO = 2;

@@ -2,7 +2,7 @@
  * Drives the setup, filter and report screens of the backup window. Each [Action] method runs on
  * the main thread when its control is used, and it reads or writes the outlets and shared fields
  * such as the destination path and the sign-in flags. Choosing an administrator CSV loads users
- * through Constants.class1Obj, then hands the enumeration to a BackgroundWorker; a click flag
+ * through Constants.exporter, then hands the enumeration to a BackgroundWorker; a click flag
  * blocks a second load while the first is being set up. Cloud sign-in goes through DropBoxImplDll
  * or GoogleDriveAPIV3Dll, and Google Drive profiles are kept apart by renaming token files in a
  * per-user folder. The date handlers keep the end-day popup within the chosen month, and the
@@ -146,7 +146,7 @@ namespace MacMBoxExport
                         // readCSV returns false when the file cannot be loaded; that path shows an
                         // error, clears both click flags and restores the tab via
                         // Tab2UIStatusUpdatePostOLMScan.
-                        if (Constants.class1Obj.readCSV(strCsvFile) == false)
+                        if (Constants.exporter.readCSV(strCsvFile) == false)
                         {
                             NSAlert ErrorMessage = new NSAlert()
                             {
@@ -173,7 +173,7 @@ namespace MacMBoxExport
                             // The worker starts only when the load produced more than
                             // ConstantsDll.ZEDL users in OfficeAdminUserList; otherwise the same
                             // error-and-restore path runs as for a failed read.
-                            if (Constants.class1Obj.OfficeAdminUserList.Count > ConstantsDll.ZEDL)
+                            if (Constants.exporter.OfficeAdminUserList.Count > ConstantsDll.ZEDL)
                             {
                                 // AdminCSVThread runs on a thread-pool thread through DoWork; no
                                 // RunWorkerCompleted handler is attached here.

@@ -352,19 +352,19 @@ namespace MacMBoxExport
 
                     Aspose.Email.Clients.Exchange.ExchangeMailboxInfo mailboxInfo = null;
                     string strUserNameOffice365Admin = string.Empty;
-                    for (int j = ConstantsDll.ZEDL; j < Enumerable.Count(Constants.class1Obj.OfficeAdminUserList); j++)
+                    for (int j = ConstantsDll.ZEDL; j < Enumerable.Count(Constants.exporter.OfficeAdminUserList); j++)
                     {
                         try
                         {
-                            ClientSource.ImpersonateUser(ItemChoice.PrimarySmtpAddress, Constants.class1Obj.OfficeAdminUserList[j]);
+                            ClientSource.ImpersonateUser(ItemChoice.PrimarySmtpAddress, Constants.exporter.OfficeAdminUserList[j]);
                         }
                         catch (Exception)
                         {
                         }
                         try
                         {
-                            mailboxInfo = ClientSource.GetMailboxInfo(Constants.class1Obj.OfficeAdminUserList[j]);
-                            strUserNameOffice365Admin = Constants.class1Obj.OfficeAdminUserList[j];
+                            mailboxInfo = ClientSource.GetMailboxInfo(Constants.exporter.OfficeAdminUserList[j]);
+                            strUserNameOffice365Admin = Constants.exporter.OfficeAdminUserList[j];
                         }
                         catch (Exception)
                         {

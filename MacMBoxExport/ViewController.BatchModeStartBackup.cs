@@ -1,6 +1,6 @@
 /*
  * Validates the user's choices on the second tab and then starts the backup on a BackgroundWorker.
- * It clears the shared selection lists on Constants.class1Obj and copies checkbox and combo states
+ * It clears the shared selection lists on Constants.exporter and copies checkbox and combo states
  * into fields. It then collects the selected tree items and checks the destination login details
  * or destination path. The DoWork handler is chosen by export type, source and the batch-mode
  * flags in ConstantsDll. The other methods support that run: UpdateLog writes per-folder counts by
@@ -40,16 +40,16 @@ namespace MacMBoxExport
 			// These lists must be cleared together before GetSelectedItemsBatchMode refills them,
 			// because UpdateLog reads inputListFin, inputListAEmail and the count lists by one
 			// shared index; a leftover entry from an earlier run would shift every later folder.
-			Constants.class1Obj.inputListFin.Clear();
+			Constants.exporter.inputListFin.Clear();
 			Constants.inputListFinFID.Clear();
-			Constants.class1Obj.inputListAEmail.Clear();
-			Constants.class1Obj.inputListFidAd.Clear();
-			Constants.class1Obj.inputListFinRoot.Clear();
+			Constants.exporter.inputListAEmail.Clear();
+			Constants.exporter.inputListFidAd.Clear();
+			Constants.exporter.inputListFinRoot.Clear();
 
-			Constants.class1Obj.TotEMailsPerFolderCountList.Clear();
+			Constants.exporter.TotEMailsPerFolderCountList.Clear();
 
-			Constants.class1Obj.inputListFinArchFlag.Clear();
-			Constants.class1Obj.inputListFinUserEmail.Clear();
+			Constants.exporter.inputListFinArchFlag.Clear();
+			Constants.exporter.inputListFinUserEmail.Clear();
 
 			// Checkbox states are copied into fields so later code can use them without the
 			// controls, for example RefreshOfficeToken choosing the root folder by bPMailBox.
@@ -106,7 +106,7 @@ namespace MacMBoxExport
 			GetSelectedItemsBatchMode(nodeTree);
 
 			// When nothing is selected, only the alert is shown and the method ends.
-			if (Constants.class1Obj.inputListFin.Count <= ConstantsDll.ZEDL)
+			if (Constants.exporter.inputListFin.Count <= ConstantsDll.ZEDL)
 			{
 				NSAlert alert = new NSAlert()
 				{
@@ -122,7 +122,7 @@ namespace MacMBoxExport
 				// iExportType is the numeric form of the combo title; the host, port and handler
 				// choices below branch on this number, while the login-field checks branch on the
 				// title string itself.
-				iExportType = Constants.class1Obj.GetSelectedExportType(
+				iExportType = Constants.exporter.GetSelectedExportType(
 					this.Tab2Combo.SelectedItem.Title
 					);
 				// Only the TENTWOFOUR and ONEONEONE titles read the attachment settings.
@@ -384,7 +384,7 @@ namespace MacMBoxExport
 					Tab4ProgressBar.DoubleValue = ConstantsDll.ZEDL;
 					// ProgressValue is the bar step for each selected folder: ONHUDL divided by
 					// the number of entries in inputListFin.
-					ProgressValue = ConstantsDll.ONHUDL / Constants.class1Obj.inputListFin.Count;
+					ProgressValue = ConstantsDll.ONHUDL / Constants.exporter.inputListFin.Count;
 
 					BackgroundWorker bkThreadTab4Next = new BackgroundWorker();
 
@@ -457,7 +457,7 @@ namespace MacMBoxExport
 						this.Tab4Table.ReloadData();
 						Tab4ProgressBar.DoubleValue = ConstantsDll.ZEDL;
 
-						iExportType = Constants.class1Obj.GetSelectedExportType(
+						iExportType = Constants.exporter.GetSelectedExportType(
 							this.Tab2Combo.SelectedItem.Title
 							);
 						SelectedNamingCon = (int)this.Tab2Combo2.IndexOfSelectedItem;
@@ -586,15 +586,15 @@ namespace MacMBoxExport
 			// inputListAEmail is logged before the folder name.
 			if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
 			{
-				LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[index] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[index]);
+				LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListAEmail[index] + ConstantsDll.SLASH + Constants.exporter.inputListFin[index]);
 			}
 			else
 			{
-				LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[index]);
+				LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[index]);
 			}
-			LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[index].ToString());
-			LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[index].ToString());
-			LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[index].ToString());
+			LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[index].ToString());
+			LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.exporter.FailedEMailsPerFolderCountList[index].ToString());
+			LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.exporter.TotEMailsPerFolderCountList[index].ToString());
 			LogDll.WriteLog(ConstantsDll.CRLF);
 		}
 

@@ -48,21 +48,21 @@ namespace MacMBoxExport
                         credentials = new System.Net.NetworkCredential(EWSEmail, EWSPass);
                     }
 
-                    Constants.class1Obj.makeL();
-                    for (int x = 0; x < Constants.class1Obj.strMailbox.Count; x++)
+                    Constants.exporter.makeL();
+                    for (int x = 0; x < Constants.exporter.strMailbox.Count; x++)
                     {
                         try
                         {
                             if (iExportType == 16)
                             {
-                                Client = EWSClient.GetEWSClient(Constants.class1Obj.strMailbox[x], credentialsTarget);
+                                Client = EWSClient.GetEWSClient(Constants.exporter.strMailbox[x], credentialsTarget);
                             }
                             else
                             {
-                                Client = EWSClient.GetEWSClient(Constants.class1Obj.strMailbox[x], credentials);
+                                Client = EWSClient.GetEWSClient(Constants.exporter.strMailbox[x], credentials);
                             }
 
-                            strOffice365URINameTarget = Constants.class1Obj.strMailbox[x];
+                            strOffice365URINameTarget = Constants.exporter.strMailbox[x];
                             break;
 
                         }
@@ -150,7 +150,7 @@ namespace MacMBoxExport
                     }
                     else if (ConstantsDll.resultTar.AccessToken != null)
                     {
-                        Constants.class1Obj.CreateMSGraphObjTar();
+                        Constants.exporter.CreateMSGraphObjTar();
                         iRetb = 0;
                     }
                     else
@@ -182,7 +182,7 @@ namespace MacMBoxExport
                 }
                 else if (ConstantsDll.resultTar.AccessToken != null)
                 {
-                    Constants.class1Obj.CreateMSGraphObjTar();
+                    Constants.exporter.CreateMSGraphObjTar();
                     iRetb = 0;
                 }
                 else
@@ -348,16 +348,16 @@ namespace MacMBoxExport
 
                             if (node.FullName != Tab1SourceEmail && (node.ArchFol != 2) && node.FullName != node.AdminEmail && node.FullName != "Admin (" + Tab1SourceEmail + ConstantsDll.CLOSE_PAREN && node.FItemID != "Cal0")
                             {
-                                Constants.class1Obj.inputListFin.Add(node.UpdatedStr);
+                                Constants.exporter.inputListFin.Add(node.UpdatedStr);
                                 Constants.inputListFinFID.Add(node.FItemID);
 
-                                Constants.class1Obj.inputListFinArchFlag.Add(node.ArchFol);
-                                Constants.class1Obj.inputListFinRoot.Add(node.root);
-                                Constants.class1Obj.inputListAEmail.Add(node.AdminEmail);
-                                Constants.class1Obj.inputListFidAd.Add(node.FolderIDAd);
+                                Constants.exporter.inputListFinArchFlag.Add(node.ArchFol);
+                                Constants.exporter.inputListFinRoot.Add(node.root);
+                                Constants.exporter.inputListAEmail.Add(node.AdminEmail);
+                                Constants.exporter.inputListFidAd.Add(node.FolderIDAd);
 
-                                Constants.class1Obj.TotEMailsPerFolderCountList.Add(node.fileCount);
-                                Constants.class1Obj.inputListFinUserEmail.Add(Tab1SourceEmail);
+                                Constants.exporter.TotEMailsPerFolderCountList.Add(node.fileCount);
+                                Constants.exporter.inputListFinUserEmail.Add(Tab1SourceEmail);
 
                             }
 
@@ -373,16 +373,16 @@ namespace MacMBoxExport
                         {
                             if (node.FullName != Tab1SourceEmail && (node.ArchFol != 2) && node.FullName != node.AdminEmail && node.FullName != "Admin (" + Tab1SourceEmail + ConstantsDll.CLOSE_PAREN && node.FItemID != "Cal0")
                             {
-                                Constants.class1Obj.inputListFin.Add(node.UpdatedStr);
+                                Constants.exporter.inputListFin.Add(node.UpdatedStr);
                                 Constants.inputListFinFID.Add(node.FItemID);
 
-                                Constants.class1Obj.inputListFinArchFlag.Add(node.ArchFol);
-                                Constants.class1Obj.inputListFinRoot.Add(node.root);
-                                Constants.class1Obj.inputListAEmail.Add(node.AdminEmail);
-                                Constants.class1Obj.inputListFidAd.Add(node.FolderIDAd);
+                                Constants.exporter.inputListFinArchFlag.Add(node.ArchFol);
+                                Constants.exporter.inputListFinRoot.Add(node.root);
+                                Constants.exporter.inputListAEmail.Add(node.AdminEmail);
+                                Constants.exporter.inputListFidAd.Add(node.FolderIDAd);
 
-                                Constants.class1Obj.TotEMailsPerFolderCountList.Add(node.fileCount);
-                                Constants.class1Obj.inputListFinUserEmail.Add(Tab1SourceEmail);
+                                Constants.exporter.TotEMailsPerFolderCountList.Add(node.fileCount);
+                                Constants.exporter.inputListFinUserEmail.Add(Tab1SourceEmail);
 
                             }
 
@@ -435,7 +435,7 @@ namespace MacMBoxExport
 
                             if (node.FullName.IndexOf("Admin (") == -1)
                             {
-                                Constants.class1Obj.OfficeAdminUserList.Add(node.FullName);
+                                Constants.exporter.OfficeAdminUserList.Add(node.FullName);
                             }
                         }
                     }
@@ -446,7 +446,7 @@ namespace MacMBoxExport
                         {
                             if (node.FullName.IndexOf("Admin (") == -1)
                             {
-                                Constants.class1Obj.OfficeAdminUserList.Add(node.FullName);
+                                Constants.exporter.OfficeAdminUserList.Add(node.FullName);
                             }
                         }
 
@@ -496,14 +496,14 @@ namespace MacMBoxExport
 
                         if (node.State == 2 || node.State == 3)
                         {
-                            Constants.class1Obj.inputListFin.Add(node.UpdatedStr);
-                            Constants.class1Obj.inputListFinArchFlag.Add(node.ArchFol);
-                            Constants.class1Obj.inputListFinRoot.Add(node.root);
-                            Constants.class1Obj.inputListAEmail.Add(node.AdminEmail);
-                            Constants.class1Obj.inputListFidAd.Add(node.FolderIDAd);
+                            Constants.exporter.inputListFin.Add(node.UpdatedStr);
+                            Constants.exporter.inputListFinArchFlag.Add(node.ArchFol);
+                            Constants.exporter.inputListFinRoot.Add(node.root);
+                            Constants.exporter.inputListAEmail.Add(node.AdminEmail);
+                            Constants.exporter.inputListFidAd.Add(node.FolderIDAd);
 
-                            Constants.class1Obj.TotEMailsPerFolderCountList.Add(node.fileCount);
-                            Constants.class1Obj.inputListFinUserEmail.Add(node.UserEmail);
+                            Constants.exporter.TotEMailsPerFolderCountList.Add(node.fileCount);
+                            Constants.exporter.inputListFinUserEmail.Add(node.UserEmail);
 
                         }
 
@@ -513,14 +513,14 @@ namespace MacMBoxExport
 
                         if (node.State == 2 || node.State == 3)
                         {
-                            Constants.class1Obj.inputListFin.Add(node.UpdatedStr);
-                            Constants.class1Obj.inputListFinArchFlag.Add(node.ArchFol);
-                            Constants.class1Obj.inputListFinRoot.Add(node.root);
-                            Constants.class1Obj.inputListAEmail.Add(node.AdminEmail);
-                            Constants.class1Obj.inputListFidAd.Add(node.FolderIDAd);
+                            Constants.exporter.inputListFin.Add(node.UpdatedStr);
+                            Constants.exporter.inputListFinArchFlag.Add(node.ArchFol);
+                            Constants.exporter.inputListFinRoot.Add(node.root);
+                            Constants.exporter.inputListAEmail.Add(node.AdminEmail);
+                            Constants.exporter.inputListFidAd.Add(node.FolderIDAd);
 
-                            Constants.class1Obj.TotEMailsPerFolderCountList.Add(node.fileCount);
-                            Constants.class1Obj.inputListFinUserEmail.Add(node.UserEmail);
+                            Constants.exporter.TotEMailsPerFolderCountList.Add(node.fileCount);
+                            Constants.exporter.inputListFinUserEmail.Add(node.UserEmail);
 
                         }
                         return;

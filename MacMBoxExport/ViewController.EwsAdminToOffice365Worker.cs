@@ -1,10 +1,10 @@
 /*
  * Runs one backup pass over the selected folders of an Exchange Web Services mailbox. It connects
  * in one of three ways and renews the token when a call fails with 401. For each path in
- * Constants.class1Obj.inputListFin it resolves the folder URI one segment at a time, reads items
+ * Constants.exporter.inputListFin it resolves the folder URI one segment at a time, reads items
  * thirty per page, and sorts the folder into tasks, calendar, contacts or mail from its first
  * page. It then writes every item to the chosen export target. Per-folder counters and statuses in
- * Constants.class1Obj are indexed by iForIndex and must stay aligned with inputListFin,
+ * Constants.exporter are indexed by iForIndex and must stay aligned with inputListFin,
  * inputListAEmail, inputListFinArchFlag and TotEMailsPerFolderCountList.
  */
 using System;
@@ -64,12 +64,12 @@ namespace MacMBoxExport
 
             // Destination paths for the mailbox-side folders are joined with this separator, so it
             // has to be set before any path below is built.
-            Constants.class1Obj.MailBeeDelimeterDest = "/";
+            Constants.exporter.MailBeeDelimeterDest = "/";
             try
             {
                 // The export type string is only logged; the work below is steered by the numeric
                 // iExportType.
-                string strExportType = Constants.class1Obj.GetExportTypeString(iExportType);
+                string strExportType = Constants.exporter.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + strExportType);
                 LogDll.WriteLog(ConstantsDll.CRLF);
 
@@ -117,7 +117,7 @@ namespace MacMBoxExport
                     if (iExportType == 17 || iExportType == 23)
                     {
                         DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDateCurr;
-                        parentFol = Constants.class1Obj.CreateFolderOut(DFP);
+                        parentFol = Constants.exporter.CreateFolderOut(DFP);
                     }
                 }
                 // Run-wide counters restart at ConstantsDll.ZEDL. iForIndex is the shared index
@@ -216,18 +216,18 @@ namespace MacMBoxExport
                 // root and date entry set above.
                 ConstantsDll.PathForDropBox = DFP;
                 ConstantsDll.RootPathForDropBox = strDate[15];
-                // The address and body lists on class1Obj start empty for the run and are cleared
+                // The address and body lists on exporter start empty for the run and are cleared
                 // again for each folder below.
-                Constants.class1Obj.FromListF.Clear();
-                Constants.class1Obj.ToListF.Clear();
-                Constants.class1Obj.CcListF.Clear();
-                Constants.class1Obj.BccListF.Clear();
-                Constants.class1Obj.BodyList.Clear();
-                Constants.class1Obj.BodyListF.Clear();
+                Constants.exporter.FromListF.Clear();
+                Constants.exporter.ToListF.Clear();
+                Constants.exporter.CcListF.Clear();
+                Constants.exporter.BccListF.Clear();
+                Constants.exporter.BodyList.Clear();
+                Constants.exporter.BodyListF.Clear();
                 // One pass per selected folder path. Everything about a folder is looked up by
                 // iForIndex rather than by the loop variable, so every way out of an iteration has
                 // to advance iForIndex or the parallel lists fall out of step.
-                foreach (var str1 in Constants.class1Obj.inputListFin)
+                foreach (var str1 in Constants.exporter.inputListFin)
                 {
                     // isDF marks names whose last five characters, lower-cased, equal
                     // ConstantsDll.DF, or whose last six equal ConstantsDll.DFS. Messages of such
@@ -248,13 +248,13 @@ namespace MacMBoxExport
 
                     // Cleared before each folder so address and body state from the previous
                     // folder does not carry over into this one.
-                    Constants.class1Obj.FromListF.Clear();
-                    Constants.class1Obj.ToListF.Clear();
-                    Constants.class1Obj.CcListF.Clear();
-                    Constants.class1Obj.BccListF.Clear();
-                    Constants.class1Obj.BodyList.Clear();
-                    Constants.class1Obj.BodyListF.Clear();
-                    Constants.class1Obj.BodyListSource.Clear();
+                    Constants.exporter.FromListF.Clear();
+                    Constants.exporter.ToListF.Clear();
+                    Constants.exporter.CcListF.Clear();
+                    Constants.exporter.BccListF.Clear();
+                    Constants.exporter.BodyList.Clear();
+                    Constants.exporter.BodyListF.Clear();
+                    Constants.exporter.BodyListSource.Clear();
                     int iTotMessagesAllfolder = ConstantsDll.ZEDL;
                     // Restores the run root and drops the mailbox address that the admin branch
                     // appended to DFP for the previous folder.
@@ -298,7 +298,7 @@ namespace MacMBoxExport
                         // down. The exception is swallowed and the check passes.
                         try
                         {
-                            if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                            if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                             {
                                 break;
                             }
@@ -311,8 +311,8 @@ namespace MacMBoxExport
                     // that user's mailbox rather than the signed-in one.
                     if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                     {
-                        sourceClient.ImpersonateUser(ItemChoice.SmtpAddress, Constants.class1Obj.inputListAEmail[iForIndex]);
-                        mailboxInfoSource = sourceClient.GetMailboxInfo(Constants.class1Obj.inputListAEmail[iForIndex]);
+                        sourceClient.ImpersonateUser(ItemChoice.SmtpAddress, Constants.exporter.inputListAEmail[iForIndex]);
+                        mailboxInfoSource = sourceClient.GetMailboxInfo(Constants.exporter.inputListAEmail[iForIndex]);
                     }
                     // curFolder holds the name for other code, and curFolderList gets it at
                     // iForIndex, parallel to the other per-folder lists.
@@ -328,19 +328,19 @@ namespace MacMBoxExport
                     Aspose.Email.Clients.Exchange.ExchangeFolderInfo jfi = new Aspose.Email.Clients.Exchange.ExchangeFolderInfo();
 
                     // A folder whose precomputed total equals ConstantsDll.ZEDL is not opened.
-                    // class1Obj.InsertFolderSlots gets the index and export type, the skip is logged with the
+                    // exporter.InsertFolderSlots gets the index and export type, the skip is logged with the
                     // mailbox address on admin runs, the skipped and displayed counters go up, and
                     // iForIndex advances.
-                    if (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == ConstantsDll.ZEDL)
+                    if (Constants.exporter.TotEMailsPerFolderCountList[iForIndex] == ConstantsDll.ZEDL)
                     {
-                        Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
+                        Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.exporter.inputListFin[iForIndex]);
                         }
                         else
                         {
-                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                         }
 
                         LogDll.WriteLog(ConstantsDll.FOURNINE);
@@ -371,7 +371,7 @@ namespace MacMBoxExport
                         string curRootUri;
                         // Folders flagged as archive in inputListFinArchFlag resolve from
                         // ConstantsDll.EIGHT instead of the mailbox root URI.
-                        if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                        if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                         {
                             curRootUri = ConstantsDll.EIGHT;
                         }
@@ -516,11 +516,11 @@ namespace MacMBoxExport
                             catch (Exception excep)
                             {
                                 // When the second request also fails, the folder counts as skipped
-                                // and displayed, class1Obj.InsertFolderSlots records it as for an empty folder,
+                                // and displayed, exporter.InsertFolderSlots records it as for an empty folder,
                                 // iForIndex advances, and the loop moves to the next folder.
                                 string strErrorD = string.Format(ConstantsDll.ERROR_FORMAT, excep);
                                 LogDll.WriteErrorLog(" " + strErrorD + " in VC.3.018");
-                                Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
+                                Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
                                 iTotFoldersSkippedCount = iTotFoldersSkippedCount + 1;
                                 iFileCountForDispaly = iFileCountForDispaly + 1;
                                 iForIndex = iForIndex + 1;
@@ -665,7 +665,7 @@ namespace MacMBoxExport
                                 // then the source path.
                                 if (bDF)
                                 {
-                                    if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
                                         path = ConstantsDll.NINEEIGHT + str1;
                                     }
@@ -685,48 +685,48 @@ namespace MacMBoxExport
                                     {
                                         if (iThreadFlag == 1)
                                         {
-                                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + Constants.class1Obj.MailBeeDelimeterDest + Constants.class1Obj.inputListAEmail[iForIndex] + Constants.class1Obj.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.class1Obj.MailBeeDelimeterDest + str1;
+                                                path = path + Constants.exporter.MailBeeDelimeterDest + Constants.exporter.inputListAEmail[iForIndex] + Constants.exporter.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.exporter.MailBeeDelimeterDest + str1;
                                             }
                                             else
                                             {
-                                                path = path + Constants.class1Obj.MailBeeDelimeterDest + Constants.class1Obj.inputListAEmail[iForIndex] + Constants.class1Obj.MailBeeDelimeterDest + str1;
+                                                path = path + Constants.exporter.MailBeeDelimeterDest + Constants.exporter.inputListAEmail[iForIndex] + Constants.exporter.MailBeeDelimeterDest + str1;
                                             }
-                                            DFP = DFP + Constants.class1Obj.MailBeeDelimeterDest + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + Constants.exporter.MailBeeDelimeterDest + Constants.exporter.inputListAEmail[iForIndex];
                                         }
                                         else
                                         {
                                             // These branches join with ConstantsDll.SLASH and run
                                             // only when iThreadFlag is not 1.
-                                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + str1;
+                                                path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + str1;
                                             }
                                             else
                                             {
-                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + str1;
+                                                path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + str1;
                                             }
 
-                                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                                         }
                                     }
                                     else
                                     {
                                         if (iThreadFlag == 1)
                                         {
-                                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + Constants.class1Obj.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.class1Obj.MailBeeDelimeterDest + str1;
+                                                path = path + Constants.exporter.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.exporter.MailBeeDelimeterDest + str1;
                                             }
                                             else
                                             {
-                                                path = path + Constants.class1Obj.MailBeeDelimeterDest + str1;
+                                                path = path + Constants.exporter.MailBeeDelimeterDest + str1;
                                             }
                                         }
                                         else
                                         {
-                                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                             {
                                                 path = path + "/" + ConstantsDll.NINEEIGHT + str1;
                                             }
@@ -763,11 +763,11 @@ namespace MacMBoxExport
                                                 // Task.Run followed by GetResult blocks this worker
                                                 // until the async helper returns, so the folder id
                                                 // is known before any contact is written.
-                                                var task_x = System.Threading.Tasks.Task.Run(async () => await Constants.class1Obj.FindContactFolder(path));
+                                                var task_x = System.Threading.Tasks.Task.Run(async () => await Constants.exporter.FindContactFolder(path));
                                                 iResult = task_x.GetAwaiter().GetResult();
                                                 if (iResult.Length <= 0)
                                                 {
-                                                    task_x = System.Threading.Tasks.Task.Run(async () => await Constants.class1Obj.CreateContactFolder(path));
+                                                    task_x = System.Threading.Tasks.Task.Run(async () => await Constants.exporter.CreateContactFolder(path));
                                                     iResult = task_x.GetAwaiter().GetResult();
                                                 }
                                             }
@@ -780,10 +780,10 @@ namespace MacMBoxExport
                                             // called when it returns nothing. The id lands in
                                             // iResult for CreateCalendarItem.
                                             iResult = "";
-                                            iResult = Constants.class1Obj.FindCalendarFolderAspose(path);
+                                            iResult = Constants.exporter.FindCalendarFolderAspose(path);
                                             if (iResult.Length <= 0)
                                             {
-                                                var task_x = System.Threading.Tasks.Task.Run(async () => await Constants.class1Obj.CreateCandendarFolderAspose(path));
+                                                var task_x = System.Threading.Tasks.Task.Run(async () => await Constants.exporter.CreateCandendarFolderAspose(path));
                                                 iResult = task_x.GetAwaiter().GetResult();
                                             }
                                         }
@@ -795,7 +795,7 @@ namespace MacMBoxExport
                                             // folders create nothing here.
                                             if (!bIsTaskFolder)
                                             {
-                                                parentFol = Constants.class1Obj.CreateFolderOut(path);
+                                                parentFol = Constants.exporter.CreateFolderOut(path);
                                                 IMAPDestPath = DFP + ConstantsDll.SLASH + path;
                                             }
                                         }
@@ -830,36 +830,36 @@ namespace MacMBoxExport
                         // that read these lists by index then find this folder's target.
                         if (iExportType == ConstantsDll.ZEDL)
                         {
-                            Constants.class1Obj.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
+                            Constants.exporter.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
                         }
 
                         if (iExportType == 9)
                         {
-                            Constants.class1Obj.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
+                            Constants.exporter.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
                         }
 
                         if (iExportType == 4)
                         {
-                            Constants.class1Obj.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
+                            Constants.exporter.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
                         }
                         if (iExportType == 7)
                         {
                             // The CSV type keeps two entries per folder: the file name and the
                             // attachment directory, inserted at the same index.
-                            Constants.class1Obj.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
-                            Constants.class1Obj.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
+                            Constants.exporter.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
+                            Constants.exporter.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
                         }
                         if (iExportType == 8)
                         {
-                            Constants.class1Obj.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
+                            Constants.exporter.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
                         }
                         // Every opened folder gets fresh counter entries and the starting
                         // ConstantsDll.STATUS_IN_PROGRESS status at iForIndex. All later increments and the
                         // final status write use this same index.
-                        Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
-                        Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
-                        Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
-                        Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
+                        Constants.exporter.DeletedAttPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
+                        Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
+                        Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
+                        Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
 
                         try
                         {
@@ -937,7 +937,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                                if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                                 {
                                                     break;
                                                 }
@@ -965,7 +965,7 @@ namespace MacMBoxExport
                                                         // entry, write the entry plus one, raise the run
                                                         // total, then queue a status refresh on the main
                                                         // thread.
-                                                        System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                                        System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                                         i1 = icurIndex;
                                                         i2 = gcA[i1];
                                                         gcA[i1] = i2 + 1;
@@ -1007,7 +1007,7 @@ namespace MacMBoxExport
 
                                                 try
                                                 {
-                                                    System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                                    System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                                     i2 = icurIndex;
                                                     i1 = gcA[i2];
                                                     gcA[i2] = i1 + 1;
@@ -1033,7 +1033,7 @@ namespace MacMBoxExport
                                         LogDll.WriteErrorLog(" " + cregTaskS + " in VC.3.046");
                                         try
                                         {
-                                            System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                            System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                             gcA[iForIndex] = gcA[iForIndex] + 1;
                                             iTotFailedEmailsCount = iTotFailedEmailsCount + 1;
                                         }
@@ -1061,7 +1061,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                         {
                                             break;
                                         }
@@ -1192,7 +1192,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                                    if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                                     {
                                                         break;
                                                     }
@@ -1290,13 +1290,13 @@ namespace MacMBoxExport
                                                         {
                                                             string strError1 = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                                             LogDll.WriteErrorLog(" " + strError1 + " in VC.3.062");
-                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[icurIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[icurIndex] + 1;
+                                                            Constants.exporter.FailedEMailsPerFolderCountList[icurIndex] = Constants.exporter.FailedEMailsPerFolderCountList[icurIndex] + 1;
                                                             iTotFailedEmailsCount = iTotFailedEmailsCount + 1;
                                                             continue;
                                                         }
                                                         try
                                                         {
-                                                            System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                                            System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                                             i1 = icurIndex;
                                                             i2 = gcA[i1];
                                                             gcA[i1] = i2 + 1;
@@ -1371,7 +1371,7 @@ namespace MacMBoxExport
                                                             Client.CreateAppointment(appCopy);
                                                             try
                                                             {
-                                                                System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                                                System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                                                 i2 = icurIndex;
                                                                 i1 = gcA[i2];
                                                                 gcA[i2] = i1 + 1;
@@ -1495,7 +1495,7 @@ namespace MacMBoxExport
                                                                 Client.CreateAppointment(newApp);
                                                                 try
                                                                 {
-                                                                    System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                                                    System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                                                     i1 = icurIndex;
                                                                     i2 = gcA[i1];
                                                                     gcA[i1] = i2 + 1;
@@ -1529,7 +1529,7 @@ namespace MacMBoxExport
                                                         if (!File.Exists(strCsvFileName))
                                                         {
 
-                                                            string dataA = Constants.class1Obj.strContentsCalDll;
+                                                            string dataA = Constants.exporter.strContentsCalDll;
                                                             File.WriteAllText(strCsvFileName, dataA);
                                                         }
 
@@ -1538,18 +1538,18 @@ namespace MacMBoxExport
                                                         {
                                                             string strTemp = string.Empty;
 
-                                                            strTemp = Constants.class1Obj.GetCalendarCSVString(cmi);
+                                                            strTemp = Constants.exporter.GetCalendarCSVString(cmi);
                                                             try
                                                             {
                                                                 // Each row is preceded by ConstantsDll.CRLF and
                                                                 // written to this folder's file from
                                                                 // inputListFinCSVFolderInfo. A write failure counts
                                                                 // the item as failed instead of converted.
-                                                                File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[icurIndex], ConstantsDll.CRLF);
-                                                                File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[icurIndex], strTemp);
+                                                                File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[icurIndex], ConstantsDll.CRLF);
+                                                                File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[icurIndex], strTemp);
                                                                 try
                                                                 {
-                                                                    System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                                                    System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                                                     i2 = icurIndex;
                                                                     i1 = gcA[i2];
                                                                     gcA[i2] = i1 + 1;
@@ -1571,7 +1571,7 @@ namespace MacMBoxExport
                                                                 LogDll.WriteErrorLog(" " + strError1 + " in VC.3.070");
                                                                 try
                                                                 {
-                                                                    System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                                                    System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                                                     i1 = icurIndex;
                                                                     i2 = gcA[i1];
                                                                     gcA[i1] = i2 + 1;
@@ -1707,7 +1707,7 @@ namespace MacMBoxExport
 
                                                                         try
                                                                         {
-                                                                            System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                                                            System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                                                             i2 = icurIndex;
                                                                             i1 = gcA[i2];
                                                                             gcA[i2] = i1 + 1;
@@ -1790,7 +1790,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -1927,7 +1927,7 @@ namespace MacMBoxExport
                                     // This limit check has no try around it; the entry at
                                     // iForIndex exists by now because it was inserted when the
                                     // folder opened.
-                                    if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                    if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                     {
                                         break;
                                     }
@@ -1936,11 +1936,11 @@ namespace MacMBoxExport
                                     // CreateSingleContact writes to the iResult folder, or to the
                                     // top folder when isSubFolderExists is set. A non-null result
                                     // counts as converted, and a null one is not counted at all.
-                                    if (Constants.class1Obj.CreateSingleContact(contactinfo, iResult, isSubFolderExists) != null)
+                                    if (Constants.exporter.CreateSingleContact(contactinfo, iResult, isSubFolderExists) != null)
                                     {
                                         try
                                         {
-                                            System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                            System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                             int gcAns = iForIndex;
                                             int gcA_append = gcA[gcAns];
                                             gcA[gcAns] = gcA_append + 1;
@@ -1979,7 +1979,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                         {
                                             break;
                                         }
@@ -2081,7 +2081,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                                if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                                 {
                                                     break;
                                                 }
@@ -2127,7 +2127,7 @@ namespace MacMBoxExport
 
                                             try
                                             {
-                                                System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                                System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                                 i1 = icurIndex;
                                                 i2 = gcA[i1];
                                                 gcA[i1] = i2 + 1;
@@ -2174,7 +2174,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                bIsMailDateInRange = Constants.class1Obj.CheckMessageSave(message, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
+                                                bIsMailDateInRange = Constants.exporter.CheckMessageSave(message, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
                                             }
                                             catch (Exception)
                                             {
@@ -2269,7 +2269,7 @@ namespace MacMBoxExport
                                                         iTotFailedEmailsCount = iTotFailedEmailsCount + 1;
                                                         try
                                                         {
-                                                            System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                                            System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                                             i1 = icurIndex;
                                                             i2 = gcA[i1];
                                                             gcA[i1] = i2 + 1;
@@ -2305,7 +2305,7 @@ namespace MacMBoxExport
                                                     iTotFailedEmailsCount++;
                                                     try
                                                     {
-                                                        System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                                        System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                                         i2 = icurIndex;
                                                         i1 = gcA[i2];
                                                         gcA[i2] = i1 + 1;
@@ -2335,10 +2335,10 @@ namespace MacMBoxExport
                                                             bool bTwoFive = false;
                                                             try
                                                             {
-                                                                bTwoFive = Constants.class1Obj.IsMessageEmptyAsEml(message);
+                                                                bTwoFive = Constants.exporter.IsMessageEmptyAsEml(message);
                                                                 if (!bTwoFive)
                                                                 {
-                                                                    System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                                                    System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                                                     i1 = icurIndex;
                                                                     i2 = gcA[i1];
                                                                     gcA[i1] = i2 + 1;
@@ -2355,7 +2355,7 @@ namespace MacMBoxExport
                                                                 LogDll.WriteErrorLog(" " + str2 + " in VC.3.180");
                                                                 try
                                                                 {
-                                                                    System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                                                    System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                                                     i2 = icurIndex;
                                                                     i1 = gcA[i2];
                                                                     gcA[i2] = i1 + 1;
@@ -2399,12 +2399,12 @@ namespace MacMBoxExport
                                                                         // failed.
                                                                         if (isDF)
                                                                         {
-                                                                            var task_x = System.Threading.Tasks.Task.Run(() => Constants.class1Obj.CreateMessageMSGraphInDraft(message, blMailRead, parentFol));
+                                                                            var task_x = System.Threading.Tasks.Task.Run(() => Constants.exporter.CreateMessageMSGraphInDraft(message, blMailRead, parentFol));
                                                                             mresGx = task_x.GetAwaiter().GetResult();
                                                                         }
                                                                         else
                                                                         {
-                                                                            var task_x = System.Threading.Tasks.Task.Run(() => Constants.class1Obj.CreateMessageMSGraph(message, blMailRead, parentFol));
+                                                                            var task_x = System.Threading.Tasks.Task.Run(() => Constants.exporter.CreateMessageMSGraph(message, blMailRead, parentFol));
                                                                             mresGx = task_x.GetAwaiter().GetResult();
                                                                         }
 
@@ -2412,7 +2412,7 @@ namespace MacMBoxExport
                                                                         {
                                                                             try
                                                                             {
-                                                                                System.Collections.Generic.List<int> gcA = Constants.class1Obj.ConvertedEMailsPerFolderCountList;
+                                                                                System.Collections.Generic.List<int> gcA = Constants.exporter.ConvertedEMailsPerFolderCountList;
                                                                                 i1 = icurIndex;
                                                                                 i2 = gcA[i1];
                                                                                 gcA[i1] = i2 + 1;
@@ -2430,7 +2430,7 @@ namespace MacMBoxExport
                                                                         }
                                                                         else
                                                                         {
-                                                                            System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                                                            System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                                                             i2 = icurIndex;
                                                                             i1 = gcA[i2];
                                                                             gcA[i2] = i1 + 1;
@@ -2473,7 +2473,7 @@ namespace MacMBoxExport
                                                                         message.Save(strP2, SaveOptions.DefaultEml);
                                                                         try
                                                                         {
-                                                                            System.Collections.Generic.List<int> gcA = Constants.class1Obj.FailedEMailsPerFolderCountList;
+                                                                            System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
                                                                             i1 = icurIndex;
                                                                             i2 = gcA[i1];
                                                                             gcA[i1] = i2 + 1;
@@ -2515,7 +2515,7 @@ namespace MacMBoxExport
                                                     // total of 5: 2 * 10 + 1 * (10 / 5) = 22.
                                                     if (iExportType != 20 && iExportType != 21)
                                                     {
-                                                        IntermediateProgress = icurIndex * ProgressValue + i * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[icurIndex]);
+                                                        IntermediateProgress = icurIndex * ProgressValue + i * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[icurIndex]);
                                                         BeginInvokeOnMainThread(() =>
                                                         {
                                                             UpdateIntermediateProgressBar();
@@ -2567,7 +2567,7 @@ namespace MacMBoxExport
                                     {
                                         if (iExportType != 20 && iExportType != 21)
                                         {
-                                            IntermediateProgress = iForIndex * ProgressValue + i * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                                            IntermediateProgress = iForIndex * ProgressValue + i * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
                                             BeginInvokeOnMainThread(() =>
                                             {
                                                 UpdateIntermediateProgressBar();
@@ -2603,7 +2603,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                         {
                                             break;
                                         }
@@ -2758,15 +2758,15 @@ namespace MacMBoxExport
                         // otherwise.
                         if (StopFlag)
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
+                            Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                         }
                         else if (iFlag1 == 2)
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
+                            Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                         }
                         else
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
+                            Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                         }
                         // The overall bar moves to the end of this folder's share; ProgressValue
                         // 10 after folder index 2 gives 30.
@@ -2781,23 +2781,23 @@ namespace MacMBoxExport
                         // the folder total.
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.exporter.inputListFin[iForIndex]);
                         }
                         else
                         {
-                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                         }
                         // Types 24 and 25 log the converted count under LOG_PROCESSED_EMAILS, and the other
                         // types under LOG_CONVERTED_EMAILS.
                         if (iExportType == 24 || iExportType == 25)
                         {
-                            LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
                         }
                         else
                         {
-                            LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
                         }
-                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]);
                         if (NewFailedList.Count > 0)
                         {
                             string lstStrFailed = "";
@@ -2834,7 +2834,7 @@ namespace MacMBoxExport
 
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
 
 
                         if (iExportType == 24)

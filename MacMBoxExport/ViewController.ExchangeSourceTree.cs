@@ -130,7 +130,7 @@ namespace MacMBoxExport
                     UserCollectionResponse users = null;
                     try
                     {
-                        users = Task.Run(async () => await Constants.class1Obj.GetUsersAdmin()).GetAwaiter().GetResult();
+                        users = Task.Run(async () => await Constants.exporter.GetUsersAdmin()).GetAwaiter().GetResult();
                     }
                     catch (Exception e)
                     {
@@ -155,7 +155,7 @@ namespace MacMBoxExport
                                     int adminUserFound = ConstantsDll.ZEDL;
                                     if (iOfficeAdminCount != 1)
                                     {
-                                        foreach (string adminUser in Constants.class1Obj.OfficeAdminUserList)
+                                        foreach (string adminUser in Constants.exporter.OfficeAdminUserList)
                                         {
                                             if (adminUser == EmailAddNameStr)
                                             {
@@ -202,7 +202,7 @@ namespace MacMBoxExport
                                             string msg = string.Format(ConstantsDll.ERROR_FORMAT, e);
                                             LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.0043333");
                                         }
-                                        var folderID = Task.Run(async () => await Constants.class1Obj.GetMailFoldersRootAdmin(result.Id)).GetAwaiter().GetResult();
+                                        var folderID = Task.Run(async () => await Constants.exporter.GetMailFoldersRootAdmin(result.Id)).GetAwaiter().GetResult();
                                         var tempTree = TreeNode;
                                         long checkNodeCount = 102, PrevNodeCount = 0;
                                         while (folderID.Value != null)
@@ -250,7 +250,7 @@ namespace MacMBoxExport
                                             if (string.IsNullOrEmpty(folderID.OdataNextLink)) { break; }
                                             try
                                             {
-                                                folderID = Task.Run(async () => await Constants.class1Obj.GetMailFolsersRootNextPageAdmin(folderID, result.Id)).GetAwaiter().GetResult();
+                                                folderID = Task.Run(async () => await Constants.exporter.GetMailFolsersRootNextPageAdmin(folderID, result.Id)).GetAwaiter().GetResult();
                                                 if (folderID == null) { break; }
                                             }
                                             catch (Exception e)
@@ -265,7 +265,7 @@ namespace MacMBoxExport
                                         {
                                             int allContactsCount = 0;
                                             ContactCollectionResponse contactsListResp = null;
-                                            try { contactsListResp = Task.Run(async () => await Constants.class1Obj.GetContactsFromRootAdminRead(result.Id)).GetAwaiter().GetResult(); }
+                                            try { contactsListResp = Task.Run(async () => await Constants.exporter.GetContactsFromRootAdminRead(result.Id)).GetAwaiter().GetResult(); }
                                             catch (Exception e) { string msg = string.Format(ConstantsDll.ERROR_FORMAT, e); LogDll.WriteErrorLog(" " + msg + " in VC.1.040090"); }
                                             if (contactsListResp != null)
                                             {
@@ -311,7 +311,7 @@ namespace MacMBoxExport
                                         ContactFolderCollectionResponse contactFolders = null;
                                         try
                                         {
-                                            contactFolders = Task.Run(async () => await Constants.class1Obj.GetContactsFoldersRootAdmin(result.Id)).GetAwaiter().GetResult();
+                                            contactFolders = Task.Run(async () => await Constants.exporter.GetContactsFoldersRootAdmin(result.Id)).GetAwaiter().GetResult();
                                         }
                                         catch (Exception e)
                                         {
@@ -331,7 +331,7 @@ namespace MacMBoxExport
                                                     ContactCollectionResponse contactsList = null;
                                                     try
                                                     {
-                                                        contactsList = Task.Run(async () => await Constants.class1Obj.GetContactsFromFoldersAdminRead(folder.Id, result.Id)).GetAwaiter().GetResult();
+                                                        contactsList = Task.Run(async () => await Constants.exporter.GetContactsFromFoldersAdminRead(folder.Id, result.Id)).GetAwaiter().GetResult();
                                                         if (contactsList == null) { continue; }
                                                     }
                                                     catch (Exception e) { string msg = string.Format(ConstantsDll.ERROR_FORMAT, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.021067"); }
@@ -371,7 +371,7 @@ namespace MacMBoxExport
                                                     }
                                                 }
                                                 if (string.IsNullOrEmpty(contactFolders.OdataNextLink)) { break; }
-                                                contactFolders = Task.Run(async () => await Constants.class1Obj.GetContactsFoldersRootNextPageAdmin(contactFolders, result.Id)).GetAwaiter().GetResult();
+                                                contactFolders = Task.Run(async () => await Constants.exporter.GetContactsFoldersRootNextPageAdmin(contactFolders, result.Id)).GetAwaiter().GetResult();
                                                 if (contactFolders == null) { break; }
                                             }
                                         }
@@ -404,7 +404,7 @@ namespace MacMBoxExport
                                         {
                                             int intCount = 0;
                                             CalendarCollectionResponse calendersCollection = null;
-                                            try { calendersCollection = Task.Run(async () => await Constants.class1Obj.GetCalendarFoldersRootAdmin(result.Id)).GetAwaiter().GetResult(); }
+                                            try { calendersCollection = Task.Run(async () => await Constants.exporter.GetCalendarFoldersRootAdmin(result.Id)).GetAwaiter().GetResult(); }
                                             catch (Exception e) { string msg = string.Format(ConstantsDll.ERROR_FORMAT, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.0025098"); }
                                             if (calendersCollection != null)
                                             {
@@ -440,7 +440,7 @@ namespace MacMBoxExport
                                                         }
 
                                                         EventCollectionResponse calendarsList = null;
-                                                        try { calendarsList = Task.Run(async () => await Constants.class1Obj.GetCalendarsFromFoldersAdminRead(calendarFolder.Id, result.Id)).GetAwaiter().GetResult(); }
+                                                        try { calendarsList = Task.Run(async () => await Constants.exporter.GetCalendarsFromFoldersAdminRead(calendarFolder.Id, result.Id)).GetAwaiter().GetResult(); }
                                                         catch (Exception e) { string msg = string.Format(ConstantsDll.ERROR_FORMAT, e); LogDll.WriteErrorLog(" " + msg + " in VC.FDFT2TO.03009"); }
                                                         if (calendarsList != null)
                                                         {
@@ -457,7 +457,7 @@ namespace MacMBoxExport
                                                         }
                                                     }
                                                     if (string.IsNullOrEmpty(calendersCollection.OdataNextLink)) { break; }
-                                                    calendersCollection = Task.Run(async () => await Constants.class1Obj.GetCalendarFoldersRootNextPageAdmin(calendersCollection, result.Id)).GetAwaiter().GetResult();
+                                                    calendersCollection = Task.Run(async () => await Constants.exporter.GetCalendarFoldersRootNextPageAdmin(calendersCollection, result.Id)).GetAwaiter().GetResult();
                                                     if (calendersCollection == null) { break; }
                                                     BeginInvokeOnMainThread(() => { RefreshTab2(); });
                                                     continue;
@@ -482,7 +482,7 @@ namespace MacMBoxExport
                         if (string.IsNullOrEmpty(users.OdataNextLink)) { break; }
                         try
                         {
-                            users = Task.Run(async () => await Constants.class1Obj.GetUsersNextAdmin(users)).GetAwaiter().GetResult();
+                            users = Task.Run(async () => await Constants.exporter.GetUsersNextAdmin(users)).GetAwaiter().GetResult();
                             if (users == null) { break; }
                         }
                         catch (Exception e)

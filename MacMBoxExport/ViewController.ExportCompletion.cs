@@ -29,7 +29,7 @@ namespace MacMBoxExport
 
 						string sDirPath = DFP + ConstantsDll.SLASH + strUserEmail;
 						string strOlmPath = DFP + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + strOlmName;
-						Constants.class1Obj.CreateOLMFile(sDirPath, strOlmPath);
+						Constants.exporter.CreateOLMFile(sDirPath, strOlmPath);
 						bOlmCreated = true;
 					}
 					catch (Exception TempEx)
@@ -58,7 +58,7 @@ namespace MacMBoxExport
 
 						string sDirPath = DFP;
 						string strOlmPath = DFP + ConstantsDll.SLASH + strOlmName;
-						Constants.class1Obj.CreateOLMFile(sDirPath, strOlmPath);
+						Constants.exporter.CreateOLMFile(sDirPath, strOlmPath);
 						bOlmCreated = true;
 					}
 					catch (Exception TempEx)
@@ -104,7 +104,7 @@ namespace MacMBoxExport
 			nFolders = 0;
 			try
 			{
-				nFolders = Constants.class1Obj.inputListFin.Count - iTotFoldersSkippedCount;
+				nFolders = Constants.exporter.inputListFin.Count - iTotFoldersSkippedCount;
 			}
 			catch (Exception TempEx)
 			{
@@ -113,7 +113,7 @@ namespace MacMBoxExport
 			}
 			try
 			{
-				LogDll.WriteLog("Total Folders Processed :" + nFolders.ToString() + ConstantsDll.SLASH + Constants.class1Obj.inputListFin.Count.ToString());
+				LogDll.WriteLog("Total Folders Processed :" + nFolders.ToString() + ConstantsDll.SLASH + Constants.exporter.inputListFin.Count.ToString());
 				LogDll.WriteLog("Total Folders Skipped :" + iTotFoldersSkippedCount.ToString());
 				if (iExportType == 24 || iExportType == 25 || iExportType == 27)
 				{
@@ -176,7 +176,7 @@ namespace MacMBoxExport
 
 		public void PostActivation()
 		{
-			strProductType = Constants.class1Obj.ReadEntryFromConfigFile();
+			strProductType = Constants.exporter.ReadEntryFromConfigFile();
 			if (strProductType == "2")
 			{
 				//Standard Version

@@ -460,7 +460,7 @@ namespace MacMBoxExport
                         // FindThunderbirdPath returns ConstantsDll.TWOTHREE when it has no path to
                         // give. Any other result is used as both the stored destination and the
                         // shown one.
-                        string getTben = Constants.class1Obj.FindThunderbirdPath();
+                        string getTben = Constants.exporter.FindThunderbirdPath();
                         if (getTben != ConstantsDll.TWOTHREE)
                         {
                             strDestFilePathTab3 = getTben;

@@ -73,10 +73,10 @@ namespace MacMBoxExport
             T3C15 = On(Tab3Check1CcCheck); T3C16 = On(Tab3Check1BccCheck); T3C17 = On(Tab3Check1BodyCheck); T3C18 = On(Tab3Check1SizeCheck);
             strFromCtrl = Tab3Check1FromText.StringValue.Trim();
             strSubCtrl = Tab3Check1SubText.StringValue.Trim();
-            Constants.class1Obj.ToEmailAddress(Tab3Check1ToText.StringValue.Trim());
-            Constants.class1Obj.CcEmailAddress(Tab3Check1CcText.StringValue.Trim());
-            Constants.class1Obj.BccEmailAddress(Tab3Check1BccText.StringValue.Trim());
-            Constants.class1Obj.BodyEmailAddress(Tab3Check1BodyText.StringValue.Trim());
+            Constants.exporter.ToEmailAddress(Tab3Check1ToText.StringValue.Trim());
+            Constants.exporter.CcEmailAddress(Tab3Check1CcText.StringValue.Trim());
+            Constants.exporter.BccEmailAddress(Tab3Check1BccText.StringValue.Trim());
+            Constants.exporter.BodyEmailAddress(Tab3Check1BodyText.StringValue.Trim());
             if (T3C11)
             {
                 nsDate1 = new DateTime(int.Parse(SYear.SelectedItem.Title), (int)SMonth.IndexOfSelectedItem + 1, int.Parse(SDate.SelectedItem.Title));

@@ -46,7 +46,7 @@ namespace MacMBoxExport
                             // and failed.
                             if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                             {
-                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                 BeginInvokeOnMainThread(delegate
                                 {
                                     UpdateExportStatus();
@@ -81,7 +81,7 @@ namespace MacMBoxExport
                                     // This try/catch guards the list index. An out-of-range
                                     // iForIndex means no limit check happens, and the loop carries
                                     // on.
-                                    if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                    if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                     {
                                         break;
                                     }
@@ -173,7 +173,7 @@ namespace MacMBoxExport
                                 if (check1TimeAlertFlag == 0)
                                 {
                                     iTotFailedEmailsCount++;
-                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                     FailedListR.Add(item2);
                                     BeginInvokeOnMainThread(delegate
                                     {
@@ -199,7 +199,7 @@ namespace MacMBoxExport
                                         imapClientObjMailBee = null;
                                         try
                                         {
-                                            Constants.class1Obj.Tab1NextThread_LoginForLib2(ref imapClientObjMailBee, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
+                                            Constants.exporter.Tab1NextThread_LoginForLib2(ref imapClientObjMailBee, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
                                         }
                                         catch (Exception innerEx)
                                         {
@@ -231,7 +231,7 @@ namespace MacMBoxExport
                                     iTotFailedEmailsCount++;
                                     try
                                     {
-                                        Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                        Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                         FailedListR.Add(item2);
                                         BeginInvokeOnMainThread(delegate
                                         {
@@ -286,7 +286,7 @@ namespace MacMBoxExport
                                 iTotFailedEmailsCount++;
                                 try
                                 {
-                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                     FailedListR.Add(item2);
                                     BeginInvokeOnMainThread(delegate
                                     {
@@ -312,7 +312,7 @@ namespace MacMBoxExport
                                     imapClientObjMailBee = null;
                                     try
                                     {
-                                        Constants.class1Obj.Tab1NextThread_LoginForLib2(ref imapClientObjMailBee, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
+                                        Constants.exporter.Tab1NextThread_LoginForLib2(ref imapClientObjMailBee, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
                                     }
                                     catch (Exception innerEx)
                                     {
@@ -332,13 +332,13 @@ namespace MacMBoxExport
                             // objMailMessage comes back null, the conversion failed and the
                             // message is counted as a failure.
                             MemoryStream tempMS = new MemoryStream();
-                            Constants.class1Obj.ConvertMailBeeToAsposeMessage(ref message, ref objMailMessage, ref tempMS);
+                            Constants.exporter.ConvertMailBeeToAsposeMessage(ref message, ref objMailMessage, ref tempMS);
                             if (objMailMessage == null)
                             {
                                 iTotFailedEmailsCount++;
                                 try
                                 {
-                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                     FailedListR.Add(item2);
                                     BeginInvokeOnMainThread(delegate
                                     {
@@ -378,7 +378,7 @@ namespace MacMBoxExport
                             {
                                 try
                                 {
-                                    saveMessage = Constants.class1Obj.CheckMessageSave(objMailMessage, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
+                                    saveMessage = Constants.exporter.CheckMessageSave(objMailMessage, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
                                 }
                                 catch (Exception)
                                 {
@@ -455,7 +455,7 @@ namespace MacMBoxExport
                                             FailedListR.Add(item2);
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                 BeginInvokeOnMainThread(delegate
                                                 {
                                                     UpdateExportStatus();
@@ -479,7 +479,7 @@ namespace MacMBoxExport
                                         FailedListR.Add(item2);
                                         try
                                         {
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                             BeginInvokeOnMainThread(delegate
                                             {
                                                 UpdateExportStatus();
@@ -498,7 +498,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            Constants.class1Obj.inputListFinPSTFolderInfo[folderIndex].AddMessage(mapiMessage);
+                                            Constants.exporter.inputListFinPSTFolderInfo[folderIndex].AddMessage(mapiMessage);
                                         }
                                         catch (Exception ex)
                                         {
@@ -506,7 +506,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.065");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 FailedListR.Add(item2);
                                                 BeginInvokeOnMainThread(delegate
@@ -523,10 +523,10 @@ namespace MacMBoxExport
                                             // the folder is marked finished. A log update is then
                                             // started in the background, and the overall bar jumps
                                             // to the end of this folder.
-                                            if (Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex] + Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex] >= Constants.class1Obj.TotEMailsPerFolderCountList[folderIndex])
+                                            if (Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex] + Constants.exporter.FailedEMailsPerFolderCountList[folderIndex] >= Constants.exporter.TotEMailsPerFolderCountList[folderIndex])
                                             {
-                                                LogDll.WriteErrorLog("1=Constants.class1Obj.ConvertedEMailsPerFolderCountList[index] :" + Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex] + "Constants.class1Obj.FailedEMailsPerFolderCountList[index]" + Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex] + "TotEMailsPerFolderCountList[index]" + Constants.class1Obj.TotEMailsPerFolderCountList[folderIndex]);
-                                                Constants.class1Obj.ExportedStatusList[folderIndex] = ConstantsDll.STATUS_COMPLETED;
+                                                LogDll.WriteErrorLog("1=Constants.exporter.ConvertedEMailsPerFolderCountList[index] :" + Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex] + "Constants.exporter.FailedEMailsPerFolderCountList[index]" + Constants.exporter.FailedEMailsPerFolderCountList[folderIndex] + "TotEMailsPerFolderCountList[index]" + Constants.exporter.TotEMailsPerFolderCountList[folderIndex]);
+                                                Constants.exporter.ExportedStatusList[folderIndex] = ConstantsDll.STATUS_COMPLETED;
                                                 ThreadParam logParam = new ThreadParam("", folderIndex, 0);
                                                 BackgroundWorker logWorker = new BackgroundWorker();
                                                 logWorker.DoWork += UpdateLog;
@@ -549,7 +549,7 @@ namespace MacMBoxExport
                                                     // 40*(10/200) = 10, so the intermediate bar does not
                                                     // move within the folder. It throws if the total is
                                                     // 0.
-                                                    IntermediateProgress = folderIndex * ProgressValue + item2 * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[folderIndex]);
+                                                    IntermediateProgress = folderIndex * ProgressValue + item2 * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[folderIndex]);
                                                     BeginInvokeOnMainThread(delegate
                                                     {
                                                         UpdateIntermediateProgressBar();
@@ -562,9 +562,9 @@ namespace MacMBoxExport
                                                 }
                                                 // For the limited product, a folder is also marked
                                                 // finished once converted plus failed reaches 25.
-                                                if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex] + Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex] >= 25)
+                                                if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex] + Constants.exporter.FailedEMailsPerFolderCountList[folderIndex] >= 25)
                                                 {
-                                                    Constants.class1Obj.ExportedStatusList[folderIndex] = ConstantsDll.STATUS_COMPLETED;
+                                                    Constants.exporter.ExportedStatusList[folderIndex] = ConstantsDll.STATUS_COMPLETED;
                                                     ThreadParam limitLogParam = new ThreadParam("", folderIndex, 0);
                                                     BackgroundWorker limitLogWorker = new BackgroundWorker();
                                                     limitLogWorker.DoWork += UpdateLog;
@@ -582,7 +582,7 @@ namespace MacMBoxExport
                                         // above.
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(delegate
                                             {
@@ -605,7 +605,7 @@ namespace MacMBoxExport
                                             // the file name. The other branches use
                                             // iCurConvertedEMailsPerFolder, which this method
                                             // never updates.
-                                            saveName = Constants.class1Obj.GetSavingName(mapiMessage, objMailMessage, Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex], SelectedNamingCon);
+                                            saveName = Constants.exporter.GetSavingName(mapiMessage, objMailMessage, Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex], SelectedNamingCon);
                                         }
                                         catch (Exception ex)
                                         {
@@ -616,10 +616,10 @@ namespace MacMBoxExport
                                         string tempPath2 = "";
                                         // ResolveEmlFilePath fills tempPath and tempPath2. These are the
                                         // targets SaveMessageAsEmlOrEmlx writes to.
-                                        Constants.class1Obj.ResolveEmlFilePath(ref tempPath, DFP, curFolderList[folderIndex], saveName, folderIndex, ref tempPath2, iExportType);
+                                        Constants.exporter.ResolveEmlFilePath(ref tempPath, DFP, curFolderList[folderIndex], saveName, folderIndex, ref tempPath2, iExportType);
                                         try
                                         {
-                                            Constants.class1Obj.SaveMessageAsEmlOrEmlx(iExportType, ref objMailMessage, tempPath, tempPath2);
+                                            Constants.exporter.SaveMessageAsEmlOrEmlx(iExportType, ref objMailMessage, tempPath, tempPath2);
                                         }
                                         catch (Exception ex)
                                         {
@@ -627,7 +627,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.072");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 FailedListR.Add(item2);
                                                 BeginInvokeOnMainThread(delegate
@@ -649,7 +649,7 @@ namespace MacMBoxExport
                                             // touched; only iUploadCount is increased.
                                             if (iExportType == 1 || iExportType == 2)
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotConvertedEmailsCount++;
                                             }
                                             else
@@ -707,7 +707,7 @@ namespace MacMBoxExport
                                         string tempPath = string.Empty;
                                         try
                                         {
-                                            saveName = Constants.class1Obj.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                            saveName = Constants.exporter.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                         }
                                         catch (Exception ex)
                                         {
@@ -717,10 +717,10 @@ namespace MacMBoxExport
                                         }
                                         // ResolveMsgFilePath builds tempPath from DFP, the folder name and
                                         // saveName, and SaveMessageAsMsg writes to that path.
-                                        Constants.class1Obj.ResolveMsgFilePath(ref tempPath, DFP, curFolderList[folderIndex], saveName, iCurConvertedEMailsPerFolder);
+                                        Constants.exporter.ResolveMsgFilePath(ref tempPath, DFP, curFolderList[folderIndex], saveName, iCurConvertedEMailsPerFolder);
                                         try
                                         {
-                                            Constants.class1Obj.SaveMessageAsMsg(ref objMailMessage, tempPath);
+                                            Constants.exporter.SaveMessageAsMsg(ref objMailMessage, tempPath);
                                         }
                                         catch (Exception ex)
                                         {
@@ -728,7 +728,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.076");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 FailedListR.Add(item2);
                                                 BeginInvokeOnMainThread(delegate
@@ -748,7 +748,7 @@ namespace MacMBoxExport
                                         // after a write failure.
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(delegate
                                             {
@@ -765,7 +765,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            ((MboxStorageWriter)Constants.class1Obj.inputListFinMBOXFileInfo[folderIndex]).WriteMessage(objMailMessage);
+                                            ((MboxStorageWriter)Constants.exporter.inputListFinMBOXFileInfo[folderIndex]).WriteMessage(objMailMessage);
                                         }
                                         catch (Exception ex)
                                         {
@@ -773,7 +773,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.080");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 FailedListR.Add(item2);
                                                 BeginInvokeOnMainThread(delegate
@@ -789,7 +789,7 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(delegate
                                             {
@@ -813,7 +813,7 @@ namespace MacMBoxExport
                                             string saveLocation = string.Empty;
                                             try
                                             {
-                                                saveName = Constants.class1Obj.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                saveName = Constants.exporter.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                             }
                                             catch (Exception ex)
                                             {
@@ -821,10 +821,10 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.083");
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
-                                            Constants.class1Obj.ResolveUniquePdfFileName(ref saveLocation, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
+                                            Constants.exporter.ResolveUniquePdfFileName(ref saveLocation, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                             try
                                             {
-                                                Constants.class1Obj.SaveMessageAsMhtml(objMailMessage, saveLocation);
+                                                Constants.exporter.SaveMessageAsMhtml(objMailMessage, saveLocation);
                                             }
                                             catch (Exception ex)
                                             {
@@ -832,7 +832,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.084");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotFailedEmailsCount++;
                                                     FailedListR.Add(item2);
                                                     BeginInvokeOnMainThread(delegate
@@ -848,7 +848,7 @@ namespace MacMBoxExport
                                             }
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(delegate
                                                 {
@@ -869,7 +869,7 @@ namespace MacMBoxExport
                                                 string path = string.Empty;
                                                 try
                                                 {
-                                                    saveName = Constants.class1Obj.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                    saveName = Constants.exporter.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -881,11 +881,11 @@ namespace MacMBoxExport
                                                 // ResolveAttachmentPath sets both the attachment location and the
                                                 // target path. attachmentSaveLocation starts as DFP
                                                 // and may be changed by ResolveAttachmentPath.
-                                                Constants.class1Obj.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
+                                                Constants.exporter.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                                 string tpath = path;
                                                 try
                                                 {
-                                                    Constants.class1Obj.SaveMessageAsHtml(objMailMessage, path);
+                                                    Constants.exporter.SaveMessageAsHtml(objMailMessage, path);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -893,7 +893,7 @@ namespace MacMBoxExport
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.088");
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                         iTotFailedEmailsCount++;
                                                         FailedListR.Add(item2);
                                                         BeginInvokeOnMainThread(delegate
@@ -909,7 +909,7 @@ namespace MacMBoxExport
                                                 }
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(delegate
                                                     {
@@ -925,7 +925,7 @@ namespace MacMBoxExport
                                                 // the file is missing, this throws, and WrapMessageFileAsHtmlPage is
                                                 // skipped.
                                                 File.ReadAllBytes(tpath);
-                                                Constants.class1Obj.WrapMessageFileAsHtmlPage(tpath, mapiMessage, objMailMessage, attachmentSaveLocation);
+                                                Constants.exporter.WrapMessageFileAsHtmlPage(tpath, mapiMessage, objMailMessage, attachmentSaveLocation);
                                             }
                                             catch (Exception ex)
                                             {
@@ -944,8 +944,8 @@ namespace MacMBoxExport
                                             // paths.
                                             if (!File.Exists(strCsvFileName))
                                             {
-                                                string value = Constants.class1Obj.strContentsDll;
-                                                File.WriteAllText(Constants.class1Obj.inputListFinCSVFolderInfo[folderIndex], value, Encoding.UTF8);
+                                                string value = Constants.exporter.strContentsDll;
+                                                File.WriteAllText(Constants.exporter.inputListFinCSVFolderInfo[folderIndex], value, Encoding.UTF8);
                                             }
                                         }
                                         catch (Exception ex)
@@ -956,7 +956,7 @@ namespace MacMBoxExport
                                         string csvLine = string.Empty;
                                         try
                                         {
-                                            csvLine = Constants.class1Obj.GetCSVStringFromEmail(mapiMessage, objMailMessage, Constants.class1Obj.inputListFinCSVAttFolderInfo[folderIndex]);
+                                            csvLine = Constants.exporter.GetCSVStringFromEmail(mapiMessage, objMailMessage, Constants.exporter.inputListFinCSVAttFolderInfo[folderIndex]);
                                         }
                                         catch (Exception ex)
                                         {
@@ -968,10 +968,10 @@ namespace MacMBoxExport
                                             // A separator from ConstantsDll.CRLF is written before
                                             // each row, so rows are delimited by their leading
                                             // separator.
-                                            File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[folderIndex], ConstantsDll.CRLF);
+                                            File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[folderIndex], ConstantsDll.CRLF);
                                             // If GetCSVStringFromEmail failed, an empty row is
                                             // still appended and counted as converted.
-                                            File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[folderIndex], csvLine);
+                                            File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[folderIndex], csvLine);
                                         }
                                         catch (Exception ex)
                                         {
@@ -979,7 +979,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.094");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 FailedListR.Add(item2);
                                                 BeginInvokeOnMainThread(delegate
@@ -995,7 +995,7 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(delegate
                                             {
@@ -1019,7 +1019,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                tempName = Constants.class1Obj.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                tempName = Constants.exporter.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1030,7 +1030,7 @@ namespace MacMBoxExport
                                             // PrepareHtmlAndPdfFileNames sets the attachment folder (telePath), the HTML
                                             // file name and the PDF path (ForPDF) for this
                                             // message.
-                                            Constants.class1Obj.PrepareHtmlAndPdfFileNames(ref telePath, ref emailInfoFileName, tempName, DFP, curFolderList[folderIndex], ref ForPDF, folderIndex);
+                                            Constants.exporter.PrepareHtmlAndPdfFileNames(ref telePath, ref emailInfoFileName, tempName, DFP, curFolderList[folderIndex], ref ForPDF, folderIndex);
                                             string htmlFileName = emailInfoFileName;
                                             try
                                             {
@@ -1043,7 +1043,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.099");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotFailedEmailsCount++;
                                                     FailedListR.Add(item2);
                                                     BeginInvokeOnMainThread(delegate
@@ -1076,7 +1076,7 @@ namespace MacMBoxExport
                                             // SaveAttachmentsAndBody fills attachmentFolder and htmlContent. An empty
                                             // attachmentFolder means no attachments are embedded
                                             // later.
-                                            Constants.class1Obj.SaveAttachmentsAndBody(telePath, mapiMessage, ref attachmentFolder, objMailMessage, htmlFileName, ref htmlContent);
+                                            Constants.exporter.SaveAttachmentsAndBody(telePath, mapiMessage, ref attachmentFolder, objMailMessage, htmlFileName, ref htmlContent);
                                             MemoryStream htmlStream = new MemoryStream(Encoding.UTF8.GetBytes(htmlContent));
                                             try
                                             {
@@ -1176,7 +1176,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    Constants.class1Obj.MergeAttachmentsIntoPdf(ForPDF, telePath);
+                                                    Constants.exporter.MergeAttachmentsIntoPdf(ForPDF, telePath);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1190,7 +1190,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    Constants.class1Obj.WaterMarkPdf(ForPDF);
+                                                    Constants.exporter.WaterMarkPdf(ForPDF);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1200,7 +1200,7 @@ namespace MacMBoxExport
                                             }
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(delegate
                                                 {
@@ -1241,10 +1241,10 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                ((MboxStorageWriter)Constants.class1Obj.inputListFinTBFileInfo[folderIndex]).WriteMessage(objMailMessage);
+                                                ((MboxStorageWriter)Constants.exporter.inputListFinTBFileInfo[folderIndex]).WriteMessage(objMailMessage);
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(delegate
                                                     {
@@ -1263,7 +1263,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.110");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotFailedEmailsCount++;
                                                     FailedListR.Add(item2);
                                                     BeginInvokeOnMainThread(delegate
@@ -1344,7 +1344,7 @@ namespace MacMBoxExport
                                                     }
                                                     else if (uploadErrorText.IndexOf(ConstantsDll.FIVEEIGHT) != -1 || uploadErrorText.IndexOf(ConstantsDll.FIVEEIGHTONE) != -1)
                                                     {
-                                                        Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
+                                                        Constants.exporter.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
                                                         try
                                                         {
                                                             objMailBeeDest.UploadMessage(message, IMAPDestPath, flags, message.Date);
@@ -1398,7 +1398,7 @@ namespace MacMBoxExport
                                                 // folder for the destination path.
                                                 if (!uploadFlag)
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(delegate
                                                     {
@@ -1439,7 +1439,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(delegate
                                                     {
@@ -1533,7 +1533,7 @@ namespace MacMBoxExport
                                                         // This refreshes IMAPDestPath but not the local
                                                         // imapDestPath, so the retry still uses the path
                                                         // computed before the folder was created.
-                                                        Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
+                                                        Constants.exporter.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
                                                         try
                                                         {
                                                             objMailBeeDest.UploadMessage(message, imapDestPath, flags, message.Date);
@@ -1578,7 +1578,7 @@ namespace MacMBoxExport
                                                 }
                                                 if (!uploadFlag)
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(delegate
                                                     {
@@ -1616,7 +1616,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(delegate
                                                     {
@@ -1644,7 +1644,7 @@ namespace MacMBoxExport
                                             string path = string.Empty;
                                             try
                                             {
-                                                saveName = Constants.class1Obj.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                saveName = Constants.exporter.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1653,7 +1653,7 @@ namespace MacMBoxExport
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
                                             string attachmentSaveLocation = DFP;
-                                            Constants.class1Obj.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
+                                            Constants.exporter.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                             string tpath = path;
                                             // errorr is set to 1 when SaveMessageAsHtml fails. In that case
                                             // the second conversion step is skipped, so the
@@ -1661,7 +1661,7 @@ namespace MacMBoxExport
                                             int errorr = 0;
                                             try
                                             {
-                                                Constants.class1Obj.SaveMessageAsHtml(objMailMessage, path);
+                                                Constants.exporter.SaveMessageAsHtml(objMailMessage, path);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1669,7 +1669,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.131");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                     errorr = 1;
                                                     iTotFailedEmailsCount++;
                                                     FailedListR.Add(item2);
@@ -1687,17 +1687,17 @@ namespace MacMBoxExport
                                             if (errorr == 0)
                                             {
                                                 string telePath = "";
-                                                Constants.class1Obj.BuildDocFileName(ref telePath, path);
+                                                Constants.exporter.BuildDocFileName(ref telePath, path);
                                                 // ExportMessageAsDocx returns 0 on success. Any other value
                                                 // counts the message as failed.
-                                                int convertResult = Constants.class1Obj.ExportMessageAsDocx(mapiMessage, attachmentSaveLocation, objMailMessage, tpath, telePath);
+                                                int convertResult = Constants.exporter.ExportMessageAsDocx(mapiMessage, attachmentSaveLocation, objMailMessage, tpath, telePath);
                                                 try
                                                 {
                                                     if (convertResult == 0)
                                                     {
                                                         try
                                                         {
-                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                             iTotConvertedEmailsCount++;
                                                             BeginInvokeOnMainThread(delegate
                                                             {
@@ -1712,7 +1712,7 @@ namespace MacMBoxExport
                                                     }
                                                     else
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                         FailedListR.Add(item2);
                                                         iTotFailedEmailsCount++;
                                                         BeginInvokeOnMainThread(delegate
@@ -1727,7 +1727,7 @@ namespace MacMBoxExport
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.134");
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                         FailedListR.Add(item2);
                                                         iTotFailedEmailsCount++;
                                                         BeginInvokeOnMainThread(delegate
@@ -1770,7 +1770,7 @@ namespace MacMBoxExport
                                             string path = string.Empty;
                                             try
                                             {
-                                                saveName = Constants.class1Obj.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                saveName = Constants.exporter.GetSavingName(mapiMessage, objMailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1779,12 +1779,12 @@ namespace MacMBoxExport
                                                 saveName = iCurConvertedEMailsPerFolder.ToString();
                                             }
                                             string attachmentSaveLocation = DFP;
-                                            Constants.class1Obj.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
+                                            Constants.exporter.ResolveAttachmentPath(ref attachmentSaveLocation, ref path, DFP, saveName, curFolderList[folderIndex], iCurConvertedEMailsPerFolder);
                                             string tpath = path;
                                             int errorr = 0;
                                             try
                                             {
-                                                Constants.class1Obj.SaveMessageAsHtml(objMailMessage, path);
+                                                Constants.exporter.SaveMessageAsHtml(objMailMessage, path);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1793,7 +1793,7 @@ namespace MacMBoxExport
                                                 try
                                                 {
                                                     errorr = 1;
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                     FailedListR.Add(item2);
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(delegate
@@ -1812,15 +1812,15 @@ namespace MacMBoxExport
                                                 string telePath = "";
                                                 // Type 11 follows the same steps as type 10, using
                                                 // BuildUniqueHtmlFileName and ExportMessageAsHtmlDocument as the conversion pair.
-                                                Constants.class1Obj.BuildUniqueHtmlFileName(ref telePath, path);
-                                                int convertResult = Constants.class1Obj.ExportMessageAsHtmlDocument(mapiMessage, attachmentSaveLocation, objMailMessage, tpath, telePath);
+                                                Constants.exporter.BuildUniqueHtmlFileName(ref telePath, path);
+                                                int convertResult = Constants.exporter.ExportMessageAsHtmlDocument(mapiMessage, attachmentSaveLocation, objMailMessage, tpath, telePath);
                                                 try
                                                 {
                                                     if (convertResult == 0)
                                                     {
                                                         try
                                                         {
-                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                             iTotConvertedEmailsCount++;
                                                             BeginInvokeOnMainThread(delegate
                                                             {
@@ -1835,7 +1835,7 @@ namespace MacMBoxExport
                                                     }
                                                     else
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                         FailedListR.Add(item2);
                                                         iTotFailedEmailsCount++;
                                                         BeginInvokeOnMainThread(delegate
@@ -1850,7 +1850,7 @@ namespace MacMBoxExport
                                                     LogDll.WriteErrorLog(" " + errorText + " in VC.R.1.144");
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[folderIndex]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[folderIndex]++;
                                                         iTotFailedEmailsCount++;
                                                         FailedListR.Add(item2);
                                                         BeginInvokeOnMainThread(delegate
@@ -1891,11 +1891,11 @@ namespace MacMBoxExport
                                             // messageIndex comes from tempIndex, which goes up
                                             // once per message, so the names stay distinct within
                                             // this pass.
-                                            string folderName = Constants.class1Obj.inputListFinOLMFolderInfo[folderIndex] + ConstantsDll.SLASH + ConstantsDll.FIVENINE + messageIndex + ConstantsDll.SIXTY;
-                                            Constants.class1Obj.CreateXMLFile(objMailMessage, mapiMessage, folderName, Constants.class1Obj.inputListFinOLMFolderInfo[folderIndex], DFP);
+                                            string folderName = Constants.exporter.inputListFinOLMFolderInfo[folderIndex] + ConstantsDll.SLASH + ConstantsDll.FIVENINE + messageIndex + ConstantsDll.SIXTY;
+                                            Constants.exporter.CreateXMLFile(objMailMessage, mapiMessage, folderName, Constants.exporter.inputListFinOLMFolderInfo[folderIndex], DFP);
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[folderIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[folderIndex]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(delegate
                                                 {
@@ -1920,7 +1920,7 @@ namespace MacMBoxExport
                                         // types, 20 and 21.
                                         if (iExportType != 20 && iExportType != 21)
                                         {
-                                            IntermediateProgress = folderIndex * ProgressValue + item2 * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[folderIndex]);
+                                            IntermediateProgress = folderIndex * ProgressValue + item2 * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[folderIndex]);
                                             BeginInvokeOnMainThread(delegate
                                             {
                                                 UpdateIntermediateProgressBar();
@@ -1960,7 +1960,7 @@ namespace MacMBoxExport
                         {
                             if (iExportType != 20 && iExportType != 21)
                             {
-                                IntermediateProgress = iForIndex * ProgressValue + item2 * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                                IntermediateProgress = iForIndex * ProgressValue + item2 * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
                                 BeginInvokeOnMainThread(delegate
                                 {
                                     UpdateIntermediateProgressBar();

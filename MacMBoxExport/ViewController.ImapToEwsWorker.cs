@@ -41,7 +41,7 @@ namespace MacMBoxExport
             }
             try
             {
-                string sExportType = Constants.class1Obj.GetExportTypeString(iExportType);
+                string sExportType = Constants.exporter.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + sExportType);
                 LogDll.WriteLog(ConstantsDll.CRLF);
                 ThreadInitializaion();
@@ -143,7 +143,7 @@ namespace MacMBoxExport
                         // A return of 1 means the MailBee login was rejected. The user is alerted
                         // and the run ends. Only an exception from the login falls through to the
                         // Aspose client below.
-                        if (Constants.class1Obj.Tab1NextThread_LoginForLib2(ref objMailBeeClient, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource) == 1)
+                        if (Constants.exporter.Tab1NextThread_LoginForLib2(ref objMailBeeClient, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource) == 1)
                         {
                             Connection1AlertResponse = 0;
                             this.BeginInvokeOnMainThread(() =>
@@ -213,7 +213,7 @@ namespace MacMBoxExport
                 // them during the export sees this run's timestamp folder.
                 ConstantsDll.PathForDropBox = DFP;
                 ConstantsDll.RootPathForDropBox = strDateFormats[15];
-                foreach (string sFilePathMbox in Constants.class1Obj.inputListFin)
+                foreach (string sFilePathMbox in Constants.exporter.inputListFin)
                 {
                     string sFolderInVar = sFilePathMbox;
                     // When the MailBee delimiter equals THIRTEEN, every TWO is removed from the
@@ -266,12 +266,12 @@ namespace MacMBoxExport
                     // set. Their counters are still inserted at iForIndex, so
                     // ConvertedEMailsPerFolderCountList, FailedEMailsPerFolderCountList and
                     // ExportedStatusList stay index-aligned with inputListFin.
-                    if ((EmptyFolderFlag == false) && (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0))
+                    if ((EmptyFolderFlag == false) && (Constants.exporter.TotEMailsPerFolderCountList[iForIndex] == 0))
                     {
-                        Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                        Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                        Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FIFTEEN);
-                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                        Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                        Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                        Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.FIFTEEN);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                         LogDll.WriteLog(ConstantsDll.FOURNINE);
                         LogDll.WriteLog(ConstantsDll.FIFTY);
                         LogDll.WriteLog(ConstantsDll.FIVEONE);
@@ -303,7 +303,7 @@ namespace MacMBoxExport
                                 // of 0 ends the loop. A return of 2 under export type 16 refreshes
                                 // the token before the second try, and imapServer is taken again
                                 // from Client because the refresh replaces it.
-                                iReturnValue = Constants.class1Obj.CreateEWSFolder(ref imapServer, sTempFolderInCode, sFolder, ref exchangeFolderInfo1);
+                                iReturnValue = Constants.exporter.CreateEWSFolder(ref imapServer, sTempFolderInCode, sFolder, ref exchangeFolderInfo1);
                                 if (iReturnValue == 2 && iExportType == 16)
                                 {
                                     try
@@ -330,10 +330,10 @@ namespace MacMBoxExport
                             // forward, so the per-folder lists stay aligned with inputListFin.
                             if (iUploadFlag == 1)
                             {
-                                Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
-                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                                Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
+                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                                 LogDll.WriteLog(ConstantsDll.FOURNINE);
                                 LogDll.WriteLog(ConstantsDll.EIGHTNINE);
                                 LogDll.WriteLog(ConstantsDll.NINETY);
@@ -362,7 +362,7 @@ namespace MacMBoxExport
                                     {
                                         string sTempFolderInTranslate = sTempFolder.Substring(0, iStartIndex1);
                                         string sTempFolderInTranslateRes = string.Empty;
-                                        sTempFolderInTranslateRes = Constants.class1Obj.ReturnLanguageText(ref sTempFolderInTranslate, selectedLang);
+                                        sTempFolderInTranslateRes = Constants.exporter.ReturnLanguageText(ref sTempFolderInTranslate, selectedLang);
                                         if (sTempFolderInTranslateRes.Length > 0)
                                             sTempFolderInTranslate = sTempFolderInTranslateRes;
                                         if (sTempFolderInDF1.Length == 0)
@@ -383,7 +383,7 @@ namespace MacMBoxExport
                                     {
                                         string sTempFolderInTranslate = sTempFolder;
                                         string sTempFolderInTranslateRes = string.Empty;
-                                        sTempFolderInTranslateRes = Constants.class1Obj.ReturnLanguageText(ref sTempFolderInTranslate, selectedLang);
+                                        sTempFolderInTranslateRes = Constants.exporter.ReturnLanguageText(ref sTempFolderInTranslate, selectedLang);
                                         if (sTempFolderInTranslateRes.Length > 0)
                                             sTempFolderInTranslate = sTempFolderInTranslateRes;
                                         if (sTempFolderInDF1.Length == 0)
@@ -403,7 +403,7 @@ namespace MacMBoxExport
                                     sTempFolderInCode = sTempFolderInDF1;
                                 }
                             }
-                            Constants.class1Obj.CreateEWSFolder(ref imapServer, sTempFolderInCode, sFolder, ref exchangeFolderInfo1);
+                            Constants.exporter.CreateEWSFolder(ref imapServer, sTempFolderInCode, sFolder, ref exchangeFolderInfo1);
                             // With bDF true, the local EML fallback path still includes DFP, even
                             // though the Exchange folder was created without it.
                             IMAPDestPath = DFP + ConstantsDll.SLASH + sTempFolderInCode;
@@ -412,9 +412,9 @@ namespace MacMBoxExport
                         iCurConvertedEMailsPerFolder = 0;
                         // Counters for the folder are inserted at iForIndex, and the status starts
                         // as STATUS_IN_PROGRESS until the outcome is known.
-                        Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                        Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                        Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
+                        Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                        Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                        Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
                         try
                         {
                             this.BeginInvokeOnMainThread(() =>
@@ -516,7 +516,7 @@ namespace MacMBoxExport
                                             iTotFailedEmailsCount++;
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                 FailedList.Add(iLoop2);
                                                 this.BeginInvokeOnMainThread(() =>
                                                 {
@@ -579,7 +579,7 @@ namespace MacMBoxExport
                                         iTotFailedEmailsCount++;
                                         try
                                         {
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                             FailedList.Add(iLoop2);
                                             this.BeginInvokeOnMainThread(() =>
                                             {
@@ -603,7 +603,7 @@ namespace MacMBoxExport
                                         objMailBeeClient = null;
                                         try
                                         {
-                                            Constants.class1Obj.Tab1NextThread_LoginForLib2(ref objMailBeeClient, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
+                                            Constants.exporter.Tab1NextThread_LoginForLib2(ref objMailBeeClient, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
                                         }
                                         catch (System.Exception ex1)
                                         {
@@ -635,7 +635,7 @@ namespace MacMBoxExport
                                         iTotFailedEmailsCount++;
                                         try
                                         {
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                             FailedList.Add(iLoop2);
                                             this.BeginInvokeOnMainThread(() =>
                                             {
@@ -672,7 +672,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            bSaveFlag = Constants.class1Obj.CheckMessageSave(message, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
+                                            bSaveFlag = Constants.exporter.CheckMessageSave(message, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
                                         }
                                         catch (Exception ex)
                                         {
@@ -752,7 +752,7 @@ namespace MacMBoxExport
                                                     iTotFailedEmailsCount++;
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                         this.BeginInvokeOnMainThread(() =>
                                                         {
                                                             UpdateExportStatus();
@@ -774,7 +774,7 @@ namespace MacMBoxExport
                                                 iTotFailedEmailsCount++;
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                     this.BeginInvokeOnMainThread(() =>
                                                     {
                                                         UpdateExportStatus();
@@ -797,10 +797,10 @@ namespace MacMBoxExport
                                                         // as failed and the append loop below only breaks
                                                         // without appending. When IsMessageEmptyAsEml throws, the flag
                                                         // stays false and the result is the same.
-                                                        twoFiveMsgFlag = Constants.class1Obj.IsMessageEmptyAsEml(message);
+                                                        twoFiveMsgFlag = Constants.exporter.IsMessageEmptyAsEml(message);
                                                         if (twoFiveMsgFlag == false)
                                                         {
-                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                            Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                             iTotFailedEmailsCount++;
                                                             this.BeginInvokeOnMainThread(() =>
                                                             {
@@ -814,7 +814,7 @@ namespace MacMBoxExport
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.027");
                                                         try
                                                         {
-                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                            Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                             iTotFailedEmailsCount++;
                                                             this.BeginInvokeOnMainThread(() =>
                                                             {
@@ -849,7 +849,7 @@ namespace MacMBoxExport
                                                                 Client.AppendMessage(exchangeFolderInfo1.Uri, message);
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.ConvertedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.ConvertedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                                     iTotConvertedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(() =>
                                                                     {
@@ -900,7 +900,7 @@ namespace MacMBoxExport
 
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                                     iTotFailedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(() =>
                                                                     {
@@ -971,7 +971,7 @@ namespace MacMBoxExport
                                                 // 2·ProgressValue + 25·(ProgressValue / total).
                                                 if (iExportType != 20 && iExportType != 21)
                                                 {
-                                                    IntermediateProgress = (iTempForIndex * ProgressValue) + (iLoop2 * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iTempForIndex]));
+                                                    IntermediateProgress = (iTempForIndex * ProgressValue) + (iLoop2 * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iTempForIndex]));
                                                     this.BeginInvokeOnMainThread(() =>
                                                     {
                                                         UpdateIntermediateProgressBar();
@@ -1004,7 +1004,7 @@ namespace MacMBoxExport
                                 {
                                     if (iExportType != 20 && iExportType != 21)
                                     {
-                                        IntermediateProgress = (iForIndex * ProgressValue) + (iLoop2 * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]));
+                                        IntermediateProgress = (iForIndex * ProgressValue) + (iLoop2 * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]));
                                         this.BeginInvokeOnMainThread(() =>
                                         {
                                             UpdateIntermediateProgressBar();
@@ -1051,7 +1051,7 @@ namespace MacMBoxExport
                                                 iTotFailedEmailsCount++;
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                     FailedList.Add(iLoop2);
                                                     this.BeginInvokeOnMainThread(() =>
                                                     {
@@ -1101,7 +1101,7 @@ namespace MacMBoxExport
                                             }
                                             LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + iLoop2.ToString() + ConstantsDll.LOG_FAILED_IN_FOLDER + sFilePathMbox);
                                             iTotFailedEmailsCount++;
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                             FailedList.Add(iLoop2);
                                             this.BeginInvokeOnMainThread(() =>
                                             {
@@ -1117,7 +1117,7 @@ namespace MacMBoxExport
                                             objMailBeeClient = null;
                                             try
                                             {
-                                                Constants.class1Obj.Tab1NextThread_LoginForLib2(ref objMailBeeClient, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
+                                                Constants.exporter.Tab1NextThread_LoginForLib2(ref objMailBeeClient, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
                                             }
                                             catch (System.Exception ex1)
                                             {
@@ -1142,7 +1142,7 @@ namespace MacMBoxExport
                                             iTotFailedEmailsCount++;
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                 FailedList.Add(iLoop2);
                                                 this.BeginInvokeOnMainThread(() =>
                                                 {
@@ -1229,7 +1229,7 @@ namespace MacMBoxExport
                                                     iTotFailedEmailsCount++;
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                         this.BeginInvokeOnMainThread(() =>
                                                         {
                                                             UpdateExportStatus();
@@ -1251,7 +1251,7 @@ namespace MacMBoxExport
                                                 iTotFailedEmailsCount++;
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                     this.BeginInvokeOnMainThread(() =>
                                                     {
                                                         UpdateExportStatus();
@@ -1270,10 +1270,10 @@ namespace MacMBoxExport
                                                     bool twoFiveMsgFlag = false;
                                                     try
                                                     {
-                                                        twoFiveMsgFlag = Constants.class1Obj.IsMessageEmptyAsEml(message);
+                                                        twoFiveMsgFlag = Constants.exporter.IsMessageEmptyAsEml(message);
                                                         if (twoFiveMsgFlag == false)
                                                         {
-                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                            Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                             iTotFailedEmailsCount++;
                                                             this.BeginInvokeOnMainThread(() =>
                                                             {
@@ -1287,7 +1287,7 @@ namespace MacMBoxExport
                                                         LogDll.WriteErrorLog(" " + strMessage + " in VC.2.055");
                                                         try
                                                         {
-                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                            Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                             iTotFailedEmailsCount++;
                                                             this.BeginInvokeOnMainThread(() =>
                                                             {
@@ -1314,7 +1314,7 @@ namespace MacMBoxExport
                                                                 Client.AppendMessage(exchangeFolderInfo1.Uri, message);
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.ConvertedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.ConvertedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                                     iTotConvertedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(() =>
                                                                     {
@@ -1357,7 +1357,7 @@ namespace MacMBoxExport
 
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                                     iTotFailedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(() =>
                                                                     {
@@ -1401,7 +1401,7 @@ namespace MacMBoxExport
                                             {
                                                 if (iExportType != 20 && iExportType != 21)
                                                 {
-                                                    IntermediateProgress = (iTempForIndex * ProgressValue) + (iLoop2 * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iTempForIndex]));
+                                                    IntermediateProgress = (iTempForIndex * ProgressValue) + (iLoop2 * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iTempForIndex]));
                                                     this.BeginInvokeOnMainThread(() =>
                                                     {
                                                         UpdateIntermediateProgressBar();
@@ -1433,7 +1433,7 @@ namespace MacMBoxExport
                                     {
                                         if (iExportType != 20 && iExportType != 21)
                                         {
-                                            IntermediateProgress = (iForIndex * ProgressValue) + (iLoop2 * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]));
+                                            IntermediateProgress = (iForIndex * ProgressValue) + (iLoop2 * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]));
                                             this.BeginInvokeOnMainThread(() =>
                                             {
                                                 UpdateIntermediateProgressBar();
@@ -1534,7 +1534,7 @@ namespace MacMBoxExport
                                                 iTotFailedEmailsCount++;
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                     this.BeginInvokeOnMainThread(() =>
                                                     {
                                                         UpdateExportStatus();
@@ -1555,7 +1555,7 @@ namespace MacMBoxExport
                                             iTotFailedEmailsCount++;
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                 this.BeginInvokeOnMainThread(() =>
                                                 {
                                                     UpdateExportStatus();
@@ -1584,7 +1584,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                bSaveFlag = Constants.class1Obj.CheckMessageSave(message, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
+                                                bSaveFlag = Constants.exporter.CheckMessageSave(message, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
                                             }
                                             catch (Exception ex)
                                             {
@@ -1644,7 +1644,7 @@ namespace MacMBoxExport
                                                         iTotFailedEmailsCount++;
                                                         try
                                                         {
-                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                            Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                             this.BeginInvokeOnMainThread(() =>
                                                             {
                                                                 UpdateExportStatus();
@@ -1665,7 +1665,7 @@ namespace MacMBoxExport
                                                     iTotFailedEmailsCount++;
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                         this.BeginInvokeOnMainThread(() =>
                                                         {
                                                             UpdateExportStatus();
@@ -1691,10 +1691,10 @@ namespace MacMBoxExport
                                                             bool twoFiveMsgFlag = false;
                                                             try
                                                             {
-                                                                twoFiveMsgFlag = Constants.class1Obj.IsMessageEmptyAsEml(message);
+                                                                twoFiveMsgFlag = Constants.exporter.IsMessageEmptyAsEml(message);
                                                                 if (twoFiveMsgFlag == false)
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                                     iTotFailedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(() =>
                                                                     {
@@ -1708,7 +1708,7 @@ namespace MacMBoxExport
                                                                 LogDll.WriteErrorLog(" " + strMessage + " in VC.2.084");
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                                     iTotFailedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(() =>
                                                                     {
@@ -1734,7 +1734,7 @@ namespace MacMBoxExport
                                                                         imapClientDest.AppendMessages(IMAPDestPath, message);
                                                                         try
                                                                         {
-                                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.ConvertedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.ConvertedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                                             iTotConvertedEmailsCount++;
                                                                             this.BeginInvokeOnMainThread(() =>
                                                                             {
@@ -1774,7 +1774,7 @@ namespace MacMBoxExport
                                                                     if (IMAPAppendAlertReturnFlag == 1)
                                                                     {
                                                                         iTotFailedEmailsCount++;
-                                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.class1Obj.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
+                                                                        Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iTempForIndex] + 1;
                                                                         break;
                                                                     }
 
@@ -1801,7 +1801,7 @@ namespace MacMBoxExport
                                                     // The Aspose path scales progress by the number of
                                                     // converted messages, not by position. Failed or
                                                     // filtered messages therefore do not move this bar.
-                                                    IntermediateProgress = (iTempForIndex * ProgressValue) + (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iTempForIndex] * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iTempForIndex]));
+                                                    IntermediateProgress = (iTempForIndex * ProgressValue) + (Constants.exporter.ConvertedEMailsPerFolderCountList[iTempForIndex] * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iTempForIndex]));
                                                     this.BeginInvokeOnMainThread(() =>
                                                     {
                                                         UpdateIntermediateProgressBar();
@@ -1875,7 +1875,7 @@ namespace MacMBoxExport
                         // folder started.
                         if (StopFlag)
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
+                            Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                         }
                         else
                         {
@@ -1884,11 +1884,11 @@ namespace MacMBoxExport
                             // MailBee is marked STATUS_COMPLETED unless StopFlag is set.
                             if (iFlag1 == 2)
                             {
-                                Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
+                                Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                             }
                             else
                             {
-                                Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
+                                Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                             }
                         }
                         // Overall progress is set to the end of this folder's share. For example,
@@ -1898,9 +1898,9 @@ namespace MacMBoxExport
                         {
                             UpdateProgressBar();
                         });
-                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
-                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex].ToString());
-                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex].ToString());
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex].ToString());
+                        LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.exporter.FailedEMailsPerFolderCountList[iForIndex].ToString());
                         if (NewFailedList.Count > 0)
                         {
                             string tempStr1 = "";
@@ -1938,7 +1938,7 @@ namespace MacMBoxExport
                                 LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + tempStr);
                             }
                         }
-                        LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex].ToString());
+                        LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.exporter.TotEMailsPerFolderCountList[iForIndex].ToString());
                         LogDll.WriteLog(ConstantsDll.SIX);
                         LogDll.WriteLog(ConstantsDll.CRLF);
                         // iCurMsgFilesCount counts only folders that were processed; folders

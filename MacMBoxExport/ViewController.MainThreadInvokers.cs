@@ -5,7 +5,7 @@
  * numeric suffixes only keep the names unique, so every UpdateExportStatus wrapper behaves exactly
  * like every other. The five Task-returning wrappers read the member iForIndex when they run, not
  * when they are created. They use it to pick folder IDs from lists on Constants and
- * Constants.class1Obj, pass those to class1Obj's fetch methods and return the task without
+ * Constants.exporter, pass those to exporter's fetch methods and return the task without
  * awaiting it.
  */
 using System.Threading.Tasks;
@@ -158,13 +158,13 @@ namespace MacMBoxExport {
         /// <summary>
         /// Uses only the inputListFidAd entry, unlike the folder variant below, which also reads
         /// Constants.inputListFinFID. With iForIndex at 2 it passes
-        /// Constants.class1Obj.inputListFidAd[2]. The index lookup runs before the fetch and
+        /// Constants.exporter.inputListFidAd[2]. The index lookup runs before the fetch and
         /// outside any async method, so an index outside the list throws straight to the caller and
         /// is not stored in the returned task.
         /// </summary>
         private Task<ContactCollectionResponse> InvokeGetContactsFromRootAdmin() {
-            return Constants.class1Obj.GetContactsFromRootAdmin(
-                Constants.class1Obj.inputListFidAd[iForIndex]);
+            return Constants.exporter.GetContactsFromRootAdmin(
+                Constants.exporter.inputListFidAd[iForIndex]);
         }
 
         /// <summary>
@@ -174,8 +174,8 @@ namespace MacMBoxExport {
         /// past its end throws before the fetch starts.
         /// </summary>
         private Task<ContactCollectionResponse> InvokeGetContactsFromFoldersAdmin() {
-            return Constants.class1Obj.GetContactsFromFoldersAdmin(
-                Constants.inputListFinFID[iForIndex], Constants.class1Obj.inputListFidAd[iForIndex]);
+            return Constants.exporter.GetContactsFromFoldersAdmin(
+                Constants.inputListFinFID[iForIndex], Constants.exporter.inputListFidAd[iForIndex]);
         }
 
         /// <summary>
@@ -220,8 +220,8 @@ namespace MacMBoxExport {
         /// and the response is not awaited or inspected here.
         /// </summary>
         private Task<EventCollectionResponse> InvokeGetCalendarsFromFoldersAdmin() {
-            return Constants.class1Obj.GetCalendarsFromFoldersAdmin(
-                Constants.inputListFinFID[iForIndex], Constants.class1Obj.inputListFidAd[iForIndex]);
+            return Constants.exporter.GetCalendarsFromFoldersAdmin(
+                Constants.inputListFinFID[iForIndex], Constants.exporter.inputListFidAd[iForIndex]);
         }
 
         /// <summary>
@@ -542,11 +542,11 @@ namespace MacMBoxExport {
 
         /// <summary>
         /// Uses only Constants.inputListFinFID at iForIndex, so unlike the admin variants it needs
-        /// nothing from class1Obj.inputListFidAd. iForIndex is read when this runs, so a loop that
+        /// nothing from exporter.inputListFidAd. iForIndex is read when this runs, so a loop that
         /// changes it before a stored delegate is invoked sends the newer folder.
         /// </summary>
         private Task<ContactCollectionResponse> InvokeGetContactsFromFolders() {
-            return Constants.class1Obj.GetContactsFromFolders(
+            return Constants.exporter.GetContactsFromFolders(
                 Constants.inputListFinFID[iForIndex]);
         }
 
@@ -559,7 +559,7 @@ namespace MacMBoxExport {
         /// lookup and returns an EventCollectionResponse task.
         /// </summary>
         private Task<EventCollectionResponse> InvokeGetCalendarsFromFolders() {
-            return Constants.class1Obj.GetCalendarsFromFolders(
+            return Constants.exporter.GetCalendarsFromFolders(
                 Constants.inputListFinFID[iForIndex]);
         }
 
@@ -573,7 +573,7 @@ namespace MacMBoxExport {
         /// fetch surfaces only where that task is awaited.
         /// </summary>
         private Task<MessageCollectionResponse> InvokeGetMailFromFolders() {
-            return Constants.class1Obj.GetMailFromFolders(
+            return Constants.exporter.GetMailFromFolders(
                 Constants.inputListFinFID[iForIndex]);
         }
 

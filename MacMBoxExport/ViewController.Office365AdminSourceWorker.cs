@@ -72,7 +72,7 @@ namespace MacMBoxExport
             int targetType = 1;
             try
             {
-                string exportTypeText = Constants.class1Obj.GetExportTypeString(iExportType);
+                string exportTypeText = Constants.exporter.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + exportTypeText);
                 LogDll.WriteLog(ConstantsDll.CRLF);
 
@@ -114,11 +114,11 @@ namespace MacMBoxExport
                             }
                             if (targetType == 1)
                             {
-                                Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
+                                Constants.exporter.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
                             }
                             else
                             {
-                                Constants.class1Obj.CreateIMAPFolder(ref DFP, imapClientDest);
+                                Constants.exporter.CreateIMAPFolder(ref DFP, imapClientDest);
                             }
                         }
                         catch (Exception ex)
@@ -137,14 +137,14 @@ namespace MacMBoxExport
                         {
                             if (targetType == 1)
                             {
-                                if (Constants.class1Obj.MailBeeDelimeterDest == ConstantsDll.THIRTEEN.ToString())
+                                if (Constants.exporter.MailBeeDelimeterDest == ConstantsDll.THIRTEEN.ToString())
                                 {
                                     DFP = ConstantsDll.ONE + sT[21];
                                 }
-                                if (Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind) == 1)
+                                if (Constants.exporter.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind) == 1)
                                 {
                                     DFP = ConstantsDll.TWO + DFP;
-                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
+                                    Constants.exporter.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
                                 }
                             }
                             else
@@ -153,10 +153,10 @@ namespace MacMBoxExport
                                 {
                                     DFP = ConstantsDll.ONE + sT[21];
                                 }
-                                if (Constants.class1Obj.CreateIMAPFolder(ref DFP, imapClientDest) == 1)
+                                if (Constants.exporter.CreateIMAPFolder(ref DFP, imapClientDest) == 1)
                                 {
                                     DFP = ConstantsDll.TWO + DFP;
-                                    Constants.class1Obj.CreateIMAPFolder(ref DFP, imapClientDest);
+                                    Constants.exporter.CreateIMAPFolder(ref DFP, imapClientDest);
                                 }
                             }
                         }
@@ -171,12 +171,12 @@ namespace MacMBoxExport
                     if ((iExportType == 17) || (iExportType == 23))
                     {
                         DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + mailMessage1;
-                        parentFol = Constants.class1Obj.CreateFolderOut(DFP);
+                        parentFol = Constants.exporter.CreateFolderOut(DFP);
                     }
                     if ((iExportType == 16))
                     {
                         DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + mailMessage1;
-                        parentFol = Constants.class1Obj.CreateFolderOut(DFP);
+                        parentFol = Constants.exporter.CreateFolderOut(DFP);
                     }
                 }
 
@@ -185,7 +185,7 @@ namespace MacMBoxExport
                 // folder is used instead.
                 if (iExportType == 8)
                 {
-                    string strPath = Constants.class1Obj.FindThunderbirdPath();
+                    string strPath = Constants.exporter.FindThunderbirdPath();
                     if (strPath == ConstantsDll.TWOTHREE)
                     {
                         strPath = DFP;
@@ -286,19 +286,19 @@ namespace MacMBoxExport
                 ConstantsDll.RootPathForDropBox = sT[15];
                 // The address-dedup lists are shared with type 25. They are cleared per run here,
                 // and again per folder inside the loop.
-                Constants.class1Obj.FromListF.Clear();
-                Constants.class1Obj.ToListF.Clear();
-                Constants.class1Obj.CcListF.Clear();
-                Constants.class1Obj.BccListF.Clear();
-                Constants.class1Obj.BodyList.Clear();
-                Constants.class1Obj.BodyListF.Clear();
+                Constants.exporter.FromListF.Clear();
+                Constants.exporter.ToListF.Clear();
+                Constants.exporter.CcListF.Clear();
+                Constants.exporter.BccListF.Clear();
+                Constants.exporter.BodyList.Clear();
+                Constants.exporter.BodyListF.Clear();
                 strUserEmail = "";
 
                 // iForIndex must advance exactly once for each item that reaches the end of the
                 // loop body. Every early continue below increments it itself; otherwise the
                 // per-folder lists, which are indexed by iForIndex, fall out of step with
                 // inputListFin.
-                foreach (string item in Constants.class1Obj.inputListFin)
+                foreach (string item in Constants.exporter.inputListFin)
                 {
                     string path;
                     bool bIsDraftFolder = false;
@@ -317,13 +317,13 @@ namespace MacMBoxExport
                             bIsDraftFolder = true;
                         }
                     }
-                    Constants.class1Obj.FromListF.Clear();
-                    Constants.class1Obj.ToListF.Clear();
-                    Constants.class1Obj.CcListF.Clear();
-                    Constants.class1Obj.BccListF.Clear();
-                    Constants.class1Obj.BodyList.Clear();
-                    Constants.class1Obj.BodyListF.Clear();
-                    Constants.class1Obj.BodyListSource.Clear();
+                    Constants.exporter.FromListF.Clear();
+                    Constants.exporter.ToListF.Clear();
+                    Constants.exporter.CcListF.Clear();
+                    Constants.exporter.BccListF.Clear();
+                    Constants.exporter.BodyList.Clear();
+                    Constants.exporter.BodyListF.Clear();
+                    Constants.exporter.BodyListSource.Clear();
                     string Fid = string.Empty;
                     string strItemType = string.Empty;
                     try
@@ -363,7 +363,7 @@ namespace MacMBoxExport
                         {
                             // The index may not exist yet for this folder. The empty catch lets
                             // processing continue in that case.
-                            if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                            if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                             {
                                 break;
                             }
@@ -378,16 +378,16 @@ namespace MacMBoxExport
                     curFolderList.Insert(iForIndex, item);
                     // Empty folders are skipped unless EmptyFolderFlag is set. They are still
                     // logged and counted, and the index advances.
-                    if (!EmptyFolderFlag && Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == ConstantsDll.ZEDL)
+                    if (!EmptyFolderFlag && Constants.exporter.TotEMailsPerFolderCountList[iForIndex] == ConstantsDll.ZEDL)
                     {
-                        Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
+                        Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.exporter.inputListFin[iForIndex]);
                         }
                         else
                         {
-                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                            LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                         }
                         if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                         {
@@ -416,7 +416,7 @@ namespace MacMBoxExport
                         // The async Graph call is run synchronously on a pool thread, because this
                         // worker method is synchronous. If the folder cannot be resolved, the
                         // folder is skipped.
-                        Fid = Task.Run(async () => await Constants.class1Obj.FolderExistAdmin(item, Constants.class1Obj.inputListFidAd[iForIndex], Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
+                        Fid = Task.Run(async () => await Constants.exporter.FolderExistAdmin(item, Constants.exporter.inputListFidAd[iForIndex], Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
                     }
                     catch (Exception ex)
                     {
@@ -437,7 +437,7 @@ namespace MacMBoxExport
                         {
                             if (strUserEmail == "")
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                                 if (pstStorage != null)
                                 {
                                     pstStorage.Dispose();
@@ -447,9 +447,9 @@ namespace MacMBoxExport
                                 rootFolder = pstStorage.RootFolder;
                                 folderInfo_Write = rootFolder;
                             }
-                            if (strUserEmail != Constants.class1Obj.inputListAEmail[iForIndex])
+                            if (strUserEmail != Constants.exporter.inputListAEmail[iForIndex])
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                                 if (pstStorage != null)
                                 {
                                     pstStorage.Dispose();
@@ -472,7 +472,7 @@ namespace MacMBoxExport
                             // NINEEIGHT prefix. Other folders keep their own path.
                             if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                 {
                                     strPstFolder = ConstantsDll.NINEEIGHT + item;
                                 }
@@ -481,7 +481,7 @@ namespace MacMBoxExport
                                     strPstFolder = item;
                                 }
                             }
-                            else if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                            else if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                             {
                                 strPstFolder = ConstantsDll.NINEEIGHT + item;
                             }
@@ -494,7 +494,7 @@ namespace MacMBoxExport
                             // their own container class, so they are not created here.
                             if (strItemType != "Con" && strItemType != "Cal")
                             {
-                                Constants.class1Obj.GetOrCreatePstFolderPathByDelimiter(strPstFolder, ref folderInfo_Write);
+                                Constants.exporter.GetOrCreatePstFolderPathByDelimiter(strPstFolder, ref folderInfo_Write);
                             }
                         }
                         catch (Exception ex)
@@ -522,7 +522,7 @@ namespace MacMBoxExport
                                 string strLastName = item.Substring(iSepIndex + 1);
                                 if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                                 {
-                                    strMboxPath = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + strLastName + ConstantsDll.TWOEIGHT;
+                                    strMboxPath = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + strLastName + ConstantsDll.TWOEIGHT;
                                 }
                                 else
                                 {
@@ -531,7 +531,7 @@ namespace MacMBoxExport
                             }
                             else if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                strMboxPath = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + item + ConstantsDll.TWOEIGHT;
+                                strMboxPath = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + item + ConstantsDll.TWOEIGHT;
                             }
                             else
                             {
@@ -539,9 +539,9 @@ namespace MacMBoxExport
                             }
                             if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                if (!System.IO.Directory.Exists(DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item))
+                                if (!System.IO.Directory.Exists(DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item))
                                 {
-                                    System.IO.Directory.CreateDirectory(DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item);
+                                    System.IO.Directory.CreateDirectory(DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item);
                                 }
                             }
                             else if (!System.IO.Directory.Exists(DFP + ConstantsDll.SLASH + item))
@@ -593,9 +593,9 @@ namespace MacMBoxExport
                         {
                             // A return of 1 from OpenMboxWriter skips this folder before any messages are
                             // read.
-                            if (Constants.class1Obj.OpenMboxWriter(ref writeStream, strMboxPath, ref mboxrdStorageWriter) == 1)
+                            if (Constants.exporter.OpenMboxWriter(ref writeStream, strMboxPath, ref mboxrdStorageWriter) == 1)
                             {
-                                Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
+                                Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
                                 iTotFoldersSkippedCount++;
                                 iFileCountForDispaly++;
                                 iForIndex++;
@@ -606,7 +606,7 @@ namespace MacMBoxExport
                         {
                             string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.025");
-                            Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
+                            Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
                             iTotFoldersSkippedCount++;
                             iFileCountForDispaly++;
                             iForIndex++;
@@ -627,8 +627,8 @@ namespace MacMBoxExport
                                     // Admin exports put each mailbox under its own address
                                     // directory. DFP is extended as well, so later paths for this
                                     // folder resolve under that mailbox.
-                                    strCsvFileName = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + strLastName + ConstantsDll.NINENINE;
-                                    DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                    strCsvFileName = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + strLastName + ConstantsDll.NINENINE;
+                                    DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                                 }
                                 else
                                 {
@@ -637,8 +637,8 @@ namespace MacMBoxExport
                             }
                             else if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                strCsvFileName = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + item + ConstantsDll.NINENINE;
-                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                strCsvFileName = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item + ConstantsDll.SLASH + item + ConstantsDll.NINENINE;
+                                DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                             }
                             else
                             {
@@ -684,8 +684,8 @@ namespace MacMBoxExport
                             {
                                 if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                                 {
-                                    strTBBasePath = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
-                                    DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                    strTBBasePath = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
+                                    DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                                 }
                                 else
                                 {
@@ -694,8 +694,8 @@ namespace MacMBoxExport
                             }
                             else if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                strTBBasePath = TBPP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
-                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                strTBBasePath = TBPP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
+                                DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                             }
                             else
                             {
@@ -703,7 +703,7 @@ namespace MacMBoxExport
                             }
                             string strCurPath = strTBBasePath;
                             string strPrevPath = "";
-                            string[] subDirs = Constants.class1Obj.getSubDirInfo(item);
+                            string[] subDirs = Constants.exporter.getSubDirInfo(item);
                             if (subDirs != null)
                             {
                                 // For each level of the folder path, a FOURTEEN-suffixed directory
@@ -784,11 +784,11 @@ namespace MacMBoxExport
                             // with it when bDF is set.
                             if (strUserEmail == "")
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                             }
-                            else if (strUserEmail != Constants.class1Obj.inputListAEmail[iForIndex])
+                            else if (strUserEmail != Constants.exporter.inputListAEmail[iForIndex])
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                             }
                         }
                         catch
@@ -796,7 +796,7 @@ namespace MacMBoxExport
                         }
                         if (bDF)
                         {
-                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                             {
                                 path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                             }
@@ -812,41 +812,41 @@ namespace MacMBoxExport
                             {
                                 if (targetType == 1)
                                 {
-                                    if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
-                                        path = path + Constants.class1Obj.MailBeeDelimeterDest + Constants.class1Obj.inputListAEmail[iForIndex] + Constants.class1Obj.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.class1Obj.MailBeeDelimeterDest + item;
+                                        path = path + Constants.exporter.MailBeeDelimeterDest + Constants.exporter.inputListAEmail[iForIndex] + Constants.exporter.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.exporter.MailBeeDelimeterDest + item;
                                     }
                                     else
                                     {
-                                        path = path + Constants.class1Obj.MailBeeDelimeterDest + Constants.class1Obj.inputListAEmail[iForIndex] + Constants.class1Obj.MailBeeDelimeterDest + item;
+                                        path = path + Constants.exporter.MailBeeDelimeterDest + Constants.exporter.inputListAEmail[iForIndex] + Constants.exporter.MailBeeDelimeterDest + item;
                                     }
-                                    DFP = DFP + Constants.class1Obj.MailBeeDelimeterDest + Constants.class1Obj.inputListAEmail[iForIndex];
+                                    DFP = DFP + Constants.exporter.MailBeeDelimeterDest + Constants.exporter.inputListAEmail[iForIndex];
                                 }
                                 else
                                 {
-                                    if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
-                                        path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                        path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
                                     }
                                     else
                                     {
-                                        path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                                        path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
                                     }
-                                    DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                    DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                                 }
                             }
                             else if (targetType == 1)
                             {
-                                if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                 {
-                                    path = path + Constants.class1Obj.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.class1Obj.MailBeeDelimeterDest + item;
+                                    path = path + Constants.exporter.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.exporter.MailBeeDelimeterDest + item;
                                 }
                                 else
                                 {
-                                    path = path + Constants.class1Obj.MailBeeDelimeterDest + item;
+                                    path = path + Constants.exporter.MailBeeDelimeterDest + item;
                                 }
                             }
-                            else if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                            else if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                             {
                                 path = path + "/" + ConstantsDll.NINEEIGHT + item;
                             }
@@ -903,11 +903,11 @@ namespace MacMBoxExport
                                             {
                                                 if (targetType == 1)
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref strNewPath, objMailBeeDest, ind);
+                                                    Constants.exporter.CreateIMAPFolderMailBee(ref strNewPath, objMailBeeDest, ind);
                                                 }
                                                 else
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolder(ref strNewPath, imapClientDest);
+                                                    Constants.exporter.CreateIMAPFolder(ref strNewPath, imapClientDest);
                                                 }
                                                 path = strNewPath;
                                                 break;
@@ -916,11 +916,11 @@ namespace MacMBoxExport
                                     }
                                     else if (targetType == 1)
                                     {
-                                        Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
+                                        Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
                                     }
                                     else
                                     {
-                                        Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest);
+                                        Constants.exporter.CreateIMAPFolder(ref path, imapClientDest);
                                     }
                                 }
                             }
@@ -930,11 +930,11 @@ namespace MacMBoxExport
                                 {
                                     if (targetType == 1)
                                     {
-                                        Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
+                                        Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
                                     }
                                     else
                                     {
-                                        Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest);
+                                        Constants.exporter.CreateIMAPFolder(ref path, imapClientDest);
                                     }
                                     bool bFolderExists = false;
                                     try
@@ -979,21 +979,21 @@ namespace MacMBoxExport
                                         }
                                         if (targetType == 1)
                                         {
-                                            Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
+                                            Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
                                         }
                                         else
                                         {
-                                            Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest);
+                                            Constants.exporter.CreateIMAPFolder(ref path, imapClientDest);
                                         }
                                     }
                                 }
                                 else if (targetType == 1)
                                 {
-                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
+                                    Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
                                 }
                                 else
                                 {
-                                    Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest);
+                                    Constants.exporter.CreateIMAPFolder(ref path, imapClientDest);
                                 }
                             }
                             // IMAPDestPath is the folder every message of this item is uploaded
@@ -1012,11 +1012,11 @@ namespace MacMBoxExport
                         {
                             if (strUserEmail == "")
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                             }
-                            else if (strUserEmail != Constants.class1Obj.inputListAEmail[iForIndex])
+                            else if (strUserEmail != Constants.exporter.inputListAEmail[iForIndex])
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                             }
                         }
                         catch
@@ -1024,13 +1024,13 @@ namespace MacMBoxExport
                         }
                         // With a "." delimiter, dots in the address would split it into nested
                         // folders, so they are replaced with "-".
-                        if (Constants.class1Obj.MailBeeDelimeterDest == ".")
+                        if (Constants.exporter.MailBeeDelimeterDest == ".")
                         {
                             strUserEmail = strUserEmail.Replace(".", "-");
                         }
                         if (bDF)
                         {
-                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                             {
                                 path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                             }
@@ -1046,19 +1046,19 @@ namespace MacMBoxExport
                             {
                                 if (targetType == 1)
                                 {
-                                    if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
-                                        path = path + Constants.class1Obj.MailBeeDelimeterDest + strUserEmail + Constants.class1Obj.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.class1Obj.MailBeeDelimeterDest + item;
+                                        path = path + Constants.exporter.MailBeeDelimeterDest + strUserEmail + Constants.exporter.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.exporter.MailBeeDelimeterDest + item;
                                     }
                                     else
                                     {
-                                        path = path + Constants.class1Obj.MailBeeDelimeterDest + strUserEmail + Constants.class1Obj.MailBeeDelimeterDest + item;
+                                        path = path + Constants.exporter.MailBeeDelimeterDest + strUserEmail + Constants.exporter.MailBeeDelimeterDest + item;
                                     }
-                                    DFP = DFP + Constants.class1Obj.MailBeeDelimeterDest + strUserEmail;
+                                    DFP = DFP + Constants.exporter.MailBeeDelimeterDest + strUserEmail;
                                 }
                                 else
                                 {
-                                    if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
                                         path = path + ConstantsDll.SLASH + strUserEmail + "/" + ConstantsDll.NINEEIGHT + item;
                                     }
@@ -1071,16 +1071,16 @@ namespace MacMBoxExport
                             }
                             else if (targetType == 1)
                             {
-                                if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                 {
-                                    path = path + Constants.class1Obj.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.class1Obj.MailBeeDelimeterDest + item;
+                                    path = path + Constants.exporter.MailBeeDelimeterDest + ConstantsDll.TENTWOSIX + Constants.exporter.MailBeeDelimeterDest + item;
                                 }
                                 else
                                 {
-                                    path = path + Constants.class1Obj.MailBeeDelimeterDest + item;
+                                    path = path + Constants.exporter.MailBeeDelimeterDest + item;
                                 }
                             }
-                            else if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                            else if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                             {
                                 path = path + "/" + ConstantsDll.NINEEIGHT + item;
                             }
@@ -1097,7 +1097,7 @@ namespace MacMBoxExport
                                 {
                                     // Separators in the assembled path are turned into the
                                     // destination delimiter before the folder is created.
-                                    path = path.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
+                                    path = path.Replace(ConstantsDll.SLASH, Constants.exporter.MailBeeDelimeterDest);
                                 }
                                 else
                                 {
@@ -1106,11 +1106,11 @@ namespace MacMBoxExport
                                 string strOrgPath = path;
                                 if (targetType == 1)
                                 {
-                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
+                                    Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
                                 }
                                 else
                                 {
-                                    Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest);
+                                    Constants.exporter.CreateIMAPFolder(ref path, imapClientDest);
                                 }
                                 bool bFolderExists = false;
                                 try
@@ -1137,31 +1137,31 @@ namespace MacMBoxExport
                                         // A return of 1 from the prefixed create triggers one more
                                         // attempt. That attempt uses the TWO prefix on the path as
                                         // it was before the TWONINE prefix.
-                                        if (Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind) == 1)
+                                        if (Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind) == 1)
                                         {
                                             path = ConstantsDll.TWO + strOrgPath;
-                                            Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
+                                            Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
                                         }
                                     }
-                                    else if (Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest) == 1)
+                                    else if (Constants.exporter.CreateIMAPFolder(ref path, imapClientDest) == 1)
                                     {
                                         path = ConstantsDll.TWO + strOrgPath;
-                                        Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest);
+                                        Constants.exporter.CreateIMAPFolder(ref path, imapClientDest);
                                     }
                                 }
                             }
                             else if (targetType == 1)
                             {
-                                if (Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind) == 1)
+                                if (Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind) == 1)
                                 {
                                     path = ConstantsDll.TWO + path;
-                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
+                                    Constants.exporter.CreateIMAPFolderMailBee(ref path, objMailBeeDest, ind);
                                 }
                             }
-                            else if (Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest) == 1)
+                            else if (Constants.exporter.CreateIMAPFolder(ref path, imapClientDest) == 1)
                             {
                                 path = ConstantsDll.TWO + path;
-                                Constants.class1Obj.CreateIMAPFolder(ref path, imapClientDest);
+                                Constants.exporter.CreateIMAPFolder(ref path, imapClientDest);
                             }
                             IMAPDestPath = path;
                         }
@@ -1177,9 +1177,9 @@ namespace MacMBoxExport
                         {
                             if (strUserEmail == "")
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                             }
-                            else if (strUserEmail != Constants.class1Obj.inputListAEmail[iForIndex])
+                            else if (strUserEmail != Constants.exporter.inputListAEmail[iForIndex])
                             {
                                 // OLM: when the mailbox changes, the previous mailbox's working
                                 // tree is packed into one dated .olm file. Its "Local" directory
@@ -1191,7 +1191,7 @@ namespace MacMBoxExport
                                     string strOlmName = "Outlook for Mac Archive_" + strDate + ".olm";
                                     string strOlmSource = DFP + ConstantsDll.SLASH + strUserEmail;
                                     string strOlmFile = DFP + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + strOlmName;
-                                    Constants.class1Obj.CreateOLMFile(strOlmSource, strOlmFile);
+                                    Constants.exporter.CreateOLMFile(strOlmSource, strOlmFile);
                                 }
                                 catch (Exception ex)
                                 {
@@ -1205,7 +1205,7 @@ namespace MacMBoxExport
                                 catch
                                 {
                                 }
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                             }
                         }
                         catch
@@ -1215,7 +1215,7 @@ namespace MacMBoxExport
                         {
                             if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                             {
-                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                             }
                             string strOLMPath = "";
                             strOLMPath = DFP + (ConstantsDll.THREEONE + item);
@@ -1255,8 +1255,8 @@ namespace MacMBoxExport
                         string strAddrDir = DFP;
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            strAddrDir = strAddrDir + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
-                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                            strAddrDir = strAddrDir + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                            DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                         }
                         else
                         {
@@ -1281,8 +1281,8 @@ namespace MacMBoxExport
                         string strAttDir = DFP;
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            strAttDir = strAttDir + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
-                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                            strAttDir = strAttDir + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                            DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                         }
                         else
                         {
@@ -1304,11 +1304,11 @@ namespace MacMBoxExport
                         {
                             if (strUserEmail == "")
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                             }
-                            else if (strUserEmail != Constants.class1Obj.inputListAEmail[iForIndex])
+                            else if (strUserEmail != Constants.exporter.inputListAEmail[iForIndex])
                             {
-                                strUserEmail = Constants.class1Obj.inputListAEmail[iForIndex];
+                                strUserEmail = Constants.exporter.inputListAEmail[iForIndex];
                             }
                         }
                         catch
@@ -1323,18 +1323,18 @@ namespace MacMBoxExport
                         string strFolderDir = DFP;
                         if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                         {
-                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                             {
-                                strFolderDir = strFolderDir + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
-                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                strFolderDir = strFolderDir + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                             }
                             else
                             {
-                                strFolderDir = strFolderDir + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
-                                DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                strFolderDir = strFolderDir + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                                DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                             }
                         }
-                        else if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                        else if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                         {
                             strFolderDir = strFolderDir + "/" + ConstantsDll.NINEEIGHT + item;
                         }
@@ -1362,31 +1362,31 @@ namespace MacMBoxExport
                     // even if its writer is null.
                     if (iExportType == ConstantsDll.ZEDL)
                     {
-                        Constants.class1Obj.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
+                        Constants.exporter.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
                     }
                     if (iExportType == 9)
                     {
-                        Constants.class1Obj.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
+                        Constants.exporter.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
                     }
                     if (iExportType == 4)
                     {
-                        Constants.class1Obj.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
+                        Constants.exporter.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
                     }
                     if (iExportType == 7)
                     {
-                        Constants.class1Obj.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
-                        Constants.class1Obj.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
+                        Constants.exporter.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
+                        Constants.exporter.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
                     }
                     if (iExportType == 8)
                     {
-                        Constants.class1Obj.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
+                        Constants.exporter.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
                     }
                     // The counters start at zero for this folder. ExportedStatusList is set to
                     // STATUS_IN_PROGRESS until the folder finishes.
-                    Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
-                    Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
-                    Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
-                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
+                    Constants.exporter.DeletedAttPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
+                    Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
+                    Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, ConstantsDll.ZEDL);
+                    Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
                     try
                     {
                         BeginInvokeOnMainThread(() =>
@@ -1419,11 +1419,11 @@ namespace MacMBoxExport
                                 {
                                     // A non-zero return from GetOrCreateTypedPstSubFolder means the PST folder could not
                                     // be prepared, so the folder is skipped.
-                                    iRet = Constants.class1Obj.GetOrCreateTypedPstSubFolder(item, ref folderInfo_Write, "IPF.Contact");
+                                    iRet = Constants.exporter.GetOrCreateTypedPstSubFolder(item, ref folderInfo_Write, "IPF.Contact");
                                 }
                                 else if (strItemType == "Cal")
                                 {
-                                    iRet = Constants.class1Obj.GetOrCreateTypedPstSubFolder(item, ref folderInfo_Write, "IPF.Appointment");
+                                    iRet = Constants.exporter.GetOrCreateTypedPstSubFolder(item, ref folderInfo_Write, "IPF.Appointment");
                                 }
                                 if (iRet != 0)
                                 {
@@ -1444,7 +1444,7 @@ namespace MacMBoxExport
                             parentFol = "";
                             if (bDF)
                             {
-                                if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                 {
                                     path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                                 }
@@ -1468,7 +1468,7 @@ namespace MacMBoxExport
                                         if (iSepIndex != -1)
                                         {
                                             string strPart = strRemaining.Substring(0, iSepIndex);
-                                            string strLangText = Constants.class1Obj.ReturnLanguageText(ref strPart, selectedLang);
+                                            string strLangText = Constants.exporter.ReturnLanguageText(ref strPart, selectedLang);
                                             if (strLangText.Length > 0)
                                             {
                                                 strPart = strLangText;
@@ -1486,7 +1486,7 @@ namespace MacMBoxExport
                                         else
                                         {
                                             string strPart = strRemaining;
-                                            string strLangText = Constants.class1Obj.ReturnLanguageText(ref strPart, selectedLang);
+                                            string strLangText = Constants.exporter.ReturnLanguageText(ref strPart, selectedLang);
                                             if (strLangText.Length > 0)
                                             {
                                                 strPart = strLangText;
@@ -1514,32 +1514,32 @@ namespace MacMBoxExport
                                 {
                                     if (targetType == 1)
                                     {
-                                        if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                        if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                         {
-                                            path = path + "/" + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.TENTWOSIX + "/" + item;
+                                            path = path + "/" + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.TENTWOSIX + "/" + item;
                                         }
                                         else
                                         {
-                                            path = path + "/" + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + item;
+                                            path = path + "/" + Constants.exporter.inputListAEmail[iForIndex] + "/" + item;
                                         }
-                                        DFP = DFP + "/" + Constants.class1Obj.inputListAEmail[iForIndex];
+                                        DFP = DFP + "/" + Constants.exporter.inputListAEmail[iForIndex];
                                     }
                                     else
                                     {
-                                        if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                        if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                         {
-                                            path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                            path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
                                         }
                                         else
                                         {
-                                            path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                                            path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
                                         }
-                                        DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                        DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                                     }
                                 }
                                 else if (targetType == 1)
                                 {
-                                    if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
                                         path = path + "/" + ConstantsDll.TENTWOSIX + "/" + item;
                                     }
@@ -1548,7 +1548,7 @@ namespace MacMBoxExport
                                         path = path + "/" + item;
                                     }
                                 }
-                                else if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                else if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                 {
                                     path = path + "/" + ConstantsDll.NINEEIGHT + item;
                                 }
@@ -1562,18 +1562,18 @@ namespace MacMBoxExport
                                 // Graph targets reuse an existing contact or calendar folder with
                                 // this path. A new one is created only when the lookup returns an
                                 // empty id.
-                                parentFol = Task.Run(async () => await Constants.class1Obj.FindContactFolder(path)).GetAwaiter().GetResult();
+                                parentFol = Task.Run(async () => await Constants.exporter.FindContactFolder(path)).GetAwaiter().GetResult();
                                 if (parentFol.Length <= 0)
                                 {
-                                    parentFol = Task.Run(async () => await Constants.class1Obj.CreateContactFolder(path)).GetAwaiter().GetResult();
+                                    parentFol = Task.Run(async () => await Constants.exporter.CreateContactFolder(path)).GetAwaiter().GetResult();
                                 }
                             }
                             else if (strItemType == "Cal")
                             {
-                                parentFol = Task.Run(async () => await Constants.class1Obj.FindCalendarFolder(path)).GetAwaiter().GetResult();
+                                parentFol = Task.Run(async () => await Constants.exporter.FindCalendarFolder(path)).GetAwaiter().GetResult();
                                 if (parentFol.Length <= 0)
                                 {
-                                    parentFol = Task.Run(async () => await Constants.class1Obj.CreateCandendarFolder(path)).GetAwaiter().GetResult();
+                                    parentFol = Task.Run(async () => await Constants.exporter.CreateCandendarFolder(path)).GetAwaiter().GetResult();
                                 }
                             }
                         }
@@ -1586,7 +1586,7 @@ namespace MacMBoxExport
                             {
                                 try
                                 {
-                                    result1 = Task.Run(async () => await Constants.class1Obj.GetContactsFromRootAdmin(Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                    result1 = Task.Run(async () => await Constants.exporter.GetContactsFromRootAdmin(Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                 }
                                 catch (Exception ex)
                                 {
@@ -1598,7 +1598,7 @@ namespace MacMBoxExport
                             {
                                 try
                                 {
-                                    result1 = Task.Run(async () => await Constants.class1Obj.GetContactsFromFoldersAdmin(Constants.inputListFinFID[iForIndex], Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                    result1 = Task.Run(async () => await Constants.exporter.GetContactsFromFoldersAdmin(Constants.inputListFinFID[iForIndex], Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                 }
                                 catch (Exception ex)
                                 {
@@ -1611,7 +1611,7 @@ namespace MacMBoxExport
                             if (result1 == null)
                             {
                                 iTotFailedEmailsCount++;
-                                Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                 iTotFoldersSkippedCount++;
                                 iFileCountForDispaly++;
                                 iForIndex++;
@@ -1641,7 +1641,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                         {
                                             break;
                                         }
@@ -1667,7 +1667,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -1677,7 +1677,7 @@ namespace MacMBoxExport
                                         }
                                     }
                                     MapiContact mapiContact = new MapiContact();
-                                    Constants.class1Obj.CreateMapiContactFromGraph(ref mapiContact, contact);
+                                    Constants.exporter.CreateMapiContactFromGraph(ref mapiContact, contact);
                                     if (iExportType == 0)
                                     {
                                         try
@@ -1688,7 +1688,7 @@ namespace MacMBoxExport
                                             folderInfo_Write.AddMapiMessageItem(mapiContact);
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -1706,7 +1706,7 @@ namespace MacMBoxExport
                                         {
                                             string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040002");
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                             iTotFailedEmailsCount++;
                                             continue;
                                         }
@@ -1720,8 +1720,8 @@ namespace MacMBoxExport
                                             // creates it. Each row is then preceded by CRLF.
                                             if (!System.IO.File.Exists(strCsvFileName))
                                             {
-                                                string strContents = Constants.class1Obj.strContentsConDll;
-                                                System.IO.File.WriteAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], strContents, Encoding.UTF8);
+                                                string strContents = Constants.exporter.strContentsConDll;
+                                                System.IO.File.WriteAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], strContents, Encoding.UTF8);
                                             }
                                         }
                                         catch (Exception ex)
@@ -1734,7 +1734,7 @@ namespace MacMBoxExport
                                         {
                                             if (mapiContact != null)
                                             {
-                                                strLine = Constants.class1Obj.GetCSVString(mapiContact);
+                                                strLine = Constants.exporter.GetCSVString(mapiContact);
                                             }
                                         }
                                         catch (Exception ex)
@@ -1744,8 +1744,8 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
-                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], strLine);
+                                            System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
+                                            System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], strLine);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1753,7 +1753,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.3.105");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -1768,7 +1768,7 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(() =>
                                             {
@@ -1784,11 +1784,11 @@ namespace MacMBoxExport
                                     }
                                     if ((iExportType == 17) || (iExportType == 23) || (iExportType == 16))
                                     {
-                                        if (Constants.class1Obj.CreateContact(parentFol, contact) != null)
+                                        if (Constants.exporter.CreateContact(parentFol, contact) != null)
                                         {
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -1851,7 +1851,7 @@ namespace MacMBoxExport
                                                 mapiContact.Save(strVcfPath);
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -1869,7 +1869,7 @@ namespace MacMBoxExport
                                                 string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.107091");
                                                 iTotFailedEmailsCount++;
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
                                                     UpdateExportStatus();
@@ -1899,7 +1899,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                        if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                         {
                                             break;
                                         }
@@ -1916,11 +1916,11 @@ namespace MacMBoxExport
                                 {
                                     if (Constants.inputListFinFID[iForIndex] == "0")
                                     {
-                                        result1 = Task.Run(async () => await Constants.class1Obj.GetContactsFromRootNextPageAdmin(result1, Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                        result1 = Task.Run(async () => await Constants.exporter.GetContactsFromRootNextPageAdmin(result1, Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                     }
                                     else
                                     {
-                                        result1 = Task.Run(async () => await Constants.class1Obj.GetContactsFromFoldersNextPageAdmin(result1, Constants.inputListFinFID[iForIndex], Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                        result1 = Task.Run(async () => await Constants.exporter.GetContactsFromFoldersNextPageAdmin(result1, Constants.inputListFinFID[iForIndex], Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                     }
                                     if (result1 == null)
                                     {
@@ -1940,7 +1940,7 @@ namespace MacMBoxExport
                             EventCollectionResponse eventCollectionResponse = null;
                             try
                             {
-                                eventCollectionResponse = Task.Run(async () => await Constants.class1Obj.GetCalendarsFromFoldersAdmin(Constants.inputListFinFID[iForIndex], Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                eventCollectionResponse = Task.Run(async () => await Constants.exporter.GetCalendarsFromFoldersAdmin(Constants.inputListFinFID[iForIndex], Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                             }
                             catch (Exception ex)
                             {
@@ -1966,7 +1966,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -1992,7 +1992,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                                if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                                 {
                                                     break;
                                                 }
@@ -2002,7 +2002,7 @@ namespace MacMBoxExport
                                             }
                                         }
                                         MapiCalendar mapiCalendar = new MapiCalendar();
-                                        Constants.class1Obj.CreateMapiCalendarFromGraph(ref mapiCalendar, calEvent);
+                                        Constants.exporter.CreateMapiCalendarFromGraph(ref mapiCalendar, calEvent);
                                         if (iExportType == 0)
                                         {
                                             try
@@ -2010,7 +2010,7 @@ namespace MacMBoxExport
                                                 folderInfo_Write.AddMapiMessageItem(mapiCalendar);
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -2028,7 +2028,7 @@ namespace MacMBoxExport
                                             {
                                                 string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.040002");
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 continue;
                                             }
@@ -2039,8 +2039,8 @@ namespace MacMBoxExport
                                             {
                                                 if (!System.IO.File.Exists(strCsvFileName))
                                                 {
-                                                    string strContents = Constants.class1Obj.strContentsCalDll;
-                                                    System.IO.File.WriteAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], strContents, Encoding.UTF8);
+                                                    string strContents = Constants.exporter.strContentsCalDll;
+                                                    System.IO.File.WriteAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], strContents, Encoding.UTF8);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -2053,7 +2053,7 @@ namespace MacMBoxExport
                                             {
                                                 if (mapiCalendar != null)
                                                 {
-                                                    strLine = Constants.class1Obj.GetCalendarCSVString(mapiCalendar);
+                                                    strLine = Constants.exporter.GetCalendarCSVString(mapiCalendar);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -2063,8 +2063,8 @@ namespace MacMBoxExport
                                             }
                                             try
                                             {
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], strLine);
+                                                System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
+                                                System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], strLine);
                                             }
                                             catch (Exception ex)
                                             {
@@ -2072,7 +2072,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.3.105");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -2087,7 +2087,7 @@ namespace MacMBoxExport
                                             }
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -2113,11 +2113,11 @@ namespace MacMBoxExport
                                             catch
                                             {
                                             }
-                                            if (Constants.class1Obj.CreateEventInTarget(calEvent, parentFol) != null)
+                                            if (Constants.exporter.CreateEventInTarget(calEvent, parentFol) != null)
                                             {
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -2173,7 +2173,7 @@ namespace MacMBoxExport
                                                 try
                                                 {
                                                     mapiCalendar.Save(strIcsPath);
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -2185,7 +2185,7 @@ namespace MacMBoxExport
                                                     string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.107081");
                                                     iTotFailedEmailsCount++;
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
                                                         UpdateExportStatus();
@@ -2215,7 +2215,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -2230,7 +2230,7 @@ namespace MacMBoxExport
                                     }
                                     try
                                     {
-                                        eventCollectionResponse = Task.Run(async () => await Constants.class1Obj.GetCalendarsFromFoldersNextPageAdmin(eventCollectionResponse, Constants.inputListFinFID[iForIndex], Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                        eventCollectionResponse = Task.Run(async () => await Constants.exporter.GetCalendarsFromFoldersNextPageAdmin(eventCollectionResponse, Constants.inputListFinFID[iForIndex], Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                         if (eventCollectionResponse == null)
                                         {
                                             break;
@@ -2257,7 +2257,7 @@ namespace MacMBoxExport
                             {
                                 if (bDF)
                                 {
-                                    if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
                                         path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                                     }
@@ -2276,7 +2276,7 @@ namespace MacMBoxExport
                                             if (iSepIndex != -1)
                                             {
                                                 string strPart = strRemaining.Substring(0, iSepIndex);
-                                                string strLangText = Constants.class1Obj.ReturnLanguageText(ref strPart, selectedLang);
+                                                string strLangText = Constants.exporter.ReturnLanguageText(ref strPart, selectedLang);
                                                 if (strLangText.Length > 0)
                                                 {
                                                     strPart = strLangText;
@@ -2294,7 +2294,7 @@ namespace MacMBoxExport
                                             else
                                             {
                                                 string strPart = strRemaining;
-                                                string strLangText = Constants.class1Obj.ReturnLanguageText(ref strPart, selectedLang);
+                                                string strLangText = Constants.exporter.ReturnLanguageText(ref strPart, selectedLang);
                                                 if (strLangText.Length > 0)
                                                 {
                                                     strPart = strLangText;
@@ -2322,32 +2322,32 @@ namespace MacMBoxExport
                                     {
                                         if (targetType == 1)
                                         {
-                                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + "/" + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.TENTWOSIX + "/" + item;
+                                                path = path + "/" + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.TENTWOSIX + "/" + item;
                                             }
                                             else
                                             {
-                                                path = path + "/" + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + item;
+                                                path = path + "/" + Constants.exporter.inputListAEmail[iForIndex] + "/" + item;
                                             }
-                                            DFP = DFP + "/" + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + "/" + Constants.exporter.inputListAEmail[iForIndex];
                                         }
                                         else
                                         {
-                                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                                path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
                                             }
                                             else
                                             {
-                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                                                path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
                                             }
-                                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                                         }
                                     }
                                     else if (targetType == 1)
                                     {
-                                        if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                        if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                         {
                                             path = path + "/" + ConstantsDll.TENTWOSIX + "/" + item;
                                         }
@@ -2356,7 +2356,7 @@ namespace MacMBoxExport
                                             path = path + "/" + item;
                                         }
                                     }
-                                    else if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    else if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
                                         path = path + "/" + ConstantsDll.NINEEIGHT + item;
                                     }
@@ -2365,7 +2365,7 @@ namespace MacMBoxExport
                                         path = path + ConstantsDll.SLASH + item;
                                     }
                                 }
-                                parentFol = Constants.class1Obj.CreateFolderOut(path);
+                                parentFol = Constants.exporter.CreateFolderOut(path);
                                 IMAPDestPath = DFP + ConstantsDll.SLASH + path;
                             }
                         }
@@ -2380,7 +2380,7 @@ namespace MacMBoxExport
                             {
                                 if (bDF)
                                 {
-                                    if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
                                         path = ConstantsDll.NINEEIGHT + ConstantsDll.SLASH + strUserEmail + ConstantsDll.SLASH + item;
                                     }
@@ -2399,7 +2399,7 @@ namespace MacMBoxExport
                                             if (iSepIndex != -1)
                                             {
                                                 string strPart = strRemaining.Substring(0, iSepIndex);
-                                                string strLangText = Constants.class1Obj.ReturnLanguageText(ref strPart, selectedLang);
+                                                string strLangText = Constants.exporter.ReturnLanguageText(ref strPart, selectedLang);
                                                 if (strLangText.Length > 0)
                                                 {
                                                     strPart = strLangText;
@@ -2417,7 +2417,7 @@ namespace MacMBoxExport
                                             else
                                             {
                                                 string strPart = strRemaining;
-                                                string strLangText = Constants.class1Obj.ReturnLanguageText(ref strPart, selectedLang);
+                                                string strLangText = Constants.exporter.ReturnLanguageText(ref strPart, selectedLang);
                                                 if (strLangText.Length > 0)
                                                 {
                                                     strPart = strLangText;
@@ -2445,32 +2445,32 @@ namespace MacMBoxExport
                                     {
                                         if (targetType == 1)
                                         {
-                                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + "/" + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.TENTWOSIX + "/" + item;
+                                                path = path + "/" + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.TENTWOSIX + "/" + item;
                                             }
                                             else
                                             {
-                                                path = path + "/" + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + item;
+                                                path = path + "/" + Constants.exporter.inputListAEmail[iForIndex] + "/" + item;
                                             }
-                                            DFP = DFP + "/" + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + "/" + Constants.exporter.inputListAEmail[iForIndex];
                                         }
                                         else
                                         {
-                                            if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                            if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                             {
-                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
+                                                path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + "/" + ConstantsDll.NINEEIGHT + item;
                                             }
                                             else
                                             {
-                                                path = path + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
+                                                path = path + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + item;
                                             }
-                                            DFP = DFP + ConstantsDll.SLASH + Constants.class1Obj.inputListAEmail[iForIndex];
+                                            DFP = DFP + ConstantsDll.SLASH + Constants.exporter.inputListAEmail[iForIndex];
                                         }
                                     }
                                     else if (targetType == 1)
                                     {
-                                        if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                        if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                         {
                                             path = path + "/" + ConstantsDll.TENTWOSIX + "/" + item;
                                         }
@@ -2479,7 +2479,7 @@ namespace MacMBoxExport
                                             path = path + "/" + item;
                                         }
                                     }
-                                    else if (Constants.class1Obj.inputListFinArchFlag[iForIndex] == 1)
+                                    else if (Constants.exporter.inputListFinArchFlag[iForIndex] == 1)
                                     {
                                         path = path + "/" + ConstantsDll.NINEEIGHT + item;
                                     }
@@ -2488,7 +2488,7 @@ namespace MacMBoxExport
                                         path = path + ConstantsDll.SLASH + item;
                                     }
                                 }
-                                parentFol = Constants.class1Obj.CreateFolderOut(path);
+                                parentFol = Constants.exporter.CreateFolderOut(path);
                                 IMAPDestPath = DFP + ConstantsDll.SLASH + path;
                             }
                         }
@@ -2504,7 +2504,7 @@ namespace MacMBoxExport
                         {
                             // Mail is read in Graph pages. Each message's raw MIME content is then
                             // fetched on its own.
-                            messageCollectionResponse = Task.Run(async () => await Constants.class1Obj.GetMailFromFoldersAdmin(Fid, Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                            messageCollectionResponse = Task.Run(async () => await Constants.exporter.GetMailFromFoldersAdmin(Fid, Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                         }
                         catch (Exception ex)
                         {
@@ -2532,7 +2532,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -2546,14 +2546,14 @@ namespace MacMBoxExport
                                     Stream contentStream = null;
                                     try
                                     {
-                                        contentStream = Task.Run(async () => await Constants.class1Obj.GetMessageContentAdmin(mess.Id, Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                        contentStream = Task.Run(async () => await Constants.exporter.GetMessageContentAdmin(mess.Id, Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                     }
                                     catch (Exception ex)
                                     {
                                         string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.029098");
                                         iTotFailedEmailsCount++;
-                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                        Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                         FailedList.Add(iFailedMsgNumber);
                                         BeginInvokeOnMainThread(() =>
                                         {
@@ -2567,7 +2567,7 @@ namespace MacMBoxExport
                                     if (contentStream == null)
                                     {
                                         iTotFailedEmailsCount++;
-                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                        Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                         FailedList.Add(iFailedMsgNumber);
                                         BeginInvokeOnMainThread(() =>
                                         {
@@ -2583,7 +2583,7 @@ namespace MacMBoxExport
                                     if (content == null)
                                     {
                                         iTotFailedEmailsCount++;
-                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                        Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                         FailedList.Add(iFailedMsgNumber);
                                         BeginInvokeOnMainThread(() =>
                                         {
@@ -2605,7 +2605,7 @@ namespace MacMBoxExport
                                         string excepLog = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + excepLog + " in VC.1.02909804");
                                         iTotFailedEmailsCount++;
-                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                        Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                         FailedList.Add(iFailedMsgNumber);
                                         BeginInvokeOnMainThread(() =>
                                         {
@@ -2635,7 +2635,7 @@ namespace MacMBoxExport
                                             string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                             LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.02909803");
                                             iTotFailedEmailsCount++;
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                             FailedList.Add(iFailedMsgNumber);
                                             BeginInvokeOnMainThread(() =>
                                             {
@@ -2680,7 +2680,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if (strProductType == ConstantsDll.TWOFIVE && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -2701,7 +2701,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            bWrite = Constants.class1Obj.CheckMessageSave(mailMessage, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
+                                            bWrite = Constants.exporter.CheckMessageSave(mailMessage, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
                                         }
                                         catch (Exception) { }
                                     }
@@ -2753,7 +2753,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            Constants.class1Obj.inputListFinPSTFolderInfo[i].AddMessage(mapiMessage);
+                                            Constants.exporter.inputListFinPSTFolderInfo[i].AddMessage(mapiMessage);
                                         }
                                         catch (Exception ex)
                                         {
@@ -2761,7 +2761,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.065");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                 iTotFailedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -2777,11 +2777,11 @@ namespace MacMBoxExport
                                             // the folder is marked done (STATUS_COMPLETED). The log
                                             // update then runs on its own worker and the progress
                                             // bar moves to the end of this folder.
-                                            if ((Constants.class1Obj.ConvertedEMailsPerFolderCountList[i] + Constants.class1Obj.FailedEMailsPerFolderCountList[i]) >= Constants.class1Obj.TotEMailsPerFolderCountList[i])
+                                            if ((Constants.exporter.ConvertedEMailsPerFolderCountList[i] + Constants.exporter.FailedEMailsPerFolderCountList[i]) >= Constants.exporter.TotEMailsPerFolderCountList[i])
                                             {
-                                                LogDll.WriteErrorLog("1=Constants.class1Obj.ConvertedEMailsPerFolderCountList[index] :" + Constants.class1Obj.ConvertedEMailsPerFolderCountList[i] + "Constants.class1Obj.FailedEMailsPerFolderCountList[index]" + Constants.class1Obj.FailedEMailsPerFolderCountList[i] + "TotEMailsPerFolderCountList[index]" + Constants.class1Obj.TotEMailsPerFolderCountList[i]);
+                                                LogDll.WriteErrorLog("1=Constants.exporter.ConvertedEMailsPerFolderCountList[index] :" + Constants.exporter.ConvertedEMailsPerFolderCountList[i] + "Constants.exporter.FailedEMailsPerFolderCountList[index]" + Constants.exporter.FailedEMailsPerFolderCountList[i] + "TotEMailsPerFolderCountList[index]" + Constants.exporter.TotEMailsPerFolderCountList[i]);
 
-                                                Constants.class1Obj.ExportedStatusList[i] = ConstantsDll.STATUS_COMPLETED;
+                                                Constants.exporter.ExportedStatusList[i] = ConstantsDll.STATUS_COMPLETED;
                                                 ThreadParam threadParam = new ThreadParam("", i, 0);
                                                 BackgroundWorker bkThreadTab3UpdateLog = new BackgroundWorker();
                                                 bkThreadTab3UpdateLog.DoWork += new DoWorkEventHandler(UpdateLog);
@@ -2800,7 +2800,7 @@ namespace MacMBoxExport
                                                     // multiplied by the fraction done. For example, with
                                                     // ProgressValue 10 and 50 messages in folder 2, the
                                                     // bar starts at 20 and moves in steps of 10/50.
-                                                    IntermediateProgress = (i * ProgressValue) + (iFailedMsgNumber * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[i]));
+                                                    IntermediateProgress = (i * ProgressValue) + (iFailedMsgNumber * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[i]));
                                                     BeginInvokeOnMainThread(() =>
                                                     {
                                                         UpdateIntermediateProgressBar();
@@ -2811,9 +2811,9 @@ namespace MacMBoxExport
                                                     string exceptoinMsg = String.Format(ConstantsDll.ERROR_FORMAT, exp);
                                                     LogDll.WriteErrorLog(" " + exceptoinMsg + " in VC.1.068");
                                                 }
-                                                if (strProductType == ConstantsDll.TWOFIVE && ((Constants.class1Obj.ConvertedEMailsPerFolderCountList[i] + Constants.class1Obj.FailedEMailsPerFolderCountList[i]) >= 25))
+                                                if (strProductType == ConstantsDll.TWOFIVE && ((Constants.exporter.ConvertedEMailsPerFolderCountList[i] + Constants.exporter.FailedEMailsPerFolderCountList[i]) >= 25))
                                                 {
-                                                    Constants.class1Obj.ExportedStatusList[i] = ConstantsDll.STATUS_COMPLETED;
+                                                    Constants.exporter.ExportedStatusList[i] = ConstantsDll.STATUS_COMPLETED;
                                                     ThreadParam threadParam = new ThreadParam("", i, 0);
                                                     BackgroundWorker bkThreadTab3UpdateLog = new BackgroundWorker();
                                                     bkThreadTab3UpdateLog.DoWork += new DoWorkEventHandler(UpdateLog);
@@ -2829,7 +2829,7 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(() =>
                                             {
@@ -2848,7 +2848,7 @@ namespace MacMBoxExport
                                         String sPath = String.Empty;
                                         try
                                         {
-                                            fileName1 = Constants.class1Obj.GetSavingName(mapiMessage, mailMessage, Constants.class1Obj.ConvertedEMailsPerFolderCountList[i], SelectedNamingCon);
+                                            fileName1 = Constants.exporter.GetSavingName(mapiMessage, mailMessage, Constants.exporter.ConvertedEMailsPerFolderCountList[i], SelectedNamingCon);
                                         }
                                         catch (Exception ex)
                                         {
@@ -2857,10 +2857,10 @@ namespace MacMBoxExport
                                             fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                         }
                                         string fileName = "";
-                                        Constants.class1Obj.ResolveEmlFilePath(ref sPath, DFP, curFolderList[i], fileName1, i, ref fileName, iExportType);
+                                        Constants.exporter.ResolveEmlFilePath(ref sPath, DFP, curFolderList[i], fileName1, i, ref fileName, iExportType);
                                         try
                                         {
-                                            Constants.class1Obj.SaveMessageAsEmlOrEmlx(iExportType, ref mailMessage, sPath, fileName);
+                                            Constants.exporter.SaveMessageAsEmlOrEmlx(iExportType, ref mailMessage, sPath, fileName);
                                         }
                                         catch (Exception ex)
                                         {
@@ -2868,7 +2868,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.072");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                 iTotFailedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -2890,7 +2890,7 @@ namespace MacMBoxExport
                                             // the upload batch instead.
                                             if ((iExportType == 1) || (iExportType == 2))
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                 iTotConvertedEmailsCount++;
                                             }
                                             else
@@ -2945,7 +2945,7 @@ namespace MacMBoxExport
                                         String sPath = String.Empty;
                                         try
                                         {
-                                            fileName1 = Constants.class1Obj.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                            fileName1 = Constants.exporter.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                         }
                                         catch (Exception ex)
                                         {
@@ -2953,10 +2953,10 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.075");
                                             fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                         }
-                                        Constants.class1Obj.ResolveMsgFilePath(ref sPath, DFP, curFolderList[i], fileName1, iCurConvertedEMailsPerFolder);
+                                        Constants.exporter.ResolveMsgFilePath(ref sPath, DFP, curFolderList[i], fileName1, iCurConvertedEMailsPerFolder);
                                         try
                                         {
-                                            Constants.class1Obj.SaveMessageAsMsg(ref mailMessage, sPath);
+                                            Constants.exporter.SaveMessageAsMsg(ref mailMessage, sPath);
                                         }
                                         catch (Exception ex)
                                         {
@@ -2964,7 +2964,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.076");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                 iTotFailedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -2980,7 +2980,7 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(() =>
                                             {
@@ -2997,7 +2997,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            Constants.class1Obj.inputListFinMBOXFileInfo[i].WriteMessage(mailMessage);
+                                            Constants.exporter.inputListFinMBOXFileInfo[i].WriteMessage(mailMessage);
                                         }
                                         catch (Exception ex)
                                         {
@@ -3005,7 +3005,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.080");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                 iTotFailedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -3021,7 +3021,7 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(() =>
                                             {
@@ -3042,7 +3042,7 @@ namespace MacMBoxExport
                                             String sPath = String.Empty;
                                             try
                                             {
-                                                fileName1 = Constants.class1Obj.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                fileName1 = Constants.exporter.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3050,10 +3050,10 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.083");
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
-                                            Constants.class1Obj.ResolveUniquePdfFileName(ref sPath, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
+                                            Constants.exporter.ResolveUniquePdfFileName(ref sPath, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
                                             try
                                             {
-                                                Constants.class1Obj.SaveMessageAsMhtml(mailMessage, sPath);
+                                                Constants.exporter.SaveMessageAsMhtml(mailMessage, sPath);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3061,7 +3061,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.084");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3077,7 +3077,7 @@ namespace MacMBoxExport
                                             }
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -3098,7 +3098,7 @@ namespace MacMBoxExport
                                                 String CompleteFilePath = String.Empty;
                                                 try
                                                 {
-                                                    fileName1 = Constants.class1Obj.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                    fileName1 = Constants.exporter.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -3107,11 +3107,11 @@ namespace MacMBoxExport
                                                     fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                                 }
                                                 String sPath = DFP;
-                                                Constants.class1Obj.ResolveAttachmentPath(ref sPath, ref CompleteFilePath, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
+                                                Constants.exporter.ResolveAttachmentPath(ref sPath, ref CompleteFilePath, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
                                                 string sTemp = CompleteFilePath;
                                                 try
                                                 {
-                                                    Constants.class1Obj.SaveMessageAsHtml(mailMessage, CompleteFilePath);
+                                                    Constants.exporter.SaveMessageAsHtml(mailMessage, CompleteFilePath);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -3119,7 +3119,7 @@ namespace MacMBoxExport
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.1.088");
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                         iTotFailedEmailsCount++;
                                                         BeginInvokeOnMainThread(() =>
                                                         {
@@ -3135,7 +3135,7 @@ namespace MacMBoxExport
                                                 }
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3150,7 +3150,7 @@ namespace MacMBoxExport
                                                 // The saved file is handed to WrapMessageFileAsHtmlPage together with
                                                 // the message so it can be post-processed in place.
                                                 byte[] fileByteData = System.IO.File.ReadAllBytes(sTemp);
-                                                Constants.class1Obj.WrapMessageFileAsHtmlPage(sTemp, mapiMessage, mailMessage, sPath);
+                                                Constants.exporter.WrapMessageFileAsHtmlPage(sTemp, mapiMessage, mailMessage, sPath);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3165,8 +3165,8 @@ namespace MacMBoxExport
                                         {
                                             if (!System.IO.File.Exists(strCsvFileName))
                                             {
-                                                string strContents = Constants.class1Obj.strContentsDll;
-                                                System.IO.File.WriteAllText(Constants.class1Obj.inputListFinCSVFolderInfo[i], strContents, Encoding.UTF8);
+                                                string strContents = Constants.exporter.strContentsDll;
+                                                System.IO.File.WriteAllText(Constants.exporter.inputListFinCSVFolderInfo[i], strContents, Encoding.UTF8);
                                             }
                                         }
                                         catch (Exception ex)
@@ -3177,7 +3177,7 @@ namespace MacMBoxExport
                                         String strLine = String.Empty;
                                         try
                                         {
-                                            strLine = Constants.class1Obj.GetCSVStringFromEmail(mapiMessage, mailMessage, Constants.class1Obj.inputListFinCSVAttFolderInfo[i]);
+                                            strLine = Constants.exporter.GetCSVStringFromEmail(mapiMessage, mailMessage, Constants.exporter.inputListFinCSVAttFolderInfo[i]);
                                         }
                                         catch (Exception ex)
                                         {
@@ -3186,8 +3186,8 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[i], ConstantsDll.CRLF);
-                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[i], strLine);
+                                            System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[i], ConstantsDll.CRLF);
+                                            System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[i], strLine);
                                         }
                                         catch (Exception ex)
                                         {
@@ -3195,7 +3195,7 @@ namespace MacMBoxExport
                                             LogDll.WriteErrorLog(" " + excepLog + " in VC.1.094");
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                 iTotFailedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -3211,7 +3211,7 @@ namespace MacMBoxExport
                                         }
                                         try
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                             iTotConvertedEmailsCount++;
                                             BeginInvokeOnMainThread(() =>
                                             {
@@ -3230,10 +3230,10 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                Constants.class1Obj.inputListFinTBFileInfo[i].WriteMessage(mailMessage);
+                                                Constants.exporter.inputListFinTBFileInfo[i].WriteMessage(mailMessage);
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                     iTotConvertedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3252,7 +3252,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.110");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3276,11 +3276,11 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            string xmlPath = Constants.class1Obj.inputListFinOLMFolderInfo[i] + ConstantsDll.SLASH + ConstantsDll.FIVENINE + aZeroIndex.ToString() + ConstantsDll.SIXTY;
-                                            Constants.class1Obj.CreateXMLFile(mailMessage, mapiMessage, xmlPath, Constants.class1Obj.inputListFinOLMFolderInfo[i], DFP);
+                                            string xmlPath = Constants.exporter.inputListFinOLMFolderInfo[i] + ConstantsDll.SLASH + ConstantsDll.FIVENINE + aZeroIndex.ToString() + ConstantsDll.SIXTY;
+                                            Constants.exporter.CreateXMLFile(mailMessage, mapiMessage, xmlPath, Constants.exporter.inputListFinOLMFolderInfo[i], DFP);
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -3307,7 +3307,7 @@ namespace MacMBoxExport
                                             String fileName = String.Empty;
                                             try
                                             {
-                                                fileName1 = Constants.class1Obj.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                fileName1 = Constants.exporter.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3316,11 +3316,11 @@ namespace MacMBoxExport
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
                                             String sPath1 = DFP;
-                                            Constants.class1Obj.ResolveAttachmentPath(ref sPath1, ref fileName, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
+                                            Constants.exporter.ResolveAttachmentPath(ref sPath1, ref fileName, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
                                             string sTemp = fileName;
                                             try
                                             {
-                                                Constants.class1Obj.SaveMessageAsHtml(mailMessage, fileName);
+                                                Constants.exporter.SaveMessageAsHtml(mailMessage, fileName);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3328,7 +3328,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.131");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3342,18 +3342,18 @@ namespace MacMBoxExport
                                                 }
                                             }
                                             string str1 = "";
-                                            Constants.class1Obj.BuildDocFileName(ref str1, fileName);
+                                            Constants.exporter.BuildDocFileName(ref str1, fileName);
                                             // ExportMessageAsDocx returns 0 on success. Any other value
                                             // counts as a failure. The temporary file from SaveMessageAsHtml
                                             // is deleted either way.
-                                            int iReturnValue = Constants.class1Obj.ExportMessageAsDocx(mapiMessage, sPath1, mailMessage, sTemp, str1);
+                                            int iReturnValue = Constants.exporter.ExportMessageAsDocx(mapiMessage, sPath1, mailMessage, sTemp, str1);
                                             try
                                             {
                                                 if (iReturnValue == 0)
                                                 {
                                                     try
                                                     {
-                                                        Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                        Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                         iTotConvertedEmailsCount++;
                                                         BeginInvokeOnMainThread(() =>
                                                         {
@@ -3368,7 +3368,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3382,7 +3382,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.134");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3414,7 +3414,7 @@ namespace MacMBoxExport
                                             String fileName = String.Empty;
                                             try
                                             {
-                                                fileName1 = Constants.class1Obj.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                fileName1 = Constants.exporter.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3423,11 +3423,11 @@ namespace MacMBoxExport
                                                 fileName1 = iCurConvertedEMailsPerFolder.ToString();
                                             }
                                             String sPath1 = DFP;
-                                            Constants.class1Obj.ResolveAttachmentPath(ref sPath1, ref fileName, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
+                                            Constants.exporter.ResolveAttachmentPath(ref sPath1, ref fileName, DFP, fileName1, curFolderList[i], iCurConvertedEMailsPerFolder);
                                             string sTemp = fileName;
                                             try
                                             {
-                                                Constants.class1Obj.SaveMessageAsHtml(mailMessage, fileName);
+                                                Constants.exporter.SaveMessageAsHtml(mailMessage, fileName);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3435,7 +3435,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.141");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3449,15 +3449,15 @@ namespace MacMBoxExport
                                                 }
                                             }
                                             string str1 = "";
-                                            Constants.class1Obj.BuildUniqueHtmlFileName(ref str1, fileName);
-                                            int iReturnValue = Constants.class1Obj.ExportMessageAsHtmlDocument(mapiMessage, sPath1, mailMessage, sTemp, str1);
+                                            Constants.exporter.BuildUniqueHtmlFileName(ref str1, fileName);
+                                            int iReturnValue = Constants.exporter.ExportMessageAsHtmlDocument(mapiMessage, sPath1, mailMessage, sTemp, str1);
                                             try
                                             {
                                                 if (iReturnValue == 0)
                                                 {
                                                     try
                                                     {
-                                                        Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                        Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                         iTotConvertedEmailsCount++;
                                                         BeginInvokeOnMainThread(() =>
                                                         {
@@ -3472,7 +3472,7 @@ namespace MacMBoxExport
                                                 }
                                                 else
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3486,7 +3486,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.144");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3521,7 +3521,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                fileName1 = Constants.class1Obj.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                fileName1 = Constants.exporter.GetSavingName(mapiMessage, mailMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                             }
                                             catch (Exception ex)
                                             {
@@ -3533,7 +3533,7 @@ namespace MacMBoxExport
                                             // strFileName. The PDF is then written to
                                             // fileForRemove, and attachments are staged in
                                             // convertedEMailFolderPath.
-                                            Constants.class1Obj.PrepareHtmlAndPdfFileNames(ref convertedEMailFolderPath, ref strFileName, fileName1, DFP, curFolderList[i], ref fileForRemove, i);
+                                            Constants.exporter.PrepareHtmlAndPdfFileNames(ref convertedEMailFolderPath, ref strFileName, fileName1, DFP, curFolderList[i], ref fileForRemove, i);
                                             string strFilePath = strFileName;
                                             try
                                             {
@@ -3546,7 +3546,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + excepLog + " in VC.1.099");
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                     iTotFailedEmailsCount++;
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -3571,7 +3571,7 @@ namespace MacMBoxExport
                                             }
                                             string attachmentName = string.Empty;
                                             string htmlContent = string.Empty;
-                                            Constants.class1Obj.SaveAttachmentsAndBody(convertedEMailFolderPath, mapiMessage, ref attachmentName, mailMessage, strFilePath, ref htmlContent);
+                                            Constants.exporter.SaveAttachmentsAndBody(convertedEMailFolderPath, mapiMessage, ref attachmentName, mailMessage, strFilePath, ref htmlContent);
                                             MemoryStream memoryStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(htmlContent));
                                             try
                                             {
@@ -3654,7 +3654,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    Constants.class1Obj.MergeAttachmentsIntoPdf(fileForRemove, convertedEMailFolderPath);
+                                                    Constants.exporter.MergeAttachmentsIntoPdf(fileForRemove, convertedEMailFolderPath);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -3668,7 +3668,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    Constants.class1Obj.WaterMarkPdf(fileForRemove);
+                                                    Constants.exporter.WaterMarkPdf(fileForRemove);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -3678,7 +3678,7 @@ namespace MacMBoxExport
                                             }
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -3785,7 +3785,7 @@ namespace MacMBoxExport
                                                 }
                                                 else if (excepLog.IndexOf(ConstantsDll.FIVEEIGHT) != -1 || excepLog.IndexOf(ConstantsDll.FIVEEIGHTONE) != -1)
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
+                                                    Constants.exporter.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
                                                     try
                                                     {
                                                         objMailBeeDest.UploadMessage(mailBeeMessage, strFormedIMAPDestPath, retStatus, mailBeeMessage.Date);
@@ -3833,7 +3833,7 @@ namespace MacMBoxExport
                                             }
                                             if (!bFlagReturn)
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                 iTotFailedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -3874,7 +3874,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -3939,7 +3939,7 @@ namespace MacMBoxExport
                                                 }
                                                 else if (excepLog.IndexOf(ConstantsDll.FIVEEIGHT) != -1 || excepLog.IndexOf(ConstantsDll.FIVEEIGHTONE) != -1)
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
+                                                    Constants.exporter.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
                                                     try
                                                     {
                                                         objMailBeeDest.UploadMessage(mailBeeMessage, IMAPDestPath, retStatus, mailBeeMessage.Date);
@@ -3984,7 +3984,7 @@ namespace MacMBoxExport
                                             }
                                             if (!bFlagReturn)
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                 iTotFailedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -4020,7 +4020,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                 iTotConvertedEmailsCount++;
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -4046,10 +4046,10 @@ namespace MacMBoxExport
                                                     // IsMessageEmptyAsEml decides whether the message can be created
                                                     // in the target. If it returns false, the message is
                                                     // counted as failed and no creation is attempted.
-                                                    flag = Constants.class1Obj.IsMessageEmptyAsEml(mailMessage);
+                                                    flag = Constants.exporter.IsMessageEmptyAsEml(mailMessage);
                                                     if (!flag)
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                         iTotFailedEmailsCount++;
                                                         BeginInvokeOnMainThread(() =>
                                                         {
@@ -4063,7 +4063,7 @@ namespace MacMBoxExport
                                                     LogDll.WriteErrorLog(" " + excepLog + " in VC.3.180");
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                         iTotFailedEmailsCount++;
                                                         BeginInvokeOnMainThread(() =>
                                                         {
@@ -4097,17 +4097,17 @@ namespace MacMBoxExport
                                                             Microsoft.Graph.Models.Message msgResult = null;
                                                             if (bIsDraftFolder)
                                                             {
-                                                                msgResult = Task.Run(async () => await Constants.class1Obj.CreateMessageMSGraphInDraft(mailMessage, blMailRead, parentFol)).GetAwaiter().GetResult();
+                                                                msgResult = Task.Run(async () => await Constants.exporter.CreateMessageMSGraphInDraft(mailMessage, blMailRead, parentFol)).GetAwaiter().GetResult();
                                                             }
                                                             else
                                                             {
-                                                                msgResult = Task.Run(async () => await Constants.class1Obj.CreateMessageMSGraph(mailMessage, blMailRead, parentFol)).GetAwaiter().GetResult();
+                                                                msgResult = Task.Run(async () => await Constants.exporter.CreateMessageMSGraph(mailMessage, blMailRead, parentFol)).GetAwaiter().GetResult();
                                                             }
                                                             if (msgResult != null)
                                                             {
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                                     iTotConvertedEmailsCount++;
                                                                     BeginInvokeOnMainThread(() =>
                                                                     {
@@ -4122,7 +4122,7 @@ namespace MacMBoxExport
                                                             }
                                                             else
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                                 iTotFailedEmailsCount++;
                                                                 BeginInvokeOnMainThread(() =>
                                                                 {
@@ -4156,7 +4156,7 @@ namespace MacMBoxExport
                                                             mailMessage.Save(destFileMBS, Aspose.Email.SaveOptions.DefaultEml);
                                                             try
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[i]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[i]++;
                                                                 iTotFailedEmailsCount++;
                                                                 BeginInvokeOnMainThread(() =>
                                                                 {
@@ -4196,7 +4196,7 @@ namespace MacMBoxExport
                                         }
                                         AttachmentCollectionResponse attachmentCollection = null;
                                         List<string> lAttList = new List<string>();
-                                        attachmentCollection = Task.Run(async () => await Constants.class1Obj.GetAttAdmin(mess.Id, Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                        attachmentCollection = Task.Run(async () => await Constants.exporter.GetAttAdmin(mess.Id, Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                         if (attachmentCollection != null)
                                         {
                                             while (attachmentCollection.Value != null)
@@ -4250,7 +4250,7 @@ namespace MacMBoxExport
                                                                 try
                                                                 {
                                                                     bAllowSizeType1 = false;
-                                                                    bAllowSizeType1 = Constants.class1Obj.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
+                                                                    bAllowSizeType1 = Constants.exporter.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -4260,8 +4260,8 @@ namespace MacMBoxExport
                                                             }
                                                             if (bFilter8 && bAllowFlagType1 && bAllowSizeType1)
                                                             {
-                                                                Microsoft.Graph.Models.FileAttachment fileAtt = Task.Run(async () => await Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
-                                                                Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, item, att.Name, fileAtt);
+                                                                Microsoft.Graph.Models.FileAttachment fileAtt = Task.Run(async () => await Constants.exporter.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
+                                                                Constants.exporter.SaveGraphAttachmentToItemFolder(DFP, item, att.Name, fileAtt);
                                                             }
                                                         }
                                                         if (bAllowSizeType1 && bAllowFlagType1)
@@ -4274,7 +4274,7 @@ namespace MacMBoxExport
                                                 {
                                                     break;
                                                 }
-                                                attachmentCollection = Task.Run(async () => await Constants.class1Obj.GetAttNextAdmin(attachmentCollection, mess.Id, Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                                attachmentCollection = Task.Run(async () => await Constants.exporter.GetAttNextAdmin(attachmentCollection, mess.Id, Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                                 if (attachmentCollection == null)
                                                 {
                                                     break;
@@ -4288,11 +4288,11 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                if (Task.Run(async () => await Constants.class1Obj.DeleteAttAdmin(mess.Id, lAttList[iTotAtt], Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult())
+                                                if (Task.Run(async () => await Constants.exporter.DeleteAttAdmin(mess.Id, lAttList[iTotAtt], Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult())
                                                 {
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
-                                                    Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                    Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
                                                 }
                                                 BeginInvokeOnMainThread(() =>
                                                 {
@@ -4313,7 +4313,7 @@ namespace MacMBoxExport
                                         // removed attachments.
                                         if (lAttList.Count != 0)
                                         {
-                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                            Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                             iTotConvertedEmailsCount++;
                                         }
                                     }
@@ -4329,7 +4329,7 @@ namespace MacMBoxExport
                                         {
                                             continue;
                                         }
-                                        Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                        Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                         iTotConvertedEmailsCount++;
                                         try
                                         {
@@ -4340,22 +4340,22 @@ namespace MacMBoxExport
                                             // trial counter, checked against 20.
                                             if (iSingleCsv == 1)
                                             {
-                                                if (Constants.class1Obj.FindFileInFromFList(mailMessage.From.Address) == false && Constants.class1Obj.FindFileInToFList(mailMessage.From.Address) == false && Constants.class1Obj.FindFileInCcFList(mailMessage.From.Address) == false && Constants.class1Obj.FindFileInBccFList(mailMessage.From.Address) == false && Constants.class1Obj.FindFileInBodyFList(mailMessage.From.Address) == false)
+                                                if (Constants.exporter.FindFileInFromFList(mailMessage.From.Address) == false && Constants.exporter.FindFileInToFList(mailMessage.From.Address) == false && Constants.exporter.FindFileInCcFList(mailMessage.From.Address) == false && Constants.exporter.FindFileInBccFList(mailMessage.From.Address) == false && Constants.exporter.FindFileInBodyFList(mailMessage.From.Address) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailMessage.From);
+                                                    Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailMessage.From);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
-                                                    Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                    Constants.class1Obj.FromListF.Add(mailMessage.From.Address);
+                                                    Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                    Constants.exporter.FromListF.Add(mailMessage.From.Address);
                                                 }
                                             }
-                                            else if (Constants.class1Obj.FindFileInFromFList(mailMessage.From.Address) == false)
+                                            else if (Constants.exporter.FindFileInFromFList(mailMessage.From.Address) == false)
                                             {
-                                                Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "From.csv", mailMessage.From);
+                                                Constants.exporter.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "From.csv", mailMessage.From);
                                                 iFolderAttCount++;
                                                 iTotAttDeletedCount++;
-                                                Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                Constants.class1Obj.FromListF.Add(mailMessage.From.Address);
+                                                Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                Constants.exporter.FromListF.Add(mailMessage.From.Address);
                                             }
                                         }
                                         catch (Exception ex)
@@ -4369,22 +4369,22 @@ namespace MacMBoxExport
                                             {
                                                 if (iSingleCsv == 1)
                                                 {
-                                                    if (Constants.class1Obj.FindFileInFromFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInToFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInCcFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInBccFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInBodyFList(mailAddr.ToString()) == false)
+                                                    if (Constants.exporter.FindFileInFromFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInToFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInCcFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInBccFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInBodyFList(mailAddr.ToString()) == false)
                                                     {
-                                                        Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddr);
+                                                        Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddr);
                                                         iFolderAttCount++;
                                                         iTotAttDeletedCount++;
-                                                        Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                        Constants.class1Obj.ToListF.Add(mailAddr.ToString());
+                                                        Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                        Constants.exporter.ToListF.Add(mailAddr.ToString());
                                                     }
                                                 }
-                                                else if (Constants.class1Obj.FindFileInToFList(mailAddr.ToString()) == false)
+                                                else if (Constants.exporter.FindFileInToFList(mailAddr.ToString()) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "To.csv", mailAddr);
+                                                    Constants.exporter.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "To.csv", mailAddr);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
-                                                    Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                    Constants.class1Obj.ToListF.Add(mailAddr.ToString());
+                                                    Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                    Constants.exporter.ToListF.Add(mailAddr.ToString());
                                                 }
                                             }
                                         }
@@ -4399,22 +4399,22 @@ namespace MacMBoxExport
                                             {
                                                 if (iSingleCsv == 1)
                                                 {
-                                                    if (Constants.class1Obj.FindFileInFromFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInToFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInCcFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInBccFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInBodyFList(mailAddr.ToString()) == false)
+                                                    if (Constants.exporter.FindFileInFromFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInToFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInCcFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInBccFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInBodyFList(mailAddr.ToString()) == false)
                                                     {
-                                                        Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddr);
+                                                        Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddr);
                                                         iFolderAttCount++;
                                                         iTotAttDeletedCount++;
-                                                        Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                        Constants.class1Obj.CcListF.Add(mailAddr.ToString());
+                                                        Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                        Constants.exporter.CcListF.Add(mailAddr.ToString());
                                                     }
                                                 }
-                                                else if (Constants.class1Obj.FindFileInCcFList(mailAddr.ToString()) == false)
+                                                else if (Constants.exporter.FindFileInCcFList(mailAddr.ToString()) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Cc.csv", mailAddr);
+                                                    Constants.exporter.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Cc.csv", mailAddr);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
-                                                    Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                    Constants.class1Obj.CcListF.Add(mailAddr.ToString());
+                                                    Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                    Constants.exporter.CcListF.Add(mailAddr.ToString());
                                                 }
                                             }
                                         }
@@ -4429,22 +4429,22 @@ namespace MacMBoxExport
                                             {
                                                 if (iSingleCsv == 1)
                                                 {
-                                                    if (Constants.class1Obj.FindFileInFromFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInToFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInCcFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInBccFList(mailAddr.ToString()) == false && Constants.class1Obj.FindFileInBodyFList(mailAddr.ToString()) == false)
+                                                    if (Constants.exporter.FindFileInFromFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInToFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInCcFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInBccFList(mailAddr.ToString()) == false && Constants.exporter.FindFileInBodyFList(mailAddr.ToString()) == false)
                                                     {
-                                                        Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddr);
+                                                        Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddr);
                                                         iFolderAttCount++;
                                                         iTotAttDeletedCount++;
-                                                        Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                        Constants.class1Obj.BccListF.Add(mailAddr.ToString());
+                                                        Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                        Constants.exporter.BccListF.Add(mailAddr.ToString());
                                                     }
                                                 }
-                                                else if (Constants.class1Obj.FindFileInBccFList(mailAddr.ToString()) == false)
+                                                else if (Constants.exporter.FindFileInBccFList(mailAddr.ToString()) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Bcc.csv", mailAddr);
+                                                    Constants.exporter.writeEmailAddr(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Bcc.csv", mailAddr);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
-                                                    Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                    Constants.class1Obj.BccListF.Add(mailAddr.ToString());
+                                                    Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                    Constants.exporter.BccListF.Add(mailAddr.ToString());
                                                 }
                                             }
                                         }
@@ -4457,27 +4457,27 @@ namespace MacMBoxExport
                                         {
                                             // GetEmailFromMessageBody fills BodyList, and that
                                             // list is what this loop reads.
-                                            Constants.class1Obj.GetEmailFromMessageBody(mailMessage.Body);
-                                            foreach (string strAddress in Constants.class1Obj.BodyList)
+                                            Constants.exporter.GetEmailFromMessageBody(mailMessage.Body);
+                                            foreach (string strAddress in Constants.exporter.BodyList)
                                             {
                                                 if (iSingleCsv == 1)
                                                 {
-                                                    if (Constants.class1Obj.FindFileInFromFList(strAddress) == false && Constants.class1Obj.FindFileInToFList(strAddress) == false && Constants.class1Obj.FindFileInCcFList(strAddress) == false && Constants.class1Obj.FindFileInBccFList(strAddress) == false && Constants.class1Obj.FindFileInBodyFList(strAddress) == false)
+                                                    if (Constants.exporter.FindFileInFromFList(strAddress) == false && Constants.exporter.FindFileInToFList(strAddress) == false && Constants.exporter.FindFileInCcFList(strAddress) == false && Constants.exporter.FindFileInBccFList(strAddress) == false && Constants.exporter.FindFileInBodyFList(strAddress) == false)
                                                     {
-                                                        Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, (Aspose.Email.MailAddress)strAddress);
+                                                        Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, (Aspose.Email.MailAddress)strAddress);
                                                         iFolderAttCount++;
                                                         iTotAttDeletedCount++;
-                                                        Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                        Constants.class1Obj.BodyListF.Add(strAddress);
+                                                        Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                        Constants.exporter.BodyListF.Add(strAddress);
                                                     }
                                                 }
-                                                else if (Constants.class1Obj.FindFileInBodyFList(strAddress) == false)
+                                                else if (Constants.exporter.FindFileInBodyFList(strAddress) == false)
                                                 {
-                                                    Constants.class1Obj.writeEmailAddrFromBody(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Body.csv", strAddress);
+                                                    Constants.exporter.writeEmailAddrFromBody(strDestFinal + ConstantsDll.SLASH + curFolderList[i], "Body.csv", strAddress);
                                                     iFolderAttCount++;
                                                     iTotAttDeletedCount++;
-                                                    Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
-                                                    Constants.class1Obj.BodyListF.Add(strAddress);
+                                                    Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                    Constants.exporter.BodyListF.Add(strAddress);
                                                 }
                                             }
                                         }
@@ -4496,7 +4496,7 @@ namespace MacMBoxExport
                                             break;
                                         }
                                         AttachmentCollectionResponse attachmentCollection = null;
-                                        attachmentCollection = Task.Run(async () => await Constants.class1Obj.GetAttAdmin(mess.Id, Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                        attachmentCollection = Task.Run(async () => await Constants.exporter.GetAttAdmin(mess.Id, Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                         if (attachmentCollection != null)
                                         {
                                             while (attachmentCollection.Value != null)
@@ -4541,7 +4541,7 @@ namespace MacMBoxExport
                                                                 try
                                                                 {
                                                                     bAllowSizeType1 = false;
-                                                                    bAllowSizeType1 = Constants.class1Obj.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
+                                                                    bAllowSizeType1 = Constants.exporter.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -4552,17 +4552,17 @@ namespace MacMBoxExport
                                                         }
                                                         if (bAllowFlagType1 && bAllowSizeType1)
                                                         {
-                                                            Microsoft.Graph.Models.FileAttachment fileAtt = Task.Run(async () => await Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
+                                                            Microsoft.Graph.Models.FileAttachment fileAtt = Task.Run(async () => await Constants.exporter.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
                                                             // SaveGraphAttachmentToItemFolder returns true when the attachment was
                                                             // saved. Only then are the counters advanced and the
                                                             // trial limit checked.
-                                                            if (Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, item, att.Name, fileAtt))
+                                                            if (Constants.exporter.SaveGraphAttachmentToItemFolder(DFP, item, att.Name, fileAtt))
                                                             {
                                                                 iFolderAttCount++;
                                                                 iTotAttDeletedCount++;
-                                                                Constants.class1Obj.DeletedAttPerFolderCountList[i] = iFolderAttCount;
+                                                                Constants.exporter.DeletedAttPerFolderCountList[i] = iFolderAttCount;
                                                                 iTotAttDeletedEmailsCount++;
-                                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[i]++;
+                                                                Constants.exporter.ConvertedEMailsPerFolderCountList[i]++;
                                                                 iTotConvertedEmailsCount++;
                                                                 if (strProductType == ConstantsDll.TWOFIVE && iTotAttDeletedCount >= 20)
                                                                 {
@@ -4576,7 +4576,7 @@ namespace MacMBoxExport
                                                 {
                                                     break;
                                                 }
-                                                attachmentCollection = Task.Run(async () => await Constants.class1Obj.GetAttNextAdmin(attachmentCollection, mess.Id, Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                                attachmentCollection = Task.Run(async () => await Constants.exporter.GetAttNextAdmin(attachmentCollection, mess.Id, Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                                 if (attachmentCollection == null)
                                                 {
                                                     break;
@@ -4597,7 +4597,7 @@ namespace MacMBoxExport
                                 }
                                 try
                                 {
-                                    messageCollectionResponse = Task.Run(async () => await Constants.class1Obj.GetMailFromFoldersNextPageAdmin(messageCollectionResponse, Fid, Constants.class1Obj.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
+                                    messageCollectionResponse = Task.Run(async () => await Constants.exporter.GetMailFromFoldersNextPageAdmin(messageCollectionResponse, Fid, Constants.exporter.inputListFidAd[iForIndex])).GetAwaiter().GetResult();
                                     if (messageCollectionResponse == null)
                                     {
                                         break;
@@ -4690,15 +4690,15 @@ namespace MacMBoxExport
                     // iFlag1 is 2) or done (STATUS_COMPLETED).
                     if (StopFlag)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
+                        Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                     }
                     else if (iFlag1 == 2)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
+                        Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                     }
                     else
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
+                        Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                     }
                     // Progress jumps to the end of this folder's share, whatever the message
                     // count.
@@ -4709,21 +4709,21 @@ namespace MacMBoxExport
                     });
                     if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS)
                     {
-                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListAEmail[iForIndex] + ConstantsDll.SLASH + Constants.exporter.inputListFin[iForIndex]);
                     }
                     else
                     {
-                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                     }
                     if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                     {
-                        LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
                     }
                     else
                     {
-                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
                     }
-                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]);
                     if (NewFailedList.Count > 0)
                     {
                         string fList = "";
@@ -4756,7 +4756,7 @@ namespace MacMBoxExport
                         }
                         LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + fList);
                     }
-                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
                     if (iExportType == 24)
                     {
                         LogDll.WriteLog(ConstantsDll.EIGHTSIX + iFolderAttCount);

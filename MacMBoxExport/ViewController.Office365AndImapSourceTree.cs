@@ -25,7 +25,7 @@ ConstantsDll.client.ResourceId = ConstantsDll.EML;
 
 Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
 
-                folderID = Task.Run(() => Constants.class1Obj.GetMailFoldersRoot()).GetAwaiter().GetResult();
+                folderID = Task.Run(() => Constants.exporter.GetMailFoldersRoot()).GetAwaiter().GetResult();
                 if (folderID == null)
                     return Constants.ONE;
                 
@@ -109,7 +109,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
 
                     try
                     {
-                        folderID = Task.Run(() => Constants.class1Obj.GetMailFolsersRootNextPage(folderID)).GetAwaiter().GetResult();
+                        folderID = Task.Run(() => Constants.exporter.GetMailFolsersRootNextPage(folderID)).GetAwaiter().GetResult();
                         if (folderID == null)
                             break;
                     }
@@ -143,7 +143,7 @@ aa = nodeTree;
         int cntall =0;
         Microsoft.Graph.Models.ContactCollectionResponse result = null;
 
-        result = Task.Run(() => Constants.class1Obj.GetContactsFromRootRead()).GetAwaiter().GetResult();
+        result = Task.Run(() => Constants.exporter.GetContactsFromRootRead()).GetAwaiter().GetResult();
         if(result !=null)
         {
 
@@ -227,7 +227,7 @@ aa = nodeTree;
 try{
 Microsoft.Graph.Models.ContactFolderCollectionResponse result2 = null;
 
-                result2 = Task.Run(() => Constants.class1Obj.GetContactsFoldersRoot()).GetAwaiter().GetResult();
+                result2 = Task.Run(() => Constants.exporter.GetContactsFoldersRoot()).GetAwaiter().GetResult();
                 if (result2 != null)
                 {
             
@@ -244,7 +244,7 @@ Microsoft.Graph.Models.ContactFolderCollectionResponse result2 = null;
                         int ii = 0;
 
                 Microsoft.Graph.Models.ContactCollectionResponse result1 = null;
-                result1 = Task.Run(() => Constants.class1Obj.GetContactsFromFoldersRead(folder.Id)).GetAwaiter().GetResult();
+                result1 = Task.Run(() => Constants.exporter.GetContactsFromFoldersRead(folder.Id)).GetAwaiter().GetResult();
                 if (result1 != null)
                 {
                 while (result1.Value != null)
@@ -316,7 +316,7 @@ Microsoft.Graph.Models.ContactFolderCollectionResponse result2 = null;
     if (String.IsNullOrEmpty(result2.OdataNextLink))
         break;
 
-                                    result2 = Task.Run(() => Constants.class1Obj.GetContactsFoldersRootNextPage(result2)).GetAwaiter().GetResult();
+                                    result2 = Task.Run(() => Constants.exporter.GetContactsFoldersRootNextPage(result2)).GetAwaiter().GetResult();
                                     if (result2 == null)
                                         break;
 
@@ -400,7 +400,7 @@ try{
 int cntall =0;
 Microsoft.Graph.Models.CalendarCollectionResponse result11 = null;
 
-result11 = Task.Run(() => Constants.class1Obj.GetCalendarFoldersRoot()).GetAwaiter().GetResult();
+result11 = Task.Run(() => Constants.exporter.GetCalendarFoldersRoot()).GetAwaiter().GetResult();
 if(result11 !=null)
 {
 
@@ -460,7 +460,7 @@ if(result11 !=null)
 
 Microsoft.Graph.Models.EventCollectionResponse result1 = null;
 
-                result1 = Task.Run(() => Constants.class1Obj.GetCalendarsFromFoldersRead(folder.Id)).GetAwaiter().GetResult();
+                result1 = Task.Run(() => Constants.exporter.GetCalendarsFromFoldersRead(folder.Id)).GetAwaiter().GetResult();
                 if (result1 != null)
 
                	{
@@ -493,7 +493,7 @@ Microsoft.Graph.Models.EventCollectionResponse result1 = null;
         if (String.IsNullOrEmpty(result11.OdataNextLink))
             break;
 
-                result11 = Task.Run(() => Constants.class1Obj.GetCalendarFoldersRootNextPage(result11)).GetAwaiter().GetResult();
+                result11 = Task.Run(() => Constants.exporter.GetCalendarFoldersRootNextPage(result11)).GetAwaiter().GetResult();
                 if (result11 == null)
                     break;
 
@@ -531,7 +531,7 @@ PPid = Pid;
 
 Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
 
-                folderID = Task.Run(() => Constants.class1Obj.GetMailFoldersChild(dir)).GetAwaiter().GetResult();
+                folderID = Task.Run(() => Constants.exporter.GetMailFoldersChild(dir)).GetAwaiter().GetResult();
                 if (folderID == null)
                     return;
 
@@ -604,7 +604,7 @@ Microsoft.Graph.Models.MailFolderCollectionResponse folderID = null;
 
                     try
                     {
-                        folderID = Task.Run(() => Constants.class1Obj.GetMailFoldersChildNextPage(folderID, dir)).GetAwaiter().GetResult();
+                        folderID = Task.Run(() => Constants.exporter.GetMailFoldersChildNextPage(folderID, dir)).GetAwaiter().GetResult();
                         if (folderID == null)
                             break;
                     }
@@ -726,7 +726,7 @@ if(iLibFlag == 1)
 	pfc =1;
 	}
 	foundLevel = FindNodeTree(ref nnn,nodeTree.Name,pathtemp,ref pfoundLevel);
-	string[] dirInfo = Constants.class1Obj.getSubDirInfoTree(nodeTree.Name,pathtemp,MailBeeDelimeter);
+	string[] dirInfo = Constants.exporter.getSubDirInfoTree(nodeTree.Name,pathtemp,MailBeeDelimeter);
 	if(dirInfo == null)
 	{
 	LogDll.WriteErrorLog("VC.FDFT2.002");

@@ -51,7 +51,7 @@ namespace MacMBoxExport
 
             try
             {
-                string strSelType = Constants.class1Obj.GetExportTypeString(iExportType);
+                string strSelType = Constants.exporter.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + strSelType);
                 LogDll.WriteLog(ConstantsDll.CRLF);
 
@@ -93,7 +93,7 @@ namespace MacMBoxExport
 
                     try
                     {
-                        int result = Constants.class1Obj.CreatePstStore(ref personalStorage, strPstFilePath, ref folderInfo_Write, strDate);
+                        int result = Constants.exporter.CreatePstStore(ref personalStorage, strPstFilePath, ref folderInfo_Write, strDate);
 
                         // A result of 1 from the PST setup returns without re-enabling the start
                         // button or signalling completion.
@@ -136,18 +136,18 @@ namespace MacMBoxExport
                             {
                                 // A result of 1 means the folder could not be created. One retry
                                 // is made with a prefixed name.
-                                if (Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind) == 1)
+                                if (Constants.exporter.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind) == 1)
                                 {
                                     DFP = ConstantsDll.TWO + DFP;
-                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
+                                    Constants.exporter.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
                                 }
                             }
                             else
                             {
-                                if (Constants.class1Obj.CreateIMAPFolder(ref DFP, imapClientDest) == 1)
+                                if (Constants.exporter.CreateIMAPFolder(ref DFP, imapClientDest) == 1)
                                 {
                                     DFP = ConstantsDll.TWO + DFP;
-                                    Constants.class1Obj.CreateIMAPFolder(ref DFP, imapClientDest);
+                                    Constants.exporter.CreateIMAPFolder(ref DFP, imapClientDest);
 
                                 }
                             }
@@ -171,14 +171,14 @@ namespace MacMBoxExport
                             {
                                 // With this delimiter on the destination, a different timestamp
                                 // format is used for the root name.
-                                if (Constants.class1Obj.MailBeeDelimeterDest == ConstantsDll.THIRTEEN.ToString())
+                                if (Constants.exporter.MailBeeDelimeterDest == ConstantsDll.THIRTEEN.ToString())
                                 {
                                     DFP = ConstantsDll.ONE + dateTimeFormats[21];
                                 }
-                                if (Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind) == 1)
+                                if (Constants.exporter.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind) == 1)
                                 {
                                     DFP = ConstantsDll.TWO + DFP;
-                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
+                                    Constants.exporter.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
                                 }
                             }
                             else
@@ -187,10 +187,10 @@ namespace MacMBoxExport
                                 {
                                     DFP = ConstantsDll.ONE + dateTimeFormats[21];
                                 }
-                                if (Constants.class1Obj.CreateIMAPFolder(ref DFP, imapClientDest) == 1)
+                                if (Constants.exporter.CreateIMAPFolder(ref DFP, imapClientDest) == 1)
                                 {
                                     DFP = ConstantsDll.TWO + DFP;
-                                    Constants.class1Obj.CreateIMAPFolder(ref DFP, imapClientDest);
+                                    Constants.exporter.CreateIMAPFolder(ref DFP, imapClientDest);
 
                                 }
                             }
@@ -207,7 +207,7 @@ namespace MacMBoxExport
 
                 if (iExportType == 8)
                 {
-                    string strThundPath = Constants.class1Obj.FindThunderbirdPath();
+                    string strThundPath = Constants.exporter.FindThunderbirdPath();
 
                     // When no Thunderbird profile is found (this value is returned), the chosen
                     // destination path is used instead.
@@ -319,15 +319,15 @@ namespace MacMBoxExport
 
                 ConstantsDll.RootPathForDropBox = dateTimeFormats[15];
 
-                Constants.class1Obj.FromListF.Clear();
-                Constants.class1Obj.ToListF.Clear();
-                Constants.class1Obj.CcListF.Clear();
-                Constants.class1Obj.BccListF.Clear();
-                Constants.class1Obj.BodyList.Clear();
-                Constants.class1Obj.BodyListF.Clear();
+                Constants.exporter.FromListF.Clear();
+                Constants.exporter.ToListF.Clear();
+                Constants.exporter.CcListF.Clear();
+                Constants.exporter.BccListF.Clear();
+                Constants.exporter.BodyList.Clear();
+                Constants.exporter.BodyListF.Clear();
 
 
-                foreach (string text in Constants.class1Obj.inputListFin)
+                foreach (string text in Constants.exporter.inputListFin)
                 {
                     // Per-folder failure lists and address-dedup lists are cleared, so each folder
                     // starts fresh. In single-CSV mode, this means duplicates are avoided within a
@@ -335,13 +335,13 @@ namespace MacMBoxExport
                     FailedDate.Clear();
                     FailedSub.Clear();
 
-                    Constants.class1Obj.FromListF.Clear();
-                    Constants.class1Obj.ToListF.Clear();
-                    Constants.class1Obj.CcListF.Clear();
-                    Constants.class1Obj.BccListF.Clear();
-                    Constants.class1Obj.BodyList.Clear();
-                    Constants.class1Obj.BodyListF.Clear();
-                    Constants.class1Obj.BodyListSource.Clear();
+                    Constants.exporter.FromListF.Clear();
+                    Constants.exporter.ToListF.Clear();
+                    Constants.exporter.CcListF.Clear();
+                    Constants.exporter.BccListF.Clear();
+                    Constants.exporter.BodyList.Clear();
+                    Constants.exporter.BodyListF.Clear();
+                    Constants.exporter.BodyListSource.Clear();
 
                     string text2 = text;
                     int iFolderAttCount = 0;
@@ -376,7 +376,7 @@ namespace MacMBoxExport
                             // reaches 25 converted items. The catch swallows the out-of-range
                             // index raised when this folder has no counter entry yet; that entry
                             // is inserted further down at line 1507.
-                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                             {
                                 break;
                             }
@@ -400,13 +400,13 @@ namespace MacMBoxExport
                     // EmptyFolderFlag asks for empty folders to be exported too. It is still
                     // counted for display and its index is still advanced, so the per-folder lists
                     // stay aligned.
-                    if (EmptyFolderFlag == false && Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0)
+                    if (EmptyFolderFlag == false && Constants.exporter.TotEMailsPerFolderCountList[iForIndex] == 0)
                     {
 
-                        Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
+                        Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
 
 
-                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                         if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                         {
                             LogDll.WriteLog(ConstantsDll.ONEONETHREE);
@@ -454,22 +454,22 @@ namespace MacMBoxExport
                             // appointments.
                             if (sFolderType == "Con")
                             {
-                                result = Constants.class1Obj.GetOrCreateTypedPstSubFolder(text2, ref folderInfo_Write, "IPF.Contact");
+                                result = Constants.exporter.GetOrCreateTypedPstSubFolder(text2, ref folderInfo_Write, "IPF.Contact");
                             }
                             else if (sFolderType == "Cal")
                             {
-                                result = Constants.class1Obj.GetOrCreateTypedPstSubFolder(text2, ref folderInfo_Write, "IPF.Appointment");
+                                result = Constants.exporter.GetOrCreateTypedPstSubFolder(text2, ref folderInfo_Write, "IPF.Appointment");
                             }
                             else
                             {
-                                result = Constants.class1Obj.GetOrCreatePstFolderPathByDelimiter(text2, ref folderInfo_Write);
+                                result = Constants.exporter.GetOrCreatePstFolderPathByDelimiter(text2, ref folderInfo_Write);
                             }
 
                             if (result != 0)
                             {
                                 // Skipping here still advances iForIndex and
                                 // iFileCountForDispaly, so the per-folder lists stay aligned.
-                                Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
+                                Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
                                 iFileCountForDispaly++;
                                 iForIndex++;
                                 continue;
@@ -485,17 +485,17 @@ namespace MacMBoxExport
                     if (iExportType == 4)
                     {
                         string strFNameMBOX = string.Empty;
-                        Constants.class1Obj.ResolveMboxFilePath(ref strFNameMBOX, text2, DFP);
+                        Constants.exporter.ResolveMboxFilePath(ref strFNameMBOX, text2, DFP);
 
                         try
                         {
-                            int iRes = Constants.class1Obj.OpenMboxWriter(ref writeStream, strFNameMBOX, ref mboxrdStorageWriter);
+                            int iRes = Constants.exporter.OpenMboxWriter(ref writeStream, strFNameMBOX, ref mboxrdStorageWriter);
 
                             if (iRes == 1)
                             {
                                 // A failed MBOX writer setup skips the folder but still advances
                                 // iForIndex, so the next folder keeps its own slot.
-                                Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
+                                Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
                                 iFileCountForDispaly++;
                                 iForIndex++;
                                 continue;
@@ -512,7 +512,7 @@ namespace MacMBoxExport
                     {
                         try
                         {
-                            Constants.class1Obj.ResolveCsvFileAndAttachmentDir(ref strCsvFileName, ref strCsvAttDir, text2, DFP);
+                            Constants.exporter.ResolveCsvFileAndAttachmentDir(ref strCsvFileName, ref strCsvAttDir, text2, DFP);
                         }
                         catch (Exception ex)
                         {
@@ -543,7 +543,7 @@ namespace MacMBoxExport
                             // Thunderbird nests each level of the source path as an mbox file plus
                             // a subfolder directory. Only the deepest level gets a writer; the
                             // parent levels get empty mbox files.
-                            string[] arrayFNSub = Constants.class1Obj.getSubDirInfo(text2);
+                            string[] arrayFNSub = Constants.exporter.getSubDirInfo(text2);
 
                             if (arrayFNSub != null)
                             {
@@ -573,7 +573,7 @@ namespace MacMBoxExport
                                                 {
                                                     try
                                                     {
-                                                        int iRes = Constants.class1Obj.OpenThunderbirdMboxWriter(ref writeStreamTB, strFNameTBSingle, ref mboxrdStorageWriterTB);
+                                                        int iRes = Constants.exporter.OpenThunderbirdMboxWriter(ref writeStreamTB, strFNameTBSingle, ref mboxrdStorageWriterTB);
 
                                                         if (iRes == 1)
                                                         {
@@ -653,7 +653,7 @@ namespace MacMBoxExport
                                     {
                                         string tempSub = strTempForLang.Substring(0, iFlagLang);
                                         string tempLang = string.Empty;
-                                        tempLang = Constants.class1Obj.ReturnLanguageText(ref tempSub, selectedLang);
+                                        tempLang = Constants.exporter.ReturnLanguageText(ref tempSub, selectedLang);
                                         if (tempLang.Length > 0)
                                         {
                                             tempSub = tempLang;
@@ -675,7 +675,7 @@ namespace MacMBoxExport
 
                                         string tempSub = strTempForLang;
                                         string tempLang = string.Empty;
-                                        tempLang = Constants.class1Obj.ReturnLanguageText(ref tempSub, selectedLang);
+                                        tempLang = Constants.exporter.ReturnLanguageText(ref tempSub, selectedLang);
                                         if (tempLang.Length > 0)
                                         {
                                             tempSub = tempLang;
@@ -713,7 +713,7 @@ namespace MacMBoxExport
 
                             if (iMergeFlg == 1)
                             {
-                                strIMAPDest = strIMAPDest + Constants.class1Obj.MailBeeDelimeterDest + strTD;
+                                strIMAPDest = strIMAPDest + Constants.exporter.MailBeeDelimeterDest + strTD;
                             }
                             else
                             {
@@ -774,11 +774,11 @@ namespace MacMBoxExport
                                             {
                                                 if (iMergeFlg == 1)
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPHold, objMailBeeDest, ind);
+                                                    Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPHold, objMailBeeDest, ind);
                                                 }
                                                 else
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolder(ref strIMAPHold, imapClientDest);
+                                                    Constants.exporter.CreateIMAPFolder(ref strIMAPHold, imapClientDest);
                                                 }
 
                                                 strIMAPDest = strIMAPHold;
@@ -790,11 +790,11 @@ namespace MacMBoxExport
                                     {
                                         if (iMergeFlg == 1)
                                         {
-                                            Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                            Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                         }
                                         else
                                         {
-                                            Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                            Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                         }
                                     }
                                 }
@@ -810,7 +810,7 @@ namespace MacMBoxExport
                                     strIMAPDest = text2;
                                     if (iMergeFlg == 1)
                                     {
-                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
+                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.SLASH, Constants.exporter.MailBeeDelimeterDest);
                                     }
                                     else
                                     {
@@ -821,11 +821,11 @@ namespace MacMBoxExport
 
                                     if (iMergeFlg == 1)
                                     {
-                                        Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                        Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                     }
                                     else
                                     {
-                                        Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                        Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                     }
 
                                     bool bExists = false;
@@ -854,18 +854,18 @@ namespace MacMBoxExport
 
                                         if (iMergeFlg == 1)
                                         {
-                                            if (Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind) == 1)
+                                            if (Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind) == 1)
                                             {
                                                 strIMAPDest = ConstantsDll.TWO + strIMAPDupCheck;
-                                                Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                                Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                             }
                                         }
                                         else
                                         {
-                                            if (Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest) == 1)
+                                            if (Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest) == 1)
                                             {
                                                 strIMAPDest = ConstantsDll.TWO + strIMAPDupCheck;
-                                                Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                                Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                             }
                                         }
                                     }
@@ -874,20 +874,20 @@ namespace MacMBoxExport
                                 {
                                     if (iMergeFlg == 1)
                                     {
-                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
+                                        strIMAPDest = strIMAPDest.Replace(ConstantsDll.SLASH, Constants.exporter.MailBeeDelimeterDest);
 
-                                        if (Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind) == 1)
+                                        if (Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind) == 1)
                                         {
                                             strIMAPDest = ConstantsDll.TWO + strIMAPDest;
-                                            Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                            Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                         }
                                     }
                                     else
                                     {
-                                        if (Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest) == 1)
+                                        if (Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest) == 1)
                                         {
                                             strIMAPDest = ConstantsDll.TWO + strIMAPDest;
-                                            Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                            Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                         }
                                     }
                                 }
@@ -961,11 +961,11 @@ namespace MacMBoxExport
                                         {
                                             if (iMergeFlg == 1)
                                             {
-                                                Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                                Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                             }
                                             else
                                             {
-                                                Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                                Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                             }
 
                                             bool bExists = false;
@@ -994,11 +994,11 @@ namespace MacMBoxExport
                                                 strIMAPDest = ConstantsDll.THIRTY + strIMAPDest;
                                                 if (iMergeFlg == 1)
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                                    Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                                 }
                                                 else
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                                    Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                                 }
                                             }
                                         }
@@ -1007,11 +1007,11 @@ namespace MacMBoxExport
                                     {
                                         if (iMergeFlg == 1)
                                         {
-                                            Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                            Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                         }
                                         else
                                         {
-                                            Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                            Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                         }
                                     }
                                 }
@@ -1027,7 +1027,7 @@ namespace MacMBoxExport
                                                 // For type 19, the helper resolves special folders
                                                 // by numeric role on the destination. A missing
                                                 // inbox falls back to the literal name "Inbox".
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 1);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 1);
                                                 if (strIMAPDest == "NotFound")
                                                 {
                                                     strIMAPDest = "Inbox";
@@ -1036,42 +1036,42 @@ namespace MacMBoxExport
                                             }
                                             else if (strIMAPDest.Length >= 4 && strIMAPDest.ToLower().IndexOf("sent") != -1)
                                             {
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 3);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 3);
                                                 iFlw = 1;
                                             }
                                             else if (strIMAPDest.Length >= 5 && strIMAPDest.ToLower().IndexOf(ConstantsDll.DF) != -1)
                                             {
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 2);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 2);
                                                 iFlw = 1;
                                             }
                                             else if (strIMAPDest.Length >= 7 && strIMAPDest.ToLower().IndexOf("archive") != -1)
                                             {
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 6);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 6);
                                                 iFlw = 1;
                                             }
                                             else if (strIMAPDest.Length >= 4 && strIMAPDest.ToLower().IndexOf("spam") != -1)
                                             {
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 5);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 5);
                                                 iFlw = 1;
                                             }
                                             else if (strIMAPDest.Length >= 7 && strIMAPDest.ToLower().IndexOf("deleted") != -1)
                                             {
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 4);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 4);
                                                 iFlw = 1;
                                             }
                                             else if (strIMAPDest.Length >= 5 && strIMAPDest.ToLower().IndexOf("trash") != -1)
                                             {
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 4);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 4);
                                                 iFlw = 1;
                                             }
                                             else if (strIMAPDest.Length >= 4 && strIMAPDest.ToLower().IndexOf("junk") != -1)
                                             {
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 5);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 5);
                                                 iFlw = 1;
                                             }
                                             else if (strIMAPDest.Length >= 4 && strIMAPDest.ToLower().IndexOf("bulk") != -1)
                                             {
-                                                strIMAPDest = Constants.class1Obj.GetFolder(objMailBeeDest, 5);
+                                                strIMAPDest = Constants.exporter.GetFolder(objMailBeeDest, 5);
                                                 iFlw = 1;
                                             }
                                         }
@@ -1080,11 +1080,11 @@ namespace MacMBoxExport
                                         {
                                             if (iMergeFlg == 1)
                                             {
-                                                Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                                Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                             }
                                             else
                                             {
-                                                Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                                Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                             }
 
                                             bool bExists = false;
@@ -1111,11 +1111,11 @@ namespace MacMBoxExport
                                                 strIMAPDest = ConstantsDll.TWONINE + strIMAPDest;
                                                 if (iMergeFlg == 1)
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                                    Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                                 }
                                                 else
                                                 {
-                                                    Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                                    Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                                 }
                                             }
                                         }
@@ -1124,11 +1124,11 @@ namespace MacMBoxExport
                                     {
                                         if (iMergeFlg == 1)
                                         {
-                                            Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
+                                            Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest, objMailBeeDest, ind);
                                         }
                                         else
                                         {
-                                            Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
+                                            Constants.exporter.CreateIMAPFolder(ref strIMAPDest, imapClientDest);
                                         }
                                     }
                                 }
@@ -1167,7 +1167,7 @@ namespace MacMBoxExport
                                     {
                                         string tempSub = strTempForLang.Substring(0, iFlagLang);
                                         string tempLang = string.Empty;
-                                        tempLang = Constants.class1Obj.ReturnLanguageText(ref tempSub, selectedLang);
+                                        tempLang = Constants.exporter.ReturnLanguageText(ref tempSub, selectedLang);
                                         if (tempLang.Length > 0)
                                         {
                                             tempSub = tempLang;
@@ -1187,7 +1187,7 @@ namespace MacMBoxExport
 
                                         string tempSub = strTempForLang;
                                         string tempLang = string.Empty;
-                                        tempLang = Constants.class1Obj.ReturnLanguageText(ref tempSub, selectedLang);
+                                        tempLang = Constants.exporter.ReturnLanguageText(ref tempSub, selectedLang);
                                         if (tempLang.Length > 0)
                                         {
                                             tempSub = tempLang;
@@ -1211,8 +1211,8 @@ namespace MacMBoxExport
 
                             if (iMergeFlg == 1)
                             {
-                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
-                                strDelimDest = Constants.class1Obj.MailBeeDelimeterDest;
+                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.exporter.MailBeeDelimeterDest);
+                                strDelimDest = Constants.exporter.MailBeeDelimeterDest;
                             }
                             else
                             {
@@ -1234,8 +1234,8 @@ namespace MacMBoxExport
 
                             if (iMergeFlg == 1)
                             {
-                                strIMAPDest1 = strIMAPDest1 + Constants.class1Obj.MailBeeDelimeterDest + strTD;
-                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
+                                strIMAPDest1 = strIMAPDest1 + Constants.exporter.MailBeeDelimeterDest + strTD;
+                                strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.exporter.MailBeeDelimeterDest);
                             }
                             else
                             {
@@ -1267,7 +1267,7 @@ namespace MacMBoxExport
                                             {
                                                 string tempSub = strTempForLang.Substring(0, iFlagLang);
                                                 string tempLang = string.Empty;
-                                                tempLang = Constants.class1Obj.ReturnLanguageText(ref tempSub, selectedLang);
+                                                tempLang = Constants.exporter.ReturnLanguageText(ref tempSub, selectedLang);
                                                 if (tempLang.Length > 0)
                                                 {
                                                     tempSub = tempLang;
@@ -1287,7 +1287,7 @@ namespace MacMBoxExport
 
                                                 string tempSub = strTempForLang;
                                                 string tempLang = string.Empty;
-                                                tempLang = Constants.class1Obj.ReturnLanguageText(ref tempSub, selectedLang);
+                                                tempLang = Constants.exporter.ReturnLanguageText(ref tempSub, selectedLang);
                                                 if (tempLang.Length > 0)
                                                 {
                                                     tempSub = tempLang;
@@ -1317,7 +1317,7 @@ namespace MacMBoxExport
                                     {
                                         if (strIMAPDest1 == "Inbox")
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 1);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 1);
                                             if (strIMAPDest1 == "NotFound")
                                             {
                                                 strIMAPDest1 = "Inbox";
@@ -1326,47 +1326,47 @@ namespace MacMBoxExport
                                         }
                                         else if (strIMAPDest1.Length >= 4 && strIMAPDest1.ToLower().IndexOf("sent") != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 3);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 3);
                                             iFlw = 1;
                                         }
                                         else if (strIMAPDest1.Length >= 5 && strIMAPDest1.ToLower().IndexOf(ConstantsDll.DF) != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 2);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 2);
                                             iFlw = 1;
                                         }
                                         else if (strIMAPDest1.Length >= 7 && strIMAPDest1.ToLower().IndexOf("archive") != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 6);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 6);
                                             iFlw = 1;
                                         }
                                         else if (strIMAPDest1.Length >= 4 && strIMAPDest1.ToLower().IndexOf("spam") != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 5);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 5);
                                             iFlw = 1;
                                         }
                                         else if (strIMAPDest1.Length >= 4 && strIMAPDest1.ToLower().IndexOf("junk") != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 5);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 5);
                                             iFlw = 1;
                                         }
                                         else if (strIMAPDest1.Length >= 7 && strIMAPDest1.ToLower().IndexOf("deleted") != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 4);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 4);
                                             iFlw = 1;
                                         }
                                         else if (strIMAPDest1.Length >= 5 && strIMAPDest1.ToLower().IndexOf("trash") != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 4);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 4);
                                             iFlw = 1;
                                         }
                                         else if (strIMAPDest1.Length >= 4 && strIMAPDest1.ToLower().IndexOf("junk") != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 5);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 5);
                                             iFlw = 1;
                                         }
                                         else if (strIMAPDest1.Length >= 4 && strIMAPDest1.ToLower().IndexOf("bulk") != -1)
                                         {
-                                            strIMAPDest1 = Constants.class1Obj.GetFolder(objMailBeeDest, 5);
+                                            strIMAPDest1 = Constants.exporter.GetFolder(objMailBeeDest, 5);
                                             iFlw = 1;
                                         }
                                     }
@@ -1376,7 +1376,7 @@ namespace MacMBoxExport
                                     {
                                         if (iMergeFlg == 1)
                                         {
-                                            strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
+                                            strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.exporter.MailBeeDelimeterDest);
                                         }
                                         else
                                         {
@@ -1387,11 +1387,11 @@ namespace MacMBoxExport
 
                                         if (iMergeFlg == 1)
                                         {
-                                            Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind);
+                                            Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind);
                                         }
                                         else
                                         {
-                                            Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest1, imapClientDest);
+                                            Constants.exporter.CreateIMAPFolder(ref strIMAPDest1, imapClientDest);
                                         }
 
                                         bool bExists = false;
@@ -1439,18 +1439,18 @@ namespace MacMBoxExport
 
                                             if (iMergeFlg == 1)
                                             {
-                                                if (Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind) == 1)
+                                                if (Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind) == 1)
                                                 {
                                                     strIMAPDest1 = ConstantsDll.TWO + strIMAPDupCheck;
-                                                    Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind);
+                                                    Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind);
                                                 }
                                             }
                                             else
                                             {
-                                                if (Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest1, imapClientDest) == 1)
+                                                if (Constants.exporter.CreateIMAPFolder(ref strIMAPDest1, imapClientDest) == 1)
                                                 {
                                                     strIMAPDest1 = ConstantsDll.TWO + strIMAPDupCheck;
-                                                    Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest1, imapClientDest);
+                                                    Constants.exporter.CreateIMAPFolder(ref strIMAPDest1, imapClientDest);
 
                                                 }
                                             }
@@ -1461,20 +1461,20 @@ namespace MacMBoxExport
                                 {
                                     if (iMergeFlg == 1)
                                     {
-                                        strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.class1Obj.MailBeeDelimeterDest);
+                                        strIMAPDest1 = strIMAPDest1.Replace(ConstantsDll.SLASH, Constants.exporter.MailBeeDelimeterDest);
 
-                                        if (Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind) == 1)
+                                        if (Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind) == 1)
                                         {
                                             strIMAPDest1 = ConstantsDll.TWO + strIMAPDest1;
-                                            Constants.class1Obj.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind);
+                                            Constants.exporter.CreateIMAPFolderMailBee(ref strIMAPDest1, objMailBeeDest, ind);
                                         }
                                     }
                                     else
                                     {
-                                        if (Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest1, imapClientDest) == 1)
+                                        if (Constants.exporter.CreateIMAPFolder(ref strIMAPDest1, imapClientDest) == 1)
                                         {
                                             strIMAPDest1 = ConstantsDll.TWO + strIMAPDest1;
-                                            Constants.class1Obj.CreateIMAPFolder(ref strIMAPDest1, imapClientDest);
+                                            Constants.exporter.CreateIMAPFolder(ref strIMAPDest1, imapClientDest);
                                         }
                                     }
                                 }
@@ -1595,32 +1595,32 @@ namespace MacMBoxExport
                     // per-message code can find it by iOPTFolderCounter.
                     if (iExportType == 0)
                     {
-                        Constants.class1Obj.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
+                        Constants.exporter.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
                     }
                     if (iExportType == 9)
                     {
-                        Constants.class1Obj.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
+                        Constants.exporter.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
                     }
                     if (iExportType == 4)
                     {
-                        Constants.class1Obj.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
+                        Constants.exporter.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
                     }
                     if (iExportType == 7)
                     {
-                        Constants.class1Obj.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
-                        Constants.class1Obj.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
+                        Constants.exporter.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
+                        Constants.exporter.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
                     }
                     if (iExportType == 8)
                     {
-                        Constants.class1Obj.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
+                        Constants.exporter.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
                     }
 
                     // Fresh counters and status entries are inserted at this folder's index. The
                     // trial-limit checks earlier in the loop index these lists.
-                    Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
+                    Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.exporter.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
 
                     try
                     {
@@ -1665,7 +1665,7 @@ namespace MacMBoxExport
                                 {
                                     // The Graph SDK calls are async. They run on the pool and are
                                     // waited on here, because this worker is synchronous.
-                                    Contacts = Task.Run(() => Constants.class1Obj.GetContactsFromRoot()).GetAwaiter().GetResult();
+                                    Contacts = Task.Run(() => Constants.exporter.GetContactsFromRoot()).GetAwaiter().GetResult();
                                 }
                                 catch (Exception ex)
                                 {
@@ -1677,7 +1677,7 @@ namespace MacMBoxExport
                             {
                                 try
                                 {
-                                    Contacts = Task.Run(() => Constants.class1Obj.GetContactsFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
+                                    Contacts = Task.Run(() => Constants.exporter.GetContactsFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
                                 }
                                 catch (Exception ex)
                                 {
@@ -1709,7 +1709,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -1739,7 +1739,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                                if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                                 {
                                                     break;
                                                 }
@@ -1752,7 +1752,7 @@ namespace MacMBoxExport
 
                                         MapiContact mContact = new MapiContact();
 
-                                        Constants.class1Obj.CreateMapiContactFromGraph(ref mContact, item);
+                                        Constants.exporter.CreateMapiContactFromGraph(ref mContact, item);
 
                                         if (iExportType == 0)
                                         {
@@ -1761,11 +1761,11 @@ namespace MacMBoxExport
                                                 // The contact is added to the PST folder created for
                                                 // this index. Adding to a contact-class folder keeps
                                                 // it as a contact.
-                                                Constants.class1Obj.inputListFinPSTFolderInfo[iForIndex].AddMapiMessageItem(mContact);
+                                                Constants.exporter.inputListFinPSTFolderInfo[iForIndex].AddMapiMessageItem(mContact);
 
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotConvertedEmailsCount++;
 
                                                     BeginInvokeOnMainThread(() =>
@@ -1784,7 +1784,7 @@ namespace MacMBoxExport
                                                 string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.040002");
 
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 continue;
                                             }
@@ -1799,8 +1799,8 @@ namespace MacMBoxExport
                                                 // a newline followed by its row.
                                                 if (!File.Exists(strCsvFileName))
                                                 {
-                                                    string sCsvHeader = Constants.class1Obj.strContentsConDll;
-                                                    System.IO.File.WriteAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], sCsvHeader, System.Text.Encoding.UTF8);
+                                                    string sCsvHeader = Constants.exporter.strContentsConDll;
+                                                    System.IO.File.WriteAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], sCsvHeader, System.Text.Encoding.UTF8);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -1814,7 +1814,7 @@ namespace MacMBoxExport
                                             {
                                                 if (mContact != null)
                                                 {
-                                                    sCSVTextLine = Constants.class1Obj.GetCSVString(mContact);
+                                                    sCSVTextLine = Constants.exporter.GetCSVString(mContact);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -1829,8 +1829,8 @@ namespace MacMBoxExport
                                                 // The separator is written before each row, not
                                                 // after it, so the file never ends with a trailing
                                                 // separator.
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], sCSVTextLine);
+                                                System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
+                                                System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], sCSVTextLine);
 
                                             }
                                             catch (Exception ex)
@@ -1840,7 +1840,7 @@ namespace MacMBoxExport
 
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotFailedEmailsCount++;
 
                                                     BeginInvokeOnMainThread(() =>
@@ -1857,7 +1857,7 @@ namespace MacMBoxExport
 
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotConvertedEmailsCount++;
 
                                                 BeginInvokeOnMainThread(() =>
@@ -1931,7 +1931,7 @@ namespace MacMBoxExport
 
                                                     try
                                                     {
-                                                        Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                        Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                         iTotConvertedEmailsCount++;
 
                                                         BeginInvokeOnMainThread(() =>
@@ -1951,7 +1951,7 @@ namespace MacMBoxExport
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.3.107091");
                                                     iTotFailedEmailsCount++;
 
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
 
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -1984,7 +1984,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -2004,7 +2004,7 @@ namespace MacMBoxExport
                                         {
                                             if (Constants.inputListFinFID[iForIndex] == "0")
                                             {
-                                                Contacts = Task.Run(() => Constants.class1Obj.GetContactsFromRootNextPage(Contacts)).GetAwaiter().GetResult();
+                                                Contacts = Task.Run(() => Constants.exporter.GetContactsFromRootNextPage(Contacts)).GetAwaiter().GetResult();
                                                 if (Contacts != null)
                                                 {
                                                     continue;
@@ -2013,7 +2013,7 @@ namespace MacMBoxExport
                                             }
                                             else
                                             {
-                                                Contacts = Task.Run(() => Constants.class1Obj.GetContactsFromFoldersNextPage(Contacts, Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
+                                                Contacts = Task.Run(() => Constants.exporter.GetContactsFromFoldersNextPage(Contacts, Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
                                                 if (Contacts != null)
                                                 {
                                                     continue;
@@ -2041,7 +2041,7 @@ namespace MacMBoxExport
 
                             try
                             {
-                                Cals = Task.Run(() => Constants.class1Obj.GetCalendarsFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
+                                Cals = Task.Run(() => Constants.exporter.GetCalendarsFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
                             }
                             catch (Exception ex)
                             {
@@ -2070,7 +2070,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -2099,7 +2099,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                                if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                                 {
                                                     break;
                                                 }
@@ -2111,17 +2111,17 @@ namespace MacMBoxExport
                                         }
 
                                         Aspose.Email.Mapi.MapiCalendar mCal = new Aspose.Email.Mapi.MapiCalendar();
-                                        Constants.class1Obj.CreateMapiCalendarFromGraph(ref mCal, item);
+                                        Constants.exporter.CreateMapiCalendarFromGraph(ref mCal, item);
 
                                         if (iExportType == 0)
                                         {
                                             try
                                             {
-                                                Constants.class1Obj.inputListFinPSTFolderInfo[iForIndex].AddMapiMessageItem(mCal);
+                                                Constants.exporter.inputListFinPSTFolderInfo[iForIndex].AddMapiMessageItem(mCal);
 
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotConvertedEmailsCount++;
 
                                                     BeginInvokeOnMainThread(() =>
@@ -2140,7 +2140,7 @@ namespace MacMBoxExport
                                                 string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.040002");
 
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotFailedEmailsCount++;
                                                 continue;
                                             }
@@ -2152,8 +2152,8 @@ namespace MacMBoxExport
 
                                                 if (!File.Exists(strCsvFileName))
                                                 {
-                                                    string sCsvHeader = Constants.class1Obj.strContentsCalDll;
-                                                    System.IO.File.WriteAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], sCsvHeader, System.Text.Encoding.UTF8);
+                                                    string sCsvHeader = Constants.exporter.strContentsCalDll;
+                                                    System.IO.File.WriteAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], sCsvHeader, System.Text.Encoding.UTF8);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -2167,7 +2167,7 @@ namespace MacMBoxExport
                                             {
                                                 if (mCal != null)
                                                 {
-                                                    sCSVTextLine = Constants.class1Obj.GetCalendarCSVString(mCal);
+                                                    sCSVTextLine = Constants.exporter.GetCalendarCSVString(mCal);
                                                 }
                                             }
                                             catch (Exception ex)
@@ -2179,8 +2179,8 @@ namespace MacMBoxExport
 
                                             try
                                             {
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
-                                                System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iForIndex], sCSVTextLine);
+                                                System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], ConstantsDll.CRLF);
+                                                System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iForIndex], sCSVTextLine);
 
                                             }
                                             catch (Exception ex)
@@ -2190,7 +2190,7 @@ namespace MacMBoxExport
 
                                                 try
                                                 {
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotFailedEmailsCount++;
 
                                                     BeginInvokeOnMainThread(() =>
@@ -2207,7 +2207,7 @@ namespace MacMBoxExport
 
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotConvertedEmailsCount++;
 
                                                 BeginInvokeOnMainThread(() =>
@@ -2268,7 +2268,7 @@ namespace MacMBoxExport
                                                 {
                                                     mCal.Save(strFileNameFinal);
 
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotConvertedEmailsCount++;
 
                                                     BeginInvokeOnMainThread(() =>
@@ -2282,7 +2282,7 @@ namespace MacMBoxExport
                                                     LogDll.WriteErrorLog(" " + str3 + " in VC.3.107081");
                                                     iTotFailedEmailsCount++;
 
-                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
 
                                                     BeginInvokeOnMainThread(() =>
                                                     {
@@ -2315,7 +2315,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -2333,7 +2333,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            Cals = Task.Run(() => Constants.class1Obj.GetCalendarsFromFoldersNextPage(Cals, Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
+                                            Cals = Task.Run(() => Constants.exporter.GetCalendarsFromFoldersNextPage(Cals, Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
                                             if (Cals != null)
                                             {
                                                 continue;
@@ -2362,7 +2362,7 @@ namespace MacMBoxExport
 
                         try
                         {
-                            messages = Task.Run(() => Constants.class1Obj.GetMailFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
+                            messages = Task.Run(() => Constants.exporter.GetMailFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
                         }
                         catch (Exception ex)
                         {
@@ -2396,7 +2396,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                        if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                         {
                                             break;
                                         }
@@ -2428,7 +2428,7 @@ namespace MacMBoxExport
                                     {
                                         try
                                         {
-                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                            if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                             {
                                                 break;
                                             }
@@ -2451,14 +2451,14 @@ namespace MacMBoxExport
                                         // The raw MIME content is fetched per message. A fetch
                                         // that throws, or a null result below, counts the
                                         // message as failed.
-                                        repChain = Task.Run<System.IO.Stream>(() => Constants.class1Obj.GetMessageContent(mess.Id)).GetAwaiter().GetResult();
+                                        repChain = Task.Run<System.IO.Stream>(() => Constants.exporter.GetMessageContent(mess.Id)).GetAwaiter().GetResult();
                                     }
                                     catch (Exception ex)
                                     {
                                         string str3 = string.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + str3 + " in VC.1.040101");
                                         iTotFailedEmailsCount++;
-                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                        Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                         FailedList.Add(iTotMess);
                                         continue;
                                     }
@@ -2492,7 +2492,7 @@ namespace MacMBoxExport
 
                                         try
                                         {
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                             FailedList.Add(iTotMess);
 
                                             BeginInvokeOnMainThread(() =>
@@ -2541,7 +2541,7 @@ namespace MacMBoxExport
 
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                 FailedList.Add(iTotMess);
 
                                                 BeginInvokeOnMainThread(() =>
@@ -2586,7 +2586,7 @@ namespace MacMBoxExport
                                                 LogDll.WriteErrorLog(" " + str3 + " in VC.1.0290087");
 
                                                 iTotFailedEmailsCount++;
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                 FailedList.Add(iTotMess);
 
                                                 BeginInvokeOnMainThread(() =>
@@ -2647,7 +2647,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                                    if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                                     {
                                                         break;
                                                     }
@@ -2673,7 +2673,7 @@ namespace MacMBoxExport
 
                                                     try
                                                     {
-                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                                        Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                                         FailedList.Add(iTotMess);
 
                                                         BeginInvokeOnMainThread(() =>
@@ -2738,7 +2738,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    bIsOK = Constants.class1Obj.CheckMessageSave(asposeMessage, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
+                                                    bIsOK = Constants.exporter.CheckMessageSave(asposeMessage, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
                                                 }
                                                 catch (Exception)
                                                 {
@@ -2817,7 +2817,7 @@ namespace MacMBoxExport
                                                         {
                                                             // The message is written to the PST folder stored
                                                             // for this folder's index.
-                                                            Constants.class1Obj.inputListFinPSTFolderInfo[iOPTFolderCounter].AddMessage(mapiMessage);
+                                                            Constants.exporter.inputListFinPSTFolderInfo[iOPTFolderCounter].AddMessage(mapiMessage);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2826,7 +2826,7 @@ namespace MacMBoxExport
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotFailedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -2845,15 +2845,15 @@ namespace MacMBoxExport
                                                             // early. Its log is written on a separate worker,
                                                             // and the overall bar jumps to the end of this
                                                             // folder's slot.
-                                                            if ((Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter] + Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]) >= Constants.class1Obj.TotEMailsPerFolderCountList[iOPTFolderCounter])
+                                                            if ((Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter] + Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]) >= Constants.exporter.TotEMailsPerFolderCountList[iOPTFolderCounter])
                                                             {
-                                                                LogDll.WriteErrorLog("1=Constants.class1Obj.ConvertedEMailsPerFolderCountList[index] :"
-                                                                    + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]
-                                                                    + "Constants.class1Obj.FailedEMailsPerFolderCountList[index]"
-                                                                    + Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]
+                                                                LogDll.WriteErrorLog("1=Constants.exporter.ConvertedEMailsPerFolderCountList[index] :"
+                                                                    + Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]
+                                                                    + "Constants.exporter.FailedEMailsPerFolderCountList[index]"
+                                                                    + Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]
                                                                     + "TotEMailsPerFolderCountList[index]"
-                                                                    + Constants.class1Obj.TotEMailsPerFolderCountList[iOPTFolderCounter]);
-                                                                Constants.class1Obj.ExportedStatusList[iOPTFolderCounter] = ConstantsDll.STATUS_COMPLETED;
+                                                                    + Constants.exporter.TotEMailsPerFolderCountList[iOPTFolderCounter]);
+                                                                Constants.exporter.ExportedStatusList[iOPTFolderCounter] = ConstantsDll.STATUS_COMPLETED;
                                                                 ThreadParam p5 = new ThreadParam("", iOPTFolderCounter, 0);
                                                                 BackgroundWorker backWorker = new BackgroundWorker();
                                                                 backWorker.DoWork += new DoWorkEventHandler(UpdateLog);
@@ -2876,7 +2876,7 @@ namespace MacMBoxExport
                                                                     // integers, the division truncates first, so a
                                                                     // folder with more messages than ProgressValue adds
                                                                     // nothing until the folder completes.
-                                                                    IntermediateProgress = iOPTFolderCounter * ProgressValue + iTotMess * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iOPTFolderCounter]);
+                                                                    IntermediateProgress = iOPTFolderCounter * ProgressValue + iTotMess * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iOPTFolderCounter]);
                                                                     BeginInvokeOnMainThread(() =>
                                                                     {
                                                                         UpdateIntermediateProgressBar();
@@ -2892,9 +2892,9 @@ namespace MacMBoxExport
                                                                 // handled 25 items is closed out the same way as a
                                                                 // complete folder. This matches the limit of 25
                                                                 // checked in the loops.
-                                                                if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter] + Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]) >= 25)
+                                                                if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter] + Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]) >= 25)
                                                                 {
-                                                                    Constants.class1Obj.ExportedStatusList[iOPTFolderCounter] = ConstantsDll.STATUS_COMPLETED;
+                                                                    Constants.exporter.ExportedStatusList[iOPTFolderCounter] = ConstantsDll.STATUS_COMPLETED;
                                                                     ThreadParam p5 = new ThreadParam("", iOPTFolderCounter, 0);
                                                                     BackgroundWorker backWorker = new BackgroundWorker();
                                                                     backWorker.DoWork += new DoWorkEventHandler(UpdateLog);
@@ -2911,7 +2911,7 @@ namespace MacMBoxExport
 
                                                         try
                                                         {
-                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                             iTotConvertedEmailsCount++;
 
                                                             BeginInvokeOnMainThread(() =>
@@ -2935,7 +2935,7 @@ namespace MacMBoxExport
                                                             // Types 1, 2, 20 and 21 name each file from the
                                                             // message using the user's naming option. The
                                                             // converted count is passed for numbering.
-                                                            strItemName = Constants.class1Obj.GetSavingName(mapiMessage, asposeMessage, Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter], SelectedNamingCon);
+                                                            strItemName = Constants.exporter.GetSavingName(mapiMessage, asposeMessage, Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter], SelectedNamingCon);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2948,10 +2948,10 @@ namespace MacMBoxExport
 
                                                         // The helper builds the final path and extension
                                                         // from the export type; the write below uses them.
-                                                        Constants.class1Obj.ResolveEmlFilePath(ref strFileNameFinal, DFP, curFolderList[iOPTFolderCounter], strItemName, iOPTFolderCounter, ref strExt, iExportType);
+                                                        Constants.exporter.ResolveEmlFilePath(ref strFileNameFinal, DFP, curFolderList[iOPTFolderCounter], strItemName, iOPTFolderCounter, ref strExt, iExportType);
                                                         try
                                                         {
-                                                            Constants.class1Obj.SaveMessageAsEmlOrEmlx(iExportType, ref asposeMessage, strFileNameFinal, strExt);
+                                                            Constants.exporter.SaveMessageAsEmlOrEmlx(iExportType, ref asposeMessage, strFileNameFinal, strExt);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2960,7 +2960,7 @@ namespace MacMBoxExport
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotFailedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -2986,7 +2986,7 @@ namespace MacMBoxExport
                                                             // files unless an upload thread is already running.
                                                             if (iExportType == 1 || iExportType == 2)
                                                             {
-                                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotConvertedEmailsCount++;
                                                             }
                                                             else
@@ -3052,7 +3052,7 @@ namespace MacMBoxExport
 
                                                         try
                                                         {
-                                                            strItemName = Constants.class1Obj.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                            strItemName = Constants.exporter.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -3062,11 +3062,11 @@ namespace MacMBoxExport
                                                         }
 
                                                         // The helper builds the type 3 output path.
-                                                        Constants.class1Obj.ResolveMsgFilePath(ref strFileNameFinal, DFP, curFolderList[iOPTFolderCounter], strItemName, iCurConvertedEMailsPerFolder);
+                                                        Constants.exporter.ResolveMsgFilePath(ref strFileNameFinal, DFP, curFolderList[iOPTFolderCounter], strItemName, iCurConvertedEMailsPerFolder);
 
                                                         try
                                                         {
-                                                            Constants.class1Obj.SaveMessageAsMsg(ref asposeMessage, strFileNameFinal);
+                                                            Constants.exporter.SaveMessageAsMsg(ref asposeMessage, strFileNameFinal);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -3075,7 +3075,7 @@ namespace MacMBoxExport
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotFailedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -3094,7 +3094,7 @@ namespace MacMBoxExport
 
                                                         try
                                                         {
-                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                             iTotConvertedEmailsCount++;
 
                                                             BeginInvokeOnMainThread(() =>
@@ -3114,7 +3114,7 @@ namespace MacMBoxExport
                                                         {
                                                             // Each message is appended to the mbox writer opened
                                                             // for this folder.
-                                                            Constants.class1Obj.inputListFinMBOXFileInfo[iOPTFolderCounter].WriteMessage(asposeMessage);
+                                                            Constants.exporter.inputListFinMBOXFileInfo[iOPTFolderCounter].WriteMessage(asposeMessage);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -3123,7 +3123,7 @@ namespace MacMBoxExport
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotFailedEmailsCount++;
 
 
@@ -3142,7 +3142,7 @@ namespace MacMBoxExport
 
                                                         try
                                                         {
-                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                             iTotConvertedEmailsCount++;
 
                                                             BeginInvokeOnMainThread(() =>
@@ -3164,7 +3164,7 @@ namespace MacMBoxExport
                                                             string strFileNameFinal = string.Empty;
                                                             try
                                                             {
-                                                                itemName = Constants.class1Obj.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                                itemName = Constants.exporter.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -3175,11 +3175,11 @@ namespace MacMBoxExport
 
                                                             // Type 6 builds its path through one helper and
                                                             // writes through another.
-                                                            Constants.class1Obj.ResolveUniquePdfFileName(ref strFileNameFinal, DFP, itemName, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
+                                                            Constants.exporter.ResolveUniquePdfFileName(ref strFileNameFinal, DFP, itemName, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.SaveMessageAsMhtml(asposeMessage, strFileNameFinal);
+                                                                Constants.exporter.SaveMessageAsMhtml(asposeMessage, strFileNameFinal);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -3188,7 +3188,7 @@ namespace MacMBoxExport
 
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -3206,7 +3206,7 @@ namespace MacMBoxExport
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotConvertedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -3228,7 +3228,7 @@ namespace MacMBoxExport
                                                                 string text7 = string.Empty;
                                                                 try
                                                                 {
-                                                                    text6 = Constants.class1Obj.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                                    text6 = Constants.exporter.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -3242,11 +3242,11 @@ namespace MacMBoxExport
                                                                 // ResolveAttachmentPath sets text8 and text7 through ref. text7 is the
                                                                 // file written by SaveMessageAsHtml, which the next helper then
                                                                 // reads.
-                                                                Constants.class1Obj.ResolveAttachmentPath(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
+                                                                Constants.exporter.ResolveAttachmentPath(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
                                                                 string text9 = text7;
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.SaveMessageAsHtml(asposeMessage, text7);
+                                                                    Constants.exporter.SaveMessageAsHtml(asposeMessage, text7);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -3254,7 +3254,7 @@ namespace MacMBoxExport
                                                                     LogDll.WriteErrorLog(" " + str5 + " in VC.1.088");
                                                                     try
                                                                     {
-                                                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                        Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                         iTotFailedEmailsCount++;
 
                                                                         BeginInvokeOnMainThread(() =>
@@ -3272,7 +3272,7 @@ namespace MacMBoxExport
 
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotConvertedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -3289,7 +3289,7 @@ namespace MacMBoxExport
                                                                 // The bytes are read and discarded, so this fails
                                                                 // here if SaveMessageAsHtml did not create the file.
                                                                 System.IO.File.ReadAllBytes(text9);
-                                                                Constants.class1Obj.WrapMessageFileAsHtmlPage(text9, mapiMessage, asposeMessage, text8);
+                                                                Constants.exporter.WrapMessageFileAsHtmlPage(text9, mapiMessage, asposeMessage, text8);
                                                             }
                                                             catch (Exception ex33)
                                                             {
@@ -3304,10 +3304,10 @@ namespace MacMBoxExport
                                                         {
                                                             if (!File.Exists(strCsvFileName))
                                                             {
-                                                                String sCsvHeader = Constants.class1Obj.strContentsDll;
+                                                                String sCsvHeader = Constants.exporter.strContentsDll;
                                                                 // The mail CSV header is written once, when the file
                                                                 // is new.
-                                                                System.IO.File.WriteAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iOPTFolderCounter], sCsvHeader, System.Text.Encoding.UTF8);
+                                                                System.IO.File.WriteAllText(Constants.exporter.inputListFinCSVFolderInfo[iOPTFolderCounter], sCsvHeader, System.Text.Encoding.UTF8);
                                                             }
                                                         }
                                                         catch (Exception ex)
@@ -3319,7 +3319,7 @@ namespace MacMBoxExport
                                                         string strCSVLine = string.Empty;
                                                         try
                                                         {
-                                                            strCSVLine = Constants.class1Obj.GetCSVStringFromEmail(mapiMessage, asposeMessage, Constants.class1Obj.inputListFinCSVAttFolderInfo[iOPTFolderCounter]);
+                                                            strCSVLine = Constants.exporter.GetCSVStringFromEmail(mapiMessage, asposeMessage, Constants.exporter.inputListFinCSVAttFolderInfo[iOPTFolderCounter]);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -3330,8 +3330,8 @@ namespace MacMBoxExport
 
                                                         try
                                                         {
-                                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iOPTFolderCounter], ConstantsDll.CRLF);
-                                                            System.IO.File.AppendAllText(Constants.class1Obj.inputListFinCSVFolderInfo[iOPTFolderCounter], strCSVLine);
+                                                            System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iOPTFolderCounter], ConstantsDll.CRLF);
+                                                            System.IO.File.AppendAllText(Constants.exporter.inputListFinCSVFolderInfo[iOPTFolderCounter], strCSVLine);
 
                                                         }
                                                         catch (Exception ex)
@@ -3341,7 +3341,7 @@ namespace MacMBoxExport
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotFailedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -3360,7 +3360,7 @@ namespace MacMBoxExport
 
                                                         try
                                                         {
-                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                             iTotConvertedEmailsCount++;
 
                                                             BeginInvokeOnMainThread(() =>
@@ -3387,7 +3387,7 @@ namespace MacMBoxExport
                                                         {
                                                             try
                                                             {
-                                                                strItemName = Constants.class1Obj.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                                strItemName = Constants.exporter.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -3399,7 +3399,7 @@ namespace MacMBoxExport
                                                             // PrepareHtmlAndPdfFileNames fills in the attachment directory, the
                                                             // intermediate HTML path and the final PDF path for
                                                             // this message.
-                                                            Constants.class1Obj.PrepareHtmlAndPdfFileNames(ref strFileNameFinal, ref text12, strItemName, DFP, curFolderList[iOPTFolderCounter], ref strFileNamePDFFinal, iOPTFolderCounter);
+                                                            Constants.exporter.PrepareHtmlAndPdfFileNames(ref strFileNameFinal, ref text12, strItemName, DFP, curFolderList[iOPTFolderCounter], ref strFileNamePDFFinal, iOPTFolderCounter);
 
                                                             string text15 = text12;
 
@@ -3414,7 +3414,7 @@ namespace MacMBoxExport
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.099");
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -3444,7 +3444,7 @@ namespace MacMBoxExport
                                                             // SaveAttachmentsAndBody produces the HTML used by the Aspose.Words
                                                             // fallback, and reports attachment data through
                                                             // text17.
-                                                            Constants.class1Obj.SaveAttachmentsAndBody(strFileNameFinal, mapiMessage, ref text17, asposeMessage, text15, ref text18);
+                                                            Constants.exporter.SaveAttachmentsAndBody(strFileNameFinal, mapiMessage, ref text17, asposeMessage, text15, ref text18);
 
                                                             System.IO.MemoryStream memoryStream2 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(text18));
                                                             try
@@ -3552,7 +3552,7 @@ namespace MacMBoxExport
                                                             {
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.MergeAttachmentsIntoPdf(strFileNamePDFFinal, strFileNameFinal);
+                                                                    Constants.exporter.MergeAttachmentsIntoPdf(strFileNamePDFFinal, strFileNameFinal);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -3568,7 +3568,7 @@ namespace MacMBoxExport
                                                             {
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.WaterMarkPdf(strFileNamePDFFinal);
+                                                                    Constants.exporter.WaterMarkPdf(strFileNamePDFFinal);
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -3580,7 +3580,7 @@ namespace MacMBoxExport
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotConvertedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -3628,11 +3628,11 @@ namespace MacMBoxExport
                                                             {
                                                                 // Each message is appended to the Thunderbird mbox
                                                                 // writer stored for this folder's index.
-                                                                Constants.class1Obj.inputListFinTBFileInfo[iOPTFolderCounter].WriteMessage(asposeMessage);
+                                                                Constants.exporter.inputListFinTBFileInfo[iOPTFolderCounter].WriteMessage(asposeMessage);
 
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotConvertedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -3653,7 +3653,7 @@ namespace MacMBoxExport
 
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -3744,7 +3744,7 @@ namespace MacMBoxExport
                                                                     if (str3.IndexOf(ConstantsDll.FIVEEIGHT) != -1 ||
                                                                         str3.IndexOf(ConstantsDll.FIVEEIGHTONE) != -1)
                                                                     {
-                                                                        Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
+                                                                        Constants.exporter.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
                                                                         try
                                                                         {
                                                                             objMailBeeDest.UploadMessage(mbMailObj, IMAPDestPath, sStatus, mbMailObj.Date);
@@ -3802,7 +3802,7 @@ namespace MacMBoxExport
                                                             // and subject.
                                                             if (!bResIMAP)
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotFailedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -3851,7 +3851,7 @@ namespace MacMBoxExport
                                                             }
                                                             else
                                                             {
-                                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotConvertedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -3951,7 +3951,7 @@ namespace MacMBoxExport
                                                                         // The folder is re-created under IMAPDestPath, but
                                                                         // the retry uploads to sDestHolder. For ind == 1
                                                                         // these can differ by the "INBOX." prefix.
-                                                                        Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
+                                                                        Constants.exporter.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
                                                                         try
                                                                         {
                                                                             objMailBeeDest.UploadMessage(mbMailObj, sDestHolder, sStatus, mbMailObj.Date);
@@ -4001,7 +4001,7 @@ namespace MacMBoxExport
 
                                                             if (!bResIMAP)
                                                             {
-                                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotFailedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -4044,7 +4044,7 @@ namespace MacMBoxExport
                                                             }
                                                             else
                                                             {
-                                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotConvertedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -4068,7 +4068,7 @@ namespace MacMBoxExport
                                                             string text7 = string.Empty;
                                                             try
                                                             {
-                                                                text6 = Constants.class1Obj.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                                text6 = Constants.exporter.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -4079,11 +4079,11 @@ namespace MacMBoxExport
 
                                                             string text8 = DFP;
 
-                                                            Constants.class1Obj.ResolveAttachmentPath(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
+                                                            Constants.exporter.ResolveAttachmentPath(ref text8, ref text7, DFP, text6, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
                                                             string text9 = text7;
                                                             try
                                                             {
-                                                                Constants.class1Obj.SaveMessageAsHtml(asposeMessage, text7);
+                                                                Constants.exporter.SaveMessageAsHtml(asposeMessage, text7);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -4091,7 +4091,7 @@ namespace MacMBoxExport
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.131");
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -4107,17 +4107,17 @@ namespace MacMBoxExport
                                                             }
 
                                                             string pstSaveFolder = "";
-                                                            Constants.class1Obj.BuildDocFileName(ref pstSaveFolder, text7);
+                                                            Constants.exporter.BuildDocFileName(ref pstSaveFolder, text7);
                                                             // The helper returns 0 on success. Any other value
                                                             // counts as a failure.
-                                                            int saveHtmlStatus = Constants.class1Obj.ExportMessageAsDocx(mapiMessage, text8, asposeMessage, text9, pstSaveFolder);
+                                                            int saveHtmlStatus = Constants.exporter.ExportMessageAsDocx(mapiMessage, text8, asposeMessage, text9, pstSaveFolder);
                                                             try
                                                             {
                                                                 if (saveHtmlStatus == 0)
                                                                 {
                                                                     try
                                                                     {
-                                                                        Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                        Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                         iTotConvertedEmailsCount++;
 
                                                                         BeginInvokeOnMainThread(() =>
@@ -4133,7 +4133,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 else
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -4150,7 +4150,7 @@ namespace MacMBoxExport
 
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -4187,7 +4187,7 @@ namespace MacMBoxExport
                                                             string text7 = string.Empty;
                                                             try
                                                             {
-                                                                strItemName = Constants.class1Obj.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
+                                                                strItemName = Constants.exporter.GetSavingName(mapiMessage, asposeMessage, iCurConvertedEMailsPerFolder, SelectedNamingCon);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -4198,11 +4198,11 @@ namespace MacMBoxExport
 
                                                             string text8 = DFP;
 
-                                                            Constants.class1Obj.ResolveAttachmentPath(ref text8, ref text7, DFP, strItemName, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
+                                                            Constants.exporter.ResolveAttachmentPath(ref text8, ref text7, DFP, strItemName, curFolderList[iOPTFolderCounter], iCurConvertedEMailsPerFolder);
                                                             string text9 = text7;
                                                             try
                                                             {
-                                                                Constants.class1Obj.SaveMessageAsHtml(asposeMessage, text7);
+                                                                Constants.exporter.SaveMessageAsHtml(asposeMessage, text7);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -4210,7 +4210,7 @@ namespace MacMBoxExport
                                                                 LogDll.WriteErrorLog(" " + str5 + " in VC.1.141");
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -4227,17 +4227,17 @@ namespace MacMBoxExport
 
                                                             int i2 = text9.Length;
                                                             string text34 = "";
-                                                            Constants.class1Obj.BuildUniqueHtmlFileName(ref text34, text7);
+                                                            Constants.exporter.BuildUniqueHtmlFileName(ref text34, text7);
                                                             // As with HTML, a status of 0 means saved and any
                                                             // other value counts as failed.
-                                                            int saveTxtStatus = Constants.class1Obj.ExportMessageAsHtmlDocument(mapiMessage, text8, asposeMessage, text9, text34);
+                                                            int saveTxtStatus = Constants.exporter.ExportMessageAsHtmlDocument(mapiMessage, text8, asposeMessage, text9, text34);
                                                             try
                                                             {
                                                                 if (saveTxtStatus == 0)
                                                                 {
                                                                     try
                                                                     {
-                                                                        Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                        Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                         iTotConvertedEmailsCount++;
 
                                                                         BeginInvokeOnMainThread(() =>
@@ -4253,7 +4253,7 @@ namespace MacMBoxExport
                                                                 }
                                                                 else
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -4269,7 +4269,7 @@ namespace MacMBoxExport
 
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                     iTotFailedEmailsCount++;
 
                                                                     BeginInvokeOnMainThread(() =>
@@ -4297,14 +4297,14 @@ namespace MacMBoxExport
                                                         {
                                                             // OLM item files are numbered by the running item
                                                             // counter inside the folder's directory.
-                                                            string str2 = Constants.class1Obj.inputListFinOLMFolderInfo[iOPTFolderCounter] + ConstantsDll.SLASH + ConstantsDll.FIVENINE
+                                                            string str2 = Constants.exporter.inputListFinOLMFolderInfo[iOPTFolderCounter] + ConstantsDll.SLASH + ConstantsDll.FIVENINE
                                                                 + iOPTItemsCounter + ConstantsDll.SIXTY;
 
-                                                            Constants.class1Obj.CreateXMLFile(asposeMessage, mapiMessage, str2, Constants.class1Obj.inputListFinOLMFolderInfo[iOPTFolderCounter], DFP);
+                                                            Constants.exporter.CreateXMLFile(asposeMessage, mapiMessage, str2, Constants.exporter.inputListFinOLMFolderInfo[iOPTFolderCounter], DFP);
 
                                                             try
                                                             {
-                                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                 iTotConvertedEmailsCount++;
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -4342,7 +4342,7 @@ namespace MacMBoxExport
 
                                                         // The first attachment page is fetched. GetAttNext
                                                         // follows the next link for more pages.
-                                                        attachmentCollection = Task.Run(() => Constants.class1Obj.GetAtt(mess.Id)).GetAwaiter().GetResult();
+                                                        attachmentCollection = Task.Run(() => Constants.exporter.GetAtt(mess.Id)).GetAwaiter().GetResult();
 
                                                         if (attachmentCollection != null)
                                                         {
@@ -4411,7 +4411,7 @@ namespace MacMBoxExport
                                                                                 try
                                                                                 {
                                                                                     bToSkipMail2 = false;
-                                                                                    bToSkipMail2 = Constants.class1Obj.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
+                                                                                    bToSkipMail2 = Constants.exporter.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
@@ -4424,9 +4424,9 @@ namespace MacMBoxExport
                                                                             // deletion only when that option is on.
                                                                             if (bFilter8 && bToSkipMail1 && bToSkipMail2)
                                                                             {
-                                                                                Microsoft.Graph.Models.FileAttachment myFileAtt = Task.Run(() => Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
+                                                                                Microsoft.Graph.Models.FileAttachment myFileAtt = Task.Run(() => Constants.exporter.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
 
-                                                                                Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAtt);
+                                                                                Constants.exporter.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAtt);
                                                                             }
                                                                         }
 
@@ -4443,7 +4443,7 @@ namespace MacMBoxExport
                                                                 {
                                                                     break;
                                                                 }
-                                                                attachmentCollection = Task.Run(() => Constants.class1Obj.GetAttNext(attachmentCollection, mess.Id)).GetAwaiter().GetResult();
+                                                                attachmentCollection = Task.Run(() => Constants.exporter.GetAttNext(attachmentCollection, mess.Id)).GetAwaiter().GetResult();
                                                                 if (attachmentCollection == null)
                                                                 {
                                                                     break;
@@ -4461,13 +4461,13 @@ namespace MacMBoxExport
                                                         {
                                                             try
                                                             {
-                                                                bool bResAtt = Task.Run(() => Constants.class1Obj.DeleteAtt(mess.Id, lAttList[iTotAtt])).GetAwaiter().GetResult();
+                                                                bool bResAtt = Task.Run(() => Constants.exporter.DeleteAtt(mess.Id, lAttList[iTotAtt])).GetAwaiter().GetResult();
 
                                                                 if (bResAtt)
                                                                 {
                                                                     iFolderAttCount++;
                                                                     iTotAttDeletedCount++;
-                                                                    Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                    Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
                                                                 }
 
                                                                 BeginInvokeOnMainThread(() =>
@@ -4494,7 +4494,7 @@ namespace MacMBoxExport
                                                         // each deletion succeeded.
                                                         if (lAttList.Count > 0)
                                                         {
-                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                             iTotConvertedEmailsCount++;
                                                         }
                                                     }
@@ -4524,7 +4524,7 @@ namespace MacMBoxExport
 
                                                         }
 
-                                                        Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                        Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                         iTotConvertedEmailsCount++;
 
                                                         try
@@ -4535,37 +4535,37 @@ namespace MacMBoxExport
                                                             // own list.
                                                             if (iSingleCsv == 1)
                                                             {
-                                                                if (!Constants.class1Obj.FindFileInFromFList(asposeMessage.From.Address)
-                                                                    && !Constants.class1Obj.FindFileInToFList(asposeMessage.From.Address)
-                                                                    && !Constants.class1Obj.FindFileInCcFList(asposeMessage.From.Address)
-                                                                    && !Constants.class1Obj.FindFileInBccFList(asposeMessage.From.Address)
-                                                                    && !Constants.class1Obj.FindFileInBodyFList(asposeMessage.From.Address))
+                                                                if (!Constants.exporter.FindFileInFromFList(asposeMessage.From.Address)
+                                                                    && !Constants.exporter.FindFileInToFList(asposeMessage.From.Address)
+                                                                    && !Constants.exporter.FindFileInCcFList(asposeMessage.From.Address)
+                                                                    && !Constants.exporter.FindFileInBccFList(asposeMessage.From.Address)
+                                                                    && !Constants.exporter.FindFileInBodyFList(asposeMessage.From.Address))
                                                                 {
-                                                                    Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, asposeMessage.From);
+                                                                    Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, asposeMessage.From);
 
                                                                     // For address extraction, iFolderAttCount and
                                                                     // iTotAttDeletedCount count written addresses, so
                                                                     // the cap of 20 limits addresses here.
                                                                     iFolderAttCount++;
                                                                     iTotAttDeletedCount++;
-                                                                    Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                    Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                    Constants.class1Obj.FromListF.Add(asposeMessage.From.Address);
+                                                                    Constants.exporter.FromListF.Add(asposeMessage.From.Address);
                                                                 }
                                                             }
                                                             else
                                                             {
-                                                                if (!Constants.class1Obj.FindFileInFromFList(asposeMessage.From.Address))
+                                                                if (!Constants.exporter.FindFileInFromFList(asposeMessage.From.Address))
                                                                 {
 
-                                                                    Constants.class1Obj.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "From.csv", asposeMessage.From);
+                                                                    Constants.exporter.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "From.csv", asposeMessage.From);
 
 
                                                                     iFolderAttCount++;
                                                                     iTotAttDeletedCount++;
-                                                                    Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                    Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                    Constants.class1Obj.FromListF.Add(asposeMessage.From.Address);
+                                                                    Constants.exporter.FromListF.Add(asposeMessage.From.Address);
 
 
                                                                 }
@@ -4585,32 +4585,32 @@ namespace MacMBoxExport
                                                             {
                                                                 if (iSingleCsv == 1)
                                                                 {
-                                                                    if (!Constants.class1Obj.FindFileInFromFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInToFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInCcFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInBccFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInBodyFList(mailAddress.ToString()))
+                                                                    if (!Constants.exporter.FindFileInFromFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInToFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInCcFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInBccFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInBodyFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddress);
+                                                                        Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
-                                                                        Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                        Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                        Constants.class1Obj.ToListF.Add(mailAddress.ToString());
+                                                                        Constants.exporter.ToListF.Add(mailAddress.ToString());
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (!Constants.class1Obj.FindFileInToFList(mailAddress.ToString()))
+                                                                    if (!Constants.exporter.FindFileInToFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "To.csv", mailAddress);
+                                                                        Constants.exporter.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "To.csv", mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
-                                                                        Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                        Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                        Constants.class1Obj.ToListF.Add(mailAddress.ToString());
+                                                                        Constants.exporter.ToListF.Add(mailAddress.ToString());
                                                                     }
                                                                 }
 
@@ -4629,32 +4629,32 @@ namespace MacMBoxExport
                                                             {
                                                                 if (iSingleCsv == 1)
                                                                 {
-                                                                    if (!Constants.class1Obj.FindFileInFromFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInToFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInCcFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInBccFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInBodyFList(mailAddress.ToString()))
+                                                                    if (!Constants.exporter.FindFileInFromFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInToFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInCcFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInBccFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInBodyFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddress);
+                                                                        Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
-                                                                        Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                        Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                        Constants.class1Obj.CcListF.Add(mailAddress.ToString());
+                                                                        Constants.exporter.CcListF.Add(mailAddress.ToString());
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (!Constants.class1Obj.FindFileInCcFList(mailAddress.ToString()))
+                                                                    if (!Constants.exporter.FindFileInCcFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Cc.csv", mailAddress);
+                                                                        Constants.exporter.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Cc.csv", mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
-                                                                        Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                        Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                        Constants.class1Obj.CcListF.Add(mailAddress.ToString());
+                                                                        Constants.exporter.CcListF.Add(mailAddress.ToString());
                                                                     }
                                                                 }
                                                             }
@@ -4672,32 +4672,32 @@ namespace MacMBoxExport
                                                             {
                                                                 if (iSingleCsv == 1)
                                                                 {
-                                                                    if (!Constants.class1Obj.FindFileInFromFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInToFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInCcFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInBccFList(mailAddress.ToString())
-                                                                        && !Constants.class1Obj.FindFileInBodyFList(mailAddress.ToString()))
+                                                                    if (!Constants.exporter.FindFileInFromFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInToFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInCcFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInBccFList(mailAddress.ToString())
+                                                                        && !Constants.exporter.FindFileInBodyFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddress);
+                                                                        Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
-                                                                        Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                        Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                        Constants.class1Obj.BccListF.Add(mailAddress.ToString());
+                                                                        Constants.exporter.BccListF.Add(mailAddress.ToString());
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (!Constants.class1Obj.FindFileInBccFList(mailAddress.ToString()))
+                                                                    if (!Constants.exporter.FindFileInBccFList(mailAddress.ToString()))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Bcc.csv", mailAddress);
+                                                                        Constants.exporter.writeEmailAddr(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Bcc.csv", mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
-                                                                        Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                        Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                        Constants.class1Obj.BccListF.Add(mailAddress.ToString());
+                                                                        Constants.exporter.BccListF.Add(mailAddress.ToString());
                                                                     }
                                                                 }
                                                             }
@@ -4714,38 +4714,38 @@ namespace MacMBoxExport
                                                             // The body is scanned into BodyList, which the loop
                                                             // reads next. The list is cleared for each folder,
                                                             // and BodyListF keeps what was already written.
-                                                            Constants.class1Obj.GetEmailFromMessageBody(asposeMessage.Body);
+                                                            Constants.exporter.GetEmailFromMessageBody(asposeMessage.Body);
 
-                                                            foreach (string mailAddress in Constants.class1Obj.BodyList)
+                                                            foreach (string mailAddress in Constants.exporter.BodyList)
                                                             {
                                                                 if (iSingleCsv == 1)
                                                                 {
-                                                                    if (!Constants.class1Obj.FindFileInFromFList(mailAddress)
-                                                                        && !Constants.class1Obj.FindFileInToFList(mailAddress)
-                                                                        && !Constants.class1Obj.FindFileInCcFList(mailAddress)
-                                                                        && !Constants.class1Obj.FindFileInBccFList(mailAddress)
-                                                                        && !Constants.class1Obj.FindFileInBodyFList(mailAddress))
+                                                                    if (!Constants.exporter.FindFileInFromFList(mailAddress)
+                                                                        && !Constants.exporter.FindFileInToFList(mailAddress)
+                                                                        && !Constants.exporter.FindFileInCcFList(mailAddress)
+                                                                        && !Constants.exporter.FindFileInBccFList(mailAddress)
+                                                                        && !Constants.exporter.FindFileInBodyFList(mailAddress))
                                                                     {
-                                                                        Constants.class1Obj.writeEmailAddr(filePathExportEmail, fileNameExportEmail, (MailAddress)mailAddress);
+                                                                        Constants.exporter.writeEmailAddr(filePathExportEmail, fileNameExportEmail, (MailAddress)mailAddress);
 
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
-                                                                        Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                        Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                        Constants.class1Obj.BodyListF.Add(mailAddress);
+                                                                        Constants.exporter.BodyListF.Add(mailAddress);
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (!Constants.class1Obj.FindFileInBodyFList(mailAddress))
+                                                                    if (!Constants.exporter.FindFileInBodyFList(mailAddress))
                                                                     {
 
-                                                                        Constants.class1Obj.writeEmailAddrFromBody(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Body.csv", mailAddress);
+                                                                        Constants.exporter.writeEmailAddrFromBody(str + ConstantsDll.SLASH + curFolderList[iOPTFolderCounter], "Body.csv", mailAddress);
                                                                         iFolderAttCount++;
                                                                         iTotAttDeletedCount++;
-                                                                        Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                        Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
-                                                                        Constants.class1Obj.BodyListF.Add(mailAddress);
+                                                                        Constants.exporter.BodyListF.Add(mailAddress);
                                                                     }
                                                                 }
                                                             }
@@ -4768,7 +4768,7 @@ namespace MacMBoxExport
 
                                                         Microsoft.Graph.Models.AttachmentCollectionResponse attachmentCollection = null;
 
-                                                        attachmentCollection = Task.Run(() => Constants.class1Obj.GetAtt(mess.Id)).GetAwaiter().GetResult();
+                                                        attachmentCollection = Task.Run(() => Constants.exporter.GetAtt(mess.Id)).GetAwaiter().GetResult();
 
                                                         if (attachmentCollection != null)
                                                         {
@@ -4826,7 +4826,7 @@ namespace MacMBoxExport
                                                                                 try
                                                                                 {
                                                                                     bToSkipMail2 = false;
-                                                                                    bToSkipMail2 = Constants.class1Obj.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
+                                                                                    bToSkipMail2 = Constants.exporter.CheckSizeAgainstAttachmentLimit(att.Size.Value, dTab3AttSizeCheckDouble1);
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
@@ -4844,20 +4844,20 @@ namespace MacMBoxExport
                                                                                 continue;
                                                                             }
 
-                                                                            Microsoft.Graph.Models.FileAttachment myFileAttFiltered = Task.Run(() => Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
+                                                                            Microsoft.Graph.Models.FileAttachment myFileAttFiltered = Task.Run(() => Constants.exporter.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
 
-                                                                            if (!Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAttFiltered))
+                                                                            if (!Constants.exporter.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAttFiltered))
                                                                             {
                                                                                 continue;
                                                                             }
 
                                                                             iFolderAttCount++;
                                                                             iTotAttDeletedCount++;
-                                                                            Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                            Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
                                                                             iTotAttDeletedEmailsCount++;
 
-                                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                             iTotConvertedEmailsCount++;
 
                                                                             if ((strProductType == ConstantsDll.TWOFIVE) && iTotAttDeletedCount >= 20)
@@ -4868,19 +4868,19 @@ namespace MacMBoxExport
                                                                             continue;
                                                                         }
 
-                                                                        Microsoft.Graph.Models.FileAttachment myFileAtt = Task.Run(() => Constants.class1Obj.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
+                                                                        Microsoft.Graph.Models.FileAttachment myFileAtt = Task.Run(() => Constants.exporter.GetAttFromID(mess.Id, att.Id)).GetAwaiter().GetResult() as Microsoft.Graph.Models.FileAttachment;
 
                                                                         // With filtering off, every non-inline attachment is
                                                                         // saved, and each successful save is counted.
-                                                                        if (Constants.class1Obj.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAtt))
+                                                                        if (Constants.exporter.SaveGraphAttachmentToItemFolder(DFP, text2, att.Name, myFileAtt))
                                                                         {
                                                                             iFolderAttCount++;
                                                                             iTotAttDeletedCount++;
-                                                                            Constants.class1Obj.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
+                                                                            Constants.exporter.DeletedAttPerFolderCountList[iOPTFolderCounter] = iFolderAttCount;
 
                                                                             iTotAttDeletedEmailsCount++;
 
-                                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
+                                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iOPTFolderCounter]++;
                                                                             iTotConvertedEmailsCount++;
 
                                                                             if ((strProductType == ConstantsDll.TWOFIVE) && iTotAttDeletedCount >= 20)
@@ -4894,7 +4894,7 @@ namespace MacMBoxExport
                                                                 {
                                                                     break;
                                                                 }
-                                                                attachmentCollection = Task.Run(() => Constants.class1Obj.GetAttNext(attachmentCollection, mess.Id)).GetAwaiter().GetResult();
+                                                                attachmentCollection = Task.Run(() => Constants.exporter.GetAttNext(attachmentCollection, mess.Id)).GetAwaiter().GetResult();
                                                                 if (attachmentCollection == null)
                                                                 {
                                                                     break;
@@ -4912,7 +4912,7 @@ namespace MacMBoxExport
                                                             // after every item, except for the cloud-upload
                                                             // types 20 and 21. A folder total of zero throws
                                                             // here, and the surrounding catch only logs it.
-                                                            IntermediateProgress = iOPTFolderCounter * ProgressValue + iTotMess * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iOPTFolderCounter]);
+                                                            IntermediateProgress = iOPTFolderCounter * ProgressValue + iTotMess * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iOPTFolderCounter]);
                                                             BeginInvokeOnMainThread(() =>
                                                             {
                                                                 UpdateIntermediateProgressBar();
@@ -4978,7 +4978,7 @@ namespace MacMBoxExport
                                                 // an exception, but it is keyed on iForIndex, not on
                                                 // the captured iOPTFolderCounter. The two are equal
                                                 // while a folder is processed.
-                                                IntermediateProgress = iForIndex * ProgressValue + iTotMess * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                                                IntermediateProgress = iForIndex * ProgressValue + iTotMess * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
                                                 BeginInvokeOnMainThread(() =>
                                                 {
                                                     UpdateIntermediateProgressBar();
@@ -5009,7 +5009,7 @@ namespace MacMBoxExport
                                 {
                                     try
                                     {
-                                        if ((strProductType == ConstantsDll.TWOFIVE) && Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
+                                        if ((strProductType == ConstantsDll.TWOFIVE) && Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25)
                                         {
                                             break;
                                         }
@@ -5029,7 +5029,7 @@ namespace MacMBoxExport
 
                                 try
                                 {
-                                    messages = Task.Run(() => Constants.class1Obj.GetMailFromFoldersNextPage(messages, Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
+                                    messages = Task.Run(() => Constants.exporter.GetMailFromFoldersNextPage(messages, Constants.inputListFinFID[iForIndex])).GetAwaiter().GetResult();
                                     if (messages == null)
                                     {
                                         break;
@@ -5142,15 +5142,15 @@ namespace MacMBoxExport
                     // iFlag1 is reset to 0 for every folder and page.
                     if (StopFlag)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
+                        Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                     }
                     else if (iFlag1 == 2)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
+                        Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                     }
                     else
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
+                        Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                     }
 
                     Progress = ProgressValue * (iForIndex + 1);
@@ -5159,17 +5159,17 @@ namespace MacMBoxExport
                         UpdateProgressBar();
                     });
 
-                    LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                     if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                     {
-                        LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
                     }
                     else
                     {
-                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+                        LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
                     }
 
-                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]);
 
                     try
                     {
@@ -5247,7 +5247,7 @@ namespace MacMBoxExport
                         LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strNewList);
                     }
 
-                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
                     if (iExportType == 24)
                     {
                         LogDll.WriteLog(ConstantsDll.EIGHTSIX + iFolderAttCount.ToString());

@@ -53,7 +53,7 @@ namespace MacMBoxExport
             }
             try
             {
-                string sExportType = Constants.class1Obj.GetExportTypeString(iExportType);
+                string sExportType = Constants.exporter.GetExportTypeString(iExportType);
                 LogDll.WriteLog(ConstantsDll.THREE + sExportType);
                 LogDll.WriteLog(ConstantsDll.CRLF);
                 ThreadInitializaion();
@@ -127,7 +127,7 @@ namespace MacMBoxExport
                 ConstantsDll.PathForDropBox = strDF;
                 ConstantsDll.RootPathForDropBox = strDFpart2;
 
-                foreach (string inputFolder in Constants.class1Obj.inputListFin)
+                foreach (string inputFolder in Constants.exporter.inputListFin)
                 {
                     string folderName = inputFolder;
                     ConstantsDll.iFileIndexForProgress = 0;
@@ -169,12 +169,12 @@ namespace MacMBoxExport
                     // Folders reported empty are skipped unless EmptyFolderFlag asks for them.
                     // Their count and status entries are still inserted at iForIndex, so the
                     // per-folder lists stay aligned with inputListFin.
-                    if (!EmptyFolderFlag && (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0))
+                    if (!EmptyFolderFlag && (Constants.exporter.TotEMailsPerFolderCountList[iForIndex] == 0))
                     {
-                        Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                        Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                        Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.FIFTEEN);
-                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                        Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                        Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                        Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.FIFTEEN);
+                        LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                         LogDll.WriteLog(ConstantsDll.FOURNINE);
                         LogDll.WriteLog(ConstantsDll.FIFTY);
                         LogDll.WriteLog(ConstantsDll.FIVEONE);
@@ -241,7 +241,7 @@ namespace MacMBoxExport
                             int tryCnt = 0, bForbidden = 0, iRet1;
                             do
                             {
-                                iRet1 = Constants.class1Obj.CreateEWSFolder(ref exportSO, strDestPath, rootPath, ref folderInfo);
+                                iRet1 = Constants.exporter.CreateEWSFolder(ref exportSO, strDestPath, rootPath, ref folderInfo);
                                 if (iRet1 == 2 && iExportType == 16)
                                 {
                                     try
@@ -263,10 +263,10 @@ namespace MacMBoxExport
                             // entries are inserted here.
                             if (bForbidden == 1)
                             {
-                                Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
-                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                                Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
+                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                                 if (iExportType == 24 || iExportType == 25 || iExportType == 27)
                                 {
                                     LogDll.WriteLog(ConstantsDll.ONEONETHREE); 
@@ -304,7 +304,7 @@ namespace MacMBoxExport
                                 {
                                     string strRes = strSource.Substring(0, index1);
                                     String strResult = string.Empty;
-                                    strResult = Constants.class1Obj.ReturnLanguageText(ref strRes, selectedLang);
+                                    strResult = Constants.exporter.ReturnLanguageText(ref strRes, selectedLang);
                                     if (strResult.Length > 0)
                                     {
                                         strRes = strResult;
@@ -319,7 +319,7 @@ namespace MacMBoxExport
                                 {
                                     String strRes = strSource;
                                     String strResult = string.Empty;
-                                    strResult = Constants.class1Obj.ReturnLanguageText(ref strRes, selectedLang);
+                                    strResult = Constants.exporter.ReturnLanguageText(ref strRes, selectedLang);
                                     if (strResult.Length > 0)
                                     {
                                         strRes = strResult;
@@ -372,12 +372,12 @@ namespace MacMBoxExport
                         }
                         else
                         {
-                            if (Constants.class1Obj.CreateEWSFolder(ref exportSO, strDestPath, rootPath, ref folderInfo) == RetValue.ADD_NEW_FOLDER_FAIL)
+                            if (Constants.exporter.CreateEWSFolder(ref exportSO, strDestPath, rootPath, ref folderInfo) == RetValue.ADD_NEW_FOLDER_FAIL)
                             {
-                                Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                                Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
-                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+                                Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                                Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_FAILED);
+                                LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
                                 LogDll.WriteLog(ConstantsDll.EIGHTNINE);
                                 LogDll.WriteLog(ConstantsDll.NINETY);
                                 LogDll.WriteLog(ConstantsDll.CRLF);
@@ -396,9 +396,9 @@ namespace MacMBoxExport
                     // These Inserts keep the three per-folder lists indexed in step with
                     // iForIndex. Every path that advances iForIndex must add or set an entry
                     // first.
-                    Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
+                    Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
                     try
                     {
                         this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
@@ -426,7 +426,7 @@ namespace MacMBoxExport
                             {
                                 try
                                 {
-                                    var task = Task.Run(() => Constants.class1Obj.GetContactsFromRoot()).GetAwaiter();
+                                    var task = Task.Run(() => Constants.exporter.GetContactsFromRoot()).GetAwaiter();
                                     contactsResponse = task.GetResult();
                                 }
                                 catch (Exception ex)
@@ -439,7 +439,7 @@ namespace MacMBoxExport
                             {
                                 try
                                 {
-                                    var task = Task.Run(() => Constants.class1Obj.GetContactsFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter();
+                                    var task = Task.Run(() => Constants.exporter.GetContactsFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter();
                                     contactsResponse = task.GetResult();
                                 }
                                 catch (Exception ex)
@@ -467,7 +467,7 @@ namespace MacMBoxExport
                                             break;
                                         }
                                         MapiContact mapiContact = new MapiContact();
-                                        Constants.class1Obj.CreateMapiContactFromGraph(ref mapiContact, contactItem);
+                                        Constants.exporter.CreateMapiContactFromGraph(ref mapiContact, contactItem);
                                         // The same temp file name is reused for every contact. It
                                         // is deleted first so each vCard save starts from an empty
                                         // file.
@@ -527,7 +527,7 @@ namespace MacMBoxExport
                                         {
                                             try
                                             {
-                                                Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                 iTotConvertedEmailsCount++;
                                                 this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                             }
@@ -546,7 +546,7 @@ namespace MacMBoxExport
                                     {
                                         if (Constants.inputListFinFID[iForIndex] == "0")
                                         {
-                                            var task = Task.Run(() => Constants.class1Obj.GetContactsFromRootNextPage(contactsResponse)).GetAwaiter();
+                                            var task = Task.Run(() => Constants.exporter.GetContactsFromRootNextPage(contactsResponse)).GetAwaiter();
                                             contactsResponse = task.GetResult();
                                             if (contactsResponse != null)
                                             {
@@ -559,7 +559,7 @@ namespace MacMBoxExport
                                         }
                                         else
                                         {
-                                            var task = Task.Run(() => Constants.class1Obj.GetContactsFromFoldersNextPage(contactsResponse, Constants.inputListFinFID[iForIndex])).GetAwaiter();
+                                            var task = Task.Run(() => Constants.exporter.GetContactsFromFoldersNextPage(contactsResponse, Constants.inputListFinFID[iForIndex])).GetAwaiter();
                                             contactsResponse = task.GetResult();
                                             if (contactsResponse != null)
                                             {
@@ -585,7 +585,7 @@ namespace MacMBoxExport
                             Microsoft.Graph.Models.EventCollectionResponse eventCollectionResponse = null;
                             try
                             {
-                                var task = Task.Run(() => Constants.class1Obj.GetCalendarsFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter();
+                                var task = Task.Run(() => Constants.exporter.GetCalendarsFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter();
                                 eventCollectionResponse = task.GetResult();
                             }
                             catch (Exception ex)
@@ -610,7 +610,7 @@ namespace MacMBoxExport
                                         MapiCalendar mapiCalendar = new MapiCalendar();
                                         try
                                         {
-                                            Constants.class1Obj.CreateMapiCalendarFromGraph(ref mapiCalendar, calItem);
+                                            Constants.exporter.CreateMapiCalendarFromGraph(ref mapiCalendar, calItem);
                                         }
                                         catch (Exception exc)
                                         {
@@ -666,7 +666,7 @@ namespace MacMBoxExport
                                             {
                                                 try
                                                 {
-                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
                                                     iTotConvertedEmailsCount++;
                                                     this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                 }
@@ -684,7 +684,7 @@ namespace MacMBoxExport
                                     }
                                     try
                                     {
-                                        var task = Task.Run(() => Constants.class1Obj.GetCalendarsFromFoldersNextPage(eventCollectionResponse, Constants.inputListFinFID[iForIndex])).GetAwaiter();
+                                        var task = Task.Run(() => Constants.exporter.GetCalendarsFromFoldersNextPage(eventCollectionResponse, Constants.inputListFinFID[iForIndex])).GetAwaiter();
                                         eventCollectionResponse = task.GetResult();
                                         if (eventCollectionResponse != null)
                                         {
@@ -710,7 +710,7 @@ namespace MacMBoxExport
                         // Unlike the contact and event fetches, this first page request is not
                         // wrapped here. An exception from it goes to the outer catch and ends the
                         // run.
-                        var task = Task.Run(() => Constants.class1Obj.GetMailFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter();
+                        var task = Task.Run(() => Constants.exporter.GetMailFromFolders(Constants.inputListFinFID[iForIndex])).GetAwaiter();
                         messageCollectionResponse = task.GetResult();
                         int ii = 0;
 
@@ -737,7 +737,7 @@ namespace MacMBoxExport
                                     System.IO.Stream MsgCntStream = null;
                                     try
                                     {
-                                        var task1 = Task.Run(() => Constants.class1Obj.GetMessageContent(mess.Id)).GetAwaiter();
+                                        var task1 = Task.Run(() => Constants.exporter.GetMessageContent(mess.Id)).GetAwaiter();
                                         MsgCntStream = task1.GetResult();
                                     }
                                     catch (Exception ex)
@@ -766,7 +766,7 @@ namespace MacMBoxExport
                                         iTotFailedEmailsCount++;
                                         try
                                         {
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                             FailedList.Add(ii);
                                             this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                         }
@@ -796,7 +796,7 @@ namespace MacMBoxExport
                                     {
                                         string sTemp = String.Format(ConstantsDll.ERROR_FORMAT, ex);
                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.1.0290998098");
-                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+                                        Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
                                         FailedList.Add(ii);
                                         this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                         continue;
@@ -839,7 +839,7 @@ namespace MacMBoxExport
                                             iTotFailedEmailsCount++;
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                                 FailedList.Add(ii);
                                                 this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                             }
@@ -872,7 +872,7 @@ namespace MacMBoxExport
                                                     // The optional filters (dates, sender, subject, size
                                                     // and T3C flags) can only exclude an item. An
                                                     // exception in the check leaves it included.
-                                                    bOperationExport1 = Constants.class1Obj.CheckMessageSave(msg, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
+                                                    bOperationExport1 = Constants.exporter.CheckMessageSave(msg, T3C11, nsDate1, nsDate2, T3C12, strFromCtrl, T3C13, T3C14, T3C15, T3C16, T3C17, T3C18, strSubCtrl, dTab3Check1SizeCheckDouble, iTab3Check1SizeCheckType);
                                                 }
                                                 catch (Exception) { }
                                             }
@@ -944,10 +944,10 @@ namespace MacMBoxExport
                                                                 // Both a false result and an exception count one
                                                                 // failure, and the append loop below then stores
                                                                 // nothing.
-                                                                bSuccess = Constants.class1Obj.IsMessageEmptyAsEml(msg);
+                                                                bSuccess = Constants.exporter.IsMessageEmptyAsEml(msg);
                                                                 if (!bSuccess)
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                                                     iTotFailedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                                 }
@@ -958,7 +958,7 @@ namespace MacMBoxExport
                                                                 LogDll.WriteErrorLog(" " + sTemp + " in VC.2.027");
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                                                     iTotFailedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                                 }
@@ -999,7 +999,7 @@ namespace MacMBoxExport
                                                                         Client.AppendMessage(folderInfo.Uri, mapiMsg, false);
                                                                         try
                                                                         {
-                                                                            Constants.class1Obj.ConvertedEMailsPerFolderCountList[iFolderIndex]++;
+                                                                            Constants.exporter.ConvertedEMailsPerFolderCountList[iFolderIndex]++;
                                                                             iTotConvertedEmailsCount++;
                                                                             this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                                         }
@@ -1039,7 +1039,7 @@ namespace MacMBoxExport
                                                                         msg.Save(strFileName, SaveOptions.DefaultEml);
                                                                         try
                                                                         {
-                                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                                                            Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                                                             iTotFailedEmailsCount++;
                                                                             this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                                         }
@@ -1096,7 +1096,7 @@ namespace MacMBoxExport
                                                             // items in the folder give 20 + 5 * (10 / 50) = 21.
                                                             // Any exception here, such as one raised for a zero
                                                             // item count, is only logged.
-                                                            IntermediateProgress = (iFolderIndex * ProgressValue) + (ii * (ProgressValue / (Constants.class1Obj.TotEMailsPerFolderCountList[iFolderIndex])));
+                                                            IntermediateProgress = (iFolderIndex * ProgressValue) + (ii * (ProgressValue / (Constants.exporter.TotEMailsPerFolderCountList[iFolderIndex])));
                                                             this.BeginInvokeOnMainThread(delegate { UpdateIntermediateProgressBar(); });
                                                         }
                                                     }
@@ -1142,7 +1142,7 @@ namespace MacMBoxExport
                                     {
                                         if ((iExportType != 20) && (iExportType != 21))
                                         {
-                                            IntermediateProgress = (iForIndex * ProgressValue) + (ii * (ProgressValue / (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex])));
+                                            IntermediateProgress = (iForIndex * ProgressValue) + (ii * (ProgressValue / (Constants.exporter.TotEMailsPerFolderCountList[iForIndex])));
                                             this.BeginInvokeOnMainThread(delegate { UpdateIntermediateProgressBar(); });
                                         }
                                     }
@@ -1158,7 +1158,7 @@ namespace MacMBoxExport
                                 }
                                 // Each next page is requested with the previous response and the
                                 // same folder id. A null result stops paging for this folder.
-                                task = Task.Run(() => Constants.class1Obj.GetMailFromFoldersNextPage(messageCollectionResponse, Constants.inputListFinFID[iForIndex])).GetAwaiter();
+                                task = Task.Run(() => Constants.exporter.GetMailFromFoldersNextPage(messageCollectionResponse, Constants.inputListFinFID[iForIndex])).GetAwaiter();
                                 messageCollectionResponse = task.GetResult();
                                 if (messageCollectionResponse != null)
                                 {
@@ -1205,7 +1205,7 @@ namespace MacMBoxExport
                                             iTotFailedEmailsCount++;
                                             try
                                             {
-                                                Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                                Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                                 FailedList.Add(ii);
                                                 this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                             }
@@ -1252,7 +1252,7 @@ namespace MacMBoxExport
                                         }
                                         LogDll.WriteErrorLog(ConstantsDll.FOURFIVE + ii.ToString() + ConstantsDll.LOG_FAILED_IN_FOLDER + inputFolder);
                                         iTotFailedEmailsCount++;
-                                        Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                        Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                         FailedList.Add(ii);
                                         this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                         try
@@ -1263,7 +1263,7 @@ namespace MacMBoxExport
                                         imap = null;
                                         try
                                         {
-                                            Constants.class1Obj.Tab1NextThread_LoginForLib2(ref imap, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
+                                            Constants.exporter.Tab1NextThread_LoginForLib2(ref imap, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
                                         }
                                         catch (Exception exc1)
                                         {
@@ -1295,7 +1295,7 @@ namespace MacMBoxExport
                                         iTotFailedEmailsCount++;
                                         try
                                         {
-                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                             FailedList.Add(ii);
                                             this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                         }
@@ -1374,10 +1374,10 @@ namespace MacMBoxExport
                                                     bool bSuccess = false;
                                                     try
                                                     {
-                                                        bSuccess = Constants.class1Obj.IsMessageEmptyAsEml(msg);
+                                                        bSuccess = Constants.exporter.IsMessageEmptyAsEml(msg);
                                                         if (!bSuccess)
                                                         {
-                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                                            Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                                             iTotFailedEmailsCount++;
                                                             this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                         }
@@ -1388,7 +1388,7 @@ namespace MacMBoxExport
                                                         LogDll.WriteErrorLog(" " + sTemp + " in VC.2.055");
                                                         try
                                                         {
-                                                            Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                                            Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                                             iTotFailedEmailsCount++;
                                                             this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                         }
@@ -1420,7 +1420,7 @@ namespace MacMBoxExport
                                                                 Client.AppendMessage(folderInfo.Uri,  msg);
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.ConvertedEMailsPerFolderCountList[iFolderIndex]++;
+                                                                    Constants.exporter.ConvertedEMailsPerFolderCountList[iFolderIndex]++;
                                                                     iTotConvertedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                                 }
@@ -1455,7 +1455,7 @@ namespace MacMBoxExport
                                                                 msg.Save(strFileName, SaveOptions.DefaultEml);
                                                                 try
                                                                 {
-                                                                    Constants.class1Obj.FailedEMailsPerFolderCountList[iFolderIndex]++;
+                                                                    Constants.exporter.FailedEMailsPerFolderCountList[iFolderIndex]++;
                                                                     iTotFailedEmailsCount++;
                                                                     this.BeginInvokeOnMainThread(delegate { UpdateExportStatus(); });
                                                                 }
@@ -1490,7 +1490,7 @@ namespace MacMBoxExport
                                             {
                                                 if ((iExportType != 20) && (iExportType != 21))
                                                 {
-                                                    IntermediateProgress = (iFolderIndex * ProgressValue) + (ii * (ProgressValue / (Constants.class1Obj.TotEMailsPerFolderCountList[iFolderIndex])));
+                                                    IntermediateProgress = (iFolderIndex * ProgressValue) + (ii * (ProgressValue / (Constants.exporter.TotEMailsPerFolderCountList[iFolderIndex])));
                                                     this.BeginInvokeOnMainThread(delegate { UpdateIntermediateProgressBar(); });
                                                 }
                                             }
@@ -1534,7 +1534,7 @@ namespace MacMBoxExport
                                 {
                                     if ((iExportType != 20) && (iExportType != 21))
                                     {
-                                        IntermediateProgress = (iForIndex * ProgressValue) + (ii * (ProgressValue / (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex])));
+                                        IntermediateProgress = (iForIndex * ProgressValue) + (ii * (ProgressValue / (Constants.exporter.TotEMailsPerFolderCountList[iForIndex])));
                                         this.BeginInvokeOnMainThread(delegate { UpdateIntermediateProgressBar(); });
                                     }
                                 }
@@ -1563,17 +1563,17 @@ namespace MacMBoxExport
                     // if all of its items were copied.
                     if (StopFlag)
                     {
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
+                        Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
                     }
                     else
                     {
                         if (iFlag1 == 2)
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
+                            Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
                         }
                         else
                         {
-                            Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
+                            Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
                         }
                     }
 
@@ -1584,9 +1584,9 @@ namespace MacMBoxExport
 
                     // The per-folder summary is written to the log in this order: name, converted,
                     // failed, failed items, then total.
-                    LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
-                    LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
-                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]);
                     try
                     {
                         if (FailedSub.Count > 0)
@@ -1643,7 +1643,7 @@ namespace MacMBoxExport
                         }
                         LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strTemp2);
                     }
-                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+                    LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
                     LogDll.WriteLog(ConstantsDll.SIX);
                     LogDll.WriteLog(ConstantsDll.CRLF);
                     iCurMsgFilesCount++;

@@ -39,7 +39,7 @@ namespace MacMBoxExport
 				// Everything from here to the end of the folder loop shares one catch; an
 				// exception that escapes the inner handlers ends the whole run and re-enables the
 				// start button.
-				string strExportTypeString = Constants.class1Obj.GetExportTypeString(iExportType);
+				string strExportTypeString = Constants.exporter.GetExportTypeString(iExportType);
 				LogDll.WriteLog(ConstantsDll.THREE + strExportTypeString);
 				LogDll.WriteLog(ConstantsDll.CRLF);
 
@@ -74,13 +74,13 @@ namespace MacMBoxExport
 					{
 						string strExTitle2 = asStrings[15];
 						DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strExTitle2;
-						parentFol = Constants.class1Obj.CreateFolderOut(DFP);
+						parentFol = Constants.exporter.CreateFolderOut(DFP);
 					}
 					if (iExportType == 16)
 					{
 						string strExTitle2 = asStrings[15];
 						DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strExTitle2;
-						parentFol = Constants.class1Obj.CreateFolderOut(DFP);
+						parentFol = Constants.exporter.CreateFolderOut(DFP);
 					}
 				}
 
@@ -103,17 +103,17 @@ namespace MacMBoxExport
 				ConstantsDll.PathForDropBox = strDestRootPath;
 				ConstantsDll.RootPathForDropBox = asStrings[15];
 
-				Constants.class1Obj.FromListF.Clear();
-				Constants.class1Obj.ToListF.Clear();
-				Constants.class1Obj.CcListF.Clear();
-				Constants.class1Obj.BccListF.Clear();
-				Constants.class1Obj.BodyList.Clear();
-				Constants.class1Obj.BodyListF.Clear();
+				Constants.exporter.FromListF.Clear();
+				Constants.exporter.ToListF.Clear();
+				Constants.exporter.CcListF.Clear();
+				Constants.exporter.BccListF.Clear();
+				Constants.exporter.BodyList.Clear();
+				Constants.exporter.BodyListF.Clear();
 
 				// One pass per source folder. iForIndex is the shared position in inputListFin,
 				// inputListFinFID and all per-folder count lists, so it must be advanced on every
 				// path that goes on to the next folder, including the empty-folder skip.
-				foreach (string strsTemp in Constants.class1Obj.inputListFin)
+				foreach (string strsTemp in Constants.exporter.inputListFin)
 				{
 					bool bDraft = false;
 					// A folder is treated as drafts when its name ends in DF (5 characters) or DFS
@@ -136,13 +136,13 @@ namespace MacMBoxExport
 
 					// These lists are cleared again for each folder so that filter data from the
 					// previous folder does not carry over.
-					Constants.class1Obj.FromListF.Clear();
-					Constants.class1Obj.ToListF.Clear();
-					Constants.class1Obj.CcListF.Clear();
-					Constants.class1Obj.BccListF.Clear();
-					Constants.class1Obj.BodyList.Clear();
-					Constants.class1Obj.BodyListF.Clear();
-					Constants.class1Obj.BodyListSource.Clear();
+					Constants.exporter.FromListF.Clear();
+					Constants.exporter.ToListF.Clear();
+					Constants.exporter.CcListF.Clear();
+					Constants.exporter.BccListF.Clear();
+					Constants.exporter.BodyList.Clear();
+					Constants.exporter.BodyListF.Clear();
+					Constants.exporter.BodyListSource.Clear();
 
 					string strFolderName = strsTemp;
 
@@ -184,7 +184,7 @@ namespace MacMBoxExport
 					{
 						try
 						{
-							if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+							if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 							{
 								break;
 							}
@@ -202,10 +202,10 @@ namespace MacMBoxExport
 					// If empty folders are not wanted, a folder with zero items is logged and
 					// counted as skipped. The display counter and iForIndex are still advanced so
 					// the indexes stay in step.
-					if ((EmptyFolderFlag == false) && (Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0))
+					if ((EmptyFolderFlag == false) && (Constants.exporter.TotEMailsPerFolderCountList[iForIndex] == 0))
 					{
-						Constants.class1Obj.InsertFolderSlots(iForIndex, iExportType);
-						LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+						Constants.exporter.InsertFolderSlots(iForIndex, iExportType);
+						LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
 						LogDll.WriteLog(ConstantsDll.FOURNINE);
 						LogDll.WriteLog(ConstantsDll.FIFTY);
 						LogDll.WriteLog(ConstantsDll.FIVEONE);
@@ -257,7 +257,7 @@ namespace MacMBoxExport
 
 										string strOut = string.Empty;
 
-										strOut = Constants.class1Obj.ReturnLanguageText(
+										strOut = Constants.exporter.ReturnLanguageText(
 												ref strLableText, selectedLang);
 										if (strOut.Length > 0)
 										{
@@ -280,7 +280,7 @@ namespace MacMBoxExport
 										string strLastLableText = strTempPath;
 										string strOutLast = string.Empty;
 
-										strOutLast = Constants.class1Obj.ReturnLanguageText(
+										strOutLast = Constants.exporter.ReturnLanguageText(
 												ref strLastLableText, selectedLang);
 										if (strOutLast.Length > 0)
 										{
@@ -316,18 +316,18 @@ namespace MacMBoxExport
 							parentFol = "";
 							if (filtType == "Con")
 							{
-								parentFol = Task.Run(async () => { return await Constants.class1Obj.FindContactFolder(strPath); }).GetAwaiter().GetResult();
+								parentFol = Task.Run(async () => { return await Constants.exporter.FindContactFolder(strPath); }).GetAwaiter().GetResult();
 								if (parentFol.Length <= 0)
 								{
-									parentFol = Task.Run(async () => { return await Constants.class1Obj.CreateContactFolder(strPath); }).GetAwaiter().GetResult();
+									parentFol = Task.Run(async () => { return await Constants.exporter.CreateContactFolder(strPath); }).GetAwaiter().GetResult();
 								}
 							}
 							else if (filtType == "Cal")
 							{
-								parentFol = Task.Run(async () => { return await Constants.class1Obj.FindCalendarFolder(strPath); }).GetAwaiter().GetResult();
+								parentFol = Task.Run(async () => { return await Constants.exporter.FindCalendarFolder(strPath); }).GetAwaiter().GetResult();
 								if (parentFol.Length <= 0)
 								{
-									parentFol = Task.Run(async () => { return await Constants.class1Obj.CreateCandendarFolder(strPath); }).GetAwaiter().GetResult();
+									parentFol = Task.Run(async () => { return await Constants.exporter.CreateCandendarFolder(strPath); }).GetAwaiter().GetResult();
 								}
 							}
 						}
@@ -335,7 +335,7 @@ namespace MacMBoxExport
 						{
 							try
 							{
-								parentFol = Constants.class1Obj.CreateFolderOut(strPath);
+								parentFol = Constants.exporter.CreateFolderOut(strPath);
 								// IMAPDestPath is also the subfolder under the Desktop where
 								// messages that cannot be uploaded are saved as EML files.
 								IMAPDestPath = strPath;
@@ -373,7 +373,7 @@ namespace MacMBoxExport
 
 										string strOut = string.Empty;
 
-										strOut = Constants.class1Obj.ReturnLanguageText(
+										strOut = Constants.exporter.ReturnLanguageText(
 												ref strLableText, selectedLang);
 										if (strOut.Length > 0)
 										{
@@ -396,7 +396,7 @@ namespace MacMBoxExport
 										string strLastLableText = strTempPath;
 										string strOutLast = string.Empty;
 
-										strOutLast = Constants.class1Obj.ReturnLanguageText(
+										strOutLast = Constants.exporter.ReturnLanguageText(
 												ref strLastLableText, selectedLang);
 										if (strOutLast.Length > 0)
 										{
@@ -430,18 +430,18 @@ namespace MacMBoxExport
 							parentFol = "";
 							if (filtType == "Con")
 							{
-								parentFol = Task.Run(async () => { return await Constants.class1Obj.FindContactFolder(strPath); }).GetAwaiter().GetResult();
+								parentFol = Task.Run(async () => { return await Constants.exporter.FindContactFolder(strPath); }).GetAwaiter().GetResult();
 								if (parentFol.Length <= 0)
 								{
-									parentFol = Task.Run(async () => { return await Constants.class1Obj.CreateContactFolder(strPath); }).GetAwaiter().GetResult();
+									parentFol = Task.Run(async () => { return await Constants.exporter.CreateContactFolder(strPath); }).GetAwaiter().GetResult();
 								}
 							}
 							else if (filtType == "Cal")
 							{
-								parentFol = Task.Run(async () => { return await Constants.class1Obj.FindCalendarFolder(strPath); }).GetAwaiter().GetResult();
+								parentFol = Task.Run(async () => { return await Constants.exporter.FindCalendarFolder(strPath); }).GetAwaiter().GetResult();
 								if (parentFol.Length <= 0)
 								{
-									parentFol = Task.Run(async () => { return await Constants.class1Obj.CreateCandendarFolder(strPath); }).GetAwaiter().GetResult();
+									parentFol = Task.Run(async () => { return await Constants.exporter.CreateCandendarFolder(strPath); }).GetAwaiter().GetResult();
 								}
 							}
 						}
@@ -449,7 +449,7 @@ namespace MacMBoxExport
 						{
 							try
 							{
-								parentFol = Constants.class1Obj.CreateFolderOut(strPath);
+								parentFol = Constants.exporter.CreateFolderOut(strPath);
 								IMAPDestPath = strPath;
 							}
 							catch (Exception ex)
@@ -468,33 +468,33 @@ namespace MacMBoxExport
 					// way as the count lists below.
 					if (iExportType == 0)
 					{
-						Constants.class1Obj.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
+						Constants.exporter.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
 					}
 					if (iExportType == 9)
 					{
-						Constants.class1Obj.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
+						Constants.exporter.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
 					}
 					if (iExportType == 4)
 					{
-						Constants.class1Obj.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
+						Constants.exporter.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
 					}
 					if (iExportType == 7)
 					{
-						Constants.class1Obj.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
-						Constants.class1Obj.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
+						Constants.exporter.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
+						Constants.exporter.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
 					}
 					if (iExportType == 8)
 					{
-						Constants.class1Obj.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
+						Constants.exporter.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
 					}
 
 					// The count and status slots for this folder are created here. The trial-limit
 					// checks that read ConvertedEMailsPerFolderCountList[iForIndex] before this
 					// point fall into their empty catch on the first folder.
-					Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-					Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
-					Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-					Constants.class1Obj.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
+					Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+					Constants.exporter.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
+					Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+					Constants.exporter.ExportedStatusList.Insert(iForIndex, ConstantsDll.STATUS_IN_PROGRESS);
 
 					try
 					{
@@ -535,7 +535,7 @@ namespace MacMBoxExport
 							{
 								try
 								{
-									mailFolderObjectListContacts = Task.Run(async () => { return await Constants.class1Obj.GetContactsFromRoot(); }).GetAwaiter().GetResult();
+									mailFolderObjectListContacts = Task.Run(async () => { return await Constants.exporter.GetContactsFromRoot(); }).GetAwaiter().GetResult();
 								}
 								catch (Exception em)
 								{
@@ -547,7 +547,7 @@ namespace MacMBoxExport
 							{
 								try
 								{
-									mailFolderObjectListContacts = Task.Run(async () => { return await Constants.class1Obj.GetContactsFromFolders(Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
+									mailFolderObjectListContacts = Task.Run(async () => { return await Constants.exporter.GetContactsFromFolders(Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
 								}
 								catch (Exception ex)
 								{
@@ -578,7 +578,7 @@ namespace MacMBoxExport
 									{
 										try
 										{
-											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 											{
 												break;
 											}
@@ -606,7 +606,7 @@ namespace MacMBoxExport
 										{
 											try
 											{
-												if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+												if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 												{
 													break;
 												}
@@ -619,11 +619,11 @@ namespace MacMBoxExport
 										// A contact counts as converted only when CreateContact
 										// returns non-null. A null result is not counted as a
 										// failure.
-										if (Constants.class1Obj.CreateContact(parentFol, message) != null)
+										if (Constants.exporter.CreateContact(parentFol, message) != null)
 										{
 											try
 											{
-												Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+												Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
 
 												iTotConvertedEmailsCount++;
 
@@ -654,7 +654,7 @@ namespace MacMBoxExport
 									{
 										try
 										{
-											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 											{
 												break;
 											}
@@ -674,11 +674,11 @@ namespace MacMBoxExport
 										{
 											if (Constants.inputListFinFID[iForIndex] == "0")
 											{
-												mailFolderObjectListContacts = Task.Run(async () => { return await Constants.class1Obj.GetContactsFromRootNextPage(mailFolderObjectListContacts); }).GetAwaiter().GetResult();
+												mailFolderObjectListContacts = Task.Run(async () => { return await Constants.exporter.GetContactsFromRootNextPage(mailFolderObjectListContacts); }).GetAwaiter().GetResult();
 											}
 											else
 											{
-												mailFolderObjectListContacts = Task.Run(async () => { return await Constants.class1Obj.GetContactsFromFoldersNextPage(mailFolderObjectListContacts, Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
+												mailFolderObjectListContacts = Task.Run(async () => { return await Constants.exporter.GetContactsFromFoldersNextPage(mailFolderObjectListContacts, Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
 											}
 											if (mailFolderObjectListContacts == null)
 											{
@@ -700,7 +700,7 @@ namespace MacMBoxExport
 							Microsoft.Graph.Models.EventCollectionResponse mailFolderObjectListCalendar = null;
 							try
 							{
-								mailFolderObjectListCalendar = Task.Run(async () => { return await Constants.class1Obj.GetCalendarsFromFolders(Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
+								mailFolderObjectListCalendar = Task.Run(async () => { return await Constants.exporter.GetCalendarsFromFolders(Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
 							}
 							catch (Exception ex)
 							{
@@ -727,7 +727,7 @@ namespace MacMBoxExport
 									{
 										try
 										{
-											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 											{
 												break;
 											}
@@ -754,7 +754,7 @@ namespace MacMBoxExport
 										{
 											try
 											{
-												if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+												if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 												{
 													break;
 												}
@@ -776,11 +776,11 @@ namespace MacMBoxExport
 
 										// As with contacts, a null result from CreateEventInTarget
 										// is not counted as failed.
-										if (Task.Run(async () => { return await Constants.class1Obj.CreateEventInTarget(message, parentFol); }).GetAwaiter().GetResult() != null)
+										if (Task.Run(async () => { return await Constants.exporter.CreateEventInTarget(message, parentFol); }).GetAwaiter().GetResult() != null)
 										{
 											try
 											{
-												Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+												Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
 
 												iTotConvertedEmailsCount++;
 
@@ -811,7 +811,7 @@ namespace MacMBoxExport
 									{
 										try
 										{
-											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 											{
 												break;
 											}
@@ -829,7 +829,7 @@ namespace MacMBoxExport
 									{
 										try
 										{
-											mailFolderObjectListCalendar = Task.Run(async () => { return await Constants.class1Obj.GetCalendarsFromFoldersNextPage(mailFolderObjectListCalendar, Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
+											mailFolderObjectListCalendar = Task.Run(async () => { return await Constants.exporter.GetCalendarsFromFoldersNextPage(mailFolderObjectListCalendar, Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
 											if (mailFolderObjectListCalendar == null)
 											{
 												break;
@@ -850,7 +850,7 @@ namespace MacMBoxExport
 					{
 						try
 						{
-							mailFolderObjectList = Task.Run(async () => { return await Constants.class1Obj.GetMailFromFolders(Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
+							mailFolderObjectList = Task.Run(async () => { return await Constants.exporter.GetMailFromFolders(Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
 						}
 						catch (Exception ex)
 						{
@@ -880,7 +880,7 @@ namespace MacMBoxExport
 								{
 									try
 									{
-										if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+										if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 										{
 											break;
 										}
@@ -910,7 +910,7 @@ namespace MacMBoxExport
 									{
 										try
 										{
-											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+											if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 											{
 												break;
 											}
@@ -929,7 +929,7 @@ namespace MacMBoxExport
 										// If fetching the MIME content throws, the message is
 										// skipped without adding to the failed counts. A null
 										// stream, in contrast, is counted as failed.
-										myStreamMime = Task.Run(async () => { return await Constants.class1Obj.GetMessageContent(mess.Id); }).GetAwaiter().GetResult();
+										myStreamMime = Task.Run(async () => { return await Constants.exporter.GetMessageContent(mess.Id); }).GetAwaiter().GetResult();
 									}
 									catch (Exception ex)
 									{
@@ -960,7 +960,7 @@ namespace MacMBoxExport
 										iTotFailedEmailsCount++;
 										try
 										{
-											Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+											Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
 											FailedList.Add(
 												curMessageNumberInFolder
 												);
@@ -1005,7 +1005,7 @@ namespace MacMBoxExport
 											iTotFailedEmailsCount++;
 											try
 											{
-												Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+												Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
 												FailedList.Add(
 													curMessageNumberInFolder
 													);
@@ -1048,7 +1048,7 @@ namespace MacMBoxExport
 												LogDll.WriteErrorLog(" " + strException1 + " in VC.1.02909803098");
 												iTotFailedEmailsCount++;
 
-												Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+												Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
 												FailedList.Add(
 													curMessageNumberInFolder
 													);
@@ -1082,7 +1082,7 @@ namespace MacMBoxExport
 											{
 												try
 												{
-													if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+													if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 													{
 														break;
 													}
@@ -1106,7 +1106,7 @@ namespace MacMBoxExport
 													iTotFailedEmailsCount++;
 													try
 													{
-														Constants.class1Obj.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
+														Constants.exporter.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
 														FailedList.Add(
 															curMessageNumberInFolder
 															);
@@ -1164,7 +1164,7 @@ namespace MacMBoxExport
 											{
 												try
 												{
-													boolRes = Constants.class1Obj.CheckMessageSave(
+													boolRes = Constants.exporter.CheckMessageSave(
 														mailMessage,
 														T3C11,
 														nsDate1,
@@ -1267,11 +1267,11 @@ namespace MacMBoxExport
 																	// returns false or throws, the message is counted as
 																	// failed and the upload below is skipped, but the
 																	// loop still runs once.
-																	bTwoFive = Constants.class1Obj.IsMessageEmptyAsEml(mailMessage);
+																	bTwoFive = Constants.exporter.IsMessageEmptyAsEml(mailMessage);
 
 																	if (!bTwoFive)
 																	{
-																		Constants.class1Obj.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
+																		Constants.exporter.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
 																		iTotFailedEmailsCount++;
 
 																		BeginInvokeOnMainThread(delegate {
@@ -1286,7 +1286,7 @@ namespace MacMBoxExport
 
 																	try
 																	{
-																		Constants.class1Obj.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
+																		Constants.exporter.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
 																		iTotFailedEmailsCount++;
 
 																		BeginInvokeOnMainThread(delegate {
@@ -1339,7 +1339,7 @@ namespace MacMBoxExport
 
 																			try
 																			{
-																				Constants.class1Obj.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
+																				Constants.exporter.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
 																				iTotFailedEmailsCount++;
 
 																				BeginInvokeOnMainThread(delegate {
@@ -1380,18 +1380,18 @@ namespace MacMBoxExport
 																			// in parentFol.
 																			if (bDraft)
 																			{
-																				saveMessage = Task.Run(async () => { return await Constants.class1Obj.CreateMessageMSGraphInDraft(mailMessage, blMailRead, parentFol); }).GetAwaiter().GetResult();
+																				saveMessage = Task.Run(async () => { return await Constants.exporter.CreateMessageMSGraphInDraft(mailMessage, blMailRead, parentFol); }).GetAwaiter().GetResult();
 																			}
 																			else
 																			{
-																				saveMessage = Task.Run(async () => { return await Constants.class1Obj.CreateMessageMSGraph(mailMessage, blMailRead, parentFol); }).GetAwaiter().GetResult();
+																				saveMessage = Task.Run(async () => { return await Constants.exporter.CreateMessageMSGraph(mailMessage, blMailRead, parentFol); }).GetAwaiter().GetResult();
 																			}
 
 																			if (saveMessage != null)
 																			{
 																				try
 																				{
-																					Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCurFolderIndex]++;
+																					Constants.exporter.ConvertedEMailsPerFolderCountList[iCurFolderIndex]++;
 																					iTotConvertedEmailsCount++;
 
 																					BeginInvokeOnMainThread(delegate {
@@ -1406,7 +1406,7 @@ namespace MacMBoxExport
 																			}
 																			else
 																			{
-																				Constants.class1Obj.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
+																				Constants.exporter.FailedEMailsPerFolderCountList[iCurFolderIndex]++;
 																				iTotFailedEmailsCount++;
 																				BeginInvokeOnMainThread(delegate {
 																					UpdateExportStatus();
@@ -1512,7 +1512,7 @@ namespace MacMBoxExport
 															// 2 and 50 items, message 5 gives 2×10 + 5×(10/50) =
 															// 21 if the division is floating-point. A zero count
 															// in the divisor is caught below.
-															IntermediateProgress = iCurFolderIndex * ProgressValue + curMessageNumberInFolder * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iCurFolderIndex]);
+															IntermediateProgress = iCurFolderIndex * ProgressValue + curMessageNumberInFolder * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iCurFolderIndex]);
 
 															BeginInvokeOnMainThread(delegate {
 																UpdateIntermediateProgressBar();
@@ -1566,7 +1566,7 @@ namespace MacMBoxExport
 										{
 											if (iExportType != 20 && iExportType != 21)
 											{
-												IntermediateProgress = iForIndex * ProgressValue + curMessageNumberInFolder * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+												IntermediateProgress = iForIndex * ProgressValue + curMessageNumberInFolder * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
 
 												BeginInvokeOnMainThread(delegate {
 													UpdateIntermediateProgressBar();
@@ -1597,7 +1597,7 @@ namespace MacMBoxExport
 								{
 									try
 									{
-										if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
+										if ((strProductType == ConstantsDll.TWOFIVE) && (Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex] >= 25))
 										{
 											break;
 										}
@@ -1615,7 +1615,7 @@ namespace MacMBoxExport
 								{
 									try
 									{
-										mailFolderObjectList = Task.Run(async () => { return await Constants.class1Obj.GetMailFromFoldersNextPage(mailFolderObjectList, Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
+										mailFolderObjectList = Task.Run(async () => { return await Constants.exporter.GetMailFromFoldersNextPage(mailFolderObjectList, Constants.inputListFinFID[iForIndex]); }).GetAwaiter().GetResult();
 										if (mailFolderObjectList == null)
 										{
 											break;
@@ -1730,15 +1730,15 @@ namespace MacMBoxExport
 					// set.
 					if (StopFlag == true)
 					{
-						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
+						Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_STOPPED;
 					}
 					else if (iFlag1 == 2)
 					{
-						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
+						Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_FAILED;
 					}
 					else
 					{
-						Constants.class1Obj.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
+						Constants.exporter.ExportedStatusList[iForIndex] = ConstantsDll.STATUS_COMPLETED;
 					}
 
 					// The overall bar is moved to the end of this folder, whatever partial
@@ -1749,17 +1749,17 @@ namespace MacMBoxExport
 						UpdateProgressBar();
 					});
 
-					LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.class1Obj.inputListFin[iForIndex]);
+					LogDll.WriteLog(ConstantsDll.LOG_FOLDER + Constants.exporter.inputListFin[iForIndex]);
 					if (iExportType == 24 || iExportType == 25)
 					{
-						LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+						LogDll.WriteLog(ConstantsDll.LOG_PROCESSED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
 					}
 					else
 					{
-						LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]);
+						LogDll.WriteLog(ConstantsDll.LOG_CONVERTED_EMAILS + Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]);
 					}
 
-					LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]);
+					LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAILS + Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]);
 					try
 					{
 						// The failed-message list is written only when there is more than one
@@ -1831,7 +1831,7 @@ namespace MacMBoxExport
 						LogDll.WriteLog(ConstantsDll.LOG_FAILED_EMAIL_NUMBERS + strtemp11);
 					}
 
-					LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]);
+					LogDll.WriteLog(ConstantsDll.LOG_TOTAL_EMAILS + Constants.exporter.TotEMailsPerFolderCountList[iForIndex]);
 
 					if (iExportType == 24)
 					{

@@ -32,29 +32,29 @@ namespace MacMBoxExport
 			try {
 				Tab4DataSourceObj.Tab4TableList.Clear();
 				
-				if (Constants.class1Obj.ConvertedEMailsPerFolderCountList.Count == ConstantsDll.ZEDL) {
+				if (Constants.exporter.ConvertedEMailsPerFolderCountList.Count == ConstantsDll.ZEDL) {
                 if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS) {
-                    Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[ConstantsDll.ZEDL] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[ConstantsDll.ZEDL], Constants.class1Obj.TotEMailsPerFolderCountList[ConstantsDll.ZEDL].ToString(), "0", "0", Constants.class1Obj.ExportedStatusList[ConstantsDll.ZEDL]));
+                    Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.exporter.inputListAEmail[ConstantsDll.ZEDL] + ConstantsDll.SLASH + Constants.exporter.inputListFin[ConstantsDll.ZEDL], Constants.exporter.TotEMailsPerFolderCountList[ConstantsDll.ZEDL].ToString(), "0", "0", Constants.exporter.ExportedStatusList[ConstantsDll.ZEDL]));
                 } else {
-                    Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[ConstantsDll.ZEDL] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[ConstantsDll.ZEDL], Constants.class1Obj.TotEMailsPerFolderCountList[ConstantsDll.ZEDL].ToString(), "0", "0", Constants.class1Obj.ExportedStatusList[ConstantsDll.ZEDL]));
+                    Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.exporter.inputListFinUserEmail[ConstantsDll.ZEDL] + ConstantsDll.SLASH + Constants.exporter.inputListFin[ConstantsDll.ZEDL], Constants.exporter.TotEMailsPerFolderCountList[ConstantsDll.ZEDL].ToString(), "0", "0", Constants.exporter.ExportedStatusList[ConstantsDll.ZEDL]));
                 }
 			} else {
 				for (int iCounter = ConstantsDll.ZEDL; iCounter < iFileCountForDispaly; iCounter++) {
                     if (iExportType == 24 || iExportType == 25 || iExportType == 27) {
-                        if (Constants.class1Obj.inputListFin.Count >= iCounter + 1 && Constants.class1Obj.TotEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.ConvertedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.DeletedAttPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.ExportedStatusList.Count >= iCounter + 1) {
+                        if (Constants.exporter.inputListFin.Count >= iCounter + 1 && Constants.exporter.TotEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.exporter.ConvertedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.exporter.DeletedAttPerFolderCountList.Count >= iCounter + 1 && Constants.exporter.ExportedStatusList.Count >= iCounter + 1) {
 							if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS) {
-                            Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[iCounter] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.DeletedAttPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
+                            Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.exporter.inputListAEmail[iCounter] + ConstantsDll.SLASH + Constants.exporter.inputListFin[iCounter], Constants.exporter.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.DeletedAttPerFolderCountList[iCounter].ToString(), Constants.exporter.ExportedStatusList[iCounter]));
 							} else {
-								Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[iCounter] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.DeletedAttPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
+								Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.exporter.inputListFinUserEmail[iCounter] + ConstantsDll.SLASH + Constants.exporter.inputListFin[iCounter], Constants.exporter.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.DeletedAttPerFolderCountList[iCounter].ToString(), Constants.exporter.ExportedStatusList[iCounter]));
 							}
 						}
 					}
 					else {
-                        if (Constants.class1Obj.inputListFin.Count >= iCounter + 1 && Constants.class1Obj.TotEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.ConvertedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.FailedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.class1Obj.ExportedStatusList.Count >= iCounter + 1) {
+                        if (Constants.exporter.inputListFin.Count >= iCounter + 1 && Constants.exporter.TotEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.exporter.ConvertedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.exporter.FailedEMailsPerFolderCountList.Count >= iCounter + 1 && Constants.exporter.ExportedStatusList.Count >= iCounter + 1) {
 							if (selectedSource == ConstantsDll.FO && bIAmAdminFlagS) {
-                            Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListAEmail[iCounter] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.FailedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
+                            Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.exporter.inputListAEmail[iCounter] + ConstantsDll.SLASH + Constants.exporter.inputListFin[iCounter], Constants.exporter.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.FailedEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.ExportedStatusList[iCounter]));
 							} else {
-								Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.class1Obj.inputListFinUserEmail[iCounter] + ConstantsDll.SLASH + Constants.class1Obj.inputListFin[iCounter], Constants.class1Obj.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.FailedEMailsPerFolderCountList[iCounter].ToString(), Constants.class1Obj.ExportedStatusList[iCounter]));
+								Tab4DataSourceObj.Tab4TableList.Add(new Tab4Table(Constants.exporter.inputListFinUserEmail[iCounter] + ConstantsDll.SLASH + Constants.exporter.inputListFin[iCounter], Constants.exporter.TotEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.ConvertedEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.FailedEMailsPerFolderCountList[iCounter].ToString(), Constants.exporter.ExportedStatusList[iCounter]));
 							}
 						}
 					}
@@ -84,13 +84,13 @@ namespace MacMBoxExport
 
   public void UpdateProgressBarFromThread1(string Message) {
     try {
-      Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+      Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
       iTotConvertedEmailsCount++;
       ConstantsDll.iTotCountG++;
       BeginInvokeOnMainThread(() => {
           UpdateExportStatus();
       });
-      IntermediateProgress = (iForIndex * ProgressValue) + (ConstantsDll.iFileIndexForProgress * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]));
+      IntermediateProgress = (iForIndex * ProgressValue) + (ConstantsDll.iFileIndexForProgress * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]));
       BeginInvokeOnMainThread (() => {
           UpdateIntermediateProgressBar();
     });
@@ -102,13 +102,13 @@ namespace MacMBoxExport
   }
   public void UpdateProgressBarFromGDThread1(string Message) {
     try {
-        Constants.class1Obj.ConvertedEMailsPerFolderCountList[iForIndex]++;
+        Constants.exporter.ConvertedEMailsPerFolderCountList[iForIndex]++;
         iTotConvertedEmailsCount++;
         ConstantsDll.iTotCountG++;
         BeginInvokeOnMainThread(() => {
             UpdateExportStatus();
         });
-        IntermediateProgress = (iForIndex * ProgressValue) + (ConstantsDll.iFileIndexForProgress * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]));
+        IntermediateProgress = (iForIndex * ProgressValue) + (ConstantsDll.iFileIndexForProgress * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]));
         BeginInvokeOnMainThread (() => {
             UpdateIntermediateProgressBar();
         });
@@ -119,12 +119,12 @@ namespace MacMBoxExport
   }
    public void UpdateFailedProgressBarFromGDThread1(NSNotification nSNotification) {
     try {
-        Constants.class1Obj.FailedEMailsPerFolderCountList[iForIndex]++;
+        Constants.exporter.FailedEMailsPerFolderCountList[iForIndex]++;
         iTotFailedEmailsCount++;
         BeginInvokeOnMainThread(() => {
             UpdateExportStatus();
         });
-        IntermediateProgress = (iForIndex * ProgressValue) + (ConstantsDll.iFileIndexForProgress * (ProgressValue / Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex]));
+        IntermediateProgress = (iForIndex * ProgressValue) + (ConstantsDll.iFileIndexForProgress * (ProgressValue / Constants.exporter.TotEMailsPerFolderCountList[iForIndex]));
         BeginInvokeOnMainThread (() => {
             UpdateIntermediateProgressBar();
         });
@@ -369,16 +369,16 @@ namespace MacMBoxExport
       iFileCountForDispaly =  ConstantsDll.ZEDL;
       MainThreadCompleteFlag = ConstantsDll.ZEDL;
       TotOtherCountList.Clear();
-      Constants.class1Obj.ExportedStatusList.Clear();
-      Constants.class1Obj.ConvertedEMailsPerFolderCountList.Clear();
-      Constants.class1Obj.DeletedAttPerFolderCountList.Clear();
-      Constants.class1Obj.FailedEMailsPerFolderCountList.Clear();
-      Constants.class1Obj.inputListFinPSTFolderInfo.Clear();
-      Constants.class1Obj.inputListFinOLMFolderInfo.Clear();
-      Constants.class1Obj.inputListFinMBOXFileInfo.Clear();
-      Constants.class1Obj.inputListFinCSVFolderInfo.Clear();
-      Constants.class1Obj.inputListFinCSVAttFolderInfo.Clear();
-      Constants.class1Obj.inputListFinTBFileInfo.Clear();
+      Constants.exporter.ExportedStatusList.Clear();
+      Constants.exporter.ConvertedEMailsPerFolderCountList.Clear();
+      Constants.exporter.DeletedAttPerFolderCountList.Clear();
+      Constants.exporter.FailedEMailsPerFolderCountList.Clear();
+      Constants.exporter.inputListFinPSTFolderInfo.Clear();
+      Constants.exporter.inputListFinOLMFolderInfo.Clear();
+      Constants.exporter.inputListFinMBOXFileInfo.Clear();
+      Constants.exporter.inputListFinCSVFolderInfo.Clear();
+      Constants.exporter.inputListFinCSVAttFolderInfo.Clear();
+      Constants.exporter.inputListFinTBFileInfo.Clear();
       iCurConvertedEMailsPerFolder= ConstantsDll.ZEDL;
       bMainThreadComplete = false;
       iTotConvertedEmailsCount = ConstantsDll.ZEDL;
@@ -592,7 +592,7 @@ namespace MacMBoxExport
 						foreach (MailBee.ImapMail.Folder folder in objMailBeeDest.DownloadFolders()) {
 							if (folder.Name.IndexOf("INBOX", 0)!= -1)
 							ind = ind+1;
-                    		Constants.class1Obj.MailBeeDelimeterDest = folder.Delimiter;
+                    		Constants.exporter.MailBeeDelimeterDest = folder.Delimiter;
 							forIndex1++;
 						}
 						if( foldersSkippedCountLocal == forIndex1 )
@@ -622,7 +622,7 @@ namespace MacMBoxExport
 								foreach (MailBee.ImapMail.Folder folder in objMailBeeDest.DownloadFolders()) {
 									if (folder.Name.IndexOf("INBOX", 0)!= -1)
 									ind = ind+1;
-                            		Constants.class1Obj.MailBeeDelimeterDest = folder.Delimiter;
+                            		Constants.exporter.MailBeeDelimeterDest = folder.Delimiter;
 									forIndex1++;
 								}
 								if( foldersSkippedCountLocal == forIndex1 )
@@ -643,7 +643,7 @@ namespace MacMBoxExport
 			return 1;
 		}
 		public int Tab2MailBeeLogin() {
-			return Constants.class1Obj.Tab2MailBeeLoginReDLL(ref objMailBeeDest, IMAPEmailDest, IMAPPassDest, IMAPHostDest, IMAPPortDest, ref ind);
+			return Constants.exporter.Tab2MailBeeLoginReDLL(ref objMailBeeDest, IMAPEmailDest, IMAPPassDest, IMAPHostDest, IMAPPortDest, ref ind);
 		}
     }
 }

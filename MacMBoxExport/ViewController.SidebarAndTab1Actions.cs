@@ -108,7 +108,7 @@ namespace MacMBoxExport
 
 				int iHPFlagLC = 0, iMPFlagLC = 0;
 				string strHelpLC = string.Empty, strPassHelpLC = string.Empty;
-				Constants.class1Obj.GetSourceLoginUiHints(selectedSource, ref iHPFlagLC, ref iMPFlagLC, ref strHelpLC, ref strPassHelpLC);
+				Constants.exporter.GetSourceLoginUiHints(selectedSource, ref iHPFlagLC, ref iMPFlagLC, ref strHelpLC, ref strPassHelpLC);
 				if (iHPFlagLC == 1)
 				{
 					HideHostBox();

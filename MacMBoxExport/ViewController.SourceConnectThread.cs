@@ -70,7 +70,7 @@ namespace MacMBoxExport
                         }
                         n = FindNodeTree(ref parentNode, objRoot.Name, nodeName, ref depth);
                         Node parent1 = oldLeaf;
-                        String[] subDirInfo=Constants.class1Obj.getSubDirInfoTree(nodeTree.Name, nodeName, MailBeeDelimeter);
+                        String[] subDirInfo=Constants.exporter.getSubDirInfoTree(nodeTree.Name, nodeName, MailBeeDelimeter);
                         if (subDirInfo==null)
                         {
                             LogDll.WriteErrorLog("VC.FDFT2.002");
@@ -278,7 +278,7 @@ namespace MacMBoxExport
                         }
                         n = FindNodeTree(ref parentNode, objRoot.Name, nodeName, ref depth);
                         Node parent1 = oldLeaf;
-                        String[]subDirInfo=Constants.class1Obj.getSubDirInfoTree(nodeTree.Name, nodeName, imapClient.Delimiter);
+                        String[]subDirInfo=Constants.exporter.getSubDirInfoTree(nodeTree.Name, nodeName, imapClient.Delimiter);
                         if (subDirInfo==null)
                         {
                             LogDll.WriteErrorLog("VC.FDFT2.002");
@@ -652,7 +652,7 @@ namespace MacMBoxExport
             {
                 Tab1SourceHost = Tab1Host.StringValue.Trim();
             }
-            Constants.class1Obj.Tab1LoginProcDll(selectedSource, Tab1SourceEmail, ref Tab1SourceHost, ref Tab1SourcePort, Tab1Host.StringValue.Trim(), Tab1Port.StringValue.Trim());
+            Constants.exporter.Tab1LoginProcDll(selectedSource, Tab1SourceEmail, ref Tab1SourceHost, ref Tab1SourcePort, Tab1Host.StringValue.Trim(), Tab1Port.StringValue.Trim());
             Tab1ProgressBar.StartAnimation(this);
             Tab1ConnectionStatusText.StringValue = "Connecting. Please wait...";
             iTab1SourceConnectionStatus = false;

@@ -160,7 +160,7 @@ namespace MacMBoxExport
         {
             try
             {
-                int ret = Constants.class1Obj.Tab1NextThread_LoginDll(ref imapClient, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
+                int ret = Constants.exporter.Tab1NextThread_LoginDll(ref imapClient, Tab1SourceEmail, Tab1SourcePass, Tab1SourceHost, Tab1SourcePort, selectedSource);
                 if (ret != 0)
                 {
                     if (ret == 2)
@@ -212,7 +212,7 @@ namespace MacMBoxExport
         {
             try
             {
-                int ret = Constants.class1Obj.Tab1NextThread_LoginDll1(ref imapClientObj, Tab1SourceEmail, Tab1SourcePass,
+                int ret = Constants.exporter.Tab1NextThread_LoginDll1(ref imapClientObj, Tab1SourceEmail, Tab1SourcePass,
                                                 Tab1SourceHost, Tab1SourcePort, selectedSource);
                 if (ret != 0)
                 {
@@ -383,22 +383,22 @@ namespace MacMBoxExport
                     }
 
                     ClientSource = null;
-                    Constants.class1Obj.makeL();
+                    Constants.exporter.makeL();
 
-                    for (int i = ConstantsDll.ZEDL; i < Constants.class1Obj.strMailbox.Count; i++)
+                    for (int i = ConstantsDll.ZEDL; i < Constants.exporter.strMailbox.Count; i++)
                     {
                         try
                         {
                             if (selectedSource == ConstantsDll.FO)
                             {
-                                ClientSource = EWSClient.GetEWSClient(Constants.class1Obj.strMailbox[i],
+                                ClientSource = EWSClient.GetEWSClient(Constants.exporter.strMailbox[i],
                                                                       credentialsSource);
                             }
                             else
                             {
-                                ClientSource = EWSClient.GetEWSClient(Constants.class1Obj.strMailbox[i], tcredential);
+                                ClientSource = EWSClient.GetEWSClient(Constants.exporter.strMailbox[i], tcredential);
                             }
-                            strOffice365URINameSource = Constants.class1Obj.strMailbox[i];
+                            strOffice365URINameSource = Constants.exporter.strMailbox[i];
                             break;
                         }
                         catch (Exception e)
@@ -610,7 +610,7 @@ namespace MacMBoxExport
                             }
 
                             loopCounter = 0;
-                            string[] browserUrls = Constants.class1Obj.GetSafariTabUrls1();
+                            string[] browserUrls = Constants.exporter.GetSafariTabUrls1();
                             if (browserUrls == null)
                             {
                                 LogDll.WriteErrorLog("GetSafariTabUrls1 return null");
@@ -706,7 +706,7 @@ namespace MacMBoxExport
                         if (ConstantsDll.AdminTenantID.Length > 0)
                         {
                             ConstantsDll.iAsyncThreadRet = ConstantsDll.ZEDL;
-                            Task<int> iLoginCheck = System.Threading.Tasks.Task.Run(Constants.class1Obj.Tab1ELogin1Admin);
+                            Task<int> iLoginCheck = System.Threading.Tasks.Task.Run(Constants.exporter.Tab1ELogin1Admin);
 
                             int timeout = 0;
                             while (ConstantsDll.iAsyncThreadRet == ConstantsDll.ZEDL)
@@ -764,7 +764,7 @@ namespace MacMBoxExport
 
                     if(ConstantsDll.result.AccessToken != null)
                     {
-                        Constants.class1Obj.CreateMSGraphObj();
+                        Constants.exporter.CreateMSGraphObj();
                         return ConstantsDll.ZEDL;
                     }
                     else
@@ -795,7 +795,7 @@ namespace MacMBoxExport
 
                 if (ConstantsDll.result.AccessToken != null)
                 {
-                    Constants.class1Obj.CreateMSGraphObj();
+                    Constants.exporter.CreateMSGraphObj();
                     return ConstantsDll.ZEDL;
                 }
                 else
@@ -805,7 +805,7 @@ namespace MacMBoxExport
             }
             else
             {
-                if (Constants.class1Obj.Tab1NextThread_LoginForLib1(ref objMailBee, Tab1SourceEmail, Tab1SourcePass,
+                if (Constants.exporter.Tab1NextThread_LoginForLib1(ref objMailBee, Tab1SourceEmail, Tab1SourcePass,
                                         Tab1SourceHost, Tab1SourcePort, selectedSource) == 1)
                 {
                     if (selectedSource == "BlueHost")
@@ -964,7 +964,7 @@ namespace MacMBoxExport
         public void Tab1LoginProcBatchMode()
         {
             ConstantsDll.batch_mode = 1;
-            Constants.class1Obj.Tab1LoginProcBatchModeDll(selectedSource, ref Tab1SourceHost, ref Tab1SourcePort,
+            Constants.exporter.Tab1LoginProcBatchModeDll(selectedSource, ref Tab1SourceHost, ref Tab1SourcePort,
                                                             Tab1SourceEmail, Tab1HostG, Tab1PortG);
 
             BeginInvokeOnMainThread(() =>

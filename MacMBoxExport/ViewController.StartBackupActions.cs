@@ -121,7 +121,7 @@ namespace MacMBoxExport
                 Tab2StopButton.Enabled = true;
                 // The admin user list is emptied before GetSelectedItemsAdmin refills it from
                 // nodeTree, so users from an earlier click do not carry into this analysis.
-                Constants.class1Obj.OfficeAdminUserList.Clear();
+                Constants.exporter.OfficeAdminUserList.Clear();
                 GetSelectedItemsAdmin(nodeTree);
                 // The tree analysis runs off the UI thread. Only DoWork is wired, so no completion
                 // handler is attached here.
@@ -133,14 +133,14 @@ namespace MacMBoxExport
             // Second stage: every shared selection list is cleared so that GetSelectedItems below
             // rebuilds them from the current tree alone. Without this, entries from an earlier run
             // would remain in the lists alongside the new ones.
-            Constants.class1Obj.inputListFin.Clear();
+            Constants.exporter.inputListFin.Clear();
             Constants.inputListFinFID.Clear();
-            Constants.class1Obj.inputListAEmail.Clear();
-            Constants.class1Obj.inputListFidAd.Clear();
-            Constants.class1Obj.inputListFinRoot.Clear();
-            Constants.class1Obj.TotEMailsPerFolderCountList.Clear();
-            Constants.class1Obj.inputListFinArchFlag.Clear();
-            Constants.class1Obj.inputListFinUserEmail.Clear();
+            Constants.exporter.inputListAEmail.Clear();
+            Constants.exporter.inputListFidAd.Clear();
+            Constants.exporter.inputListFinRoot.Clear();
+            Constants.exporter.TotEMailsPerFolderCountList.Clear();
+            Constants.exporter.inputListFinArchFlag.Clear();
+            Constants.exporter.inputListFinUserEmail.Clear();
             // The combo and path field locked during the "Next" stage are opened again here.
             Tab2Combo.Enabled = true;
             DestPathField.Enabled = true;
@@ -235,10 +235,10 @@ namespace MacMBoxExport
                     ConstantsDll.bPDFFlag1 = false;
                 }
             }
-            // GetSelectedItems fills Constants.class1Obj.inputListFin from nodeTree. When that
+            // GetSelectedItems fills Constants.exporter.inputListFin from nodeTree. When that
             // list's count is not above ConstantsDll.ZEDL, the run stops with a warning.
             GetSelectedItems(nodeTree);
-            if (Constants.class1Obj.inputListFin.Count <= ConstantsDll.ZEDL)
+            if (Constants.exporter.inputListFin.Count <= ConstantsDll.ZEDL)
             {
                 NSAlert alert6 = new NSAlert()
                 {
@@ -252,7 +252,7 @@ namespace MacMBoxExport
             }
             // The numeric export type derived from the combo title drives the host defaults and
             // the choice of worker further down.
-            iExportType = Constants.class1Obj.GetSelectedExportType(Tab2Combo.SelectedItem.Title);
+            iExportType = Constants.exporter.GetSelectedExportType(Tab2Combo.SelectedItem.Title);
             // Attachment settings are gathered only for TENTWOFOUR and ONEONEONE. A false return
             // from GetAttSettings ends the click with no alert shown here.
             if (Tab2Combo.SelectedItem.Title == ConstantsDll.TENTWOFOUR || Tab2Combo.SelectedItem.Title == ConstantsDll.ONEONEONE)
@@ -545,7 +545,7 @@ namespace MacMBoxExport
                 Tab4ProgressBar.DoubleValue = ConstantsDll.ZEDL;
                 // The progress step per selected entry is ConstantsDll.ONHUDL divided by the
                 // inputListFin count, so more selected folders give a smaller step each.
-                ProgressValue = ConstantsDll.ONHUDL / Constants.class1Obj.inputListFin.Count;
+                ProgressValue = ConstantsDll.ONHUDL / Constants.exporter.inputListFin.Count;
                 BackgroundWorker bw1 = new BackgroundWorker();
                 // Types 16, 22, 26, 17 and 23 log in through Tab2_EWSLoginThread; every other
                 // account type uses Tab2_IMAPLoginThread.
@@ -582,8 +582,8 @@ namespace MacMBoxExport
                 this.Tab4Table.Delegate = new Tab4TableDelegate(Tab4DataSourceObj);
                 this.Tab4Table.ReloadData();
                 Tab4ProgressBar.DoubleValue = ConstantsDll.ZEDL;
-                ProgressValue = ConstantsDll.ONHUDL / Constants.class1Obj.inputListFin.Count;
-                iExportType = Constants.class1Obj.GetSelectedExportType(Tab2Combo.SelectedItem.Title);
+                ProgressValue = ConstantsDll.ONHUDL / Constants.exporter.inputListFin.Count;
+                iExportType = Constants.exporter.GetSelectedExportType(Tab2Combo.SelectedItem.Title);
                 SelectedNamingCon = (int)Tab2Combo2.IndexOfSelectedItem;
                 StopButton.Title = "Stop";
                 EmailBackupReportsClick(this);

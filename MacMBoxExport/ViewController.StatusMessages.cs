@@ -901,7 +901,7 @@ namespace MacMBoxExport
 
         private Task<Microsoft.Graph.Models.ContactCollectionResponse> xh()
         {
-            return Constants.class1Obj.GetContactsFromFolders(Constants.inputListFinFID[iForIndex]);
+            return Constants.exporter.GetContactsFromFolders(Constants.inputListFinFID[iForIndex]);
         }
 
         private void xi()
@@ -931,7 +931,7 @@ namespace MacMBoxExport
 
         private Task<Microsoft.Graph.Models.EventCollectionResponse> xn()
         {
-            return Constants.class1Obj.GetCalendarsFromFolders(Constants.inputListFinFID[iForIndex]);
+            return Constants.exporter.GetCalendarsFromFolders(Constants.inputListFinFID[iForIndex]);
         }
 
         private void xo()
@@ -961,7 +961,7 @@ namespace MacMBoxExport
 
         private Task<Microsoft.Graph.Models.MessageCollectionResponse> xt()
         {
-            return Constants.class1Obj.GetMailFromFolders(Constants.inputListFinFID[iForIndex]);
+            return Constants.exporter.GetMailFromFolders(Constants.inputListFinFID[iForIndex]);
         }
 
         private void xu()

@@ -72,7 +72,7 @@ namespace MacMBoxExport
 				// it is swallowed, so a failing call still leaves the stored client in place and
 				// returns 0.
 				try { ConstantsDll.client.Resource = ResourceType.Users; ConstantsDll.client.ResourceId = ""; ConstantsDll.client.ListFolders(); } catch { }
-				Constants.class1Obj.RefreshGraphSourceToken("");
+				Constants.exporter.RefreshGraphSourceToken("");
 				return 0;
 			}
 			catch (Exception ex)
@@ -105,7 +105,7 @@ namespace MacMBoxExport
 				ConstantsDll.tokenProviderTar = new GraphTokenProviderTar(apTar);
 				ConstantsDll.clientTar = GraphClient.GetClient(ConstantsDll.tokenProviderTar, apTar.TenantId);
 				try { ConstantsDll.clientTar.Resource = ResourceType.Users; ConstantsDll.clientTar.ResourceId = ""; ConstantsDll.clientTar.ListFolders(); } catch { }
-				Constants.class1Obj.RefreshGraphTarToken("");
+				Constants.exporter.RefreshGraphTarToken("");
 				return 0;
 			}
 			catch (Exception ex)

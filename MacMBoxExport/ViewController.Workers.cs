@@ -54,7 +54,7 @@ namespace MacMBoxExport
                 LogDll.WriteLog(ConstantsDll.SEVEN + DateTime.Now.ToString());
                 LogDll.WriteLog(ConstantsDll.SIX);
                 LogDll.WriteLog(ConstantsDll.CRLF);
-                LogDll.WriteLog(ConstantsDll.THREE + Constants.class1Obj.GetExportTypeString(iExportType));
+                LogDll.WriteLog(ConstantsDll.THREE + Constants.exporter.GetExportTypeString(iExportType));
                 LogDll.WriteLog(ConstantsDll.CRLF);
                 ThreadInitializaion();
                 ConstantsDll.iFileIndexForProgress = 0;
@@ -66,7 +66,7 @@ namespace MacMBoxExport
                 ConstantsDll.strDestRoot = strDestFilePathTab3;
                 PersonalStorage personalStorage = null;
                 FolderInfo pstRoot = null;
-                if (iExportType == 0 && Constants.class1Obj.CreatePstStore(ref personalStorage, NewPstFilePath(), ref pstRoot, strDate) == 1)
+                if (iExportType == 0 && Constants.exporter.CreatePstStore(ref personalStorage, NewPstFilePath(), ref pstRoot, strDate) == 1)
                 {
                     BeginInvokeOnMainThread(OnExportCompleteInCaseOfError);
                     return;
@@ -79,7 +79,7 @@ namespace MacMBoxExport
                 ConstantsDll.RootPathForDropBox = strDate;
                 string sUser = null;
                 bool bLogin = false;
-                foreach (string sFolder in Constants.class1Obj.inputListFin)
+                foreach (string sFolder in Constants.exporter.inputListFin)
                 {
                     if (StopFlag)
                     {
@@ -87,9 +87,9 @@ namespace MacMBoxExport
                     }
                     // A new account: the source (and in a destination batch the destination) is
                     // signed in as the batch callers do.
-                    if (sUser != Constants.class1Obj.inputListFinUserEmail[iForIndex])
+                    if (sUser != Constants.exporter.inputListFinUserEmail[iForIndex])
                     {
-                        sUser = Constants.class1Obj.inputListFinUserEmail[iForIndex];
+                        sUser = Constants.exporter.inputListFinUserEmail[iForIndex];
                         int k = ConstantsDll.BatchModeEmailList.IndexOf(sUser);
                         if (e.Argument != null && k >= 0)
                         {
@@ -116,13 +116,13 @@ namespace MacMBoxExport
                         else if (iExportType >= 13 && iExportType <= 19 && !bDF)
                         {
                             DFP = ConstantsDll.PRODUCTROOTDIR + ConstantsDll.UNDERSCORE + strDate;
-                            Constants.class1Obj.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
+                            Constants.exporter.CreateIMAPFolderMailBee(ref DFP, objMailBeeDest, ind);
                         }
                     }
                     // In a batch each account's folders go under the account's name.
                     string sPath = e.Argument == null ? sFolder : sUser + ConstantsDll.SLASH + sFolder;
                     curFolderList.Insert(iForIndex, sPath);
-                    bool bSkip = !bLogin || (!EmptyFolderFlag && Constants.class1Obj.TotEMailsPerFolderCountList[iForIndex] == 0);
+                    bool bSkip = !bLogin || (!EmptyFolderFlag && Constants.exporter.TotEMailsPerFolderCountList[iForIndex] == 0);
                     string sStatus = !bLogin ? ConstantsDll.STATUS_FAILED : bSkip ? ConstantsDll.FIFTEEN : ConstantsDll.STATUS_IN_PROGRESS;
                     // The folder's place in the destination, which the retry worker finds by
                     // folder index.
@@ -134,24 +134,24 @@ namespace MacMBoxExport
                         }
                         else if (iExportType == 0)
                         {
-                            Constants.class1Obj.GetOrCreatePstFolderPath(sPath, ref folderInfo_Write, false);
+                            Constants.exporter.GetOrCreatePstFolderPath(sPath, ref folderInfo_Write, false);
                         }
                         else if (iExportType == 4 || iExportType == 8)
                         {
                             string strMbox = string.Empty;
-                            Constants.class1Obj.ResolveMboxFilePath(ref strMbox, sPath, DFP);
+                            Constants.exporter.ResolveMboxFilePath(ref strMbox, sPath, DFP);
                             if (iExportType == 4)
                             {
-                                Constants.class1Obj.OpenMboxWriter(ref writeStream, strMbox, ref mboxrdStorageWriter);
+                                Constants.exporter.OpenMboxWriter(ref writeStream, strMbox, ref mboxrdStorageWriter);
                             }
                             else
                             {
-                                Constants.class1Obj.OpenThunderbirdMboxWriter(ref writeStreamTB, strMbox, ref mboxrdStorageWriterTB);
+                                Constants.exporter.OpenThunderbirdMboxWriter(ref writeStreamTB, strMbox, ref mboxrdStorageWriterTB);
                             }
                         }
                         else if (iExportType == 7)
                         {
-                            Constants.class1Obj.ResolveCsvFileAndAttachmentDir(ref strCsvFileName, ref strCsvAttDir, sPath, DFP);
+                            Constants.exporter.ResolveCsvFileAndAttachmentDir(ref strCsvFileName, ref strCsvAttDir, sPath, DFP);
                         }
                         else if (iExportType == 9)
                         {
@@ -160,8 +160,8 @@ namespace MacMBoxExport
                         }
                         else if (iExportType >= 13 && iExportType <= 19)
                         {
-                            IMAPDestPath = bDF ? sPath : DFP + Constants.class1Obj.MailBeeDelimeterDest + sPath;
-                            Constants.class1Obj.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
+                            IMAPDestPath = bDF ? sPath : DFP + Constants.exporter.MailBeeDelimeterDest + sPath;
+                            Constants.exporter.CreateIMAPFolderMailBee(ref IMAPDestPath, objMailBeeDest, ind);
                         }
                         else
                         {
@@ -176,29 +176,29 @@ namespace MacMBoxExport
                     }
                     if (iExportType == 0)
                     {
-                        Constants.class1Obj.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
+                        Constants.exporter.inputListFinPSTFolderInfo.Insert(iForIndex, folderInfo_Write);
                     }
                     if (iExportType == 4)
                     {
-                        Constants.class1Obj.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
+                        Constants.exporter.inputListFinMBOXFileInfo.Insert(iForIndex, mboxrdStorageWriter);
                     }
                     if (iExportType == 7)
                     {
-                        Constants.class1Obj.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
-                        Constants.class1Obj.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
+                        Constants.exporter.inputListFinCSVFolderInfo.Insert(iForIndex, strCsvFileName);
+                        Constants.exporter.inputListFinCSVAttFolderInfo.Insert(iForIndex, strCsvAttDir);
                     }
                     if (iExportType == 8)
                     {
-                        Constants.class1Obj.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
+                        Constants.exporter.inputListFinTBFileInfo.Insert(iForIndex, mboxrdStorageWriterTB);
                     }
                     if (iExportType == 9)
                     {
-                        Constants.class1Obj.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
+                        Constants.exporter.inputListFinOLMFolderInfo.Insert(iForIndex, OLMDestPath);
                     }
-                    Constants.class1Obj.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
-                    Constants.class1Obj.ExportedStatusList.Insert(iForIndex, sStatus);
+                    Constants.exporter.ConvertedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.exporter.DeletedAttPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.exporter.FailedEMailsPerFolderCountList.Insert(iForIndex, 0);
+                    Constants.exporter.ExportedStatusList.Insert(iForIndex, sStatus);
                     iFileCountForDispaly++;
                     BeginInvokeOnMainThread(UpdateExportStatus);
                     if (bSkip)
@@ -212,7 +212,7 @@ namespace MacMBoxExport
                         try
                         {
                             int iCount = 0;
-                            Constants.class1Obj.SelectMailBeeFolderAndCount(ref objMailBee, ref iCount, sFolder);
+                            Constants.exporter.SelectMailBeeFolderAndCount(ref objMailBee, ref iCount, sFolder);
                             FailedList = iCount == 0 ? new List<int>() : objMailBee.DownloadEnvelopes("1:" + iCount, false).Select(env => (int)env.Uid).ToList();
                             bkThreadTab4Next_DoWork_retry(objMailBee, sFolder, 1);
                         }
@@ -220,7 +220,7 @@ namespace MacMBoxExport
                         {
                             LogDll.WriteErrorLog(" " + string.Format(ConstantsDll.ERROR_FORMAT, ex) + " in VC.W.002");
                         }
-                        Constants.class1Obj.ExportedStatusList[iForIndex] = StopFlag ? ConstantsDll.STATUS_STOPPED : ConstantsDll.STATUS_COMPLETED;
+                        Constants.exporter.ExportedStatusList[iForIndex] = StopFlag ? ConstantsDll.STATUS_STOPPED : ConstantsDll.STATUS_COMPLETED;
                         iCurMsgFilesCount++;
                     }
                     Progress = ProgressValue * (iForIndex + 1);

@@ -34,7 +34,7 @@ namespace MacMBoxExport
                 {
                     LogDll.CreateInfoFile();
 
-                    Constants.class1Obj.RegisterSyncfusionLicense();
+                    Constants.exporter.RegisterSyncfusionLicense();
                 }
                 catch (Exception e)
                 {
@@ -45,7 +45,7 @@ namespace MacMBoxExport
                 try
                 {
                     //Licence Check
-                    Constants.class1Obj.RegisterMailBeeLicense();
+                    Constants.exporter.RegisterMailBeeLicense();
                 }
                 catch (Exception e)
                 {

@@ -203,7 +203,7 @@ public class SourceRunTests : IDisposable
         string output = Start(AdminLogin.Concat(new[] { "type Tab1Email " + U, "click Tab1LoginButton", "until User analysis is complete.", "answer " + csv, "click AdminCsv", "show" }).ToArray());
 
         Assert.Contains($"open panel (csv) -> {csv}", output);
-        Assert.Equal(new[] { U, U2 }, Constants.class1Obj.OfficeAdminUserList);
+        Assert.Equal(new[] { U, U2 }, Constants.exporter.OfficeAdminUserList);
     }
 
     // The `open` stand-in (stubs/macos) plays the browser; the token becomes DAccessCode and the button locks.
