@@ -264,7 +264,6 @@ namespace MacMBoxExport
             try
             {
 
-                i = 1;//set the value to 1 to start the loop always
                 while (true)
                 {
                     i = all.IndexOf(imapClient.Delimiter);
