@@ -1033,8 +1033,7 @@ namespace MacMBoxExport
                                         LogDll.WriteErrorLog(" " + cregTaskS + " in VC.3.046");
                                         try
                                         {
-                                            System.Collections.Generic.List<int> gcA = Constants.exporter.FailedEMailsPerFolderCountList;
-                                            gcA[iForIndex] = gcA[iForIndex] + 1;
+                                            Constants.exporter.FailedEMailsPerFolderCountList[iForIndex] = Constants.exporter.FailedEMailsPerFolderCountList[iForIndex] + 1;
                                             iTotFailedEmailsCount = iTotFailedEmailsCount + 1;
                                         }
                                         catch { }
