@@ -115,7 +115,7 @@ public partial class MailboxExporter
 		}
 		try
 		{
-			if (mailMessage.CC.Count > 2)
+			if (mailMessage.CC.ToString().Length > 2)
 			{
 				string ccItem = mailMessage.CC.ToString();
 				ccItem = ccItem.Replace(StringLookup.Get(4231), "");
@@ -130,7 +130,7 @@ public partial class MailboxExporter
 		}
 		try
 		{
-			if (mailMessage.Bcc.Count > 2)
+			if (mailMessage.Bcc.ToString().Length > 2)
 			{
 				string bccItem = mailMessage.Bcc.ToString();
 				bccItem = bccItem.Replace(StringLookup.Get(4231), "");

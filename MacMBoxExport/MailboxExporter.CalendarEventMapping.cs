@@ -152,7 +152,7 @@ namespace MacMBoxExport
             startDatetime = mapiCalendar.StartDate.Year.ToString() + ConstantsDll.HYPHEN + tMonth + ConstantsDll.HYPHEN + tDay
                 + ConstantsDll.SPACE + tHour + ConstantsDll.COLON + tMinute + ConstantsDll.COLON + tSecond;
 
-            var startDateTimeZone = mapiCalendar.StartDateTimeZone.KeyName; ;
+            var startDateTimeZone = mapiCalendar.StartDateTimeZone?.KeyName; ;
             var endDatetime = "";
             tMonth = string.Empty;
             try
@@ -252,7 +252,7 @@ namespace MacMBoxExport
             endDatetime = mapiCalendar.EndDate.Year.ToString() + ConstantsDll.HYPHEN + tMonth + ConstantsDll.HYPHEN + tDay
                 + ConstantsDll.SPACE + tHour + ConstantsDll.COLON + tMinute + ConstantsDll.COLON + tSecond;
 
-            var endDateTimeZone = mapiCalendar.EndDateTimeZone.KeyName;
+            var endDateTimeZone = mapiCalendar.EndDateTimeZone?.KeyName;
             var Location = mapiCalendar.Location;
             var location = new Microsoft.Graph.Models.Location
             {

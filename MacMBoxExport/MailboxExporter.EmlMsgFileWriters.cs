@@ -81,13 +81,12 @@ namespace MacMBoxExport
             {
                 strActualName = DFP + ConstantsDll.SLASH + ConvertedEMailsPerFolderCountList[index].ToString() + "." + ConstantsDll.EML;
             }
-            // For type 2 the final name gains an x (.emlx). strTempFileName1 gets an
-            // unshortened MSG path built from the same parts, which SaveMessageAsEmlOrEmlx uses as a staging
-            // file.
+            // For type 2 the final name gains an x (.emlx). strTempFileName1 gets the same path
+            // with the MSG extension, which SaveMessageAsEmlOrEmlx uses as a staging file.
             if (iExportType == 2)
             {
                 strActualName = strActualName + "x";
-                strTempFileName1 = DFP + ConstantsDll.SLASH + str + ConstantsDll.SLASH + strFileSavingName + "." + ConstantsDll.MSG;
+                strTempFileName1 = Path.ChangeExtension(strActualName, ConstantsDll.MSG);
             }
             return 0;
         }
@@ -246,7 +245,7 @@ namespace MacMBoxExport
                 strDOCFileName = strActualName.Substring(3, iLen - 7);
                 strDOCFileName = strDOCFileName + "." + ConstantsDll.DOC;
                 // Over 240 characters, the stem is rebuilt from strActualName, cut the same way as
-                // in ResolveEmlFilePath. ConstantsDll.DOC is then appended directly, and a ConstantsDll.UNDERSCORE
+                // in ResolveEmlFilePath. A dot and ConstantsDll.DOC are then appended, and a ConstantsDll.UNDERSCORE
                 // counter is added until no file exists with that name.
                 if (strDOCFileName.Length > 240)
                 {
@@ -254,11 +253,11 @@ namespace MacMBoxExport
                     s = strActualName.Remove((242), strActualName.Length - 243);
                     strDOCFileName = string.Empty;
                     strDOCFileName = s;
-                    strDOCFileName = strDOCFileName + ConstantsDll.DOC;
+                    strDOCFileName = strDOCFileName + "." + ConstantsDll.DOC;
                     int i = 1;
                     while (File.Exists(strDOCFileName))
                     {
-                        strDOCFileName = s + ConstantsDll.UNDERSCORE + i.ToString() + ConstantsDll.DOC;
+                        strDOCFileName = s + ConstantsDll.UNDERSCORE + i.ToString() + "." + ConstantsDll.DOC;
                         i = i + 1;
                     }
                 }

@@ -62,7 +62,7 @@ namespace MacMBoxExport
                     {
                         DateTime ND2 = new DateTime(nsDate2.Year, nsDate2.Month, nsDate2.Day);
 
-                        if ((DateTime.Compare(MD, ND2) < 0))
+                        if ((DateTime.Compare(MD, ND2) <= 0))
                         {
                             intmatch_count++;
                         }
@@ -170,7 +170,7 @@ namespace MacMBoxExport
                                 tovalue = tovalue.Replace('.', ' ');
                             }
 
-                            if (tovalue.IndexOf(str, StringComparison.CurrentCultureIgnoreCase) != -1)
+                            if (tovalue.IndexOf(System.Text.RegularExpressions.Regex.Replace(str, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " "), StringComparison.CurrentCultureIgnoreCase) != -1)
                             {
                                 to_match = 1;
                             }
@@ -220,7 +220,7 @@ namespace MacMBoxExport
                         SubjectString = SubjectString.Replace('.', ' ');
                     }
 
-                    string subjecttext = strSubCtrl;
+                    string subjecttext = System.Text.RegularExpressions.Regex.Replace(strSubCtrl, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " ");
 
                     if (SubjectString.Length > 0)
                     {
@@ -282,7 +282,7 @@ namespace MacMBoxExport
                                 ccvalue = ccvalue.Replace('.', ' ');
                             }
 
-                            if (ccvalue.IndexOf(str, StringComparison.CurrentCultureIgnoreCase) != -1)
+                            if (ccvalue.IndexOf(System.Text.RegularExpressions.Regex.Replace(str, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " "), StringComparison.CurrentCultureIgnoreCase) != -1)
                             {
                                 cc_match = 1;
                             }
@@ -343,7 +343,7 @@ namespace MacMBoxExport
                                 bccvalue = bccvalue.Replace('.', ' ');
                             }
 
-                            if (bccvalue.IndexOf(str, StringComparison.CurrentCultureIgnoreCase) != -1)
+                            if (bccvalue.IndexOf(System.Text.RegularExpressions.Regex.Replace(str, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " "), StringComparison.CurrentCultureIgnoreCase) != -1)
                             {
                                 bcc_match = 1;
                             }

@@ -254,12 +254,13 @@ namespace MacMBoxExport
         }
 
 
-        public void MessageToMapiMessage(Message message)
+        public Aspose.Email.Mapi.MapiMessage MessageToMapiMessage(Message message)
         {
             Aspose.Email.MailMessage msg1 = new Aspose.Email.MailMessage();
             Microsoft.Graph.Models.EmailAddress address1 = message.From.EmailAddress;
             Aspose.Email.MailAddress from = new Aspose.Email.MailAddress(address1.Address, address1.Name);
             msg1.From = from;
+            msg1.Subject = message.Subject;
 
             // Recipients
             Aspose.Email.MailAddressCollection Tolist = new Aspose.Email.MailAddressCollection();
@@ -293,6 +294,7 @@ namespace MacMBoxExport
                 msg1.Body = message.Body.Content;
 
             msg1.Date = message.SentDateTime.GetValueOrDefault().DateTime;
+            return Aspose.Email.Mapi.MapiMessage.FromMailMessage(msg1, Aspose.Email.Mapi.MapiConversionOptions.UnicodeFormat);
         }
 
         public async Task<Contact> CreateContact(string folder, Contact con)

@@ -1,6 +1,6 @@
 /*
  * Maps a provider key to the IMAP host and port for the source mailbox and writes them into the
- * caller's two ref strings. A single switch does all the work. Most keys assign fixed host and
+ * caller's ref strings. A single switch does all the work. Most keys assign fixed host and
  * port constants. The generic keys build the host as "imap." plus the address's domain. A few keys
  * copy the host and port the user typed. Many provider sections also compare the position of the
  * last '@' in the address with an integer from IntLookup and, when the two are equal, append that
@@ -11,13 +11,14 @@ namespace MacMBoxExport
     public partial class MailboxExporter
     {
         /// <summary>
-        /// Only Tab1SourceHost and Tab1SourcePort are ref parameters, so they are the only values a
-        /// caller gets back. Callers should fill them before calling, because several paths leave
+        /// Tab1SourceEmail, Tab1SourceHost and Tab1SourcePort are ref parameters, so the caller gets
+        /// back the address with any appended ID, and host and port. Callers should fill host and
+        /// port before calling, because several paths leave
         /// one or both untouched: a null key, a key that matches no label, and the generic key when
         /// bEnableHostG is set. Ports are handled as strings throughout, so IMAP_PORT and the
         /// user's Tab1Port pass through with no numeric conversion or range check.
         /// </summary>
-        public void Tab1LoginProcDll(string selectedSource, string Tab1SourceEmail, ref string Tab1SourceHost, ref string Tab1SourcePort, string Tab1Host, string Tab1Port)
+        public void Tab1LoginProcDll(string selectedSource, ref string Tab1SourceEmail, ref string Tab1SourceHost, ref string Tab1SourcePort, string Tab1Host, string Tab1Port)
         {
             // This guard matters because var-pattern labels with when clauses also match a null
             // value. Without it, a null key would be compared against every looked-up string
@@ -28,7 +29,7 @@ namespace MacMBoxExport
                 // every earlier label has failed, so if a looked-up string equals a constant key
                 // above it, the earlier section handles that key. All sections share one
                 // declaration scope, which is why the two domain-deriving sections use different
-                // local names. There is no default section, so an unrecognised key leaves both ref
+                // local names. There is no default section, so an unrecognised key leaves the ref
                 // values as passed in.
                 switch (selectedSource)
                 {

@@ -372,16 +372,7 @@ namespace MacMBoxExport
         {
             if (result1 is not null)
             {
-                var pageIterator = PageIterator<Microsoft.Graph.Models.Contact, ContactCollectionResponse>.CreatePageIterator(
-                    graphSvcClient,
-                    result1,
-                    (m) =>
-                    {
-                        return true;
-                    }
-                );
-
-                await pageIterator.IterateAsync();
+                result1 = await graphSvcClient.Users[SourceMailAdress].ContactFolders[folderID].Contacts.WithUrl(result1.OdataNextLink).GetAsync();
             }
             return result1;
         }
@@ -389,16 +380,7 @@ namespace MacMBoxExport
         {
             if (result1 is not null)
             {
-                var pageIterator = PageIterator<Microsoft.Graph.Models.Contact, ContactCollectionResponse>.CreatePageIterator(
-                    graphSvcClient,
-                    result1,
-                    (m) =>
-                    {
-                        return true;
-                    }
-                );
-
-                await pageIterator.IterateAsync();
+                result1 = await graphSvcClient.Users[uID].ContactFolders[folderID].Contacts.WithUrl(result1.OdataNextLink).GetAsync();
             }
             return result1;
         }

@@ -285,23 +285,19 @@ namespace MacMBoxExport
                 // not padded and is written with however many digits it has.
                 date = SourceMessage.Date;
                 datePart = date.Year;
-                // deliveryTime joins year, month, day, hour, minute and second, with separator
-                // strings from ConstantsDll between them. For hour 9, minute 5 and second 7, the
+                // deliveryTime joins year, month, day, hour, minute and second as
+                // year-month-dayThour:minute:second. For hour 9, minute 5 and second 7, the
                 // time slots hold "09", "05" and "07".
                 deliveryTime = datePart.ToString() +
-                    ConstantsDll.CRLF +
-                    ConstantsDll.FIVE +
+                    ConstantsDll.HYPHEN +
                     month +
-                    ConstantsDll.CRLF +
-                    ConstantsDll.FIVE +
+                    ConstantsDll.HYPHEN +
                     day +
-                    ConstantsDll.SIX +
+                    "T" +
                     hour +
-                    ConstantsDll.SEVEN +
-                    ConstantsDll.EIGHT +
+                    ConstantsDll.COLON +
                     minute +
-                    ConstantsDll.SEVEN +
-                    ConstantsDll.EIGHT +
+                    ConstantsDll.COLON +
                     second;
                 // hasAttachments starts false and becomes true when the source attachment count is
                 // positive.
@@ -505,15 +501,15 @@ namespace MacMBoxExport
                             {
                                 new SingleValueLegacyExtendedProperty()
                                 {
-                                    // Both legacy extended properties receive the same
-                                    // deliveryTime text, and their Id strings are passed to the
-                                    // service unchanged.
-                                    Id = "Integer 0x0E07",
+                                    // Both legacy extended properties, the delivery time and
+                                    // the submit time, receive the same deliveryTime text, and
+                                    // their Id strings are passed to the service unchanged.
+                                    Id = "SystemTime 0x0E06",
                                     Value = deliveryTime,
                                 },
                                 new SingleValueLegacyExtendedProperty()
                                 {
-                                    Id = "Integer 0x0E17",
+                                    Id = "SystemTime 0x0039",
                                     Value = deliveryTime,
                                 },
                             }

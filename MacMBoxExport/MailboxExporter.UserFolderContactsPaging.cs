@@ -59,11 +59,11 @@ public partial class MailboxExporter
         return null;
     }
 
-    public async Task<ContactCollectionResponse> MyGetContactsNext(string userEmail, string folderId)
+    public async Task<ContactCollectionResponse> MyGetContactsNext(string userEmail, string folderId, ContactCollectionResponse currentPage)
     {
         try
         {
-            return await ConstantsDll.graphClient.Users[userEmail].ContactFolders[folderId].Contacts
+            return await ConstantsDll.graphClient.Users[userEmail].ContactFolders[folderId].Contacts.WithUrl(currentPage.OdataNextLink)
                 .GetAsync(requestConfiguration =>
                 {
                     requestConfiguration.QueryParameters.Expand = new string[] { ConstantsDll.OneHundred };
@@ -83,7 +83,7 @@ public partial class MailboxExporter
                 {
                     try
                     {
-                        return await ConstantsDll.graphClient.Users[userEmail].ContactFolders[folderId].Contacts
+                        return await ConstantsDll.graphClient.Users[userEmail].ContactFolders[folderId].Contacts.WithUrl(currentPage.OdataNextLink)
                             .GetAsync(requestConfiguration =>
                             {
                                 requestConfiguration.QueryParameters.Expand = new string[] { ConstantsDll.OneHundred };

@@ -111,6 +111,7 @@ namespace MacMBoxExport
             {
                 string ex = string.Format(ConstantsDll.ERROR_FORMAT, e1);
                 LogDll.WriteErrorLog(" " + ex + " in VC.T1NT_L03");
+                Client = null;
 
                 if (Client == null)
                 {

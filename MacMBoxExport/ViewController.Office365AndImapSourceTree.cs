@@ -735,7 +735,7 @@ if(iLibFlag == 1)
 
 	if(foundLevel == 1)
 	{
-	Pidprev = PidCur;
+	Pidprev = nnn.Fid;
 	nn = nnn;
 	string mmFullName = "";
 	if(pfoundLevel == 0)

@@ -3485,6 +3485,7 @@ namespace MacMBoxExport
                                                                     loadOptions.ResourceLoadingCallback = new HTMLCallBack();
 
 
+                                                                    memoryStream2.Position = 0;
                                                                     Aspose.Words.Document doc = new Aspose.Words.Document(memoryStream2, loadOptions);
                                                                     doc.ResourceLoadingCallback = new HTMLCallBack();
 

@@ -652,7 +652,7 @@ namespace MacMBoxExport
             {
                 Tab1SourceHost = Tab1Host.StringValue.Trim();
             }
-            Constants.exporter.Tab1LoginProcDll(selectedSource, Tab1SourceEmail, ref Tab1SourceHost, ref Tab1SourcePort, Tab1Host.StringValue.Trim(), Tab1Port.StringValue.Trim());
+            Constants.exporter.Tab1LoginProcDll(selectedSource, ref Tab1SourceEmail, ref Tab1SourceHost, ref Tab1SourcePort, Tab1Host.StringValue.Trim(), Tab1Port.StringValue.Trim());
             Tab1ProgressBar.StartAnimation(this);
             Tab1ConnectionStatusText.StringValue = "Connecting. Please wait...";
             iTab1SourceConnectionStatus = false;

@@ -92,7 +92,7 @@ public class GraphTests : IClassFixture<GraphMailboxes>
         Assert.Equal("M0", mime.Subject);
         Assert.Equal("note.txt", mime.Attachments.Single().ContentDisposition.FileName);
         Assert.Equal("note.txt", c.GetAtt(m.Id).Result.Value.Single().Name);
-        c.MessageToMapiMessage(m);
+        Assert.Equal(("M0", "carol@fabrikam.test"), (c.MessageToMapiMessage(m).Subject, c.MessageToMapiMessage(m).SenderEmailAddress));
     }
 
     [Fact]
@@ -109,6 +109,16 @@ public class GraphTests : IClassFixture<GraphMailboxes>
         var mcal = new MapiCalendar();
         Assert.True(c.CreateMapiCalendarFromGraph(ref mcal, c.GetCalendarsFromFolders(cal.Id).Result.Value.Single()));
         Assert.Equal(("Review", "Room 1", new DateTime(2024, 3, 1, 10, 0, 0)), (mcal.Subject, mcal.Location, mcal.StartDate));
+        Assert.Equal("No zone", c.CreateSingleCalendar(new MapiCalendar { Subject = "No zone", StartDateTimeZone = null, EndDateTimeZone = null }).Subject);
+
+        // A contact folder of more than one page: the next page holds the rest, as the signed-in user and as admin.
+        var g = SignIn(B); ConstantsDll.folderEmailId = B;
+        var many = g.Me.ContactFolders.PostAsync(new ContactFolder { DisplayName = "Many" }).Result;
+        for (int i = 0; i < 11; i++) g.Me.ContactFolders[many.Id].Contacts.PostAsync(new Contact { GivenName = "P" + i }).Wait();
+        var first = c.GetContactsFromFolders(many.Id).Result;
+        Assert.Equal("P10", c.GetContactsFromFoldersNextPage(first, many.Id).Result.Value.Single().GivenName);
+        Assert.Equal("P10", c.GetContactsFromFoldersNextPageAdmin(first, many.Id, B).Result.Value.Single().GivenName);
+        Assert.Equal("P10", c.MyGetContactsNext(B, many.Id, first).Result.Value.Single().GivenName);
     }
 
     [Fact]
@@ -145,6 +155,9 @@ public class GraphTests : IClassFixture<GraphMailboxes>
         var copy = c.doOnlineCopyMsg(fid, mm, false).Result;
         Assert.Equal(new[] { "Copied", "Copied" }, tar.Me.MailFolders[fid].Messages.GetAsync().Result.Value.Select(x => x.Subject));
         Assert.Equal("report.txt", tar.Me.Messages[copy.Id].Attachments.GetAsync().Result.Value.Single().Name);
+        mm.Date = new DateTime(2024, 4, 2, 9, 5, 7);
+        var kept = c.CopyMessageToOTarGraphFolder(mm, fid, false).Result.SingleValueExtendedProperties;
+        Assert.Equal(new[] { ("SystemTime", "2024-04-02T09:05:07"), ("SystemTime", "2024-04-02T09:05:07") }, kept.Select(p => (p.Id.Split(' ')[0], p.Value)));
         var mc = new MapiContact();
         mc.NameInfo.GivenName = "Dee"; mc.ElectronicAddresses.Email1 = new MapiContactElectronicAddress { EmailAddress = "dee@fabrikam.test" };
         c.CreateSingleContact(mc, "", true).Wait();

@@ -121,5 +121,9 @@ public class PdfWordTests : IDisposable
         Assert.Contains("Q1: report", rtf);
         Assert.Contains("Hello Bob,", rtf);
         Assert.Equal(new[] { "notes.docx", "report.pdf" }, Directory.GetFiles(att).Select(Path.GetFileName).Order());
+        // A name too long for the folder is shortened and keeps its extension.
+        string longDoc = null;
+        ex.BuildDocFileName(ref longDoc, Path.Combine(dir, new string('q', 300) + ".eml"));
+        Assert.EndsWith("." + ConstantsDll.DOC, longDoc);
     }
 }

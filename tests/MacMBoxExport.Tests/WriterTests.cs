@@ -84,6 +84,12 @@ public class WriterTests : IDisposable
         var emlx = MimeMessage.Load(new MemoryStream(x, nl + 1, int.Parse(Encoding.ASCII.GetString(x, 0, nl))));
         Assert.Contains("No subject here", emlx.HtmlBody);
         Assert.Equal(3, Directory.GetFiles(In("Inbox")).Length);
+
+        // A name too long for the folder is shortened; the EMLX's staging MSG is shortened with it.
+        string d = null;
+        ex.ResolveEmlFilePath(ref d, dir, "Inbox", new string('n', 300), 0, ref staging, 2);
+        ex.SaveMessageAsEmlOrEmlx(2, ref m[1].mail, d, staging);
+        Assert.True(File.Exists(d));
     }
 
     [Fact]
@@ -323,14 +329,16 @@ public class WriterTests : IDisposable
         Assert.Equal(expected.Replace("S", "Q1  report").Replace("F", " Ann Lee   ann@example.com "), ex.GetSavingName(m[i].mapi, m[i].mail, 7, layout));
     }
 
-    // Every ticked rule must match; the date range runs from its first day up to, not including, its last.
+    // Every ticked rule must match; the date range runs from its first day through its last.
     [Theory]
     [InlineData(0, "", "", "", 0, true)]
     [InlineData(0, "2024-03-05/2024-03-06", "", "", 0, true)]
-    [InlineData(0, "2024-03-01/2024-03-05", "", "", 0, false)]
+    [InlineData(0, "2024-03-01/2024-03-05", "", "", 0, true)]
+    [InlineData(0, "2024-03-01/2024-03-04", "", "", 0, false)]
     [InlineData(0, "", "ANN LEE", "", 0, true)]
     [InlineData(0, "", "bob", "", 0, false)]
     [InlineData(0, "", "", "REPORT", 0, true)]
+    [InlineData(0, "", "", "Q1: report", 0, true)]
     [InlineData(1, "", "", "report", 0, false)]
     [InlineData(0, "", "", "", 100000, true)]
     [InlineData(0, "", "", "", 100, false)]
@@ -340,6 +348,15 @@ public class WriterTests : IDisposable
         var d = range.Split('/').Select(x => x == "" ? default : DateTime.Parse(x, CultureInfo.InvariantCulture)).ToArray();
         Assert.Equal(expected, ex.CheckMessageSave(m[i].mail, range != "", d[0], d[^1], from != "", from, false, subject != "", false, false, false,
             size > 0, subject, size, 0));
+    }
+
+    [Fact]
+    public void ToFilterMatchesTheTypedAddress()
+    {
+        ex.ToEmailAddress("bob@example.com");
+        Assert.True(ex.CheckMessageSave(m[0].mail, false, default, default, false, "", true, false, false, false, false, false, "", 0, 0));
+        ex.ToEmailAddress("ann@example.com");
+        Assert.False(ex.CheckMessageSave(m[0].mail, false, default, default, false, "", true, false, false, false, false, false, "", 0, 0));
     }
 
     [Fact]
