@@ -11,6 +11,9 @@ namespace MacMBoxExport
 
         public bool CheckMessageSave(MailMessage mailMessage, bool T3C11, DateTime nsDate1, DateTime nsDate2, bool T3C12, string strFromCtrl, bool T3C13, bool T3C14, bool T3C15, bool T3C16, bool T3C17, bool T3C18, string strSubCtrl, double dTab3Check1SizeCheckDouble, int iTab3Check1SizeCheckType)
         {
+            // Typed filter text gets the same punctuation-to-space replacement as the message's fields below.
+            static string WithoutPunctuation(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " ");
+
             DateTime MessageDate = new DateTime();
             string SubjectString = string.Empty;
             string FromString = string.Empty;
@@ -107,7 +110,7 @@ namespace MacMBoxExport
                         FromString = FromString.Replace('.', ' ');
                     }
 
-                    string fromtext = System.Text.RegularExpressions.Regex.Replace(strFromCtrl, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " ");
+                    string fromtext = WithoutPunctuation(strFromCtrl);
 
                     if (FromString.Length > 0)
                     {
@@ -170,7 +173,7 @@ namespace MacMBoxExport
                                 tovalue = tovalue.Replace('.', ' ');
                             }
 
-                            if (tovalue.IndexOf(System.Text.RegularExpressions.Regex.Replace(str, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " "), StringComparison.CurrentCultureIgnoreCase) != -1)
+                            if (tovalue.IndexOf(WithoutPunctuation(str), StringComparison.CurrentCultureIgnoreCase) != -1)
                             {
                                 to_match = 1;
                             }
@@ -220,7 +223,7 @@ namespace MacMBoxExport
                         SubjectString = SubjectString.Replace('.', ' ');
                     }
 
-                    string subjecttext = System.Text.RegularExpressions.Regex.Replace(strSubCtrl, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " ");
+                    string subjecttext = WithoutPunctuation(strSubCtrl);
 
                     if (SubjectString.Length > 0)
                     {
@@ -282,7 +285,7 @@ namespace MacMBoxExport
                                 ccvalue = ccvalue.Replace('.', ' ');
                             }
 
-                            if (ccvalue.IndexOf(System.Text.RegularExpressions.Regex.Replace(str, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " "), StringComparison.CurrentCultureIgnoreCase) != -1)
+                            if (ccvalue.IndexOf(WithoutPunctuation(str), StringComparison.CurrentCultureIgnoreCase) != -1)
                             {
                                 cc_match = 1;
                             }
@@ -343,7 +346,7 @@ namespace MacMBoxExport
                                 bccvalue = bccvalue.Replace('.', ' ');
                             }
 
-                            if (bccvalue.IndexOf(System.Text.RegularExpressions.Regex.Replace(str, @"[\]><=+)(}{\[|*&^\\/,\-:;.]", " "), StringComparison.CurrentCultureIgnoreCase) != -1)
+                            if (bccvalue.IndexOf(WithoutPunctuation(str), StringComparison.CurrentCultureIgnoreCase) != -1)
                             {
                                 bcc_match = 1;
                             }

@@ -92,7 +92,8 @@ public class GraphTests : IClassFixture<GraphMailboxes>
         Assert.Equal("M0", mime.Subject);
         Assert.Equal("note.txt", mime.Attachments.Single().ContentDisposition.FileName);
         Assert.Equal("note.txt", c.GetAtt(m.Id).Result.Value.Single().Name);
-        Assert.Equal(("M0", "carol@fabrikam.test"), (c.MessageToMapiMessage(m).Subject, c.MessageToMapiMessage(m).SenderEmailAddress));
+        var converted = c.MessageToMapiMessage(m);
+        Assert.Equal(("M0", "carol@fabrikam.test"), (converted.Subject, converted.SenderEmailAddress));
     }
 
     [Fact]
